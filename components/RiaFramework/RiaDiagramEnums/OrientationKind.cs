@@ -1,0 +1,11 @@
+namespace Ixtevo.RiaFramework.RiaDiagramEnums
+{
+    /// <summary>
+    /// The direction in which a diagram lane runs.
+    /// </summary>
+    public enum OrientationKind
+    {
+        Horizontal = 0,
+        Vertical = 1
+    }
+}
