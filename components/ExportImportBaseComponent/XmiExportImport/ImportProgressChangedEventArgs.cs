@@ -1,0 +1,23 @@
+using System;
+
+namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
+{
+    /// <summary>
+    /// Progress of an import.
+    /// </summary>
+    public class ImportProgressChangedEventArgs : EventArgs
+    {
+        public ImportProgressChangedEventArgs(int percentageDone, int importedEntityCount)
+        {
+            PercentageDone = percentageDone;
+            ImportedEntityCount = importedEntityCount;
+        }
+
+        /// <summary>
+        /// The share of the file read so far, 0 to 100.
+        /// </summary>
+        public int PercentageDone { get; private set; }
+
+        public int ImportedEntityCount { get; private set; }
+    }
+}

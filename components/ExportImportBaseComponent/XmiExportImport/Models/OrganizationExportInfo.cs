@@ -1,0 +1,16 @@
+namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Models
+{
+    /// <summary>
+    /// A OrganizationExportInfo element of the ExportInfo header.
+    /// </summary>
+    public class OrganizationExportInfo : IContextExportInfo
+    {
+        public string XmiId { get; set; }
+
+        public string Uuid { get; set; }
+
+        public bool IsExternal { get; set; }
+
+        public bool IsValidReference { get; set; }
+    }
+}
