@@ -1,0 +1,17 @@
+namespace Ixtevo.Objectif.Components.EntityComponent.Entities
+{
+    public class Artifact : IElement
+    {
+        public Artifact()
+        {
+        }
+
+        public virtual string Identifier { get; set; }
+
+        /// <summary>Names of the XMI attributes of an artifact.</summary>
+        public static class AttributeNames
+        {
+            public const string Identifier = "Identifier";
+        }
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
+
+namespace Ixtevo.Objectif.Components.EntityComponent.Entities
+{
+    public class AvailableDocumentTemplateForStereotype
+    {
+        public AvailableDocumentTemplateForStereotype()
+        {
+        }
+
+        public virtual long Id { get; set; }
+
+        public virtual Guid Uuid { get; set; }
+
+        public virtual Guid Ouid { get; set; }
+
+        public virtual Guid Cuid { get; set; }
+
+        public virtual int Version { get; set; }
+
+        public virtual bool Stub { get; set; }
+
+        public virtual string CommandContextMenuGroupName { get; set; }
+
+        public virtual long CommandContextMenuWeight { get; set; }
+
+        public virtual byte[] CommandIcon { get; set; }
+
+        public virtual string CommandLocalizations { get; set; }
+
+        public virtual ContextElementConfiguration ContextElementConfiguration { get; set; }
+
+        public virtual DocumentTemplate DocumentTemplate { get; set; }
+
+        public virtual FileExtensionKind ExportFormat { get; set; }
+
+        public virtual IStereoType StereoType { get; set; }
+
+        public virtual DirectoryProduct TargetDirectoryProduct { get; set; }
+    }
+}

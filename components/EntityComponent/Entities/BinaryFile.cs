@@ -1,0 +1,11 @@
+namespace Ixtevo.Objectif.Components.EntityComponent.Entities
+{
+    public class BinaryFile : IElement
+    {
+        public BinaryFile()
+        {
+        }
+
+        public virtual byte[] Content { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Ixtevo.Objectif.Components.EntityComponent.Entities
+{
+    public class GlossaryEntry : IElement
+    {
+        public GlossaryEntry()
+        {
+        }
+
+        public virtual string GlossaryEntryDescription { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Ixtevo.Objectif.Components.EntityComponent.Entities
+{
+    public class IAbstractDiagramLaneNodeReference : IDiagramElement
+    {
+        public IAbstractDiagramLaneNodeReference()
+        {
+        }
+
+        public virtual IAbstractDiagramLane AbstractDiagramLane { get; set; }
+    }
+}

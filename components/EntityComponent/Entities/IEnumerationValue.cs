@@ -1,0 +1,19 @@
+using System;
+
+namespace Ixtevo.Objectif.Components.EntityComponent.Entities
+{
+    public class IEnumerationValue : IElement
+    {
+        public IEnumerationValue()
+        {
+        }
+
+        public virtual Guid MddId { get; set; }
+
+        public virtual string Note { get; set; }
+
+        public virtual string TechnicalName { get; set; }
+
+        public virtual string Value { get; set; }
+    }
+}

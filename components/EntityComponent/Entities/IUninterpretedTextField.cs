@@ -1,0 +1,9 @@
+namespace Ixtevo.Objectif.Components.EntityComponent.Entities
+{
+    public class IUninterpretedTextField : IElement
+    {
+        public IUninterpretedTextField()
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Ixtevo.Objectif.Components.EntityComponent.Entities
+{
+    public class MultiReviewAttachmentRship : IDependsRelationship
+    {
+        public MultiReviewAttachmentRship()
+        {
+        }
+    }
+}

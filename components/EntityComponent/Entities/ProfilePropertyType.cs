@@ -1,0 +1,27 @@
+using System;
+
+namespace Ixtevo.Objectif.Components.EntityComponent.Entities
+{
+    public class ProfilePropertyType
+    {
+        public ProfilePropertyType()
+        {
+        }
+
+        public virtual long Id { get; set; }
+
+        public virtual Guid Uuid { get; set; }
+
+        public virtual Guid Ouid { get; set; }
+
+        public virtual Guid Cuid { get; set; }
+
+        public virtual int Version { get; set; }
+
+        public virtual bool Stub { get; set; }
+
+        public virtual Profile Profile { get; set; }
+
+        public virtual IPropertyType PropertyType { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+namespace Ixtevo.Objectif.Components.EntityComponent.Entities
+{
+    public class RemoteServiceEndpointAuthentication : RemoteServiceAuthentication
+    {
+        public RemoteServiceEndpointAuthentication()
+        {
+        }
+
+        public virtual string ServiceEndpointUrl { get; set; }
+    }
+}

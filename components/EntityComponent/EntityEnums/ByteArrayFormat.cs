@@ -1,0 +1,8 @@
+namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
+{
+    public enum ByteArrayFormat
+    {
+        None = 0,
+        Text
+    }
+}

@@ -1,0 +1,7 @@
+namespace Ixtevo.Objectif.Components.EntityComponent.EntityEnums
+{
+    public enum ImportKind
+    {
+        UCCopySource = 0
+    }
+}

@@ -1,0 +1,19 @@
+using System.Collections.Generic;
+
+namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
+{
+    /// <summary>
+    /// A list of entities or revisions returned by a query.
+    /// </summary>
+    public class EntityEnumerable<T> : List<T>
+    {
+        public EntityEnumerable()
+        {
+        }
+
+        public EntityEnumerable(IEnumerable<T> items)
+            : base(items)
+        {
+        }
+    }
+}
