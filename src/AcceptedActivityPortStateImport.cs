@@ -4,7 +4,6 @@ using System.Xml;
 using System.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.Relations;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport

@@ -1,7 +1,6 @@
 using System.Xml;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.FileStreamComponent.Entities;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Extensions;
 

@@ -321,7 +321,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             if (context.Configuration.ImportMode != ImportMode.Merge && context.Configuration.ConflictResolutionMode == ConflictResolutionMode.Manual)
             {
-                foreach (var revision in EntityComponent.Entities.ActivityRealizeUseCaseRship.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid))
+                foreach (var revision in ActivityRealizeUseCaseRshipRevisionExtension.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid))
                 {
                     // Uuid, ouid and cuid are left empty because only the id and the revision
                     // point identify a deleted entity here.

@@ -9,7 +9,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-    using Ixtevo.Objectif.Components.EntityConflictsComponent.EntityConflicts;
   
     
        /// <summary>

@@ -1,17 +1,10 @@
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 {
 	using System;
-	using Ixtevo.Objectif.Components.EntityComponent.AccessScopes;
-	using Ixtevo.Objectif.Components.EntityComponent.CommandContexts;
 	using Ixtevo.Objectif.Components.EntityComponent.Entities;
-	using Ixtevo.Objectif.Components.EntityComponent.EntityTypes;
-	using Ixtevo.Objectif.Components.EntityComponent.EntityViews;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-	using Ixtevo.Objectif.Components.EntityComponent.EntityDeletions;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityConflicts;
-	using Ixtevo.Objectif.Components.EntityComponent.EntityEvents;
 	using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-	using Ixtevo.Objectif.Components.EntityComponent.Services;
 
 	#region Using statements for partial class extensions
 

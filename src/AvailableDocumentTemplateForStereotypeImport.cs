@@ -1,17 +1,13 @@
-using Ixtevo.Objectif.Components.EntityComponent.Defaults;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityConflicts;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.ExportImportBase.EntityComponent;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Objectif.Utilities.Assertions.Entity;
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
-using static Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.XmiExportImportHelper;
 
 
 

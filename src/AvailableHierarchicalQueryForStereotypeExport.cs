@@ -3,7 +3,6 @@ using System.Xml;
 using System.Resources;
 
 using NHibernate;
-using NHibernate.Mapping.Attributes;
 
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;

@@ -62,17 +62,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 // The exporter is looked up from each identifier's runtime type, so a subclass
                 // instance gets its own exporter rather than this one.
-                IEntityExport<IElement, ExportContext> childExporter = context.GetExporterInstance(chatProjectGroupsIdentifier.Type);
+                IEntityExporter childExporter = context.GetExporterInstance(chatProjectGroupsIdentifier.Type);
                 childExporter.Write(chatProjectGroupsIdentifier, "ChatProjectGroups", writer, context);
             }
             foreach (EntityIdentifier chatUsersIdentifier in base.GetMarkedChildrenIdentifiers(entityIdentifier, "ChatUsers", context))
             {
-                IEntityExport<IElement, ExportContext> childExporter = context.GetExporterInstance(chatUsersIdentifier.Type);
+                IEntityExporter childExporter = context.GetExporterInstance(chatUsersIdentifier.Type);
                 childExporter.Write(chatUsersIdentifier, "ChatUsers", writer, context);
             }
             foreach (EntityIdentifier chatMessagesIdentifier in base.GetMarkedChildrenIdentifiers(entityIdentifier, "ChatMessages", context))
             {
-                IEntityExport<IElement, ExportContext> childExporter = context.GetExporterInstance(chatMessagesIdentifier.Type);
+                IEntityExporter childExporter = context.GetExporterInstance(chatMessagesIdentifier.Type);
                 childExporter.Write(chatMessagesIdentifier, "ChatMessages", writer, context);
             }
         }
@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // the whole subtree is in the export set when writing starts.
             foreach (EntityIdentifier chatProjectGroups in GetChildChatProjectGroupsIdentifiers(entity, context))
             {
-                IEntityExport<IElement, ExportContext> childExporter = context.GetExporterInstance(chatProjectGroups.Type);
+                IEntityExporter childExporter = context.GetExporterInstance(chatProjectGroups.Type);
                 childExporter.MarkForExportWithChildren(chatProjectGroups, context);
                 // The role name recorded here must match the one WriteXmiObjectElements asks for,
                 // or the child is marked but never written.
@@ -97,13 +97,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             }
             foreach (EntityIdentifier chatUsers in GetChildChatUsersIdentifiers(entity, context))
             {
-                IEntityExport<IElement, ExportContext> childExporter = context.GetExporterInstance(chatUsers.Type);
+                IEntityExporter childExporter = context.GetExporterInstance(chatUsers.Type);
                 childExporter.MarkForExportWithChildren(chatUsers, context);
                 this.AddMarkedChildEntity(entityIdentifier, "ChatUsers", chatUsers, context);
             }
             foreach (EntityIdentifier chatMessages in GetChildChatMessagesIdentifiers(entity, context))
             {
-                IEntityExport<IElement, ExportContext> childExporter = context.GetExporterInstance(chatMessages.Type);
+                IEntityExporter childExporter = context.GetExporterInstance(chatMessages.Type);
                 childExporter.MarkForExportWithChildren(chatMessages, context);
                 this.AddMarkedChildEntity(entityIdentifier, "ChatMessages", chatMessages, context);
             }

@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // Set before linking so the message is written nested inside its chat, not as a
             // standalone object.
             entityIdentifier.HasParent = true;
-            IEntityExport<IElement, ExportContext> chatExporter = context.GetExporterInstance(chatForChatMessagesIdentifier.Type);
+            IEntityExporter chatExporter = context.GetExporterInstance(chatForChatMessagesIdentifier.Type);
             chatExporter.MarkForExport(chatForChatMessagesIdentifier, context);
             // The role name "ChatMessages" must match the one ChatExport writes; a mismatch would
             // drop the message from the file.
@@ -82,7 +82,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // in the file always point to an exported user.
             if(sendByUserIdentifier != null)
             {
-                IEntityExport<IElement, ExportContext> referenceExporter = context.GetExporterInstance(sendByUserIdentifier.Type);
+                IEntityExporter referenceExporter = context.GetExporterInstance(sendByUserIdentifier.Type);
                 referenceExporter.MarkForExport(sendByUserIdentifier, context);
             }
         }

@@ -91,7 +91,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // Set before the chat is marked so this member counts as owned by a chat rather than
             // as a top-level object.
             entityIdentifier.HasParent = true;
-            IEntityExport<IElement, ExportContext> chatExporter = context.GetExporterInstance(chatForChatUsersIdentifier.Type);
+            IEntityExporter chatExporter = context.GetExporterInstance(chatForChatUsersIdentifier.Type);
             // Only the chat itself is marked here, not its children, so exporting one member does
             // not pull in the other members or the messages.
             chatExporter.MarkForExport(chatForChatUsersIdentifier, context);
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // nothing extra is marked.
             if(databaseUserIdentifier != null)
             {
-                IEntityExport<IElement, ExportContext> referenceExporter = context.GetExporterInstance(databaseUserIdentifier.Type);
+                IEntityExporter referenceExporter = context.GetExporterInstance(databaseUserIdentifier.Type);
                 referenceExporter.MarkForExport(databaseUserIdentifier, context);
             }
         }

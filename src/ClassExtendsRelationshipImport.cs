@@ -7,23 +7,8 @@ using log4net;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.AbstractEntities;
-using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.Namespace;
-using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.AttributeClientServerSynchronization;
-using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.Document;
-using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.Model;
-using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.Package;
-using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.Version;
-using Ixtevo.Objectif.Components.ExportImportBaseComponent.ExportImportExtension;
-using Ixtevo.Objectif.Components.ExportImportBaseComponent.Utility;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Document;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Package;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.ProductionRelease;
-using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.ProductionRelease;
-using Ixtevo.Objectif.Components.Entities;
-using System.ComponentModel.Composition;
 
 
 

@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
 			// Only the children recorded under "Constraints" by MarkChildren or by a constraint's
 			// MarkDependencies are written, and this must use the same role name.
 			foreach (var markedChildrenIdentifier in GetMarkedChildrenIdentifiers(entityIdentifier, "Constraints", context)) {
-				IEntityExport childEntityExporter = context.GetExporterInstance(markedChildrenIdentifier.Type);
+				IEntityExporter childEntityExporter = context.GetExporterInstance(markedChildrenIdentifier.Type);
 				childEntityExporter.Write(markedChildrenIdentifier, "Constraints", writer, context);
 			}
 		}
@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
 			context.IElementExportInstance.MarkChildren(entity, entityIdentifier, context);
 			// Constraints
 			foreach (EntityIdentifier markedChildEntityIdentifier in GetChildConstraintsIdentifiers(entity, context)) {
-				IEntityExport childEntityExporter = context.GetExporterInstance(markedChildEntityIdentifier.Type);
+				IEntityExporter childEntityExporter = context.GetExporterInstance(markedChildEntityIdentifier.Type);
 				childEntityExporter.MarkForExportWithChildren(markedChildEntityIdentifier, context);
 				this.AddMarkedChildEntity(entityIdentifier, "Constraints", markedChildEntityIdentifier, context);
 			}

@@ -1,10 +1,7 @@
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
-using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.Helpers;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.Resources;
-using Ixtevo.Objectif.Components.EntityComponent.EntityValues;
-using Ixtevo.Objectif.Components.ExportImportBaseComponent.EntityGroupProcessing;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using NHibernate.Util;
 using System;

@@ -4,7 +4,6 @@ using System.Xml;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using System.Collections.Generic;
-using ElementExport = Ixtevo.Objectif.Components.EntityExtensionsComponent.XmiExportImport.ElementExport;
 using ConfigurableAiAssistant = Ixtevo.Objectif.Components.EntityComponent.Entities.ConfigurableAiAssistant;
 using ConfigurableAiAssistantPrompt = Ixtevo.Objectif.Components.EntityComponent.Entities.ConfigurableAiAssistantPrompt;
 

@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using ElementExport = Ixtevo.Objectif.Components.EntityExtensionsComponent.XmiExportImport.ElementExport;
 using ConfigurableAiAssistant = Ixtevo.Objectif.Components.EntityComponent.Entities.ConfigurableAiAssistant;
 using ConfigurableAiAssistantPrompt = Ixtevo.Objectif.Components.EntityComponent.Entities.ConfigurableAiAssistantPrompt;
 

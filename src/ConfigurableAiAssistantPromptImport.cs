@@ -1,7 +1,6 @@
 using log4net;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.Extensions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using System;
 using System.Collections.Generic;

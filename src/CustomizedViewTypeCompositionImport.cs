@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityComponent.types;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.Extensions;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.Extensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport

@@ -3,7 +3,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Extensions;
-using Ixtevo.Objectif.Components.FileStreamComponent.Entities;
 using NHibernate;
 
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using NHibernate;
-using Ixtevo.Objectif.Components.DatabaseManagerComponent.RiaAccessScopes;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;

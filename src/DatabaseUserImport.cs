@@ -664,7 +664,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public override void Initialize(ImportContextBase context)        {
             if (context.Configuration.ImportMode != ImportMode.Create && context.Configuration.ConflictResolutionMode == ConflictResolutionMode.Standard)            {
-                foreach (DatabaseUserRevision revision in DatabaseUserRevision.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid))                {
+                foreach (DatabaseUserRevision revision in DatabaseUserRevisionExtension.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid))                {
                     EntityRevisionImportIdentifier identifier = new EntityRevisionImportIdentifier(typeof(DatabaseUser), revision.DatabaseUserId, string.Empty, string.Empty, string.Empty, revision.DatabaseUserRevisionPointId);                    context.ImportInformation.AddDeletedEntity(identifier);                }
             }        }
 

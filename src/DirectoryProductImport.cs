@@ -282,7 +282,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			if (result != ComparisionState.Undefined)
 				return result;
 
-		    return ComparisionState.Undefined;
+		    return ComparisionState.Equal;
         }
         
         public override ComparisionState PerformPreliminaryFileStreamCheck(DirectoryProduct entity, XmlReader reader, ImportContext context)
@@ -291,7 +291,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			if (result != ComparisionState.Undefined)
 				return result;
 
-		    return ComparisionState.Undefined;
+		    return ComparisionState.Equal;
         }
 
         public override bool CheckEqualityOnFileStreams(DirectoryProduct entity, string fileStreamColumnName, XmlReader reader, ImportContext context)
@@ -434,7 +434,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
             if (context.Configuration.ImportMode != ImportMode.Apply && context.Configuration.ConflictResolutionMode == ConflictResolutionMode.Merge)
             {
-                EntityEnumerable<DirectoryProductRevision> deletedProducts = DirectoryProductRevision.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid);
+                EntityEnumerable<DirectoryProductRevision> deletedProducts = DirectoryProductRevisionExtension.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid);
 
                 foreach (var deletedProduct in deletedProducts)
                 {

@@ -243,7 +243,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			// applying as a copy never matches against target entities.
 			if (context.Configuration.ImportMode != ImportMode.ApplyAsCopy && context.Configuration.ConflictResolutionMode == ConflictResolutionMode.Merge)
 			{
-				foreach (DirectoryProductReferenceRevision deletedEntity in DirectoryProductReference.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid))
+				foreach (DirectoryProductReferenceRevision deletedEntity in DirectoryProductReferenceRevisionExtension.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid))
 				{
 					// Deleted revisions carry no uuid, ouid or cuid, so empty strings are passed
 					// and the entity is identified by its id and revision point.

@@ -536,7 +536,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				// Each deleted DocumentReference in the target project is registered with its id
 				// and its revision point. Empty strings stand in for the uuid, ouid and cuid,
 				// which are not taken from the deleted entity.
-				foreach (var deletedEntity in DocumentReferenceRevision.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid))
+				foreach (var deletedEntity in DocumentReferenceRevisionExtension.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid))
 				{
 					var identifier = new EntityRevisionImportIdentifier(typeof(DocumentReference), deletedEntity.DocumentReferenceId, string.Empty, string.Empty, string.Empty, deletedEntity.DocumentReferenceRevisionPointId);
 					context.ImportInformation.AddDeletedEntity(identifier);

@@ -2,9 +2,7 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using System;
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.Entities;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions.ExportImport;
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 {
 	/// <summary>

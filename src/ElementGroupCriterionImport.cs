@@ -7,7 +7,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityConflicts;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.ImportExportBaseComponent.ZipFilter;
 using NHibernate.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using NHibernate.Criterion;

@@ -9,7 +9,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     using Ixtevo.Objectif.Components.EntityComponent.Entities;
     using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-    using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.ExistingEntityMergeCheck;
 
     /// <summary>
     /// This class imports an ElementGroup from the interchange file. It handles Content and

@@ -4,8 +4,6 @@ using System.Xml;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.Extensions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.ImportExportComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.ImportExportComponent.XmiExportImport.Extensions;
 using Ixtevo.RiaFramework.RiaAccessScopes;
 
 
@@ -169,7 +167,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // The same entity can hang under an element or under an access token; only the pair of
             // parent type and property name decides which back reference is set, and any other
             // pair leaves both unset.
-            if ((parent is IElement) && (parentChildPropertyName == nameof(Element.ElementHierarchyAccess)))
+            if ((parent is IElement) && (parentChildPropertyName == nameof(IElement.ElementHierarchyAccess)))
             {
                 entity.Element = (IElement)parent;
             }
@@ -469,7 +467,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // Access entries under other parents are always allowed; those under an element are
             // merged or created only while a variant project or organization is being created.
-            if (parentChildPropertyName != nameof(Element.ElementHierarchyAccess))
+            if (parentChildPropertyName != nameof(IElement.ElementHierarchyAccess))
                 return true;
             return contextBase.Configuration.IsCreateVariantProjectOrOrganization();
         }

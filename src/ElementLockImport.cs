@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Xml;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Utility;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 {

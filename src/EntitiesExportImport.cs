@@ -7,11 +7,10 @@ using System.Text;
 using System.Xml;
 using System.Xml.Schema;
 using log4net;
-using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.Caches;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.Converters;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.Data;
+using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.Resources;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.SpecialImportProcessing;
-using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.SpecialPropertyImport;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.XmiImporters;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityConflicts;
@@ -22,7 +21,6 @@ using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Enume
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Helpers;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Pattern;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Settings;
-using Ixtevo.RiaFramework.MigrationComponent.Data;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServices.EntityWrapper;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
@@ -88,6 +86,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 ExportContextKind = ExportContextKind.Organization
             };
 
+            exportContext.ExportProgressChanged += LogExportProgress;
+
             XmlWriterSettings xmlWriterSettings = new XmlWriterSettings { Indent = true };
             // The writer is not disposed if marking or writing throws. Close runs only on success.
             XmlWriter xmlWriter = XmlWriter.Create(outputStream, xmlWriterSettings);
@@ -151,6 +151,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 RiaSession = session,
                 ExportContextKind = ExportContextKind.Project
             };
+
+            exportContext.ExportProgressChanged += LogExportProgress;
 
             if (checkVariantsInProject)
             {
@@ -243,6 +245,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 ExportContextKind = xmiExportInfo.ExportContextKind,
                 EntityDuplicationExportInfo = entityDuplicationExportInfo
             };
+
+            exportContext.ExportProgressChanged += LogExportProgress;
 
             if (checkVariantsInProject)
             {
@@ -337,6 +341,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 ExportContextKind = xmiExportInfo.ExportContextKind,
                 EntityDuplicationExportInfo = entityDuplicationExportInfo,
             };
+
+            exportContext.ExportProgressChanged += LogExportProgress;
 
             Organization organization = session.Get<Organization>(xmiExportInfo.ContextId);
 

@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 return new ReadOnlyCollection<IElement>(elements.Values.ToList());
                 }
 
-            return owner.OwnedElements;
+            return new ReadOnlyCollection<IElement>(owner.OwnedElements);
             }
 
         private static void ExecuteCriteriaForEntityTypes(ISession session, IElement owner, ICollection<string> entityTypes, IDictionary<long, IElement> elements)

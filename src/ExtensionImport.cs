@@ -23,7 +23,6 @@ using System.Xml;
 
 
 using Ixtevo.RiaFramework.RiaAccessScopes;
-using Ixtevo.RiaFramework.RiaServiceFramework;
 
 #endregion // Using directives
 

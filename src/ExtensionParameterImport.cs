@@ -2,12 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.Xml;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmlHelper;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.ImportSynchronization;
-using Ixtevo.Objectif.Components.EntityComponent.EntityAspect;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityComponent.EntityCollections;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport

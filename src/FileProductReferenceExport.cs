@@ -4,7 +4,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.Extensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.ImportExportComponent.XmiExportImport;
 
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport

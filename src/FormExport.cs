@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
         /// <param name="context">The export context.</param>
         /// <returns>Revision id or "-1" if it not exists.</returns>
         public override long GetLastRevisionId(Ixtevo.Objectif.Components.EntityComponent.Entities.Form entity, ExportContext context) {
-            Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.FormRevision revision = FormRevisionExtension.GetLastRevision(entity, context.NHibernateSession);
+            Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.FormRevision revision = Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.FormRevisionExtension.GetLastRevision(entity, context.NHibernateSession);
             if ((revision != null)) {
                 return revision.FormRevisionPointId;
             }

@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
         /// <param name="context">The export context.</param>
         /// <returns>Revision id or "-1" if it not exists.</returns>
         public override long GetLastRevisionId(Ixtevo.Objectif.Components.EntityComponent.Entities.FormReference entity, ExportContext context) {
-            Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.FormReferenceRevision revision = FormReferenceRevisionExtension.GetLastRevision(entity, context.NHibernateSession);
+            Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.FormReferenceRevision revision = Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.FormReferenceRevisionExtension.GetLastRevision(entity, context.NHibernateSession);
             if ((revision != null)) {
                 return revision.FormReferenceRevisionPointId;
             }

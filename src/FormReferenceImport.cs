@@ -491,7 +491,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 // The deletions of the target project are loaded once, when the context is set up,
                 // so later merge steps can recognise items deleted before the import.
-                var deletedFormReferenceRevisions = FormReferenceRevision.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid);
+                var deletedFormReferenceRevisions = FormReferenceRevisionExtension.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid);
                 foreach (var deletedFormReferenceRevision in deletedFormReferenceRevisions)
                 {
                     // The uuid, ouid and cuid are left empty. A deleted entity is recorded by

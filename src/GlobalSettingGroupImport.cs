@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // An attribute listed in attributesToSkip keeps its current value; the same list is
             // used in CheckEqualityOnAttributes so comparison and update cover the same
             // attributes.
-            var attributesToSkip = GlobalSettingGroupImport.GetAttributesToIgnoreByUpdate(entity, context);
+            var attributesToSkip = GetAttributesToIgnoreByUpdate(entity, context);
 
             if (ExecuteAttributeMerge("Name", attributesToSkip))
             {
@@ -177,7 +177,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         public override bool CheckEqualityOnAttributes(GlobalSettingGroup entity, Dictionary<string, string> attributes, ImportContext context)
         {
-            var attributesToSkip = GlobalSettingGroupImport.GetAttributesToIgnoreByUpdate(entity, context);
+            var attributesToSkip = GetAttributesToIgnoreByUpdate(entity, context);
 
             if (ExecuteAttributeMerge("Name", attributesToSkip))
             {

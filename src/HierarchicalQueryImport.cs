@@ -146,7 +146,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         }
         else
         {
-          entity.WorkloadUnit = WorkloadUnit.Hour;
+          entity.WorkloadUnit = WorkloadUnit.Hours;
         }
       }
 
@@ -602,7 +602,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             return false;
           }
         }
-        else if (entity.WorkloadUnit != WorkloadUnit.Hour)
+        else if (entity.WorkloadUnit != WorkloadUnit.Hours)
         {
           return false;
         }
@@ -882,7 +882,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
       }
       else
       {
-        attributes.Add("WorkloadUnit", context.XmlEnumConvert.ToString(WorkloadUnit.Hour));
+        attributes.Add("WorkloadUnit", context.XmlEnumConvert.ToString(WorkloadUnit.Hours));
       }
 
       if (xmlAttributes.ContainsKey("TimeUnit"))

@@ -7,7 +7,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     using System.Collections;
     using System.Collections.Generic;
     using System.Xml;
-    using RiaFramework.XmlToEntitiesConversion;
     using RiaDiagramEnums = RiaFramework.RiaDiagramEnums;
 
     /// <summary>
@@ -292,7 +291,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 return result;
             }
 
-            return ComparisionState.Undefined;
+            return ComparisionState.Equal;
         }
 
         /// <inheritdoc/>
@@ -304,7 +303,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 return result;
             }
 
-            return ComparisionState.Undefined;
+            return ComparisionState.Equal;
         }
 
         /// <inheritdoc/>

@@ -5,8 +5,6 @@ using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
 using log4net;
-using Ixtevo.Objectif.Components.EntityComponent.EntityEnumsExportImport;
-using Ixtevo.Objectif.Components.EntityComponent.EntitiesRiaServicesNHibernate;
 
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
@@ -68,7 +66,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				if (xmlReader.NamespaceURI != context.Configuration.EntitiesNamespace) return ChildMergeState.ForwardMerge;
 				else
 				{
-					Type childEntityType = GetEntityTypeName(xmlReader);
+					string childEntityType = GetEntityTypeName(xmlReader);
 					// A child in the entities namespace must resolve to a type even though no
 					// local name is matched below; a missing type name aborts the import rather
 					// than being forwarded.

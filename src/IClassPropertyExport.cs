@@ -3,10 +3,7 @@ using System.Xml;
 using NHibernate;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.RiaServices;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Services;
-using Ixtevo.Objectif.Server.EntityExtensions;
 using log4net;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport

@@ -4,7 +4,6 @@ using System.Linq;
 using System.Collections.Generic;
 using System.Xml;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using IDomainPropertyTransformation = Ixtevo.Objectif.Components.EntityComponent.Entities.IDomainPropertyTransformation;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 

@@ -5,7 +5,6 @@ using System.Xml;
 using System.Collections;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.Extensions;
 using log4net;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.Extensions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;

@@ -7,7 +7,6 @@ using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 {
-	using Ixtevo.Objectif.Components.EntityExtensions;
 
 	/// <summary>
 	/// Export of entity '<see cref="IStateElement"/>'.

@@ -5,7 +5,6 @@ using System.Xml;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.RiaAccessScopeResourceComponents;
 using System.Collections;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport

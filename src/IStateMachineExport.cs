@@ -12,7 +12,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 	using System;
 	using System.Linq;
 
-	using Ixtevo.Objectif.Components.EntityExtensions;
 
 	/// <summary>
 	/// Export of entity '<see cref="IStateMachine"/>'.

@@ -19,6 +19,16 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     /// </summary>
     public class IStateMachineImport : EntityImportBase<Ixtevo.Objectif.Components.EntityComponent.Entities.IStateMachine, ImportContext>
     {
+        /// <summary>
+        /// The names of the child collections, as IStateMachineExport writes them.
+        /// </summary>
+        private static class ChildCollections
+        {
+            public const string Events = "Events";
+
+            public const string StereoTypeBehaviours = "StereoTypeBehaviours";
+        }
+
         #region Methods
 
         /// <summary>

@@ -3,10 +3,8 @@ using System.Xml;
 using ImportException = Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.ImportException;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.ExtensionMethods;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using System;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions.ExtensionMethods;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 {

@@ -1,29 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.EntityComponent.Characteristics;
-using Ixtevo.Objectif.Components.EntityComponent.Code;
-using Ixtevo.Objectif.Components.EntityComponent.DiagramElements;
-using Ixtevo.Objectif.Components.EntityComponent.DomainElements;
-using Ixtevo.Objectif.Components.EntityComponent.ModelActivities;
-using Ixtevo.Objectif.Components.EntityComponent.Parameters;
-using Ixtevo.Objectif.Components.EntityComponent.Policies;
-using Ixtevo.Objectif.Components.EntityComponent.ProductionSnapshots;
-using Ixtevo.Objectif.Components.EntityComponent.Profiles;
-using Ixtevo.Objectif.Components.EntityComponent.ProjectGroups;
-using Ixtevo.Objectif.Components.EntityComponent.References;
-using Ixtevo.Objectif.Components.EntityComponent.ReviewRelated;
-using Ixtevo.Objectif.Components.EntityComponent.StateMachines;
-using Ixtevo.Objectif.Components.EntityComponent.StateMachines.Diagrams;
-using Ixtevo.Objectif.Components.EntityComponent.Templates;
-using Ixtevo.Objectif.Components.EntityComponent.Users;
-using Ixtevo.Objectif.Components.EntityComponent.VariationPoints;
-using Ixtevo.Objectif.Components.EntityComponent.ViewRelated;
-using Ixtevo.Objectif.Components.EntityComponent.QueryRelated;
-using Ixtevo.Objectif.Components.EntityComponent.AccessRights;
-using Ixtevo.Objectif.Components.EntityComponent.Revisions;
-using Ixtevo.Objectif.Components.EntityComponent.WebmsEmployees;
-using Ixtevo.Objectif.Components.EntityComponent.Ai.UserPrompt;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 {

@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.ImportExportBaseComponent.ZipFilter;
 using NHibernate.Linq;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport

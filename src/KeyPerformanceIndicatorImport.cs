@@ -960,7 +960,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 // Deletions are collected only when a full import lets the source win conflicts. A
                 // partial import does not cover every entity, so a missing entry cannot be read as
                 // a deletion.
-                IList<KeyPerformanceIndicatorRevision> deletedEntities = KeyPerformanceIndicatorRevision.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid);
+                IList<KeyPerformanceIndicatorRevision> deletedEntities = KeyPerformanceIndicatorRevisionExtension.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid);
                 foreach (KeyPerformanceIndicatorRevision deletedEntity in deletedEntities)
                 {
                     // Only the entity id and the revision point id identify a deleted entry here.

@@ -5,7 +5,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.EntityConflicts;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 {

@@ -2,7 +2,6 @@ using System.Xml;
 using System.Xml.Serialization;
 using NHibernate;
 using NHibernate.Criterion;
-using NHibernate.Mapping.Attributes;
 using System.Diagnostics.CodeAnalysis;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;

@@ -3,33 +3,16 @@ using System.Xml;
 using System.Collections.Generic;
 using System.Linq;
 using System.Collections;
-using Spring.Data.NHibernate;
 using NHibernate.Criterion;
-using Spring.Transaction;
-using Spring.Transaction.Interceptor;
-using Ixtevo.Objectif.Components.WorkflowComponent;
-using Ixtevo.Objectif.Components.DatabaseAccessComponent;
-using Ixtevo.Objectif.Components.DatabaseAccessComponent.NHibernateHelper;
-using Ixtevo.Objectif.Components.DatabaseAccessComponent.SpringHelper;
-using Ixtevo.Objectif.Components.UtilityComponent;
 using NHibernate;
 using log4net;
 using NHibernate.Util;
-using System.Web.Services.Protocols;
-using Ixtevo.Objectif.Components.IndividualComponent.Entities;
-using Ixtevo.Objectif.Components.IndividualComponent.EntityEnums;
-using Ixtevo.Objectif.Components.IndividualComponent.EntityConflicts;
-using Ixtevo.Objectif.Components.IndividualComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.EntityConflicts;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 using Ixtevo.Objectif.Components.EntityComponent;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.ExportImportComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.ExportImportComponent;
-using Ixtevo.Objectif.Components.ExportImportComponent.XMLExportImport;
-using Ixtevo.Objectif.Components.ExportImportComponent.EntitiesExportImport;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 {

@@ -546,7 +546,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				// Passing a null entity asks for deleted revisions across the whole target
 				// project, not for one flow, so every deleted flow of the project is enumerated
 				// once per initialization.
-				foreach (ModelActivityFlowRevision revision in ModelActivityFlowRevision.GetDeletedEntities((ModelActivityFlow)null, context.NHibernateSession, context.TargetProjectUuid))
+				foreach (ModelActivityFlowRevision revision in ModelActivityFlowRevisionExtension.GetDeletedEntities((ModelActivityFlow)null, context.NHibernateSession, context.TargetProjectUuid))
 				{
 					// The identifier carries the revision point id of the deletion, and its three
 					// identifier strings are left empty, so deleted entities are matched by type,

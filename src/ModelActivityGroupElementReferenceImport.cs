@@ -457,7 +457,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				// Collects revisions of entities deleted in the target project. Each one is
 				// registered so that an incoming copy of a deleted entity can be detected as a
 				// conflict.
-				List<ModelActivityGroupElementReferenceRevision> deletedRevisions = ModelActivityGroupElementReferenceRevision.GetDeletedEntities(null, 
+				List<ModelActivityGroupElementReferenceRevision> deletedRevisions = ModelActivityGroupElementReferenceRevisionExtension.GetDeletedEntities(null, 
 									context.NHibernateSession, context.TargetProjectUuid);
                 foreach (ModelActivityGroupElementReferenceRevision entityRevision in deletedRevisions)
                 {

@@ -101,19 +101,19 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// </summary>
 		/// <param name="xmlReader">The XmlReader that is ready for reading the element, or already reading the element.</param>
 		/// <param name="entityIdentifier">Will be populated with information about the child entity, once read.</param>
-		/// <param name="xmiId">Will be populated with the child entity id, if the childs id should be set via xmi:id, instead of other means.</param>
-		/// <param name="uuid">Will be populated with the child entity uuid, if the childs uuid should be set via xmi:uuid, instead of other means.</param>
-		/// <param name="ouid">Will be populated with the child entity ouid, if the childs ouid should be set via xmi:ouid, instead of other means.</param>
-		/// <param name="cuid">Will be populated with the child entity cuid, if the childs cuid should be set via xmi:cuid, instead of other means.</param>
+		/// <param name="xmiId">Holds the child entity id, if the childs id should be set via xmi:id, instead of other means.</param>
+		/// <param name="uuid">Holds the child entity uuid, if the childs uuid should be set via xmi:uuid, instead of other means.</param>
+		/// <param name="ouid">Holds the child entity ouid, if the childs ouid should be set via xmi:ouid, instead of other means.</param>
+		/// <param name="cuid">Holds the child entity cuid, if the childs cuid should be set via xmi:cuid, instead of other means.</param>
 		/// <param name="context">The import context.</param>
 		/// <param name="parentImportMode">The parent element import mode.</param>
 		/// <returns>The state of the .</returns>
-		public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, out string xmiId, out string uuid, out string ouid, out string cuid, ImportContext context, ElementImportMode parentImportMode)
+		public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
 		{
-			// The shared importer reads the child element first and fills the xmi id and the uuid,
-			// ouid and cuid out values. Its decision to abort or exit the merge is passed on
-			// before any check of this type runs.
-			ChildMergeState childMergeState = context.IDependsRelationshipImportInstance.MergeChildElement(xmlReader, entityIdentifier, out xmiId, out uuid, out ouid, out cuid, context, parentImportMode);
+			// The shared importer reads the child element first, with the child's xmi id, uuid,
+			// ouid and cuid. Its decision to abort or exit the merge is passed on before any
+			// check of this type runs.
+			ChildMergeState childMergeState = context.IDependsRelationshipImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
 			if (childMergeState == ChildMergeState.AbortMerge || childMergeState == ChildMergeState.ExitMerge)
 			{
 				return childMergeState;

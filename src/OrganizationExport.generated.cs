@@ -1,4 +1,5 @@
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using UniqueId = Ixtevo.Objectif.Components.EntityComponent.Entities.UniqueId;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using System;
 using System.Collections.Generic;

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using log4net;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using UniqueId = Ixtevo.Objectif.Components.EntityComponent.Entities.UniqueId;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {

@@ -5,9 +5,7 @@ using log4net;
 using System.Collections.Generic;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.DomainServices;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.DefaultExporterImporter;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 {

@@ -38,8 +38,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 if (entity.PatchVersion != null)
                 {
                     // The cast takes the value out of the nullable, which is safe only because of
-                    // the null check above; XmlConvert writes it in the XML date-time format.
-                    writer.WriteAttributeString("PatchVersion", XmlConvert.ToString((DateTime) entity.PatchVersion));
+                    // the null check above; XmlConvert writes the number that PatchImport reads.
+                    writer.WriteAttributeString("PatchVersion", XmlConvert.ToString((long) entity.PatchVersion));
                 }
             }
 

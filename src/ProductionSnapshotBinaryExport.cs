@@ -1,5 +1,3 @@
-using Ixtevo.Objectif.Components.EntityComponent.Entities.Types;
-using Ixtevo.Objectif.Components.EntityComponent.Extensions.Entities;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 {

@@ -2,14 +2,6 @@
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 {
 	using System; 
-	using System.Web.Ria; 
-	using Ixtevo.Objectif.RiaServices.ConflictDetection; 
-	using Ixtevo.Objectif.RiaServices.DbHelper; 
-	using Ixtevo.Objectif.RiaServices.Services; 
-	using Ixtevo.Objectif.RiaServices.NHibernateDriver; 
-	using System.Web.Ria.Data; 
-	using System.Web.Ria.Data.ChangeSetExtensions; 
-	using Ixtevo.Objectif.RiaServices.RiaPaging; 
 	using NHibernate; 
 	using NHibernate.Criterion; 
 	using System.Collections.Generic;
@@ -19,13 +11,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 	using Ixtevo.Objectif.Components.EntityComponent.Entities;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 	using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-	using Ixtevo.Objectif.Components.EntityReferenceComponent.Entities;
-	using Ixtevo.Objectif.Components.RightsComponent.Entities;
-	using Ixtevo.Objectif.Services.AuthenticationService;
-	using Ixtevo.Objectif.Services.AuthorizationService;
-	using Ixtevo.Objectif.Services.Common;
-	using Ixtevo.Objectif.Services.DomainEventBusHub;
-	using Ixtevo.Objectif.Components.EntityComponentEntitiesRevisions;
 	
 
 	/// <summary>

@@ -1,6 +1,7 @@
 using System.Xml;
 
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport

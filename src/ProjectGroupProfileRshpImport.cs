@@ -302,7 +302,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			{
 				if (context.Configuration.ConflictResolutionMode == ConflictResolutionMode.Configuration)
 				{
-					var deletedEntities = ProjectGroupProfileRshpRevision.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid);
+					var deletedEntities = ProjectGroupProfileRshpRevisionExtension.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid);
 					foreach (var deletedEntity in deletedEntities)
 					{
 						var identifier = new EntityRevisionImportIdentifier(typeof(ProjectGroupProfileRshp), deletedEntity.ProjectGroupProfileRshpId,

@@ -291,7 +291,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			if (context.Configuration.ImportMode != ImportMode.Direct && context.Configuration.ConflictResolutionMode == ConflictResolutionMode.OverrideKeepReferences)
 			{
 				// mark all entities as deleted that do not exist on the target.
-				foreach (ProjectReferenceRevision revision in ProjectReferenceRevision.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid))
+				foreach (ProjectReferenceRevision revision in ProjectReferenceRevisionExtension.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid))
 				{
 					// Deleted entities are identified only by id and revision point. The xmi id,
 					// uuid and ouid are left empty because the entity no longer exists to supply

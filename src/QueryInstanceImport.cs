@@ -4,18 +4,14 @@ using System.Linq;
 using System.Xml;
 
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.EntityComponent.CsvExportImport;
 
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
-using EntityExtensions = Ixtevo.Objectif.Components.EntityComponent.Entities.EntityExtensions;
 
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 
-using RT = Ixtevo.Objectif.Components.EntityComponent.RuntimeEntities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 
-using Ixtevo.Objectif.Components.EntityComponent.Operations;
 using Ixtevo.Objectif.Components.EntityComponent.EntityConflicts;
 
 

@@ -6,15 +6,9 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityConflicts;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.Services;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent;
-using Ixtevo.Objectif.Components.RiaServicesNHibernate;
 using NHibernate.Linq;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
-using Ixtevo.Objectif.Components.ExportImportBaseComponent.Util;
-using Ixtevo.Objectif.Components.RiaDiagramEnums;
-using Ixtevo.Objectif.Components.RiaAccessScopes;
-using UuidGenerator = Ixtevo.Objectif.Components.EntityComponent.Uuid.UuidGenerator;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 {

@@ -3,10 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Xml;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.Conflicts;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Revisions;
-using Ixtevo.Objectif.Components.Extensions.Core;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 {

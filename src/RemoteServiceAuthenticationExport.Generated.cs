@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using NHibernate;
 
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.IEntityExportImport;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 
 

@@ -401,7 +401,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			// conflicts, so a pool removed on the target is not brought back by the incoming file.
 			if (context.Configuration.ImportMode != ImportMode.Standard && context.Configuration.ConflictResolutionMode == ConflictResolutionMode.Ignore)
 			{
-				IEnumerable<ResourcePoolRevision> deletedEntities = ResourcePoolRevision.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid);
+				IEnumerable<ResourcePoolRevision> deletedEntities = ResourcePoolRevisionExtension.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid);
 				foreach (ResourcePoolRevision deletedEntity in deletedEntities)
 				{
 					// Deleted revisions carry no uuid, ouid or cuid here; the pool is matched by

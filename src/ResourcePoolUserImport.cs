@@ -13,7 +13,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 	using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
 	using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 	using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-	using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Text;
 
 	#endregion
 

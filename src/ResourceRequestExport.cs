@@ -2,7 +2,6 @@ using System;
 using System.Xml;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
-using Ixtevo.Objectif.Components.EntityComponent.IEntityExportImport;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 
 

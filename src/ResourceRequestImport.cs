@@ -4,7 +4,6 @@ using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 
-using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Interfaces;
 
 using System;
 

@@ -466,7 +466,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         		// ReviewKind and IsNecessary are always present in the result, filled with the
         		// same defaults that UpdateAttributes uses. Content, DueDate and
         		// CumulativeReviewComments appear only when they are in the file.
-        		ret.Add("ReviewKind", context.XmlEnumConvert.ToString((object) ReviewKind.DecisionMade));
+        		ret.Add("ReviewKind", context.XmlEnumConvert.ToString(ReviewKind.DecisionMade));
         	}
 
         	if (xmlAttributes.ContainsKey("IsNecessary"))

@@ -5,6 +5,7 @@ using System.Linq;
 
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
+using XmiExportImport = Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using System.Xml;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 

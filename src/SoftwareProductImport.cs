@@ -1,5 +1,3 @@
-using Ixtevo.Objectif.Components.EntityComponent.Base.NHibernate;
-using Ixtevo.Objectif.Components.EntityComponent.EntityLayer.Supports.ConflictSupport;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using System;

@@ -376,7 +376,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public override bool IsMergeOrCreateAllowed(XmlReader xmlReader, EntityIdentifier parentIdentifier, string parentChildPropertyName, EntityIdentifier childIdentifier, ImportContextBase contextBase, ElementImportMode parentImportMode)
         {
-            if (parentChildPropertyName != nameof(State.StateAccess))
+            if (parentChildPropertyName != nameof(IState.StateAccess))
             {
                 return true;
             }

@@ -4,7 +4,6 @@ using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.Extensions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Attributes;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Extensions;
 using NHibernate.Linq;
 using System.Xml;
@@ -208,12 +207,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 }
             }
 
-            return ComparisionState.Equals;
+            return ComparisionState.Equal;
         }
 
         public override ComparisionState PerformPreliminaryFileStreamCheck(StereoTypeBehaviour entity, XmlReader reader, ImportContext context)
         {
-            return ComparisionState.Equals;
+            return ComparisionState.Equal;
         }
 
         public override bool CheckEqualityOnFileStreams(StereoTypeBehaviour entity, string fileStreamColumnName, XmlReader reader, ImportContext context)

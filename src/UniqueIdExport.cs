@@ -3,8 +3,8 @@ using System.Xml;
 using System.Xml.Schema;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 
-using Ixtevo.Objectif.Components.AccessScopesComponent.Base;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using UniqueId = Ixtevo.Objectif.Components.EntityComponent.Entities.UniqueId;
 
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport

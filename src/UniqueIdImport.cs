@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Xml;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.Extensions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using UniqueId = Ixtevo.Objectif.Components.EntityComponent.Entities.UniqueId;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport

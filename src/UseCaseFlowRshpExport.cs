@@ -3,7 +3,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     using System.Linq;
     using System.Xml;
     using EntityRevisions;
-    using Ixtevo.Objectif.Resources.ObjectifBaseResources;
     using NHibernate;
     using Entities;
     using ExportImportBaseComponent.XmiExportImport;

@@ -1,4 +1,3 @@
-using Ixtevo.Objectif.Components.AccessScopeService.Contracts;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using System;

@@ -10,7 +10,6 @@ using NHibernate;
 using NHibernate.Linq;
 using NHibernate.Criterion;
 using log4net;
-using Ixtevo.Objectif.Components.EntityComponent.Conflicts;
 using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport

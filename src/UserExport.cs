@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Globalization;
 using System.Linq;
 using System.Xml;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;

@@ -6,7 +6,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
   using System.Collections.Generic;
   using System.Data;
   using System.Linq;
-  using System.Linq.Dynamic;
   using System.Xml;
 
   using NHibernate.Linq;

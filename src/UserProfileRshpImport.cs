@@ -11,7 +11,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     using Ixtevo.Objectif.Components.EntityComponent.EntityEnums;
     using Ixtevo.Objectif.Components.EntityComponent.EntityExtensions;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-    using Ixtevo.Objectif.Resources.ObjectifBaseResources;
 
     /// <summary>
     /// Importer for UserProfileRshp elements. It adds no attributes, references or children of its

@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                     // MergeOrCreateEntity then merges into instead of creating a new one.
                     if (context.Configuration.ImportMode != ImportMode.Create)
                     {
-                        this.MergeChildCollection<ValueStream, ProjectBudget>(xmlReader, entityIdentifier, "Budgets", entityTypeName, xmiId, uuid, ouid, cuid, context, parentImportMode, ref newChildEntityIdentifier);
+                        this.MergeChildCollection(xmlReader, entityIdentifier, "Budgets", entityTypeName, xmiId, uuid, ouid, cuid, context, parentImportMode, ref newChildEntityIdentifier);
                     }
 
                     return this.MergeOrCreateEntity(xmlReader, entityTypeName, entityIdentifier, "Budgets", newChildEntityIdentifier, context, parentImportMode);
@@ -144,7 +144,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                     // Same rule as for Budgets: existing pools are matched only when not creating.
                     if (context.Configuration.ImportMode != ImportMode.Create)
                     {
-                        this.MergeChildCollection<ValueStream, AssignedResourcePool>(xmlReader, entityIdentifier, "AssignedResourcePools", entityTypeName, xmiId, uuid, ouid, cuid, context, parentImportMode, ref newChildEntityIdentifier);
+                        this.MergeChildCollection(xmlReader, entityIdentifier, "AssignedResourcePools", entityTypeName, xmiId, uuid, ouid, cuid, context, parentImportMode, ref newChildEntityIdentifier);
                     }
 
                     return this.MergeOrCreateEntity(xmlReader, entityTypeName, entityIdentifier, "AssignedResourcePools", newChildEntityIdentifier, context, parentImportMode);

@@ -2,7 +2,6 @@ using NHibernate;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
-using RiaServices.Library;
 using System;
 using System.Collections.Generic;
 using System.Linq;

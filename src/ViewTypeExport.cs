@@ -5,7 +5,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     using System.Xml;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;
-    using System.ComponentModel;
     using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
     using log4net;
 

@@ -5,7 +5,6 @@ using System.Linq;
 using System.Xml;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 
-using Ixtevo.Objectif.Components.AccessScopesComponent.Base;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 
 

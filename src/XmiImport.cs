@@ -15,10 +15,8 @@ using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.Extensions
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.Converters;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Extensions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Models;
-using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Abstractions;
 using NHibernate;
 using NHibernate.Transform;
-using Ixtevo.Objectif.RiaServices;
 using NHibernate.Criterion;
 using Ixtevo.RiaFramework.RiaServices;
 using System.Text;
@@ -77,7 +75,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
                 // Either a variant (ElementAccess) is referencing the entity or the referencing entity is variant related!
                 var resolvableInternalConflictsWithouElementAccess = GetResolvableInternalConflictsWithoutElementAccess(conflictInformation, onlyInternalConflictsInfos, additionalElementAccessEntityIdsForDeleteEvaluate);
-                conflictInformation.HasNotResolvableInternalDeleteConflicts = resolvableInternalConflictsWithouElementAccess.Count > 0;
+                conflictInformation.HasResolvableInternalDeleteConflicts = resolvableInternalConflictsWithouElementAccess.Count > 0;
                 conflictInformation.IsInvalid = conflictInformation.HasExternalDeleteConflicts || conflictInformation.HasNotResolvableInternalDeleteConflicts;
 
                 // Description keys are checked in order of severity: both problems first, then

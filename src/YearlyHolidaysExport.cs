@@ -3,7 +3,6 @@ using System.Dynamic;
 using System.Xml;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Objectif.Components.EntityComponent.Entities.Relations;
 using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport

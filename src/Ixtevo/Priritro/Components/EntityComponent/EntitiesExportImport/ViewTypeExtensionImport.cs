@@ -1,10 +1,9 @@
 using System.Collections.Generic;
-using Ixtevo.Priritro.Components.EntityComponent.Entities;
-using Ixtevo.Priritro.Components.ExportImportBaseComponent.XmiExportImport;
-using Ixtevo.Priritro.Components.ExportImportBaseComponent.XmiExportImport.XmiUtil;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using System;
 using System.Xml;
-namespace Ixtevo.Priritro.Components.EntityComponent.EntitiesExportImport
+namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 {
     /// <summary>
     /// Merges one ViewTypeExtension from an import file. The ExtendedViewType link comes from the
