@@ -343,12 +343,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // recorded.
             xmlWriter.WriteStartElement("FileStreams");
             {
-                // For each recorded stream the owning entity is loaded again by type and id, and
-                // the stream is written by that type's exporter.
-                foreach (var fileStream in exportContext.FileStreamInformation.GetFileStreams())
+                // For each entity with recorded streams the entity is loaded again by type and id,
+                // and its exporter writes all of its streams at once.
+                foreach (var entityIdentifier in exportContext.FileStreamInformation.GetFileStreams().Select(fileStream => fileStream.EntityIdentifier).Distinct().ToList())
                 {
-                    var entity = EntityManager.Get(fileStream.EntityIdentifier.Type, fileStream.EntityIdentifier.EntityId, exportContext);
-                    exportContext.GetExporterInstance(fileStream.EntityIdentifier.Type).WriteFileStreams(entity, fileStream.EntityIdentifier, xmlWriter, exportContext);
+                    var entity = EntityManager.Get(entityIdentifier.Type, entityIdentifier.EntityId, exportContext);
+                    exportContext.GetExporterInstance(entityIdentifier.Type).WriteFileStreams(entity, entityIdentifier, xmlWriter, exportContext);
                 }
             }
             xmlWriter.WriteEndElement();
