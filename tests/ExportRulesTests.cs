@@ -1,0 +1,89 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using System.Xml.Linq;
+using EntitiesExportImportTests.Support;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
+using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Enumerations;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaServicesNHibernate;
+using NHibernate;
+using Xunit;
+
+namespace EntitiesExportImportTests
+{
+    /// <summary>
+    /// The marking and writing rules that the export jobs rest on, beyond what the job tests show.
+    /// </summary>
+    public class ExportRulesTests
+    {
+        private readonly RiaSession session = new TestDatabase().OpenSession();
+        private readonly SampleData sample;
+
+        public ExportRulesTests()
+        {
+            sample = SampleData.Create(session);
+        }
+
+        [Fact]
+        public void ADependencySelectedAfterwards_IsWrittenFullyOnce()
+        {
+            // The first activity marks its describing document as a dependency before the document itself is selected.
+            XmiFile file = ExportPartialProject(sample.Activities[0], sample.Document);
+
+            XElement document = file.Entity(ExportJobTests.Id(sample.Document));
+            Assert.Null(document.Attribute(XmiFile.Xmi + "IsStub"));
+            Assert.Equal(ExportJobTests.Id(sample.Project), (string)document.Parent.Attribute(XmiFile.Xmi + "id"));
+            Assert.Equal(Convert.ToBase64String(SampleData.DocumentContent), file.FileStreams().Values.Single());
+        }
+
+        [Fact]
+        public void AnEntityWithSeveralFileStreams_HasEachStreamWrittenOnceUnderItsReferenceId()
+        {
+            SoftwareProduct product;
+            ProductionSnapshotBinary binary;
+            ISession nhSession = session.GetNHibernateSession();
+            using (ITransaction transaction = nhSession.BeginTransaction())
+            {
+                product = new SoftwareProduct { Name = "Product", Owner = sample.Project, StereoType = sample.StereoType, Uuid = Guid.NewGuid() };
+                Release release = new Release { Name = "Release", SoftwareProduct = product, Uuid = Guid.NewGuid() };
+                ProductionSnapshot snapshot = new ProductionSnapshot { Release = release, Uuid = Guid.NewGuid() };
+                binary = new ProductionSnapshotBinary
+                {
+                    ProductionSnapshot = snapshot,
+                    ProductImage = Encoding.UTF8.GetBytes("image"),
+                    WixClientOutput = Encoding.UTF8.GetBytes("client"),
+                    WixServerOutput = Encoding.UTF8.GetBytes("server"),
+                    WixWebClientOutput = Encoding.UTF8.GetBytes("web client")
+                };
+                nhSession.Save(product);
+                nhSession.Save(release);
+                nhSession.Save(snapshot);
+                nhSession.Save(binary);
+                transaction.Commit();
+            }
+
+            nhSession.Clear();
+            XmiFile file = ExportPartialProject(product);
+
+            Dictionary<string, string> expected = file.Entity("ProductionSnapshotBinary_" + binary.Id).Elements()
+                .ToDictionary(element => (string)element.Attribute("Id"), element => element.Name.LocalName);
+            Dictionary<string, string> content = new Dictionary<string, string>
+            {
+                { "ProductImage", "image" }, { "WixClientOutput", "client" }, { "WixServerOutput", "server" }, { "WixWebClientOutput", "web client" }
+            };
+            Assert.Equal(4, expected.Count);
+            Assert.Equal(4, file.Document.Root.Element("FileStreams").Elements().Count());
+            Assert.Equal(expected.ToDictionary(stream => stream.Key, stream => Convert.ToBase64String(Encoding.UTF8.GetBytes(content[stream.Value]))), file.FileStreams());
+        }
+
+        private XmiFile ExportPartialProject(params IElement[] selection)
+        {
+            XmiExportInfo info = new XmiExportInfo(sample.Project.Id, sample.Organization.Id, ExportContextKind.Project,
+                selection.ToDictionary(element => (object)element.Id, element => element.GetType()));
+            return XmiFile.Write(stream => new EntitiesExportImport().ExportPartialProjectAsXmi(session, info, stream, false, 0));
+        }
+    }
+}
