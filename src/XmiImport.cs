@@ -537,15 +537,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             xmiFileProjectInfo.ExportProductName = xmlReader.GetExportInfoProductName();
             xmiFileProjectInfo.ExportProductVersion = xmlReader.GetExportInfoProductVersion();
             xmiFileProjectInfo.ExportProductSchemaVersion = xmlReader.GetExportInfoProductSchemaVersion();
-            xmlReader.CollectProjectOrOrganizationExportInfos(xmiFileProjectInfo.XmiFileProjects, xmiFileProjectInfo.XmiFileOrganizations);
-            xmiFileProjectInfo.HasProcessedExportInfo = true;
-            // Export infos are always stored; only the kind check can be turned off.
-            if (!verifyExportKind)
+            // The kind is checked while the reader is still on the ExportInfo element: collecting the
+            // export infos reads past it. Only the kind check can be turned off.
+            if (verifyExportKind)
             {
-                return;
+                VerifyXmiExportKind(xmlReader, expectedExportContextKind, unexpectedExportContextException);
             }
 
-            VerifyXmiExportKind(xmlReader, expectedExportContextKind, unexpectedExportContextException);
+            xmlReader.CollectProjectOrOrganizationExportInfos(xmiFileProjectInfo.XmiFileProjects, xmiFileProjectInfo.XmiFileOrganizations);
+            xmiFileProjectInfo.HasProcessedExportInfo = true;
         }
 
         private static void ProcessFoundOrganizationInfo(XmlReader xmlReader, XmiFileProjectInfo xmiFileProjectInfo)
@@ -600,6 +600,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                             xmiOrganizationExportInfo.Uuid = xmlReader.GetXmiUuid();
                             xmiOrganizationExportInfo.Name = xmlReader.GetName();
                             xmiOrganizationExportInfo.ShortName = xmlReader.GetShortName();
+                            xmlReader.ProcessOrganizationKind(xmiOrganizationExportInfo);
+                            xmlReader.ProcessMigrationInfo(xmiOrganizationExportInfo);
                             break;
                         }
                     }
@@ -633,6 +635,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             xmiFileInfoBase.HasMigratedFromOtherSystemInfo = true;
             xmiFileInfoBase.IsMigratedFromOtherSystem = isMigratedFromOtherSystem;
             xmiFileInfoBase.MigrationGuid = migrationGuid;
+        }
+
+        private static void ProcessOrganizationKind(this XmlReader xmlReader, XmiFileOrganizationInfo xmiFileOrganizationInfo)
+        {
+            var organizationKindStr = xmlReader.GetAttribute("OrganizationKind");
+            if (string.IsNullOrEmpty(organizationKindStr))
+            {
+                return;
+            }
+
+            xmiFileOrganizationInfo.HasOrganizationKind = true;
+            xmiFileOrganizationInfo.OrganizationKind = xmlEnumConverter.ToEnum<OrganizationKind>(organizationKindStr);
         }
 
         private static void ProcessProjectKind(this XmlReader xmlReader, XmiFileProjectInfo xmiFileProjectInfo)
