@@ -228,7 +228,7 @@ CustomizedViewType
             // or MergedByBase means it has already decided, so this type's collections are not
             // tried.
             var mergeState = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
-            if ((mergeState != ChildMergeState.None) && 
+            if ((mergeState != ChildMergeState.Unhandled) && 
                 (mergeState != ChildMergeState.MergedByBase))
             {
                 return mergeState;

@@ -185,20 +185,20 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         /// <summary>
         /// Resolves one child element of a user. The inherited element part is tried first, and
-        /// only a NotFound result falls through to the user's own child collections. For any mode
+        /// only an Unhandled result falls through to the user's own child collections. For any mode
         /// other than Create, an existing child is looked up first so that MergeOrCreateEntity can
         /// merge into it instead of creating a duplicate.
         /// </summary>
         public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)        {
             ChildMergeState childMerge = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);            switch (childMerge)            {
-                case ChildMergeState.NotFound:                {
+                case ChildMergeState.Unhandled:                {
                     break;                }
                 case ChildMergeState.Merged:                {
                     return childMerge;                }
                 case ChildMergeState.Delete:                {
                     return childMerge;                }
                 default:                {
-                    // An unexpected merge state throws instead of being treated as NotFound, so
+                    // An unexpected merge state throws instead of being treated as Unhandled, so
                     // that a new state added to the enum cannot be silently skipped. Elements
                     // outside the entities namespace are not user children.
                     throw new Exception("Unknown child merge state");                }            }            if (xmlReader.NamespaceURI != context.Configuration.EntitiesNamespace)            {

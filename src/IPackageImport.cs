@@ -190,7 +190,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
 		{
 			ChildMergeState result = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
-			if (result != ChildMergeState.ChildNotFoundOverridden && result != ChildMergeState.ChildNotFoundRemove)
+			if (result != ChildMergeState.Unhandled && result != ChildMergeState.ChildNotFoundRemove)
 				return result;
 
 			if (xmlReader.NamespaceURI != context.Configuration.EntitiesNamespace)

@@ -154,7 +154,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // The shared importer gets the first chance at a child. Anything it handles or sends
             // to recursion is returned unchanged.
             var state = context.IDependsRelationshipImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
-            if (state != ChildMergeState.NotHandled)
+            if (state != ChildMergeState.NotFound)
                 return state;
             // An element outside the entities namespace is reported as not handled and left for
             // the caller.

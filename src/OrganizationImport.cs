@@ -350,7 +350,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
 			ChildMergeState baseClassMergeState = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
 
 			//if element is already handled by one of the base classes, then don't handle it and return the merge state of the base call
-			if (baseClassMergeState != ChildMergeState.NotMerged || baseClassMergeState == ChildMergeState.MergeError)
+			if (baseClassMergeState != ChildMergeState.Unhandled || baseClassMergeState == ChildMergeState.MergeError)
 			{
 				return baseClassMergeState;
 			}

@@ -127,9 +127,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override ChildMergeState MergeChildElement(System.Xml.XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
         {
             var baseResult = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
-            // The base element importer gets the first chance at the child. Only UseSubType lets
+            // The base element importer gets the first chance at the child. Only Unhandled lets
             // the profile-specific collections below handle it.
-            if (baseResult != ChildMergeState.UseSubType)
+            if (baseResult != ChildMergeState.Unhandled)
             {
                 return baseResult;
             }

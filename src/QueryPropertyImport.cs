@@ -243,7 +243,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // The common element import gets the first chance at every child. Its result is used
             // unless it ignores the child.
             var mergeResult = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
-            if (mergeResult != ChildMergeState.IgnoreChild)
+            if (mergeResult != ChildMergeState.Unhandled)
             {
                 return mergeResult;
             }

@@ -270,7 +270,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			var rc = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
 			// A result from the shared handler wins, unless it did not process the element or
 			// asked to skip it. In those two cases this class tries its own children.
-			if (rc != ChildMergeState.ChildElementHasNotBeenProcessed && rc != ChildMergeState.SkipCurrentChildElement)
+			if (rc != ChildMergeState.Unhandled && rc != ChildMergeState.SkipCurrentChildElement)
 			{
 				return rc;
 			}

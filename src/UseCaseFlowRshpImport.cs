@@ -58,9 +58,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
 		{
 			// The shared handler gets the first chance at each child element, and any state other
-			// than Continue from it ends processing here.
+			// than NotFound from it ends processing here.
 			var returnValue = context.IDependsRelationshipImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context,  parentImportMode);
-			if (returnValue != ChildMergeState.Continue)
+			if (returnValue != ChildMergeState.NotFound)
 			{
 				return returnValue;
 			}

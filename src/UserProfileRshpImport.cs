@@ -117,9 +117,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // NotMerged is final and returned without further checks.
             ChildMergeState state = context.IDependsRelationshipImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
 
-            // NotMerged means the shared handler did not consume the element, so the reader is
+            // NotFound means the shared handler did not consume the element, so the reader is
             // still on it for the checks below.
-            if (state != ChildMergeState.NotMerged)
+            if (state != ChildMergeState.NotFound)
                 return state;
 
             // Elements from a foreign namespace are left to other handlers rather than treated as
