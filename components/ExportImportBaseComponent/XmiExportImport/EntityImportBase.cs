@@ -816,6 +816,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 UpdateRequiredReferences(entity, null, element.XmiId, parentIdentifier, parentChildPropertyName, references, reader, mode, context);
             }
 
+            var requiresOwnSubtree = context.UnparkForOwnSubtree(element.XmiId, element.Element);
             if (context.HasDependentUnsavedEntity(element.XmiId))
             {
                 // parked: imported again when the missing reference is imported
@@ -848,6 +849,14 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             if (!asStub)
             {
                 ImportChildren(element, identifier, mode, context);
+            }
+
+            if (requiresOwnSubtree)
+            {
+                // the required references to its own subtree can be set now
+                context.CurrentElementTargetEntityId = id;
+                UpdateRequiredReferences(entity, id, element.XmiId, parentIdentifier, parentChildPropertyName, references, CreateReader(element.Element), mode, context);
+                context.CurrentElementTargetEntityId = null;
             }
 
             return id;

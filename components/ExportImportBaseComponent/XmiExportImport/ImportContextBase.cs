@@ -421,6 +421,33 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         }
 
         /// <summary>
+        /// Takes back the registrations of an element parked only for references to elements of its
+        /// own subtree: those are imported with its children, so it is created first and its required
+        /// references are set after its children. False (nothing changed) when it waits for another element.
+        /// </summary>
+        internal bool UnparkForOwnSubtree(string oldId, XElement element)
+        {
+            HashSet<string> waitsFor;
+            if (oldId == null || !parkedElements.TryGetValue(oldId, out waitsFor))
+            {
+                return false;
+            }
+
+            var subtreeXmiIds = new HashSet<string>(element.Descendants().Select(d => (string)d.Attribute(XName.Get("id", "http://www.omg.org/XMI"))).Where(id => id != null));
+            if (!waitsFor.All(subtreeXmiIds.Contains))
+            {
+                return false;
+            }
+
+            foreach (var referencedOldId in waitsFor.ToList())
+            {
+                RemoveDependentUnsavedEntityIfExists(referencedOldId, oldId, null, null);
+            }
+
+            return true;
+        }
+
+        /// <summary>
         /// True while the element with the xmi id is parked for some reference.
         /// </summary>
         public bool HasDependentUnsavedEntity(string oldId)
