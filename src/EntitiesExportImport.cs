@@ -1022,6 +1022,20 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             nhSession.SaveOrUpdate(element);
         }
 
+        /// <summary>
+        /// The replication point a merge into the project or organization compares against: its newest
+        /// replication point (the one of its last export); null when it has none.
+        /// </summary>
+        private static ReplicationPointInformation GetMergeReplicationPoint(ISession nhSession, IElement context)
+        {
+            ReplicationPoint replicationPoint = nhSession.CreateQuery("from ReplicationPoint point where point.SystemUuid = :systemUuid order by point.Id desc")
+                .SetParameter("systemUuid", context.Uuid)
+                .SetMaxResults(1)
+                .UniqueResult<ReplicationPoint>();
+
+            return replicationPoint == null ? null : new ReplicationPointInformation(replicationPoint.Id);
+        }
+
         private static IElement LoadElement(ISession nhSession, object elementId)
         {
             IElement element = nhSession.Load<IElement>(elementId);
@@ -1306,6 +1320,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 NHibernateSession = nhSession,
                 RiaSession = session,
                 MergeContextEntityId = context.Id,
+                MergeReplicationPoint = GetMergeReplicationPoint(nhSession, context),
                 VariantOriginalParentEntities = variantOwner, 
                 VariantSourceToTargetOwnerPair = targetsOrParents, 
                 XmlEnumConvert = new XmiImportEnumConverter()

@@ -20,6 +20,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual DateTime? ExpirationDateTime { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
     }
 }

@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual long FreeBuffer { get; set; }
 
-        public virtual string Identifier { get; set; }
+        public virtual string Identifier { get; set; } = string.Empty;
 
         public virtual bool IgnoreChildren { get; set; }
 

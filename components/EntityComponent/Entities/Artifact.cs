@@ -6,7 +6,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
         }
 
-        public virtual string Identifier { get; set; }
+        public virtual string Identifier { get; set; } = string.Empty;
 
         /// <summary>Names of the XMI attributes of an artifact.</summary>
         public static class AttributeNames

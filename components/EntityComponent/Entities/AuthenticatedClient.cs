@@ -10,10 +10,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual long AuthenticationCode { get; set; }
 
-        public virtual string AuthenticationToken { get; set; }
+        public virtual string AuthenticationToken { get; set; } = string.Empty;
 
         public virtual DatabaseUser DatabaseUser { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
     }
 }

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual bool Stub { get; set; }
 
-        public virtual string CommandContextMenuGroupName { get; set; }
+        public virtual string CommandContextMenuGroupName { get; set; } = string.Empty;
 
         public virtual long CommandContextMenuWeight { get; set; }
 

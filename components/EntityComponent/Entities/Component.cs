@@ -15,17 +15,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IList<CommandExtensionViewType> CommandExtensionViewTypes { get; set; }
 
-        public virtual string ComponentPath { get; set; }
+        public virtual string ComponentPath { get; set; } = string.Empty;
 
         public virtual Guid ComponentUuid { get; set; }
 
-        public virtual string ComponentVersion { get; set; }
+        public virtual string ComponentVersion { get; set; } = string.Empty;
 
         public virtual bool IsCoreComponent { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
-        public virtual string Namespace { get; set; }
+        public virtual string Namespace { get; set; } = string.Empty;
 
         public virtual IList<ViewType> ViewTypes { get; set; }
     }

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual bool CanUserPromptsBeAppended { get; set; }
 
-        public virtual string ConfigurableAiAssistantTypeFullName { get; set; }
+        public virtual string ConfigurableAiAssistantTypeFullName { get; set; } = string.Empty;
 
         public virtual IList<ConfigurableAiAssistantPrompt> ConfiguredChainOfThought { get; set; }
 
@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IStereoType ContextElementStereoType { get; set; }
 
-        public virtual string ContextEntityOrWrapperTypeFullName { get; set; }
+        public virtual string ContextEntityOrWrapperTypeFullName { get; set; } = string.Empty;
 
         public virtual string Description { get; set; }
 
@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual string PropertiesToGenerateForTargetElements { get; set; }
 
-        public virtual string RShipEntityOrWrapperTypeFullName { get; set; }
+        public virtual string RShipEntityOrWrapperTypeFullName { get; set; } = string.Empty;
 
         public virtual ExtensionSchema RequestContextSchema { get; set; }
 
@@ -49,7 +49,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IStereoType TargetElementStereoType { get; set; }
 
-        public virtual string TargetEntityOrWrapperTypeFullName { get; set; }
+        public virtual string TargetEntityOrWrapperTypeFullName { get; set; } = string.Empty;
 
         public virtual IStereoType TargetRshipStereoType { get; set; }
     }

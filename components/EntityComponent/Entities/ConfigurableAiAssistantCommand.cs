@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual ConfigurableAiAssistant ConfigurableAiAssistant { get; set; }
 
-        public virtual string ContextMenuGroupName { get; set; }
+        public virtual string ContextMenuGroupName { get; set; } = string.Empty;
 
         public virtual byte[] Icon { get; set; }
 
@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual string Localizations { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
         public virtual Project Project { get; set; }
 

@@ -24,6 +24,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual long Position { get; set; }
 
-        public virtual string Prompt { get; set; }
+        public virtual string Prompt { get; set; } = string.Empty;
     }
 }

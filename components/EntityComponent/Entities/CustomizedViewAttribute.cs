@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual DateTimeFormat DateTimeFormat { get; set; }
 
-        public virtual string DisplayName { get; set; }
+        public virtual string DisplayName { get; set; } = string.Empty;
 
         public virtual bool IsHidden { get; set; }
 

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual string ProductName { get; set; }
 
-        public virtual string SchemaName { get; set; }
+        public virtual string SchemaName { get; set; } = string.Empty;
 
         public virtual long SchemaNumber { get; set; }
     }

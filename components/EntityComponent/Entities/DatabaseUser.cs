@@ -46,7 +46,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual bool IsTwoFactorAuthenticationConfigured { get; set; }
 
-        public virtual string Login { get; set; }
+        public virtual string Login { get; set; } = string.Empty;
 
         public virtual LoginAttemptHistory LoginAttemptHistory { get; set; }
 

@@ -22,6 +22,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IStereoType StereoType { get; set; }
 
-        public virtual string TemplateContent { get; set; }
+        public virtual string TemplateContent { get; set; } = string.Empty;
     }
 }

@@ -23,11 +23,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IList<ComponentReference> ComponentReferences { get; set; }
 
-        public virtual string DevTemplateVersion { get; set; }
+        public virtual string DevTemplateVersion { get; set; } = string.Empty;
 
         public virtual bool IsRelativePath { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
         public virtual IPackage ParentAsPackage { get; set; }
 

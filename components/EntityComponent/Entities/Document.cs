@@ -9,13 +9,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
         }
 
-        public virtual string Checksum { get; set; }
+        public virtual string Checksum { get; set; } = string.Empty;
 
         public virtual IElement ContextElement { get; set; }
 
         public virtual IStereoType ContextStereoType { get; set; }
 
-        public virtual string DataFormat { get; set; }
+        public virtual string DataFormat { get; set; } = string.Empty;
 
         public virtual Guid? DocumentTemplateUid { get; set; }
 

@@ -6,6 +6,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
         }
 
-        public virtual string BookmarkName { get; set; }
+        public virtual string BookmarkName { get; set; } = string.Empty;
     }
 }

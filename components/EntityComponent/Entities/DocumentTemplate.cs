@@ -10,11 +10,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
         }
 
-        public virtual string Checksum { get; set; }
+        public virtual string Checksum { get; set; } = string.Empty;
 
         public virtual IStereoType ContextStereoType { get; set; }
 
-        public virtual string DataFormat { get; set; }
+        public virtual string DataFormat { get; set; } = string.Empty;
 
         public virtual DocumentTemplateKind TemplateKind { get; set; }
 

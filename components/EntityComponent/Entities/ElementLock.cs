@@ -24,6 +24,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual long UserId { get; set; }
 
-        public virtual string UserName { get; set; }
+        public virtual string UserName { get; set; } = string.Empty;
     }
 }

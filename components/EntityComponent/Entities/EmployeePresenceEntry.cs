@@ -28,7 +28,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual EmployeePresence EmployeePresence { get; set; }
 
-        public virtual string Note { get; set; }
+        public virtual string Note { get; set; } = string.Empty;
 
         public virtual DateTime TimeFrom { get; set; }
 

@@ -21,9 +21,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         public virtual bool Stub { get; set; }
 
         /// <summary>The class name of the entity.</summary>
-        public virtual string EntityTypeName { get; set; }
+        public virtual string EntityTypeName { get; set; } = string.Empty;
 
-        public virtual string Configuration { get; set; }
+        public virtual string Configuration { get; set; } = string.Empty;
 
         public virtual IStereoType ContextStereoType { get; set; }
 

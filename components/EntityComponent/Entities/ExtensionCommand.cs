@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual bool Stub { get; set; }
 
-        public virtual string ContextMenuGroupName { get; set; }
+        public virtual string ContextMenuGroupName { get; set; } = string.Empty;
 
         public virtual Extension Extension { get; set; }
 
@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual string Localizations { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
         public virtual Project Project { get; set; }
 

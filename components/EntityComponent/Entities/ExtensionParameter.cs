@@ -29,7 +29,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual bool IsRequired { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
         public virtual string SemanticName { get; set; }
 

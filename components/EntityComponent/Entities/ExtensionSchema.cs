@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual string Description { get; set; }
 
-        public virtual string EntityOrWrapperType { get; set; }
+        public virtual string EntityOrWrapperType { get; set; } = string.Empty;
 
         public virtual string Schema { get; set; }
     }

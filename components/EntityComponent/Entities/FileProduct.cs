@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual DatabaseUser CheckOutUser { get; set; }
 
-        public virtual string Checksum { get; set; }
+        public virtual string Checksum { get; set; } = string.Empty;
 
         public virtual Extension Extension { get; set; }
 

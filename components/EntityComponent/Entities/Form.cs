@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual FormExecutionKind FormExecutionKind { get; set; }
 
-        public virtual string FormLayout { get; set; }
+        public virtual string FormLayout { get; set; } = string.Empty;
 
         public virtual bool IsDefault { get; set; }
 

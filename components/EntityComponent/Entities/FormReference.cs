@@ -8,7 +8,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
         }
 
-        public virtual string ControlName { get; set; }
+        public virtual string ControlName { get; set; } = string.Empty;
 
         public virtual FormReferenceKind ReferenceKind { get; set; }
     }

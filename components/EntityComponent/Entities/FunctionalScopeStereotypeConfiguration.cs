@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual AccessKind FunctionalScopeAccessKind { get; set; }
 
-        public virtual string HiddenCommands { get; set; }
+        public virtual string HiddenCommands { get; set; } = string.Empty;
 
         public virtual bool IsParentAccessKindOverridden { get; set; }
 

@@ -22,11 +22,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual bool Stub { get; set; }
 
-        public virtual string Culture { get; set; }
+        public virtual string Culture { get; set; } = string.Empty;
 
         public virtual string DefaultWebserviceAccessUrl { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
         public virtual IList<YearlyHolidays> YearlyHolidays { get; set; }
     }

@@ -6,6 +6,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
         }
 
-        public virtual string GlossaryEntryDescription { get; set; }
+        public virtual string GlossaryEntryDescription { get; set; } = string.Empty;
     }
 }

@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual string DerivedEntityOrWrapperTypeFullName { get; set; }
 
-        public virtual string EntityOrWrapperTypeFullName { get; set; }
+        public virtual string EntityOrWrapperTypeFullName { get; set; } = string.Empty;
 
         public virtual ExecutionKind ExecutionKind { get; set; }
 

@@ -28,9 +28,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual string DerivedEntityOrWrapperTypeFullName { get; set; }
 
-        public virtual string EntityOrWrapperTypeFullName { get; set; }
+        public virtual string EntityOrWrapperTypeFullName { get; set; } = string.Empty;
 
-        public virtual string NavigationProperty { get; set; }
+        public virtual string NavigationProperty { get; set; } = string.Empty;
 
         public virtual HierarchicalQuery ParentQuery { get; set; }
 

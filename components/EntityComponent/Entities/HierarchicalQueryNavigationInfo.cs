@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual HierarchicalQuery HierarchicalQuery { get; set; }
 
-        public virtual string NavigationPath { get; set; }
+        public virtual string NavigationPath { get; set; } = string.Empty;
 
         public virtual string SourceArtifactPropertyName { get; set; }
 

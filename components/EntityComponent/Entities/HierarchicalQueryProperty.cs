@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual DateTimeFormat DateTimeFormat { get; set; }
 
-        public virtual string DisplayName { get; set; }
+        public virtual string DisplayName { get; set; } = string.Empty;
 
         public virtual HierarchicalQuery HierarchicalQuery { get; set; }
 
@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual QueryPropertyKind PropertyKind { get; set; }
 
-        public virtual string PropertyName { get; set; }
+        public virtual string PropertyName { get; set; } = string.Empty;
 
         public virtual HierarchicalQueryJoin QueryJoin { get; set; }
 

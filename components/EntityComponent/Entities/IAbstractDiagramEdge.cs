@@ -42,6 +42,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IAbstractSharedEdgePart TopmostSharedPart { get; set; }
 
-        public virtual string WaypointsAsString { get; set; }
+        public virtual string WaypointsAsString { get; set; } = string.Empty;
     }
 }

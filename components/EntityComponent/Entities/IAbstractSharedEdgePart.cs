@@ -6,6 +6,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
         }
 
-        public virtual string WaypointsAsString { get; set; }
+        public virtual string WaypointsAsString { get; set; } = string.Empty;
     }
 }

@@ -18,6 +18,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IDiagramElement UniqueElement { get; set; }
 
-        public virtual string WaypointsAsString { get; set; }
+        public virtual string WaypointsAsString { get; set; } = string.Empty;
     }
 }

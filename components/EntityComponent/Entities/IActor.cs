@@ -10,6 +10,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual string ActorDescription { get; set; }
 
-        public virtual string Identifier { get; set; }
+        public virtual string Identifier { get; set; } = string.Empty;
     }
 }

@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IAttribute ContainerAttribute { get; set; }
 
-        public virtual string ContainerCardinality { get; set; }
+        public virtual string ContainerCardinality { get; set; } = string.Empty;
 
         public virtual bool ContainerIsOrdered { get; set; }
 
@@ -24,7 +24,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IClassProperty ContainerProperty { get; set; }
 
-        public virtual string ContainerRoleName { get; set; }
+        public virtual string ContainerRoleName { get; set; } = string.Empty;
 
         public virtual string Note { get; set; }
 
@@ -32,7 +32,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IAttribute PartAttribute { get; set; }
 
-        public virtual string PartCardinality { get; set; }
+        public virtual string PartCardinality { get; set; } = string.Empty;
 
         public virtual bool PartIsOrdered { get; set; }
 
@@ -42,6 +42,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IClassProperty PartProperty { get; set; }
 
-        public virtual string PartRoleName { get; set; }
+        public virtual string PartRoleName { get; set; } = string.Empty;
     }
 }

@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IAttribute FirstAttribute { get; set; }
 
-        public virtual string FirstCardinality { get; set; }
+        public virtual string FirstCardinality { get; set; } = string.Empty;
 
         public virtual IClass FirstClass { get; set; }
 
@@ -22,13 +22,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IClassProperty FirstProperty { get; set; }
 
-        public virtual string FirstRoleName { get; set; }
+        public virtual string FirstRoleName { get; set; } = string.Empty;
 
         public virtual string Note { get; set; }
 
         public virtual IAttribute SecondAttribute { get; set; }
 
-        public virtual string SecondCardinality { get; set; }
+        public virtual string SecondCardinality { get; set; } = string.Empty;
 
         public virtual IClass SecondClass { get; set; }
 
@@ -40,6 +40,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IClassProperty SecondProperty { get; set; }
 
-        public virtual string SecondRoleName { get; set; }
+        public virtual string SecondRoleName { get; set; } = string.Empty;
     }
 }

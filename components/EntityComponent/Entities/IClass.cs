@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual AccessRight AccessType { get; set; }
 
-        public virtual string ClassKey { get; set; }
+        public virtual string ClassKey { get; set; } = string.Empty;
 
         public virtual long Color { get; set; }
 

@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual long Specifiers { get; set; }
 
-        public virtual string TechnicalName { get; set; }
+        public virtual string TechnicalName { get; set; } = string.Empty;
 
         public virtual IType Type { get; set; }
     }

@@ -41,7 +41,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual bool StdAttribute { get; set; }
 
-        public virtual string TechnicalName { get; set; }
+        public virtual string TechnicalName { get; set; } = string.Empty;
 
         public virtual IType Type { get; set; }
     }

@@ -13,6 +13,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IElement SemanticElement { get; set; }
 
-        public virtual string SubtypeName { get; set; }
+        public virtual string SubtypeName { get; set; } = string.Empty;
     }
 }

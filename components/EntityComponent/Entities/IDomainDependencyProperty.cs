@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IDomainDependency DomainDependency { get; set; }
 
-        public virtual string PropertyName { get; set; }
+        public virtual string PropertyName { get; set; } = string.Empty;
 
         public virtual bool? ValueAsBool { get; set; }
 

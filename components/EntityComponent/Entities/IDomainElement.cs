@@ -11,7 +11,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IList<IDomainElementProperty> DomainElementProperties { get; set; }
 
-        public virtual string SubtypeName { get; set; }
+        public virtual string SubtypeName { get; set; } = string.Empty;
 
         public virtual string TemplateName { get; set; }
     }

@@ -23,7 +23,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IDomainElement DomainElement { get; set; }
 
-        public virtual string PropertyName { get; set; }
+        public virtual string PropertyName { get; set; } = string.Empty;
 
         public virtual bool? ValueAsBool { get; set; }
 

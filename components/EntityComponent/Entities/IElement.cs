@@ -53,7 +53,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual string GeneratedAiAssistantId { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
         public virtual IList<IElement> OwnedElements { get; set; }
 

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual byte[] Icon { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
         public virtual IEnumPropertyType Parent { get; set; }
 

@@ -12,7 +12,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual string Note { get; set; }
 
-        public virtual string TechnicalName { get; set; }
+        public virtual string TechnicalName { get; set; } = string.Empty;
 
         public virtual string Value { get; set; }
     }

@@ -20,7 +20,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual bool Stub { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
         public virtual IStateMachine StateMachine { get; set; }
 

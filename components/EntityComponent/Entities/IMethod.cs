@@ -33,6 +33,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual long Specifiers { get; set; }
 
-        public virtual string TechnicalName { get; set; }
+        public virtual string TechnicalName { get; set; } = string.Empty;
     }
 }

@@ -26,8 +26,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual bool IsHidden { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
-        public virtual string String { get; set; }
+        public virtual string String { get; set; } = string.Empty;
     }
 }

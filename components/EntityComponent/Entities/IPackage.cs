@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual DirectoryProduct SolutionDirectory { get; set; }
 
-        public virtual string TechnicalName { get; set; }
+        public virtual string TechnicalName { get; set; } = string.Empty;
 
         public virtual UploadFileSizeLimit UploadFileSizeLimit { get; set; }
     }

@@ -45,7 +45,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual LargeTextFormat LargeTextFormat { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
         public virtual IStereoType Parent { get; set; }
 

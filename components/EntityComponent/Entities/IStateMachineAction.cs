@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual Extension Extension { get; set; }
 
-        public virtual string FullTypeName { get; set; }
+        public virtual string FullTypeName { get; set; } = string.Empty;
 
         public virtual InvokeType InvokeType { get; set; }
 
@@ -37,6 +37,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual long Position { get; set; }
 
-        public virtual string XmlConfiguration { get; set; }
+        public virtual string XmlConfiguration { get; set; } = string.Empty;
     }
 }

@@ -22,10 +22,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual string ErrorDescription { get; set; }
 
-        public virtual string FullTypeName { get; set; }
+        public virtual string FullTypeName { get; set; } = string.Empty;
 
         public virtual ITransitionType TransitionType { get; set; }
 
-        public virtual string XmlConfiguration { get; set; }
+        public virtual string XmlConfiguration { get; set; } = string.Empty;
     }
 }

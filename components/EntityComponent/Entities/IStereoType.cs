@@ -41,11 +41,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual byte[] Icon { get; set; }
 
-        public virtual string InStepType { get; set; }
+        public virtual string InStepType { get; set; } = string.Empty;
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
-        public virtual string ObjectiFType { get; set; }
+        public virtual string ObjectiFType { get; set; } = string.Empty;
 
         public virtual bool Ordered { get; set; }
 

@@ -10,6 +10,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual TypeScope Scope { get; set; }
 
-        public virtual string TechnicalName { get; set; }
+        public virtual string TechnicalName { get; set; } = string.Empty;
     }
 }

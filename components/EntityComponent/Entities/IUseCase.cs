@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IPackage ArchitectureComponent { get; set; }
 
-        public virtual string Identifier { get; set; }
+        public virtual string Identifier { get; set; } = string.Empty;
 
         public virtual bool IsFixed { get; set; }
 

@@ -11,11 +11,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual string Bcc { get; set; }
 
-        public virtual string Body { get; set; }
+        public virtual string Body { get; set; } = string.Empty;
 
         public virtual string CC { get; set; }
 
-        public virtual string From { get; set; }
+        public virtual string From { get; set; } = string.Empty;
 
         public virtual MailPriority MailPriority { get; set; }
 
@@ -27,11 +27,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual bool Seen { get; set; }
 
-        public virtual string Subject { get; set; }
+        public virtual string Subject { get; set; } = string.Empty;
 
-        public virtual string ThreadTopic { get; set; }
+        public virtual string ThreadTopic { get; set; } = string.Empty;
 
-        public virtual string To { get; set; }
+        public virtual string To { get; set; } = string.Empty;
 
         /// <summary>Describes the Subject property.</summary>
         public static class SubjectPropertyDescriptor

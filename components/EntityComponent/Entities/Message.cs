@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual bool Stub { get; set; }
 
-        public virtual string Content { get; set; }
+        public virtual string Content { get; set; } = string.Empty;
 
         public virtual ReasonForSendingSystemNotification ReasonForSendingNotification { get; set; }
 

@@ -18,20 +18,20 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual bool Stub { get; set; }
 
-        public virtual string Categories { get; set; }
+        public virtual string Categories { get; set; } = string.Empty;
 
-        public virtual string Excerpt { get; set; }
+        public virtual string Excerpt { get; set; } = string.Empty;
 
         public virtual Newsfeed Newsfeed { get; set; }
 
-        public virtual string NewsfeedPostId { get; set; }
+        public virtual string NewsfeedPostId { get; set; } = string.Empty;
 
         public virtual DateTime PublicationDate { get; set; }
 
         public virtual bool Seen { get; set; }
 
-        public virtual string Title { get; set; }
+        public virtual string Title { get; set; } = string.Empty;
 
-        public virtual string URL { get; set; }
+        public virtual string URL { get; set; } = string.Empty;
     }
 }

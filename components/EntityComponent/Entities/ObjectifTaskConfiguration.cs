@@ -27,11 +27,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual DateTime? End { get; set; }
 
-        public virtual string ErrorLog { get; set; }
+        public virtual string ErrorLog { get; set; } = string.Empty;
 
         public virtual Extension ExecutedExtension { get; set; }
 
-        public virtual string ExtendedTaskConfigurationAsXml { get; set; }
+        public virtual string ExtendedTaskConfigurationAsXml { get; set; } = string.Empty;
 
         public virtual AvailableDocumentTemplateForStereotype GeneratedDocumentTemplate { get; set; }
 
@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual DateTime? LastExecution { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
         public virtual Organization Organization { get; set; }
 
@@ -47,6 +47,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual DateTime Start { get; set; }
 
-        public virtual string TaskTypeFullName { get; set; }
+        public virtual string TaskTypeFullName { get; set; } = string.Empty;
     }
 }

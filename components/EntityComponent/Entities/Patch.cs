@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual bool IsRelativePath { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
         public virtual long? PatchVersion { get; set; }
 

@@ -22,13 +22,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IElement DefaultTargetElement { get; set; }
 
-        public virtual string Description { get; set; }
+        public virtual string Description { get; set; } = string.Empty;
 
         public virtual bool ExcludeElementOnApplyPattern { get; set; }
 
         public virtual bool IsNameReadOnly { get; set; }
 
-        public virtual string Label { get; set; }
+        public virtual string Label { get; set; } = string.Empty;
 
         public virtual Pattern Pattern { get; set; }
 

@@ -42,6 +42,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual string ToCreateEntityType { get; set; }
 
-        public virtual string WhereConditions { get; set; }
+        public virtual string WhereConditions { get; set; } = string.Empty;
     }
 }

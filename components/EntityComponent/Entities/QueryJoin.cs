@@ -8,8 +8,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IStereoType ContextStereoType { get; set; }
 
-        public virtual string NavigationProperty { get; set; }
+        public virtual string NavigationProperty { get; set; } = string.Empty;
 
-        public virtual string TargetElementFullName { get; set; }
+        public virtual string TargetElementFullName { get; set; } = string.Empty;
     }
 }

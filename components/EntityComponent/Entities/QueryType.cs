@@ -6,13 +6,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
         }
 
-        public virtual string ContextElementFullName { get; set; }
+        public virtual string ContextElementFullName { get; set; } = string.Empty;
 
         public virtual IStereoType ContextStereoType { get; set; }
 
         public virtual QueryType DetailQueryType { get; set; }
 
-        public virtual string QueryServiceId { get; set; }
+        public virtual string QueryServiceId { get; set; } = string.Empty;
 
         public virtual string ToDetailNavigationProperty { get; set; }
     }

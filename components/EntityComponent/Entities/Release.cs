@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual long? MinorVersion { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
         public virtual IList<Patch> Patches { get; set; }
 

@@ -6,6 +6,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
         {
         }
 
-        public virtual string ServiceEndpointUrl { get; set; }
+        public virtual string ServiceEndpointUrl { get; set; } = string.Empty;
     }
 }

@@ -26,10 +26,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual bool IsHidden { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
         public virtual IStereoType Parent { get; set; }
 
-        public virtual string ValueAsString { get; set; }
+        public virtual string ValueAsString { get; set; } = string.Empty;
     }
 }

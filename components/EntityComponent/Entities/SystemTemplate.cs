@@ -22,6 +22,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual DevelopmentTemplate DevelopmentTemplate { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
     }
 }

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual byte[] TemplateContent { get; set; }
 
-        public virtual string TemplateName { get; set; }
+        public virtual string TemplateName { get; set; } = string.Empty;
 
         public virtual Update Update { get; set; }
     }

@@ -20,13 +20,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual bool Stub { get; set; }
 
-        public virtual string Content { get; set; }
+        public virtual string Content { get; set; } = string.Empty;
 
         public virtual Organization ContextOrganization { get; set; }
 
         public virtual Project ContextProject { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
         public virtual long Position { get; set; }
 

@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual bool IsRelativePath { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
         public virtual IList<Patch> Patches { get; set; }
 

@@ -22,6 +22,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual DateTime LastUsed { get; set; }
 
-        public virtual string Prompt { get; set; }
+        public virtual string Prompt { get; set; } = string.Empty;
     }
 }

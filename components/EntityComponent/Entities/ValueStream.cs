@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual string Description { get; set; }
 
-        public virtual string Identifier { get; set; }
+        public virtual string Identifier { get; set; } = string.Empty;
 
         public virtual Project ValueStreamProject { get; set; }
     }

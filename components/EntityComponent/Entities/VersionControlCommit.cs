@@ -13,25 +13,25 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual string AddedFiles { get; set; }
 
-        public virtual string Author { get; set; }
+        public virtual string Author { get; set; } = string.Empty;
 
-        public virtual string CommitId { get; set; }
+        public virtual string CommitId { get; set; } = string.Empty;
 
-        public virtual string CommitMessage { get; set; }
+        public virtual string CommitMessage { get; set; } = string.Empty;
 
         public virtual DateTime CommitTimeStamp { get; set; }
 
-        public virtual string CommitTreeId { get; set; }
+        public virtual string CommitTreeId { get; set; } = string.Empty;
 
-        public virtual string CommitUrl { get; set; }
+        public virtual string CommitUrl { get; set; } = string.Empty;
 
         public virtual string ModifiedFiles { get; set; }
 
         public virtual string RemovedFiles { get; set; }
 
-        public virtual string RepositoryId { get; set; }
+        public virtual string RepositoryId { get; set; } = string.Empty;
 
-        public virtual string RepositoryName { get; set; }
+        public virtual string RepositoryName { get; set; } = string.Empty;
 
         public virtual RevisionPoint RevisionPoint { get; set; }
 

@@ -14,9 +14,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual bool IsProfileRelevant { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
-        public virtual string Type { get; set; }
+        public virtual string Type { get; set; } = string.Empty;
 
         public virtual ViewType ViewType { get; set; }
 

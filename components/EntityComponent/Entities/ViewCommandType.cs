@@ -14,11 +14,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual Guid CommandUuid { get; set; }
 
-        public virtual string FullyQualifiedName { get; set; }
+        public virtual string FullyQualifiedName { get; set; } = string.Empty;
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
-        public virtual string Type { get; set; }
+        public virtual string Type { get; set; } = string.Empty;
 
         public virtual ViewType ViewType { get; set; }
     }

@@ -24,13 +24,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual IList<ViewTypeExtension> ExtendedViewTypes { get; set; }
 
-        public virtual string FullyQualifiedName { get; set; }
+        public virtual string FullyQualifiedName { get; set; } = string.Empty;
 
         public virtual bool IsProfileRelevant { get; set; }
 
-        public virtual string Name { get; set; }
+        public virtual string Name { get; set; } = string.Empty;
 
-        public virtual string Type { get; set; }
+        public virtual string Type { get; set; } = string.Empty;
 
         public virtual IList<ViewAttribute> ViewAttributes { get; set; }
 

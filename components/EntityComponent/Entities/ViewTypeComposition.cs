@@ -10,7 +10,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual long Id { get; set; }
 
-        public virtual string ChildRoleName { get; set; }
+        public virtual string ChildRoleName { get; set; } = string.Empty;
 
         public virtual ViewType ChildViewType { get; set; }
 

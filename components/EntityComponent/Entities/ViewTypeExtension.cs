@@ -14,7 +14,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual ViewType ExtendingViewType { get; set; }
 
-        public virtual string ExtensionPointName { get; set; }
+        public virtual string ExtensionPointName { get; set; } = string.Empty;
 
         public virtual Guid ExtensionUuid { get; set; }
 

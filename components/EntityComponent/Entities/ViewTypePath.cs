@@ -22,13 +22,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Entities
 
         public virtual bool IsProfileRelevant { get; set; }
 
-        public virtual string NavigationProperty { get; set; }
+        public virtual string NavigationProperty { get; set; } = string.Empty;
 
         public virtual ViewTypePath ParentViewTypePath { get; set; }
 
         public virtual Guid PathUuid { get; set; }
 
-        public virtual string TargetElementFullName { get; set; }
+        public virtual string TargetElementFullName { get; set; } = string.Empty;
 
         public virtual ViewType ViewType { get; set; }
 
