@@ -779,7 +779,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
             var conflict = element.XmiId == null ? null : ConflictInformationHelper.GetConflictByXmiId(context, element.XmiId);
             var accepted = !IsChecksUpdate(context) || conflict == null || IsAccepted(conflict, context);
-            var asStub = conflict != null && conflict.ImportAsStub && !conflict.OverrideTarget;
+            var asStub = conflict != null && conflict.ImportAsStub;
 
             if (entity == null)
             {
@@ -1548,13 +1548,30 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             }
 
             var entity = FindByUuid(uuid, typedContext);
-            if (entity == null)
+            if (entity == null || !IsInContextProjectOrOrganization(entity, typedContext))
             {
                 return null;
             }
 
             var identifier = ToIdentifierWithUuids(typeof(TEntity), EntityManager.GetIdentifier(entity, context), typedContext);
             return context.ImportInformation.IsChildEntityMerged(identifier) ? null : identifier;
+        }
+
+        /// <summary>
+        /// True when the entity lies in a project or organization the import works in (one of the ids of its
+        /// HierarchicalOwnerId); an entity without that hierarchy can't be placed and is not looked for elsewhere.
+        /// </summary>
+        private static bool IsInContextProjectOrOrganization(TEntity entity, TContext context)
+        {
+            var metadata = context.NHibernateSession.SessionFactory.GetClassMetadata(EntityManager.GetMappedType(typeof(TEntity), context));
+            if (metadata == null || !metadata.PropertyNames.Contains("HierarchicalOwnerId"))
+            {
+                return false;
+            }
+
+            var hierarchicalOwnerId = metadata.GetPropertyValue(entity, "HierarchicalOwnerId") as string ?? string.Empty;
+            long id;
+            return hierarchicalOwnerId.Split(',').Any(part => long.TryParse(part, out id) && context.ContainsProjectOrOrganization(id));
         }
 
         private EntityImportIdentifier ToIdentifierWithUuids(Type type, object id, TContext context)
