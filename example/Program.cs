@@ -23,7 +23,7 @@ namespace Example
   export-project <project id> <output file>
   export-partial-project <project id> <output file> <element id>...
   export-partial-organization <organization id> <output file> <element id>... [--external <organization id>...]
-  import <input file>";
+  import <input file>     (prints the ids of the elements in the database afterwards)";
 
         public static int Main(string[] args)
         {
@@ -60,7 +60,12 @@ namespace Example
                     transaction.Commit();
                 }
 
-                Console.WriteLine("Imported " + arguments[0]);
+                Console.WriteLine("Imported " + arguments[0] + ". Elements (id, type, name):");
+                foreach (IElement element in session.GetNHibernateSession().QueryOver<IElement>().OrderBy(element => element.Id).Asc.List())
+                {
+                    Console.WriteLine(element.Id + " " + element.GetType().Name + " " + element.Name);
+                }
+
                 return 0;
             }
 

@@ -79,6 +79,28 @@ namespace EntitiesExportImportTests
             Assert.Equal(expected.ToDictionary(stream => stream.Key, stream => Convert.ToBase64String(Encoding.UTF8.GetBytes(content[stream.Value]))), file.FileStreams());
         }
 
+        [Fact]
+        public void ADependencyWithoutParent_IsWrittenAtTopLevelBeforeTheOrganization()
+        {
+            IStereoType stereoType = new IStereoType { Name = "Loose", Uuid = Guid.NewGuid() };
+            ISession nhSession = session.GetNHibernateSession();
+            using (ITransaction transaction = nhSession.BeginTransaction())
+            {
+                nhSession.Save(stereoType);
+                nhSession.Get<IClass>(sample.Classes[0].Id).StereoType = stereoType;
+                transaction.Commit();
+            }
+
+            nhSession.Clear();
+            XmiFile file = ExportPartialProject(sample.Classes[0]);
+
+            List<XElement> topLevel = file.Document.Root.Elements().Where(element => element.Attribute(XmiFile.Xmi + "id") != null).ToList();
+            Assert.Equal(new[] { "IStereoType", "Organization" }, topLevel.Select(element => element.Name.LocalName));
+            Assert.Equal("IStereoType_" + stereoType.Id, (string)topLevel[0].Attribute(XmiFile.Xmi + "id"));
+            Assert.Equal("true", (string)topLevel[0].Attribute(XmiFile.Xmi + "IsStub"));
+            Assert.Equal("IStereoType_" + stereoType.Id, (string)file.Entity(ExportJobTests.Id(sample.Classes[0])).Attribute("StereoType"));
+        }
+
         private XmiFile ExportPartialProject(params IElement[] selection)
         {
             XmiExportInfo info = new XmiExportInfo(sample.Project.Id, sample.Organization.Id, ExportContextKind.Project,
