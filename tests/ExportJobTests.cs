@@ -17,7 +17,7 @@ namespace EntitiesExportImportTests
     /// The export jobs through EntitiesExportImport, on the sample: each file holds exactly the expected entities,
     /// nested under their group names, with their values, references, header and file streams.
     /// </summary>
-    public class ExportJobTests
+    public class ExportJobTests : IDisposable
     {
         private readonly RiaSession session = new TestDatabase().OpenSession();
         private readonly SampleData sample;
@@ -25,6 +25,11 @@ namespace EntitiesExportImportTests
         public ExportJobTests()
         {
             sample = SampleData.Create(session);
+        }
+
+        public void Dispose()
+        {
+            session.Dispose();
         }
 
         [Fact]

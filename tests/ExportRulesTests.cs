@@ -17,7 +17,7 @@ namespace EntitiesExportImportTests
     /// <summary>
     /// The marking and writing rules that the export jobs rest on, beyond what the job tests show.
     /// </summary>
-    public class ExportRulesTests
+    public class ExportRulesTests : IDisposable
     {
         private readonly RiaSession session = new TestDatabase().OpenSession();
         private readonly SampleData sample;
@@ -25,6 +25,11 @@ namespace EntitiesExportImportTests
         public ExportRulesTests()
         {
             sample = SampleData.Create(session);
+        }
+
+        public void Dispose()
+        {
+            session.Dispose();
         }
 
         [Fact]

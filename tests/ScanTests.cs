@@ -22,7 +22,7 @@ namespace EntitiesExportImportTests
     /// <summary>
     /// The static scans of EntitiesExportImport on files that the export jobs wrote.
     /// </summary>
-    public class ScanTests
+    public class ScanTests : IDisposable
     {
         private static readonly Guid MigrationGuid = new Guid("6f1c2a0e-5b7d-4c3a-9e21-0d4b8a7c6e55");
 
@@ -46,6 +46,11 @@ namespace EntitiesExportImportTests
             }
 
             nhSession.Clear();
+        }
+
+        public void Dispose()
+        {
+            session.Dispose();
         }
 
         [Fact]
