@@ -21,7 +21,7 @@ namespace EntitiesExportImportTests
     /// rules they rest on. The project is exported at a replication point of it; revisions (input rows) tell what
     /// the database changed after that point.
     /// </summary>
-    public class MergeJobTests
+    public class MergeJobTests : IDisposable
     {
         private static readonly List<Guid> NoOwners = new List<Guid>();
 
@@ -34,6 +34,11 @@ namespace EntitiesExportImportTests
         {
             sample = SampleData.Create(session);
             nhSession = session.GetNHibernateSession();
+        }
+
+        public void Dispose()
+        {
+            session.Dispose();
         }
 
         [Fact]
