@@ -753,9 +753,15 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 target = new EntityImportIdentifier(mapped.Type, mapped.Id, null, null, null);
             }
 
-            if (element.Uuid != null && context.PatternContextUuids != null && context.PatternContextUuids.Any(u => SameUuid(u.ToString(), element.Uuid)))
+            var isPatternContext = element.Uuid != null && context.PatternContextUuids != null && context.PatternContextUuids.Any(u => SameUuid(u.ToString(), element.Uuid));
+            if (isPatternContext)
             {
                 context.PatternContextXmiIds.Add(element.XmiId);
+                if (context.EntityToExtendIdentifier != null)
+                {
+                    // a docking pattern's context element stands for the element it extends (linked, not written)
+                    target = new EntityImportIdentifier(context.EntityToExtendIdentifier.Type, context.EntityToExtendIdentifier.Id, null, null, null);
+                }
             }
 
             var xmlAttributes = element.Attributes;
@@ -786,7 +792,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 return accepted ? CreateEntity(element, parentIdentifier, parentChildPropertyName, attributes, references, hierarchicalId, asStub, context) : null;
             }
 
-            var mode = element.IsStub || !accepted || asStub ? ElementImportMode.Link : ElementImportMode.Overwritable;
+            var mode = element.IsStub || !accepted || asStub || (isPatternContext && context.EntityToExtendIdentifier != null) ? ElementImportMode.Link : ElementImportMode.Overwritable;
             return MergeEntity(entity, element, parentIdentifier, parentChildPropertyName, attributes, references, hierarchicalId, mode, context);
         }
 
@@ -1106,7 +1112,8 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
         /// <summary>
         /// Sets uuid, ouid and cuid of a new entity: the file's uuid with ApplyUuid, else a new one
-        /// (an ouid or cuid equal to the file's uuid follows it); a new cuid with GenerateCuid.
+        /// (an ouid or cuid equal to the file's uuid follows it); a new cuid with GenerateCuid. A variant
+        /// created in the project of its original gets a new uuid and the original's uuid as ouid.
         /// </summary>
         private void ApplyIdentity(TEntity entity, XmiElement element, TContext context)
         {
@@ -1115,8 +1122,9 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 return;
             }
 
-            var uuid = context.Configuration.ApplyUuid && element.Uuid != null ? element.Uuid : XmlConvert.ToString(Guid.NewGuid());
-            var ouid = element.Ouid == null || SameUuid(element.Ouid, element.Uuid) ? uuid : element.Ouid;
+            var isVariantOfFileElement = context.Configuration.IsVariantInProject && context.Configuration.ImportMode == ImportMode.CreateVariant && element.Uuid != null;
+            var uuid = context.Configuration.ApplyUuid && element.Uuid != null && !isVariantOfFileElement ? element.Uuid : XmlConvert.ToString(Guid.NewGuid());
+            var ouid = isVariantOfFileElement ? element.Uuid : element.Ouid == null || SameUuid(element.Ouid, element.Uuid) ? uuid : element.Ouid;
             var cuid = context.Configuration.GenerateCuid
                 ? XmlConvert.ToString(Guid.NewGuid())
                 : (element.Cuid == null || SameUuid(element.Cuid, element.Uuid) ? uuid : element.Cuid);
