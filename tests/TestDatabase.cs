@@ -1,7 +1,7 @@
 using System;
 using Example;
 
-namespace EntitiesExportImport.Tests.Persistence
+namespace EntitiesExportImport.Tests
 {
     /// <summary>
     /// An in-memory database of its own for one test (until tests/Support lands).
