@@ -2,18 +2,19 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using EntitiesExportImportTests.Support;
 using Example;
-using ActivityCost = Ixtevo.Objectif.Components.EntityComponent.Entities.ActivityCost;
-using ElementAccess = Ixtevo.Objectif.Components.EntityComponent.Entities.ElementAccess;
-using Project = Ixtevo.Objectif.Components.EntityComponent.Entities.Project;
+using Ixtevo.RiaFramework.RiaServices;
 using NHibernate;
-using NHibernate.Metadata;
 using NHibernate.Persister.Collection;
 using NHibernate.Persister.Entity;
 using NHibernate.Type;
 using Xunit;
+using ActivityCost = Ixtevo.Objectif.Components.EntityComponent.Entities.ActivityCost;
+using ElementAccess = Ixtevo.Objectif.Components.EntityComponent.Entities.ElementAccess;
+using Project = Ixtevo.Objectif.Components.EntityComponent.Entities.Project;
 
-namespace EntitiesExportImport.Tests.Persistence
+namespace EntitiesExportImportTests
 {
     /// <summary>
     /// The mapping of the entities: every entity type saves and loads with its values, references and collections.
@@ -25,38 +26,41 @@ namespace EntitiesExportImport.Tests.Persistence
         [Fact]
         public void EveryEntityTypeSavesAndLoadsWithItsValuesReferencesAndCollections()
         {
-            using (EntityDatabase database = TestDatabase.Create())
+            EntityDatabase database = new TestDatabase().Database;
+            var failures = new List<string>();
+            foreach (AbstractEntityPersister persister in database.SessionFactory.GetAllClassMetadata().Values.OfType<AbstractEntityPersister>())
             {
-                var failures = new List<string>();
-                foreach (AbstractEntityPersister persister in database.SessionFactory.GetAllClassMetadata().Values.OfType<AbstractEntityPersister>())
+                try
                 {
-                    try
-                    {
-                        SaveAndLoad(database, persister);
-                    }
-                    catch (Exception exception)
-                    {
-                        failures.Add(persister.EntityName + ": " + exception.GetBaseException().Message);
-                    }
+                    SaveAndLoad(database, persister);
                 }
-
-                Assert.True(failures.Count == 0, string.Join(Environment.NewLine, failures));
+                catch (Exception exception)
+                {
+                    failures.Add(persister.EntityName + ": " + exception.GetBaseException().Message);
+                }
             }
+
+            Assert.True(failures.Count == 0, string.Join(Environment.NewLine, failures));
         }
 
         [Fact]
         public void IdsComeFromOneCounterOverAllTablesThatContinuesAfterTheHighestStoredId()
         {
-            using (EntityDatabase database = TestDatabase.Create())
-            {
-                long[] ids = SaveEach(database, new Project(), new ActivityCost(), new ElementAccess());
-                Assert.Equal(new[] { ids[0] + 1, ids[0] + 2 }, ids.Skip(1));
+            EntityDatabase database = new TestDatabase().Database;
+            long[] ids = SaveEach(database, new Project(), new ActivityCost(), new ElementAccess());
+            Assert.Equal(new[] { ids[0] + 1, ids[0] + 2 }, ids.Skip(1));
 
-                // A new session factory (the server restarted) on the same database.
+            // A new session factory (the server restarted) on the same database.
+            try
+            {
                 using (var restarted = new EntityDatabase(database.ConnectionString))
                 {
                     Assert.Equal(new[] { ids[2] + 1, ids[2] + 2 }, SaveEach(restarted, new ActivityCost(), new Project()));
                 }
+            }
+            finally
+            {
+                EntityService.RegisterSessionFactory(database.SessionFactory);
             }
         }
 

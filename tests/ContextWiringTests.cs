@@ -6,7 +6,7 @@ using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Xunit;
 
-namespace EntitiesExportImport.Tests.Contexts
+namespace EntitiesExportImportTests
 {
     /// <summary>
     /// ExportContext and ImportContext hold one exporter and one importer for every entity type.
@@ -18,7 +18,7 @@ namespace EntitiesExportImport.Tests.Contexts
         {
             var exportContext = new ExportContext();
             var importContext = new ImportContext();
-            string[] names = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Contexts", "entities.txt")).Where(name => name.Length > 0).ToArray();
+            string[] names = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Support", "entities.txt")).Where(name => name.Length > 0).ToArray();
             Assert.Equal(271, names.Length);
             foreach (string name in names)
             {
