@@ -1,9 +1,13 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text;
 using EntitiesExportImportTests.Support;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
+using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
+using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using NHibernate;
@@ -12,9 +16,10 @@ using Xunit;
 namespace EntitiesExportImportTests
 {
     /// <summary>
-    /// The raw SQL of <see cref="EntityExportQueryService"/> on the stand-in, over the IElement hierarchy of one project.
+    /// src's raw SQL on the stand-in: the hierarchy queries of <see cref="EntityExportQueryService"/>, the element access
+    /// query of a delete check (XmiImport) and the variant query of a project export (EntitiesExportImport).
     /// </summary>
-    public class EntityExportQueryServiceTests : IDisposable
+    public class RawSqlTests : IDisposable
     {
         private readonly RiaSession riaSession = new TestDatabase().OpenSession();
 
@@ -24,7 +29,7 @@ namespace EntitiesExportImportTests
         }
 
         [Fact]
-        public void QueriesReadTheProjectsHierarchyAndNothingOutsideIt()
+        public void HierarchyQueriesReadTheProjectsElementsAndNothingOutsideIt()
         {
             ISession session = riaSession.GetNHibernateSession();
             var organization = new Organization();
@@ -72,6 +77,44 @@ namespace EntitiesExportImportTests
             Assert.Equal(new[] { project.Id }, EntityExportQueryService.GetOwnerIdToChildEntityTypesInHierarchy(session, project.Id).Keys);
             Assert.Equal(new[] { otherProject.Id, package.Id, packageClass.Id }, EntityExportQueryService.GetOwnerIdToChildEntityTypesInHierarchy(session, otherProject.Id).Keys.OrderBy(id => id));
             Assert.Equal(otherProject.Id + "," + package.Id + "," + packageClass.Id + ",", session.Get<IClass>(packageClass.Id).HierarchicalOwnerId);
+        }
+
+        [Fact]
+        public void DeleteCheckOfARemovedElementFindsTheElementAccessesUnderIt()
+        {
+            SampleData sample = SampleData.Create(riaSession);
+            ISession session = riaSession.GetNHibernateSession();
+            var accessUnderRemoved = new ElementAccess { Element = session.Get<IClass>(sample.Classes[1].Id), Uuid = Guid.NewGuid() };
+            Save(session, accessUnderRemoved, new ElementAccess { Element = session.Get<IClass>(sample.Classes[2].Id), Uuid = Guid.NewGuid() });
+            XmiFile file = XmiFile.Write(stream => new EntitiesExportImport().ExportProjectAsXmi(riaSession, sample.Project.Id, sample.Organization.Id, stream, false, 0));
+            file.Entity("IElement_" + sample.Packages[0].Id).Remove();
+            var job = new EntitiesExportImport();
+
+            List<ConflictInformation> conflicts = job.FindDifferenceFromXmiToProject(new MemoryStream(Encoding.UTF8.GetBytes(file.Document.ToString())), sample.Organization.Id,
+                session.Get<Project>(sample.Project.Id), ImportType.MergeIntoExistingProject, true, riaSession, new List<Guid>(), new Dictionary<string, KeyValuePair<object, object>>(), false, false).ToList();
+
+            ConflictInformation removed = Assert.Single(conflicts, c => c.ConflictKind == XmiImportConflictKind.ElementRemovedInChildAndDeepCopied);
+            Assert.Equal(sample.Packages[0].Id, removed.EntityId);
+            Assert.False(removed.IsInvalid);
+            Assert.True(job.ImportContext.TryReferencingElementAccessIdForElement(sample.Packages[0].Id, out HashSet<long> accessIds));
+            Assert.Equal(new[] { accessUnderRemoved.Id }, accessIds);
+        }
+
+        /// <summary>
+        /// The variants that the query collects are read by nothing in the export, so the file holds the same entities; the
+        /// query (a CTE over IElement and IElementRevision with bracketed names) must run on the stand-in.
+        /// </summary>
+        [Fact]
+        public void ProjectExportCheckingVariantsRunsTheVariantQuery()
+        {
+            SampleData sample = SampleData.Create(riaSession);
+            ISession session = riaSession.GetNHibernateSession();
+            session.Get<IClass>(sample.Classes[1].Id).Ouid = sample.Classes[0].Uuid;
+            Save(session, new IClassRevision { IElementId = sample.Classes[3].Id + 100, RevisionKind = -1, Uuid = Guid.NewGuid(), Ouid = sample.Classes[2].Uuid, HierarchicalOwnerId = sample.Packages[1].HierarchicalOwnerId + "1000," });
+
+            XmiFile checkingVariants = XmiFile.Write(stream => new EntitiesExportImport().ExportProjectAsXmi(riaSession, sample.Project.Id, sample.Organization.Id, stream, false, 0, true));
+
+            Assert.Equal(XmiFile.Write(stream => new EntitiesExportImport().ExportProjectAsXmi(riaSession, sample.Project.Id, sample.Organization.Id, stream, false, 0)).Entities(), checkingVariants.Entities());
         }
 
         /// <summary>Saves the entities, then empties the session (the queries read what the database holds).</summary>
