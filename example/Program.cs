@@ -2,8 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Xml;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
+using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.Data;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Enumerations;
 using Ixtevo.RiaFramework.RiaServices;
@@ -23,7 +25,10 @@ namespace Example
   export-project <project id> <output file>
   export-partial-project <project id> <output file> <element id>...
   export-partial-organization <organization id> <output file> <element id>... [--external <organization id>...]
-  import <input file>";
+  import <input file>
+  create-project <input file> <organization id> <name> <short name>
+  create-organization <input file> <owner organization id> <name> <short name>
+  clone <input file>";
 
         public static int Main(string[] args)
         {
@@ -64,6 +69,11 @@ namespace Example
                 return 0;
             }
 
+            if (command.StartsWith("create-") || command == "clone")
+            {
+                return Create(session, command, arguments);
+            }
+
             long contextId = long.Parse(arguments[0]);
             object topmostOrganizationId = GetTopmostOrganizationId(session, contextId);
             int externalIndex = arguments.IndexOf("--external");
@@ -93,6 +103,52 @@ namespace Example
             }
 
             Console.WriteLine("Wrote " + arguments[1]);
+            return 0;
+        }
+
+        /// <summary>
+        /// Creates a project or organization (under the given organization, with the given names) or a clone of the
+        /// system from a file, in a transaction.
+        /// </summary>
+        private static int Create(RiaSession session, string command, IList<string> arguments)
+        {
+            EntitiesExportImport exportImport = new EntitiesExportImport();
+            object createdId;
+            using (ITransaction transaction = session.GetNHibernateSession().BeginTransaction())
+            using (Stream input = File.OpenRead(arguments[0]))
+            {
+                Organization owner = command == "clone" ? null : session.Get<Organization>(long.Parse(arguments[1]));
+                switch (command)
+                {
+                    case "create-project":
+                        ProjectCreationInfo projectInfo = new ProjectCreationInfo { ProjectName = arguments[2], ProjectShortName = arguments[3], OrganizationUuid = owner.Uuid, TopMostOrganizationId = GetTopmostOrganizationId(session, owner.Id) };
+                        projectInfo.ProjectToOwnerOrganizationMapping.Add(EntitiesExportImport.ScanXmiForProjectXmiId(input, new XmlReaderSettings(), new ImportContext()), owner);
+                        input.Seek(0, SeekOrigin.Begin);
+                        createdId = exportImport.CreateProjectFromXmiStream(session, input, projectInfo, null);
+                        break;
+                    case "create-organization":
+                        // A file of a sub-organization holds a stub of its topmost organization, which stands for the
+                        // target's topmost organization; a file of a topmost organization holds none.
+                        EntitiesExportImport.ScanXmiForOrganization(input, true, out XmiFileOrganizationInfo scan);
+                        OrganizationCreationInfo organizationInfo = new OrganizationCreationInfo { OrganizationName = arguments[2], OrganizationShortName = arguments[3], TopMostOrganizationId = GetTopmostOrganizationId(session, owner.Id) };
+                        organizationInfo.ParentOrganizationUuid = string.IsNullOrEmpty(scan.OwnerUuid) ? Guid.Empty : owner.Uuid;
+                        organizationInfo.OrganizationToOwnerOrganizationMapping.Add(scan.Uuid, owner);
+                        createdId = exportImport.CreateOrganizationFromXmiStream(session, input, organizationInfo, null);
+                        break;
+                    case "clone":
+#pragma warning disable CS0618 // obsolete for the server, still one of the component's jobs
+                        createdId = exportImport.CloneSystemFromXmiStream(input, session);
+#pragma warning restore CS0618
+                        break;
+                    default:
+                        Console.Error.WriteLine(Usage);
+                        return 1;
+                }
+
+                transaction.Commit();
+            }
+
+            Console.WriteLine("Created " + createdId);
             return 0;
         }
 
