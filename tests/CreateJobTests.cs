@@ -1,0 +1,215 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Xml.Linq;
+using EntitiesExportImportTests.Support;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
+using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.Data;
+using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
+using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Settings;
+using Ixtevo.RiaFramework.RiaServices;
+using Ixtevo.RiaFramework.RiaServicesNHibernate;
+using NHibernate;
+using Xunit;
+
+namespace EntitiesExportImportTests
+{
+    /// <summary>
+    /// The create jobs through EntitiesExportImport: the sample is exported, the database emptied, the file's
+    /// content created, and the export of what was created holds the file's entities with the same values,
+    /// references and file stream contents. A file with a second topmost element or an incompatible schema version is refused.
+    /// </summary>
+    public class CreateJobTests
+    {
+        private readonly TestDatabase database = new TestDatabase();
+        private readonly RiaSession session;
+        private readonly SampleData sample;
+
+        public CreateJobTests()
+        {
+            session = database.OpenSession();
+            sample = SampleData.Create(session);
+        }
+
+        [Fact]
+        public void CreateProjectFromXmiStream_CreatesTheFilesProjectInTheOrganizationWithTheGivenNames()
+        {
+            XmiFile file = ExportProject();
+            RiaSession target = EmptyDatabase();
+            Organization organization = SampleData.Create(target).Organization;
+            ProjectCreationInfo info = new ProjectCreationInfo { ProjectName = "Copy", ProjectShortName = "CPY", OrganizationUuid = organization.Uuid, TopMostOrganizationId = organization.Id };
+            info.ProjectToOwnerOrganizationMapping.Add(Id(sample.Project), target.Get<Organization>(organization.Id));
+            EntitiesExportImport job = new EntitiesExportImport();
+
+            object projectId = Run(target, () => job.CreateProjectFromXmiStream(target, new MemoryStream(file.Content), info, null));
+
+            Project project = NewSession().Get<Project>(projectId);
+            Assert.Equal(("Copy", "CPY", organization.Id), (project.Name, project.ShortName, project.Owner.Id));
+            XmiFile copy = XmiFile.Write(stream => new EntitiesExportImport().ExportProjectAsXmi(NewSession(), projectId, organization.Id, stream, false, 0));
+            CreatedContent.AssertSame(file, Id(sample.Project), copy, job.ImportContext, "Name", "ShortName");
+        }
+
+        [Fact]
+        public void CreateOrganizationFromXmiStream_CreatesTheFilesOrganizationUnderItsNewOwnerWithTheGivenNamesThenCallsTheNameAction()
+        {
+            XmiFile file = ExportOrganization();
+            RiaSession target = EmptyDatabase();
+            Organization owner = SampleData.Create(target).Organization;
+            OrganizationCreationInfo info = new OrganizationCreationInfo
+            {
+                OrganizationName = "Copy",
+                OrganizationShortName = "CPY",
+                TopMostOrganizationId = owner.Id,
+                CreateOrganizationSettings = new CreateOrgOrProjectImportSettings()
+            };
+            info.OrganizationToOwnerOrganizationMapping.Add(Id(sample.Organization), target.Get<Organization>(owner.Id));
+            EntitiesExportImport job = new EntitiesExportImport();
+            string nameSeenByAction = null;
+            CreateOrgOrProjectImportSettings settingsSeenByAction = null;
+
+            object organizationId = Run(target, () => job.CreateOrganizationFromXmiStream(target, new MemoryStream(file.Content), info, (actionSession, created, settings) =>
+            {
+                nameSeenByAction = created.Name;
+                settingsSeenByAction = settings;
+            }));
+
+            Organization organization = NewSession().Get<Organization>(organizationId);
+            Assert.Equal(("Copy", "CPY", owner.Id), (organization.Name, organization.ShortName, organization.Owner.Id));
+            Assert.Equal("Copy", nameSeenByAction);
+            Assert.Same(info.CreateOrganizationSettings, settingsSeenByAction);
+            XmiFile copy = XmiFile.Write(stream => new EntitiesExportImport().ExportOrganizationAsXmi(NewSession(), organizationId, owner.Id, stream, false, 0));
+            CreatedContent.AssertSame(file, Id(sample.Organization), copy, job.ImportContext, "Name", "ShortName");
+        }
+
+        [Fact]
+        public void CreateDatabaseFromXmiStream_CreatesTheWholeSystemInAnEmptyDatabase()
+        {
+            XmiFile file = ExportOrganization();
+            RiaSession target = EmptyDatabase();
+            EntitiesExportImport job = new EntitiesExportImport();
+
+            Run(target, () => job.CreateDatabaseFromXmiStream(new MemoryStream(file.Content), target));
+
+            Organization organization = NewSession().GetNHibernateSession().QueryOver<Organization>().Where(o => o.Owner == null).SingleOrDefault();
+            Assert.Equal(CreatedContent.ExportXmiId(job.ImportContext, Id(sample.Organization)), Id(organization));
+            XmiFile copy = XmiFile.Write(stream => new EntitiesExportImport().ExportOrganizationAsXmi(NewSession(), organization.Id, organization.Id, stream, false, 0));
+            CreatedContent.AssertSame(file, Id(sample.Organization), copy, job.ImportContext);
+        }
+
+        [Fact]
+        public void CloneSystemFromXmiStream_CopiesTheProjectIntoAnEmptyDatabaseAndReturnsTheCopy()
+        {
+            XmiFile file = ExportProject();
+            RiaSession target = EmptyDatabase();
+            EntitiesExportImport job = new EntitiesExportImport();
+
+#pragma warning disable CS0618 // the job is marked obsolete for the server, it is still one of the component's jobs
+            object projectId = Run(target, () => job.CloneSystemFromXmiStream(new MemoryStream(file.Content), target));
+#pragma warning restore CS0618
+
+            Assert.Equal(CreatedContent.ExportXmiId(job.ImportContext, Id(sample.Project)), "IElement_" + projectId);
+            object organizationId = NewSession().Get<Project>(projectId).Owner.Id;
+            XmiFile copy = XmiFile.Write(stream => new EntitiesExportImport().ExportProjectAsXmi(NewSession(), projectId, organizationId, stream, false, 0));
+            CreatedContent.AssertSame(file, Id(sample.Project), copy, job.ImportContext);
+        }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void CreateJobs_RefuseAFileWithASecondTopmostElement(bool wholeSystem)
+        {
+            XmiFile file = ExportProject();
+            XElement topmost = file.Document.Root.Elements().Single(element => element.Name.LocalName == "Organization");
+            topmost.AddAfterSelf(new XElement(topmost));
+            RiaSession target = EmptyDatabase();
+            Organization organization = SampleData.Create(target).Organization;
+            ProjectCreationInfo info = new ProjectCreationInfo { ProjectName = "Copy", OrganizationUuid = organization.Uuid, TopMostOrganizationId = organization.Id };
+            info.ProjectToOwnerOrganizationMapping.Add(Id(sample.Project), target.Get<Organization>(organization.Id));
+
+            ImportException exception = Assert.Throws<ImportException>(() => Run(target, () => wholeSystem
+                ? (object)new EntitiesExportImport().CloneSystemFromXmiStream(Stream(file), target)
+                : new EntitiesExportImport().CreateProjectFromXmiStream(target, Stream(file), info, null)));
+
+            Assert.Equal("Topmost entity found more than once.", exception.Message);
+        }
+
+        [Fact]
+        public void CreateProjectFromXmiStream_RefusesAFileOfAnIncompatibleSchemaVersionBeforeCreatingAnything()
+        {
+            XmiFile file = ExportProject();
+            file.ExportInfo.SetAttributeValue("SchemaVersion", "223");
+            RiaSession target = EmptyDatabase();
+            Organization organization = SampleData.Create(target).Organization;
+            ProjectCreationInfo info = new ProjectCreationInfo { ProjectName = "Copy", OrganizationUuid = organization.Uuid, TopMostOrganizationId = organization.Id };
+            info.ProjectToOwnerOrganizationMapping.Add(Id(sample.Project), target.Get<Organization>(organization.Id));
+
+            Exception exception = Assert.Throws<Exception>(() => new EntitiesExportImport().CreateProjectFromXmiStream(target, Stream(file), info, null));
+
+            Assert.StartsWith("_MESSAGE_|ExportImport_DifferentSchema_Exception_FileInfo|223|224|", exception.Message);
+            Assert.Equal(1, target.GetNHibernateSession().QueryOver<Project>().RowCount());
+        }
+
+        private XmiFile ExportProject()
+        {
+            return XmiFile.Write(stream => new EntitiesExportImport().ExportProjectAsXmi(session, sample.Project.Id, sample.Organization.Id, stream, false, 0));
+        }
+
+        private XmiFile ExportOrganization()
+        {
+            return XmiFile.Write(stream => new EntitiesExportImport().ExportOrganizationAsXmi(session, sample.Organization.Id, sample.Organization.Id, stream, false, 0));
+        }
+
+        /// <summary>
+        /// Empties the database (after the sample was exported) and opens a session on it.
+        /// </summary>
+        private RiaSession EmptyDatabase()
+        {
+            database.Database.CreateSchema();
+            return database.OpenSession();
+        }
+
+        /// <summary>
+        /// A session that reads what the job wrote from the database.
+        /// </summary>
+        private RiaSession NewSession()
+        {
+            return database.OpenSession();
+        }
+
+        private static Stream Stream(XmiFile file)
+        {
+            MemoryStream stream = new MemoryStream();
+            file.Document.Save(stream);
+            stream.Position = 0;
+            return stream;
+        }
+
+        /// <summary>
+        /// Runs a job in a transaction, as the server does, and commits it.
+        /// </summary>
+        private static T Run<T>(RiaSession session, Func<T> job)
+        {
+            using (ITransaction transaction = session.GetNHibernateSession().BeginTransaction())
+            {
+                T result = job();
+                transaction.Commit();
+                return result;
+            }
+        }
+
+        private static void Run(RiaSession session, Action job)
+        {
+            Run(session, () =>
+            {
+                job();
+                return 0;
+            });
+        }
+
+        private static string Id(IElement element)
+        {
+            return "IElement_" + element.Id;
+        }
+    }
+}
