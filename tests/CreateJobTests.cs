@@ -13,6 +13,9 @@ using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using NHibernate;
 using Xunit;
 
+// CloneSystemFromXmiStream is marked obsolete for the server; it is still one of the component's jobs.
+#pragma warning disable CS0618
+
 namespace EntitiesExportImportTests
 {
     /// <summary>
@@ -104,9 +107,7 @@ namespace EntitiesExportImportTests
             RiaSession target = EmptyDatabase();
             EntitiesExportImport job = new EntitiesExportImport();
 
-#pragma warning disable CS0618 // the job is marked obsolete for the server, it is still one of the component's jobs
             object projectId = Run(target, () => job.CloneSystemFromXmiStream(new MemoryStream(file.Content), target));
-#pragma warning restore CS0618
 
             Assert.Equal(CreatedContent.ExportXmiId(job.ImportContext, Id(sample.Project)), "IElement_" + projectId);
             object organizationId = NewSession().Get<Project>(projectId).Owner.Id;
@@ -114,10 +115,13 @@ namespace EntitiesExportImportTests
             CreatedContent.AssertSame(file, Id(sample.Project), copy, job.ImportContext);
         }
 
+        /// <summary>
+        /// Both import loops of XmiImport refuse it: the one creating a project or organization, and the one creating a system.
+        /// </summary>
         [Theory]
         [InlineData(false)]
         [InlineData(true)]
-        public void CreateJobs_RefuseAFileWithASecondTopmostElement(bool wholeSystem)
+        public void CreateJobs_RefuseAFileWithASecondTopmostElement(bool systemImport)
         {
             XmiFile file = ExportProject();
             XElement topmost = file.Document.Root.Elements().Single(element => element.Name.LocalName == "Organization");
@@ -127,7 +131,7 @@ namespace EntitiesExportImportTests
             ProjectCreationInfo info = new ProjectCreationInfo { ProjectName = "Copy", OrganizationUuid = organization.Uuid, TopMostOrganizationId = organization.Id };
             info.ProjectToOwnerOrganizationMapping.Add(Id(sample.Project), target.Get<Organization>(organization.Id));
 
-            ImportException exception = Assert.Throws<ImportException>(() => Run(target, () => wholeSystem
+            ImportException exception = Assert.Throws<ImportException>(() => Run(target, () => systemImport
                 ? (object)new EntitiesExportImport().CloneSystemFromXmiStream(Stream(file), target)
                 : new EntitiesExportImport().CreateProjectFromXmiStream(target, Stream(file), info, null)));
 
