@@ -17,7 +17,7 @@ namespace EntitiesExportImportTests
     /// <summary>
     /// The marking and writing rules that the export jobs rest on, beyond what the job tests show.
     /// </summary>
-    public class ExportRulesTests
+    public class ExportRulesTests : IDisposable
     {
         private readonly RiaSession session = new TestDatabase().OpenSession();
         private readonly SampleData sample;
@@ -25,6 +25,11 @@ namespace EntitiesExportImportTests
         public ExportRulesTests()
         {
             sample = SampleData.Create(session);
+        }
+
+        public void Dispose()
+        {
+            session.Dispose();
         }
 
         [Fact]
@@ -77,6 +82,28 @@ namespace EntitiesExportImportTests
             Assert.Equal(4, expected.Count);
             Assert.Equal(4, file.Document.Root.Element("FileStreams").Elements().Count());
             Assert.Equal(expected.ToDictionary(stream => stream.Key, stream => Convert.ToBase64String(Encoding.UTF8.GetBytes(content[stream.Value]))), file.FileStreams());
+        }
+
+        [Fact]
+        public void ADependencyWithoutParent_IsWrittenAtTopLevelBeforeTheOrganization()
+        {
+            IStereoType stereoType = new IStereoType { Name = "Loose", Uuid = Guid.NewGuid() };
+            ISession nhSession = session.GetNHibernateSession();
+            using (ITransaction transaction = nhSession.BeginTransaction())
+            {
+                nhSession.Save(stereoType);
+                nhSession.Get<IClass>(sample.Classes[0].Id).StereoType = stereoType;
+                transaction.Commit();
+            }
+
+            nhSession.Clear();
+            XmiFile file = ExportPartialProject(sample.Classes[0]);
+
+            List<XElement> topLevel = file.Document.Root.Elements().Where(element => element.Attribute(XmiFile.Xmi + "id") != null).ToList();
+            Assert.Equal(new[] { "IStereoType", "Organization" }, topLevel.Select(element => element.Name.LocalName));
+            Assert.Equal("IStereoType_" + stereoType.Id, (string)topLevel[0].Attribute(XmiFile.Xmi + "id"));
+            Assert.Equal("true", (string)topLevel[0].Attribute(XmiFile.Xmi + "IsStub"));
+            Assert.Equal("IStereoType_" + stereoType.Id, (string)file.Entity(ExportJobTests.Id(sample.Classes[0])).Attribute("StereoType"));
         }
 
         private XmiFile ExportPartialProject(params IElement[] selection)
