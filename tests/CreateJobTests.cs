@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -23,16 +24,22 @@ namespace EntitiesExportImportTests
     /// content created, and the export of what was created holds the file's entities with the same values,
     /// references and file stream contents. A file with a second topmost element or an incompatible schema version is refused.
     /// </summary>
-    public class CreateJobTests
+    public class CreateJobTests : IDisposable
     {
         private readonly TestDatabase database = new TestDatabase();
+        private readonly List<RiaSession> sessions = new List<RiaSession>();
         private readonly RiaSession session;
         private readonly SampleData sample;
 
         public CreateJobTests()
         {
-            session = database.OpenSession();
+            session = NewSession();
             sample = SampleData.Create(session);
+        }
+
+        public void Dispose()
+        {
+            sessions.ForEach(openSession => openSession.Dispose());
         }
 
         [Fact]
@@ -170,7 +177,7 @@ namespace EntitiesExportImportTests
         private RiaSession EmptyDatabase()
         {
             database.Database.CreateSchema();
-            return database.OpenSession();
+            return NewSession();
         }
 
         /// <summary>
@@ -178,7 +185,8 @@ namespace EntitiesExportImportTests
         /// </summary>
         private RiaSession NewSession()
         {
-            return database.OpenSession();
+            sessions.Add(database.OpenSession());
+            return sessions[sessions.Count - 1];
         }
 
         private static Stream Stream(XmiFile file)

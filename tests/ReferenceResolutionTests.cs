@@ -1,3 +1,5 @@
+using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
@@ -18,19 +20,25 @@ namespace EntitiesExportImportTests
     /// file: the file holds the activity costs before the cost category they require, and the first activity before the
     /// document it is described by (an optional reference).
     /// </summary>
-    public class ReferenceResolutionTests
+    public class ReferenceResolutionTests : IDisposable
     {
         private readonly TestDatabase database = new TestDatabase();
+        private readonly List<RiaSession> sessions = new List<RiaSession>();
         private readonly SampleData sample;
         private readonly XmiFile file;
 
         public ReferenceResolutionTests()
         {
-            RiaSession session = database.OpenSession();
+            RiaSession session = NewSession();
             sample = SampleData.Create(session);
             file = XmiFile.Write(stream => new EntitiesExportImport().ExportProjectAsXmi(session, sample.Project.Id, sample.Organization.Id, stream, false, 0));
             Assert.True(IsBefore(file.Entity("ActivityCost_" + sample.ActivityCosts[0].Id), file.Entity("CostCategory_" + sample.CostCategory.Id)));
             Assert.True(IsBefore(file.Entity("IElement_" + sample.Activities[0].Id), file.Entity("IElement_" + sample.Document.Id)));
+        }
+
+        public void Dispose()
+        {
+            sessions.ForEach(openSession => openSession.Dispose());
         }
 
         [Fact]
@@ -40,7 +48,7 @@ namespace EntitiesExportImportTests
 
             object projectId = Create(job, file);
 
-            ISession session = database.OpenSession().GetNHibernateSession();
+            ISession session = NewSession().GetNHibernateSession();
             CostCategory costCategory = session.QueryOver<CostCategory>().Where(c => c.Project.Id == (long)projectId).SingleOrDefault();
             Assert.Equal(3, session.QueryOver<ActivityCost>().Where(c => c.CostCategory == costCategory).RowCount());
             Activity activity = session.Get<Activity>(Id(job, "IElement_" + sample.Activities[0].Id));
@@ -68,7 +76,7 @@ namespace EntitiesExportImportTests
         private object Create(EntitiesExportImport job, XmiFile xmiFile)
         {
             database.Database.CreateSchema();
-            RiaSession session = database.OpenSession();
+            RiaSession session = NewSession();
             Organization organization = SampleData.Create(session).Organization;
             ProjectCreationInfo info = new ProjectCreationInfo { ProjectName = "Copy", OrganizationUuid = organization.Uuid, TopMostOrganizationId = organization.Id };
             info.ProjectToOwnerOrganizationMapping.Add("IElement_" + sample.Project.Id, session.Get<Organization>(organization.Id));
@@ -81,6 +89,12 @@ namespace EntitiesExportImportTests
                 transaction.Commit();
                 return projectId;
             }
+        }
+
+        private RiaSession NewSession()
+        {
+            sessions.Add(database.OpenSession());
+            return sessions[sessions.Count - 1];
         }
 
         private static long Id(EntitiesExportImport job, string fileXmiId)
