@@ -4,8 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Data.Common;
-using System.Threading;
-using System.Threading.Tasks;
 using Microsoft.Data.Sqlite;
 
 namespace SqlServerStandIn
@@ -31,24 +29,11 @@ namespace SqlServerStandIn
             return base.ExecuteNonQuery();
         }
 
-        public override object ExecuteScalar()
-        {
-            StoreGuidsAsText();
-            object value = base.ExecuteScalar();
-            return bitColumns.Contains(0) && value is long number ? number != 0 : value;
-        }
-
         protected override DbDataReader ExecuteDbDataReader(CommandBehavior behavior)
         {
             StoreGuidsAsText();
             DbDataReader reader = base.ExecuteDbDataReader(behavior);
             return bitColumns.Count == 0 ? reader : new TSqlDataReader(reader, bitColumns);
-        }
-
-        protected override Task<DbDataReader> ExecuteDbDataReaderAsync(CommandBehavior behavior, CancellationToken cancellationToken)
-        {
-            cancellationToken.ThrowIfCancellationRequested();
-            return Task.FromResult(ExecuteDbDataReader(behavior));
         }
 
         private void StoreGuidsAsText()

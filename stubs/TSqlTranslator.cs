@@ -14,7 +14,7 @@ namespace SqlServerStandIn
     internal static class TSqlTranslator
     {
         private static readonly Regex ConvertToBit = new Regex(@"\bCONVERT\s*\(\s*BIT\s*,", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
-        private static readonly Regex Keyword = new Regex(@"\b(SELECT|FROM|DISTINCT|TOP\s*\(?\s*\d+\s*\)?)\b", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
+        private static readonly Regex Keyword = new Regex(@"\b(SELECT|FROM|DISTINCT)\b", RegexOptions.IgnoreCase | RegexOptions.CultureInvariant);
 
         /// <summary>
         /// Translates the command text. <paramref name="bitColumns"/> gets the positions of the
@@ -128,7 +128,7 @@ namespace SqlServerStandIn
                 }
 
                 bool literalBefore = previous >= 0 && sql[previous] == '\'';
-                bool literalAfter = next < sql.Length && (sql[next] == '\'' || ((sql[next] == 'N' || sql[next] == 'n') && next + 1 < sql.Length && sql[next + 1] == '\''));
+                bool literalAfter = next < sql.Length && sql[next] == '\'';
                 result.Append(literalBefore || literalAfter ? "||" : "+");
             }
 
@@ -155,7 +155,7 @@ namespace SqlServerStandIn
                 {
                     selectListStart = match.Index + match.Length;
                 }
-                else if (selectListStart >= 0 && (keyword == "DISTINCT" || keyword.StartsWith("TOP", StringComparison.Ordinal)) && sql.Substring(selectListStart, match.Index - selectListStart).Trim().Length == 0)
+                else if (selectListStart >= 0 && keyword == "DISTINCT" && sql.Substring(selectListStart, match.Index - selectListStart).Trim().Length == 0)
                 {
                     selectListStart = match.Index + match.Length;
                 }
