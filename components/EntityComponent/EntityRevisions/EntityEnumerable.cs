@@ -7,13 +7,5 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityRevisions
     /// </summary>
     public class EntityEnumerable<T> : List<T>
     {
-        public EntityEnumerable()
-        {
-        }
-
-        public EntityEnumerable(IEnumerable<T> items)
-            : base(items)
-        {
-        }
     }
 }

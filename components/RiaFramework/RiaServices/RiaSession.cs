@@ -25,14 +25,6 @@ namespace Ixtevo.RiaFramework.RiaServices
         /// </summary>
         public RiaSessionMode Mode { get; set; }
 
-        /// <summary>
-        /// Data that services keep in this session under a key, until it is removed or the session ends.
-        /// </summary>
-        public IDictionary<string, object> ExtendedSessionData
-        {
-            get { return extendedSessionData; }
-        }
-
         internal ISession NHibernateSession { get; }
 
         /// <summary>
@@ -56,7 +48,6 @@ namespace Ixtevo.RiaFramework.RiaServices
         /// </summary>
         public void Dispose()
         {
-            extendedSessionData.Clear();
             NHibernateSession.Dispose();
         }
     }
