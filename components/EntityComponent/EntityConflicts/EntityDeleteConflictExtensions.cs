@@ -75,7 +75,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityConflicts
         {
             var added = new List<(string, long)>();
             var elements = new List<object[]>();
-            foreach (List<long> chunk in Chunk(elementIds.Where(id => !explored.Contains(id)).ToList()))
+            foreach (long[] chunk in elementIds.Where(id => !explored.Contains(id)).Chunk(ChunkSize))
             {
                 elements.AddRange(session.CreateQuery("select e.id, e.HierarchicalOwnerId from " + elementRoot + " e where e.id in (:ids)")
                     .SetParameterList("ids", chunk)
@@ -226,7 +226,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityConflicts
         private static IEnumerable<object[]> QueryManyToOne(ISession session, string entityName, string propertyName, List<long> targetIds)
         {
             string hql = "select c.id, c." + propertyName + ".id from " + entityName + " c where c." + propertyName + ".id in (:ids)";
-            return Chunk(targetIds).SelectMany(chunk => session.CreateQuery(hql).SetParameterList("ids", chunk).List<object[]>());
+            return targetIds.Chunk(ChunkSize).SelectMany(chunk => session.CreateQuery(hql).SetParameterList("ids", chunk).List<object[]>());
         }
 
         /// <summary>
@@ -236,7 +236,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityConflicts
         private static IEnumerable<object[]> QueryCollection(ISession session, string entityName, string propertyName, string restricted, List<long> ids)
         {
             string hql = "select c.id, child.id from " + entityName + " c join c." + propertyName + " child where " + restricted + " in (:ids)";
-            return Chunk(ids).SelectMany(chunk => session.CreateQuery(hql).SetParameterList("ids", chunk).List<object[]>());
+            return ids.Chunk(ChunkSize).SelectMany(chunk => session.CreateQuery(hql).SetParameterList("ids", chunk).List<object[]>());
         }
 
         private static void Claim(Dictionary<(string, long), long> deleted, List<(string, long)> added, (string, long) key, long topMostId)
@@ -278,14 +278,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntityConflicts
 
             var collection = factory.GetCollectionPersister(collectionType.Role) as IQueryableCollection;
             return collection != null && collection.ElementType.IsEntityType ? collection : null;
-        }
-
-        private static IEnumerable<List<long>> Chunk(List<long> ids)
-        {
-            for (int start = 0; start < ids.Count; start += ChunkSize)
-            {
-                yield return ids.GetRange(start, Math.Min(ChunkSize, ids.Count - start));
-            }
         }
     }
 }

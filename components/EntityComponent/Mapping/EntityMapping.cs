@@ -102,7 +102,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Mapping
         /// <summary>
         /// The entity and revision classes that are mapped.
         /// </summary>
-        public static IList<Type> GetEntityTypes()
+        private static IList<Type> GetEntityTypes()
         {
             return typeof(IElement).Assembly.GetTypes()
                 .Where(type => type.IsClass && !type.IsGenericTypeDefinition && !type.IsNested && !(type.IsAbstract && type.IsSealed))
@@ -115,7 +115,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Mapping
         /// <summary>
         /// Compiles the mapping of all entity and revision classes; names that are keywords of the dialect are quoted.
         /// </summary>
-        public static HbmMapping CreateMapping(Dialect dialect)
+        private static HbmMapping CreateMapping(Dialect dialect)
         {
             IList<Type> entityTypes = GetEntityTypes();
             HashSet<Type> entities = new HashSet<Type>(entityTypes);
@@ -137,8 +137,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Mapping
             mapper.IsAny((member, declared) => false);
             mapper.IsOneToMany((member, declared) => IsEntityCollection(member, entities) && IsOneToMany(member, entities));
             mapper.IsManyToMany((member, declared) => IsEntityCollection(member, entities) && !IsOneToMany(member, entities));
-            mapper.IsSet((member, declared) => IsSetType(GetPropertyType(member)));
-            mapper.IsBag((member, declared) => GetElementType(GetPropertyType(member)) != null && !IsSetType(GetPropertyType(member)));
+            mapper.IsSet((member, declared) => false);
+            mapper.IsBag((member, declared) => GetElementType(GetPropertyType(member)) != null);
             mapper.IsList((member, declared) => false);
             mapper.IsIdBag((member, declared) => false);
             mapper.IsArray((member, declared) => false);
@@ -188,9 +188,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Mapping
                 map.Cascade(Cascade.All);
             };
             mapper.BeforeMapBag += (inspector, member, map) => MapCollection(member, entities, name, map);
-            mapper.BeforeMapSet += (inspector, member, map) => MapCollection(member, entities, name, map);
             mapper.BeforeMapManyToMany += (inspector, member, map) => MapManyToManyElement(member, entities, name, map);
-            mapper.BeforeMapElement += (inspector, member, map) => map.Column(name(member.LocalMember.Name));
 
             HbmMapping mapping = mapper.CompileMappingFor(entityTypes);
             MoveSubclassColumnsToOwnTables(mapping, entities, name);
@@ -229,8 +227,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Mapping
         private static void MapCollection(PropertyPath member, HashSet<Type> entities, Func<string, string> name, ICollectionPropertiesMapper map)
         {
             Type declaringType = member.LocalMember.DeclaringType;
-            Type elementType = GetElementType(GetPropertyType(member.LocalMember));
-            PropertyInfo backReference = IsEntityType(elementType, entities) ? FindBackReference(member.LocalMember, entities) : null;
+            PropertyInfo backReference = FindBackReference(member.LocalMember, entities);
             if (backReference == null)
             {
                 map.Table(name(declaringType.Name + member.LocalMember.Name));
@@ -345,8 +342,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Mapping
             }
 
             Type type = property.PropertyType;
-            Type elementType = GetElementType(type);
-            return IsSimpleType(type) || IsEntityType(type, entities) || IsEntityType(elementType, entities) || IsSimpleType(elementType);
+            return IsSimpleType(type) || IsEntityType(type, entities) || IsEntityType(GetElementType(type), entities);
         }
 
         private static bool IsEntityCollection(MemberInfo member, HashSet<Type> entities)
@@ -367,25 +363,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.Mapping
             }
 
             type = Nullable.GetUnderlyingType(type) ?? type;
-            return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(Guid) || type == typeof(DateTime)
-                || type == typeof(DateTimeOffset) || type == typeof(TimeSpan) || type == typeof(decimal) || type == typeof(byte[]);
-        }
-
-        private static bool IsSetType(Type type)
-        {
-            return type != null && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(ISet<>);
+            return type.IsPrimitive || type.IsEnum || type == typeof(string) || type == typeof(Guid) || type == typeof(DateTime) || type == typeof(byte[]);
         }
 
         private static Type GetElementType(Type type)
         {
-            if (type == null || !type.IsInterface || !type.IsGenericType)
-            {
-                return null;
-            }
-
-            Type definition = type.GetGenericTypeDefinition();
-            bool isCollection = definition == typeof(IList<>) || definition == typeof(ICollection<>) || definition == typeof(IEnumerable<>) || definition == typeof(ISet<>);
-            return isCollection ? type.GetGenericArguments()[0] : null;
+            return type != null && type.IsGenericType && type.GetGenericTypeDefinition() == typeof(IList<>) ? type.GetGenericArguments()[0] : null;
         }
 
         private static Type GetPropertyType(MemberInfo member)
