@@ -13,6 +13,7 @@ using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using NHibernate;
 using Xunit;
+using static EntitiesExportImportTests.Support.XmiFile;
 
 // CloneSystemFromXmiStream is marked obsolete for the server; it is still one of the component's jobs.
 #pragma warning disable CS0618
@@ -23,6 +24,8 @@ namespace EntitiesExportImportTests
     /// The create jobs through EntitiesExportImport: the sample is exported, the database emptied, the file's
     /// content created, and the export of what was created holds the file's entities with the same values,
     /// references and file stream contents. A file with a second topmost element or an incompatible schema version is refused.
+    /// The reference rules that creating rests on: the sample project's file holds the activity costs before the cost
+    /// category they require, and the first activity before the document it is described by (an optional reference).
     /// </summary>
     public class CreateJobTests : IDisposable
     {
@@ -45,11 +48,9 @@ namespace EntitiesExportImportTests
         [Fact]
         public void CreateProjectFromXmiStream_CreatesTheFilesProjectInTheOrganizationWithTheGivenNames()
         {
-            XmiFile file = ExportProject();
+            XmiFile file = sample.ExportProject(session);
             RiaSession target = EmptyDatabase();
-            Organization organization = SampleData.Create(target).Organization;
-            ProjectCreationInfo info = new ProjectCreationInfo { ProjectName = "Copy", ProjectShortName = "CPY", OrganizationUuid = organization.Uuid, TopMostOrganizationId = organization.Id };
-            info.ProjectToOwnerOrganizationMapping.Add(Id(sample.Project), target.Get<Organization>(organization.Id));
+            ProjectCreationInfo info = NewProjectInfo(target, out Organization organization);
             EntitiesExportImport job = new EntitiesExportImport();
 
             object projectId = Run(target, () => job.CreateProjectFromXmiStream(target, new MemoryStream(file.Content), info, null));
@@ -63,7 +64,7 @@ namespace EntitiesExportImportTests
         [Fact]
         public void CreateOrganizationFromXmiStream_CreatesTheFilesOrganizationUnderItsNewOwnerWithTheGivenNamesThenCallsTheNameAction()
         {
-            XmiFile file = ExportOrganization();
+            XmiFile file = sample.ExportOrganization(session);
             RiaSession target = EmptyDatabase();
             Organization owner = SampleData.Create(target).Organization;
             OrganizationCreationInfo info = new OrganizationCreationInfo
@@ -95,7 +96,7 @@ namespace EntitiesExportImportTests
         [Fact]
         public void CreateDatabaseFromXmiStream_CreatesTheWholeSystemInAnEmptyDatabase()
         {
-            XmiFile file = ExportOrganization();
+            XmiFile file = sample.ExportOrganization(session);
             RiaSession target = EmptyDatabase();
             EntitiesExportImport job = new EntitiesExportImport();
 
@@ -110,7 +111,7 @@ namespace EntitiesExportImportTests
         [Fact]
         public void CloneSystemFromXmiStream_CopiesTheProjectIntoAnEmptyDatabaseAndReturnsTheCopy()
         {
-            XmiFile file = ExportProject();
+            XmiFile file = sample.ExportProject(session);
             RiaSession target = EmptyDatabase();
             EntitiesExportImport job = new EntitiesExportImport();
 
@@ -130,17 +131,15 @@ namespace EntitiesExportImportTests
         [InlineData(true)]
         public void CreateJobs_RefuseAFileWithASecondTopmostElement(bool systemImport)
         {
-            XmiFile file = ExportProject();
+            XmiFile file = sample.ExportProject(session);
             XElement topmost = file.Document.Root.Elements().Single(element => element.Name.LocalName == "Organization");
             topmost.AddAfterSelf(new XElement(topmost));
             RiaSession target = EmptyDatabase();
-            Organization organization = SampleData.Create(target).Organization;
-            ProjectCreationInfo info = new ProjectCreationInfo { ProjectName = "Copy", OrganizationUuid = organization.Uuid, TopMostOrganizationId = organization.Id };
-            info.ProjectToOwnerOrganizationMapping.Add(Id(sample.Project), target.Get<Organization>(organization.Id));
+            ProjectCreationInfo info = NewProjectInfo(target, out _);
 
             ImportException exception = Assert.Throws<ImportException>(() => Run(target, () => systemImport
-                ? (object)new EntitiesExportImport().CloneSystemFromXmiStream(Stream(file), target)
-                : new EntitiesExportImport().CreateProjectFromXmiStream(target, Stream(file), info, null)));
+                ? (object)new EntitiesExportImport().CloneSystemFromXmiStream(file.ToStream(), target)
+                : new EntitiesExportImport().CreateProjectFromXmiStream(target, file.ToStream(), info, null)));
 
             Assert.Equal("Topmost entity found more than once.", exception.Message);
         }
@@ -148,27 +147,48 @@ namespace EntitiesExportImportTests
         [Fact]
         public void CreateProjectFromXmiStream_RefusesAFileOfAnIncompatibleSchemaVersionBeforeCreatingAnything()
         {
-            XmiFile file = ExportProject();
+            XmiFile file = sample.ExportProject(session);
             file.ExportInfo.SetAttributeValue("SchemaVersion", "223");
             RiaSession target = EmptyDatabase();
-            Organization organization = SampleData.Create(target).Organization;
-            ProjectCreationInfo info = new ProjectCreationInfo { ProjectName = "Copy", OrganizationUuid = organization.Uuid, TopMostOrganizationId = organization.Id };
-            info.ProjectToOwnerOrganizationMapping.Add(Id(sample.Project), target.Get<Organization>(organization.Id));
+            ProjectCreationInfo info = NewProjectInfo(target, out _);
 
-            Exception exception = Assert.Throws<Exception>(() => new EntitiesExportImport().CreateProjectFromXmiStream(target, Stream(file), info, null));
+            Exception exception = Assert.Throws<Exception>(() => new EntitiesExportImport().CreateProjectFromXmiStream(target, file.ToStream(), info, null));
 
             Assert.StartsWith("_MESSAGE_|ExportImport_DifferentSchema_Exception_FileInfo|223|224|", exception.Message);
             Assert.Equal(1, target.GetNHibernateSession().QueryOver<Project>().RowCount());
         }
 
-        private XmiFile ExportProject()
+        [Fact]
+        public void ReferencesToElementsLaterInTheFile_AreSetWhenTheTargetIsImported()
         {
-            return XmiFile.Write(stream => new EntitiesExportImport().ExportProjectAsXmi(session, sample.Project.Id, sample.Organization.Id, stream, false, 0));
+            XmiFile file = sample.ExportProject(session);
+            Assert.True(IsBefore(file.Entity("ActivityCost_" + sample.ActivityCosts[0].Id), file.Entity("CostCategory_" + sample.CostCategory.Id)));
+            Assert.True(IsBefore(file.Entity(Id(sample.Activities[0])), file.Entity(Id(sample.Document))));
+            EntitiesExportImport job = new EntitiesExportImport();
+
+            object projectId = CreateProject(job, file);
+
+            ISession created = NewSession().GetNHibernateSession();
+            CostCategory costCategory = created.QueryOver<CostCategory>().Where(c => c.Project.Id == (long)projectId).SingleOrDefault();
+            Assert.Equal(3, created.QueryOver<ActivityCost>().Where(c => c.CostCategory == costCategory).RowCount());
+            Activity activity = created.Get<Activity>(CreatedContent.CreatedId(job.ImportContext, Id(sample.Activities[0])));
+            Assert.Equal(CreatedContent.CreatedId(job.ImportContext, Id(sample.Document)), activity.DescribingDocument.Id);
         }
 
-        private XmiFile ExportOrganization()
+        [Theory]
+        [InlineData("CostCategory", "element 'ActivityCost_")]
+        [InlineData("Document", "reference 'DescribingDocument' of 'IElement_")]
+        public void ReferencesThatStayUnresolved_MakeTheCreateFail(string removedEntity, string reported)
         {
-            return XmiFile.Write(stream => new EntitiesExportImport().ExportOrganizationAsXmi(session, sample.Organization.Id, sample.Organization.Id, stream, false, 0));
+            XmiFile file = sample.ExportProject(session);
+            string removedXmiId = removedEntity == "Document" ? Id(sample.Document) : "CostCategory_" + sample.CostCategory.Id;
+            file.Entity(removedXmiId).Remove();
+
+            ImportException exception = Assert.Throws<ImportException>(() => CreateProject(new EntitiesExportImport(), file));
+
+            Assert.StartsWith("Unresolved references: ", exception.Message);
+            Assert.Contains(reported, exception.Message);
+            Assert.Contains("(needs '" + removedXmiId + "')", exception.Message);
         }
 
         /// <summary>
@@ -189,12 +209,25 @@ namespace EntitiesExportImportTests
             return sessions[sessions.Count - 1];
         }
 
-        private static Stream Stream(XmiFile file)
+        /// <summary>
+        /// Saves a new sample in the target; the info creates the file's project in its organization as "Copy".
+        /// </summary>
+        private ProjectCreationInfo NewProjectInfo(RiaSession target, out Organization organization)
         {
-            MemoryStream stream = new MemoryStream();
-            file.Document.Save(stream);
-            stream.Position = 0;
-            return stream;
+            organization = SampleData.Create(target).Organization;
+            ProjectCreationInfo info = new ProjectCreationInfo { ProjectName = "Copy", ProjectShortName = "CPY", OrganizationUuid = organization.Uuid, TopMostOrganizationId = organization.Id };
+            info.ProjectToOwnerOrganizationMapping.Add(Id(sample.Project), target.Get<Organization>(organization.Id));
+            return info;
+        }
+
+        /// <summary>
+        /// Empties the database and creates the file's project there (see <see cref="NewProjectInfo"/>).
+        /// </summary>
+        private object CreateProject(EntitiesExportImport job, XmiFile file)
+        {
+            RiaSession target = EmptyDatabase();
+            ProjectCreationInfo info = NewProjectInfo(target, out _);
+            return Run(target, () => job.CreateProjectFromXmiStream(target, file.ToStream(), info, null));
         }
 
         /// <summary>
@@ -219,9 +252,9 @@ namespace EntitiesExportImportTests
             });
         }
 
-        private static string Id(IElement element)
+        private static bool IsBefore(XElement first, XElement second)
         {
-            return "IElement_" + element.Id;
+            return first.ElementsAfterSelf().Concat(first.Ancestors().SelectMany(a => a.ElementsAfterSelf())).SelectMany(e => e.DescendantsAndSelf()).Contains(second);
         }
     }
 }

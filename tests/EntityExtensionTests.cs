@@ -30,7 +30,7 @@ namespace EntitiesExportImportTests
         {
             ISession session = riaSession.GetNHibernateSession();
             session.CreateQuery("delete from DatabaseSchema").ExecuteUpdate();
-            Save(session, new DatabaseSchema { SchemaNumber = 200 }, new DatabaseSchema { SchemaNumber = 150 });
+            TestDatabase.Save(session, new DatabaseSchema { SchemaNumber = 200 }, new DatabaseSchema { SchemaNumber = 150 });
 
             XmiImport.AssertSchemaVersion(session, "Product", "1.0", "200");
             Exception exception = Assert.ThrowsAny<Exception>(() => XmiImport.AssertSchemaVersion(session, null, null, "150"));
@@ -46,9 +46,8 @@ namespace EntitiesExportImportTests
             var project = new Project { Owner = organization };
             var childProject = new Project { Owner = childOrganization };
             var otherOrganization = new Organization();
-            Save(session, organization, childOrganization, project, childProject, new IPackage { Owner = organization },
+            TestDatabase.Save(session, organization, childOrganization, project, childProject, new IPackage { Owner = organization },
                 new IPackage { Owner = project }, otherOrganization, new Project { Owner = otherOrganization });
-            session.Clear();
 
             Assert.Equal(new[] { organization.Id, childOrganization.Id, project.Id, childProject.Id }.OrderBy(id => id),
                 session.Get<Organization>(organization.Id).GetOrganizationAndProjectIds().OrderBy(id => id));
@@ -69,7 +68,7 @@ namespace EntitiesExportImportTests
             referrerProperty.ElementPropertyReferences.Add(propertyReference);
             var access = new ElementAccess { Element = deletedClass };
             var referrerOfReferrer = new IClass { Owner = project, ReferencedElement = referrer };
-            Save(session, project, deleted, deletedClass, referrer, referrerClass, access, referrerOfReferrer);
+            TestDatabase.Save(session, project, deleted, deletedClass, referrer, referrerClass, access, referrerOfReferrer);
 
             Assert.Equal(Sorted((deleted.Id, referrerClass.Id, true), (deleted.Id, propertyReference.Id, true), (deleted.Id, access.Id, true)),
                 Conflicts(session, deleted));
@@ -90,14 +89,5 @@ namespace EntitiesExportImportTests
                 .ToArray();
         }
 
-        private static void Save(ISession session, params object[] entities)
-        {
-            foreach (object entity in entities)
-            {
-                session.Save(entity);
-            }
-
-            session.Flush();
-        }
     }
 }

@@ -220,16 +220,6 @@ namespace EntitiesExportImportTests
                 return SampleTime.AddMinutes(index);
             }
 
-            if (type == typeof(DateTimeOffset))
-            {
-                return new DateTimeOffset(SampleTime.AddMinutes(index), TimeSpan.FromHours(1));
-            }
-
-            if (type == typeof(TimeSpan))
-            {
-                return TimeSpan.FromMinutes(index + 1);
-            }
-
             if (type == typeof(byte[]))
             {
                 return new byte[] { 1, 2, (byte)index };

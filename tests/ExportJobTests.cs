@@ -10,6 +10,7 @@ using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.Enumerations;
 using Ixtevo.RiaFramework.RiaServices;
 using Xunit;
+using static EntitiesExportImportTests.Support.XmiFile;
 
 namespace EntitiesExportImportTests
 {
@@ -38,7 +39,7 @@ namespace EntitiesExportImportTests
             XmiFile file = XmiFile.Write(stream => new EntitiesExportImport().ExportOrganizationAsXmi(session, sample.Organization.Id, sample.Organization.Id, stream, false, 0));
 
             AssertHeader(file, "Organization");
-            AssertContextInfo(file, "ProjectExportInfo", sample.Project, false, false);
+            AssertContextInfo(file, "ProjectExportInfo", sample.Project, sample.Project.ShortName, false, false);
             Assert.Empty(file.ExportInfo.Elements("OrganizationExportInfo"));
             string organization = Id(sample.Organization);
             List<(string, string, string, bool)> expected = WholeProject();
@@ -60,7 +61,7 @@ namespace EntitiesExportImportTests
             XmiFile file = XmiFile.Write(stream => new EntitiesExportImport().ExportProjectAsXmi(session, sample.Project.Id, sample.Organization.Id, stream, false, 0));
 
             AssertHeader(file, "Project");
-            AssertContextInfo(file, "ProjectExportInfo", sample.Project, true, false);
+            AssertContextInfo(file, "ProjectExportInfo", sample.Project, sample.Project.ShortName, true, false);
             string organization = Id(sample.Organization);
             List<(string, string, string, bool)> expected = WholeProject();
             expected.Add((organization, null, "Organization", true));
@@ -86,7 +87,7 @@ namespace EntitiesExportImportTests
             XmiFile file = XmiFile.Write(stream => new EntitiesExportImport().ExportPartialProjectAsXmi(session, info, stream, false, 0));
 
             AssertHeader(file, "Project");
-            AssertContextInfo(file, "ProjectExportInfo", sample.Project, true, false);
+            AssertContextInfo(file, "ProjectExportInfo", sample.Project, sample.Project.ShortName, true, false);
             string organization = Id(sample.Organization);
             string project = Id(sample.Project);
             AssertEntities(file, new List<(string, string, string, bool)>
@@ -120,8 +121,8 @@ namespace EntitiesExportImportTests
 
             AssertHeader(file, "SingleOrganization");
             Assert.Empty(file.ExportInfo.Elements("ProjectExportInfo"));
-            AssertContextInfo(file, "OrganizationExportInfo", sample.Organization, true, false);
-            AssertContextInfo(file, "OrganizationExportInfo", sample.SubOrganization, false, true);
+            AssertContextInfo(file, "OrganizationExportInfo", sample.Organization, sample.Organization.ShortName, true, false);
+            AssertContextInfo(file, "OrganizationExportInfo", sample.SubOrganization, sample.SubOrganization.ShortName, false, true);
             string organization = Id(sample.Organization);
             AssertEntities(file, new List<(string, string, string, bool)>
             {
@@ -143,11 +144,6 @@ namespace EntitiesExportImportTests
 
             Assert.Equal(message, Assert.Throws<ArgumentException>(() => XmiFile.Write(stream => new EntitiesExportImport().ExportPartialProjectAsXmi(session, info, stream, false, 0))).Message);
             Assert.Equal(message, Assert.Throws<ArgumentException>(() => XmiFile.Write(stream => new EntitiesExportImport().ExportPartialOrganizationAsXmi(session, info, stream, false, 0, null))).Message);
-        }
-
-        internal static string Id(IElement element)
-        {
-            return "IElement_" + element.Id;
         }
 
         /// <summary>
@@ -190,16 +186,6 @@ namespace EntitiesExportImportTests
             Assert.Equal(ProductExtensions.GetProductName(), (string)file.ExportInfo.Attribute("Product"));
             Assert.Equal(ProductExtensions.GetProductVersion(), (string)file.ExportInfo.Attribute("ProductVersion"));
             Assert.Equal(exportContext, (string)file.ExportInfo.Attribute("ExportContext"));
-        }
-
-        private static void AssertContextInfo(XmiFile file, string elementName, Organization element, bool isExportContext, bool isExternal)
-        {
-            AssertContextInfo(file, elementName, element, element.ShortName, isExportContext, isExternal);
-        }
-
-        private static void AssertContextInfo(XmiFile file, string elementName, Project element, bool isExportContext, bool isExternal)
-        {
-            AssertContextInfo(file, elementName, element, element.ShortName, isExportContext, isExternal);
         }
 
         private static void AssertContextInfo(XmiFile file, string elementName, IElement element, string shortName, bool isExportContext, bool isExternal)

@@ -38,9 +38,9 @@ namespace EntitiesExportImportTests
             // The first activity marks its describing document as a dependency before the document itself is selected.
             XmiFile file = ExportPartialProject(sample.Activities[0], sample.Document);
 
-            XElement document = file.Entity(ExportJobTests.Id(sample.Document));
+            XElement document = file.Entity(XmiFile.Id(sample.Document));
             Assert.Null(document.Attribute(XmiFile.Xmi + "IsStub"));
-            Assert.Equal(ExportJobTests.Id(sample.Project), (string)document.Parent.Attribute(XmiFile.Xmi + "id"));
+            Assert.Equal(XmiFile.Id(sample.Project), (string)document.Parent.Attribute(XmiFile.Xmi + "id"));
             Assert.Equal(Convert.ToBase64String(SampleData.DocumentContent), file.FileStreams().Values.Single());
         }
 
@@ -103,7 +103,7 @@ namespace EntitiesExportImportTests
             Assert.Equal(new[] { "IStereoType", "Organization" }, topLevel.Select(element => element.Name.LocalName));
             Assert.Equal("IStereoType_" + stereoType.Id, (string)topLevel[0].Attribute(XmiFile.Xmi + "id"));
             Assert.Equal("true", (string)topLevel[0].Attribute(XmiFile.Xmi + "IsStub"));
-            Assert.Equal("IStereoType_" + stereoType.Id, (string)file.Entity(ExportJobTests.Id(sample.Classes[0])).Attribute("StereoType"));
+            Assert.Equal("IStereoType_" + stereoType.Id, (string)file.Entity(XmiFile.Id(sample.Classes[0])).Attribute("StereoType"));
         }
 
         private XmiFile ExportPartialProject(params IElement[] selection)

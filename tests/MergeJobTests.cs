@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using EntitiesExportImportTests.Support;
@@ -12,6 +11,7 @@ using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using NHibernate;
 using Xunit;
+using static EntitiesExportImportTests.Support.XmiFile;
 
 namespace EntitiesExportImportTests
 {
@@ -44,7 +44,7 @@ namespace EntitiesExportImportTests
         [Fact]
         public void FindDifferenceFromXmiToProject_ReportsWhatTheFileChangedAndWritesNothing()
         {
-            byte[] file = ChangeBothSides();
+            XmiFile file = ChangeBothSides();
 
             List<ConflictInformation> conflicts = FindDifferenceToProject(file);
 
@@ -58,11 +58,11 @@ namespace EntitiesExportImportTests
         [Fact]
         public void UpdateSystemFromXmiStream_WritesTheAcceptedConflictsOnly()
         {
-            byte[] file = ChangeBothSides();
+            XmiFile file = ChangeBothSides();
             List<ConflictInformation> conflicts = FindDifferenceToProject(file);
             conflicts.Where(c => c.ConflictKind != XmiImportConflictKind.ChangedInChildAndContext).ToList().ForEach(c => c.OverrideTarget = true);
 
-            List<ConflictInformation> result = job.UpdateSystemFromXmiStream(new MemoryStream(file), sample.Organization.Id, sample.Project.Id, session, ImportType.UpdateVariant).ToList();
+            List<ConflictInformation> result = job.UpdateSystemFromXmiStream(file.ToStream(), sample.Organization.Id, sample.Project.Id, session, ImportType.UpdateVariant).ToList();
 
             Assert.Equal(ExpectedConflicts(), Keys(result));
             nhSession.Clear();
@@ -77,10 +77,10 @@ namespace EntitiesExportImportTests
         [Fact]
         public void RestoreSystemOrOrganizationFromXmiStream_PutsTheProjectBackToTheFilesState()
         {
-            byte[] file = ExportProject();
+            XmiFile file = ExportProject();
             ChangeInDatabase();
 
-            List<ConflictInformation> result = job.RestoreSystemOrOrganizationFromXmiStream(new MemoryStream(file), sample.Organization.Id, sample.Project.Id, session).ToList();
+            List<ConflictInformation> result = job.RestoreSystemOrOrganizationFromXmiStream(file.ToStream(), sample.Organization.Id, sample.Project.Id, session).ToList();
 
             Assert.Equal(new[] { XmiImportConflictKind.ElementRemovedInChildAndDeepCopied }, result.Select(c => c.ConflictKind));
             nhSession.Clear();
@@ -93,14 +93,15 @@ namespace EntitiesExportImportTests
         public void FindDifferenceFromXmiToVariantAndUpdateVariantFromXmiStream_MergeTheOriginalsChangesIntoItsVariant()
         {
             Activity variant = CreateProjectWithVariantOf(sample.Activities[1]);
-            byte[] file = Edit(ExportProject(), element => element(Id(sample.Activities[1])).SetAttributeValue("Duration", "99"));
+            XmiFile file = ExportProject();
+            file.Entity(Id(sample.Activities[1])).SetAttributeValue("Duration", "99");
 
-            List<ConflictInformation> conflicts = job.FindDifferenceFromXmiToVariant(new MemoryStream(file), sample.Organization.Id, nhSession.Get<Project>(variant.Owner.Id), session,
+            List<ConflictInformation> conflicts = job.FindDifferenceFromXmiToVariant(file.ToStream(), sample.Organization.Id, nhSession.Get<Project>(variant.Owner.Id), session,
                 NoOwners, new Dictionary<string, KeyValuePair<object, object>>(), false, false).ToList();
             ConflictInformation conflict = conflicts.Single(c => Equals(c.EntityId, variant.Id));
             Assert.Equal(XmiImportConflictKind.ChangedInChild, conflict.ConflictKind);
             conflict.OverrideTarget = true;
-            job.UpdateVariantFromXmiStream(new MemoryStream(file), sample.Organization.Id, variant.Owner.Id, session);
+            job.UpdateVariantFromXmiStream(file.ToStream(), sample.Organization.Id, variant.Owner.Id, session);
 
             nhSession.Clear();
             Assert.Equal(99, nhSession.Get<Activity>(variant.Id).Duration);
@@ -112,15 +113,16 @@ namespace EntitiesExportImportTests
         public void FindDifferenceFromXmiToOriginalAndUpdateOriginalFromXmiStream_MergeTheVariantsChangesIntoItsOriginal()
         {
             Activity variant = CreateProjectWithVariantOf(sample.Activities[1]);
-            byte[] file = Edit(ExportProject(variant.Owner.Id), element => element(Id(variant)).SetAttributeValue("Duration", "99"));
+            XmiFile file = ExportProject(variant.Owner.Id);
+            file.Entity(Id(variant)).SetAttributeValue("Duration", "99");
             Project original = nhSession.Get<Project>(sample.Project.Id);
 
-            List<ConflictInformation> conflicts = job.FindDifferenceFromXmiToOriginal(new MemoryStream(file), sample.Organization.Id, original, false, session,
+            List<ConflictInformation> conflicts = job.FindDifferenceFromXmiToOriginal(file.ToStream(), sample.Organization.Id, original, false, session,
                 NoOwners, new Dictionary<string, KeyValuePair<object, object>>(), false, false).ToList();
             ConflictInformation conflict = conflicts.Single(c => Equals(c.EntityId, sample.Activities[1].Id));
             Assert.Equal(XmiImportConflictKind.ChangedInChild, conflict.ConflictKind);
             conflict.OverrideTarget = true;
-            job.UpdateOriginalFromXmiStream(new MemoryStream(file), sample.Organization.Id, sample.Project.Id, session);
+            job.UpdateOriginalFromXmiStream(file.ToStream(), sample.Organization.Id, sample.Project.Id, session);
 
             nhSession.Clear();
             Assert.Equal(99, nhSession.Get<Activity>(sample.Activities[1].Id).Duration);
@@ -130,15 +132,15 @@ namespace EntitiesExportImportTests
         [Fact]
         public void FindDifferenceFromXmiToVariantAndUpdateVariantOrganizationFromXmiStream_MergeIntoTheOrganization()
         {
-            XmiFile export = XmiFile.Write(stream => job.ExportOrganizationAsXmi(session, sample.Organization.Id, sample.Organization.Id, stream, false, 0));
-            byte[] file = Edit(export.Content, element => element(Id(sample.SubOrganization)).SetAttributeValue("ShortName", "SUB2"));
+            XmiFile file = XmiFile.Write(stream => job.ExportOrganizationAsXmi(session, sample.Organization.Id, sample.Organization.Id, stream, false, 0));
+            file.Entity(Id(sample.SubOrganization)).SetAttributeValue("ShortName", "SUB2");
             Organization organization = nhSession.Get<Organization>(sample.Organization.Id);
 
-            List<ConflictInformation> conflicts = job.FindDifferenceFromXmiToVariant(new MemoryStream(file), sample.Organization.Id, organization, true, session, ImportType.UpdateVariant,
+            List<ConflictInformation> conflicts = job.FindDifferenceFromXmiToVariant(file.ToStream(), sample.Organization.Id, organization, true, session, ImportType.UpdateVariant,
                 NoOwners, new Dictionary<string, KeyValuePair<object, object>>(), false, false).ToList();
             Assert.Equal(new[] { "ChangedInChild " + Id(sample.SubOrganization) }, Keys(conflicts));
             conflicts[0].OverrideTarget = true;
-            job.UpdateVariantOrganizationFromXmiStream(new MemoryStream(file), sample.Organization.Id, sample.Organization.Id, session);
+            job.UpdateVariantOrganizationFromXmiStream(file.ToStream(), sample.Organization.Id, sample.Organization.Id, session);
 
             nhSession.Clear();
             Assert.Equal("SUB2", nhSession.Get<Organization>(sample.SubOrganization.Id).ShortName);
@@ -147,7 +149,8 @@ namespace EntitiesExportImportTests
         [Fact]
         public void TheSameChangeOnBothSides_IsNoConflict()
         {
-            byte[] file = Edit(ExportAtReplicationPoint(), element => element(Id(sample.Activities[0])).SetAttributeValue("Name", "Activity 1 renamed"));
+            XmiFile file = ExportAtReplicationPoint();
+            file.Entity(Id(sample.Activities[0])).SetAttributeValue("Name", "Activity 1 renamed");
             ChangeInDatabase(() =>
             {
                 Activity activity = nhSession.Get<Activity>(sample.Activities[0].Id);
@@ -161,11 +164,9 @@ namespace EntitiesExportImportTests
         [Fact]
         public void ChangeAgainstDelete_KeepsWhatTheDatabaseChangedAndOffersBackWhatItDeleted()
         {
-            byte[] file = Edit(ExportAtReplicationPoint(), element =>
-            {
-                element(Id(sample.Classes[2])).Remove();
-                element(Id(sample.Classes[1])).SetAttributeValue("Name", "Class 1.2 file");
-            });
+            XmiFile file = ExportAtReplicationPoint();
+            file.Entity(Id(sample.Classes[2])).Remove();
+            file.Entity(Id(sample.Classes[1])).SetAttributeValue("Name", "Class 1.2 file");
             ChangeInDatabase(() =>
             {
                 IClass changed = nhSession.Get<IClass>(sample.Classes[2].Id);
@@ -177,7 +178,7 @@ namespace EntitiesExportImportTests
             List<ConflictInformation> conflicts = FindDifferenceToProject(file);
             Assert.Equal(new[] { "NewInChild " + Id(sample.Classes[1]) }, Keys(conflicts));
             conflicts[0].OverrideTarget = true;
-            job.UpdateSystemFromXmiStream(new MemoryStream(file), sample.Organization.Id, sample.Project.Id, session, ImportType.UpdateVariant);
+            job.UpdateSystemFromXmiStream(file.ToStream(), sample.Organization.Id, sample.Project.Id, session, ImportType.UpdateVariant);
 
             nhSession.Clear();
             Assert.Equal("Class 2.1 database", nhSession.Get<IClass>(sample.Classes[2].Id).Name);
@@ -187,29 +188,27 @@ namespace EntitiesExportImportTests
         [Fact]
         public void AMissingReference_IsImportedAsStubWhenTheFileHoldsItAndFailsTheUpdateWhenNothingDoes()
         {
-            byte[] file = Edit(ExportProject(), element =>
-            {
-                XElement document = new XElement(element(Id(sample.Document)));
-                document.RemoveNodes();
-                document.SetAttributeValue(XmiFile.Xmi + "id", "IElement_new");
-                document.SetAttributeValue(XmiFile.Xmi + "uuid", Guid.NewGuid().ToString());
-                document.SetAttributeValue("Name", "New document");
-                element(Id(sample.Document)).Parent.Add(document);
-                element(Id(sample.Activities[1])).SetAttributeValue("DescribingDocument", "IElement_new");
-            });
+            XmiFile file = ExportProject();
+            XElement document = new XElement(file.Entity(Id(sample.Document)));
+            document.RemoveNodes();
+            document.SetAttributeValue(XmiFile.Xmi + "id", "IElement_new");
+            document.SetAttributeValue(XmiFile.Xmi + "uuid", Guid.NewGuid().ToString());
+            document.SetAttributeValue("Name", "New document");
+            file.Entity(Id(sample.Document)).Parent.Add(document);
+            file.Entity(Id(sample.Activities[1])).SetAttributeValue("DescribingDocument", "IElement_new");
             List<ConflictInformation> conflicts = FindDifferenceToProject(file);
             conflicts.Single(c => c.XmiId == Id(sample.Activities[1])).OverrideTarget = true;
 
-            job.UpdateSystemFromXmiStream(new MemoryStream(file), sample.Organization.Id, sample.Project.Id, session, ImportType.UpdateVariant);
+            job.UpdateSystemFromXmiStream(file.ToStream(), sample.Organization.Id, sample.Project.Id, session, ImportType.UpdateVariant);
 
             nhSession.Clear();
             Document stub = nhSession.Get<Activity>(sample.Activities[1].Id).DescribingDocument;
             Assert.Equal("New document", stub.Name);
             Assert.True(stub.Stub);
 
-            byte[] dangling = Edit(file, element => element(Id(sample.Activities[2])).SetAttributeValue("DescribingDocument", "IElement_nowhere"));
-            FindDifferenceToProject(dangling).ForEach(c => c.OverrideTarget = true);
-            ImportException exception = Assert.Throws<ImportException>(() => job.UpdateSystemFromXmiStream(new MemoryStream(dangling), sample.Organization.Id, sample.Project.Id, session, ImportType.UpdateVariant));
+            file.Entity(Id(sample.Activities[2])).SetAttributeValue("DescribingDocument", "IElement_nowhere");
+            FindDifferenceToProject(file).ForEach(c => c.OverrideTarget = true);
+            ImportException exception = Assert.Throws<ImportException>(() => job.UpdateSystemFromXmiStream(file.ToStream(), sample.Organization.Id, sample.Project.Id, session, ImportType.UpdateVariant));
             Assert.Contains("IElement_nowhere", exception.Message);
         }
 
@@ -218,19 +217,17 @@ namespace EntitiesExportImportTests
         /// activity 1 renamed, activity 4 added, class 1.2 deleted. The file: activity 1 and 2 renamed, class 2.1
         /// removed, a new class in package 1.
         /// </summary>
-        private byte[] ChangeBothSides()
+        private XmiFile ChangeBothSides()
         {
-            byte[] file = Edit(ExportAtReplicationPoint(), element =>
-            {
-                element(Id(sample.Activities[0])).SetAttributeValue("Name", "Activity 1 file");
-                element(Id(sample.Activities[1])).SetAttributeValue("Name", "Activity 2 file");
-                element(Id(sample.Classes[2])).Remove();
-                XElement newClass = new XElement(element(Id(sample.Classes[0])));
-                newClass.SetAttributeValue(XmiFile.Xmi + "id", "IElement_new");
-                newClass.SetAttributeValue(XmiFile.Xmi + "uuid", Guid.NewGuid().ToString());
-                newClass.SetAttributeValue("Name", "Class new");
-                element(Id(sample.Classes[0])).Parent.Add(newClass);
-            });
+            XmiFile file = ExportAtReplicationPoint();
+            file.Entity(Id(sample.Activities[0])).SetAttributeValue("Name", "Activity 1 file");
+            file.Entity(Id(sample.Activities[1])).SetAttributeValue("Name", "Activity 2 file");
+            file.Entity(Id(sample.Classes[2])).Remove();
+            XElement newClass = new XElement(file.Entity(Id(sample.Classes[0])));
+            newClass.SetAttributeValue(XmiFile.Xmi + "id", "IElement_new");
+            newClass.SetAttributeValue(XmiFile.Xmi + "uuid", Guid.NewGuid().ToString());
+            newClass.SetAttributeValue("Name", "Class new");
+            file.Entity(Id(sample.Classes[0])).Parent.Add(newClass);
             ChangeInDatabase();
             return file;
         }
@@ -281,7 +278,7 @@ namespace EntitiesExportImportTests
         /// <summary>
         /// Exports the project at a new replication point of it, with a revision of each activity and class there.
         /// </summary>
-        private byte[] ExportAtReplicationPoint()
+        private XmiFile ExportAtReplicationPoint()
         {
             InTransaction(() =>
             {
@@ -324,29 +321,15 @@ namespace EntitiesExportImportTests
             return variant;
         }
 
-        private List<ConflictInformation> FindDifferenceToProject(byte[] file)
+        private List<ConflictInformation> FindDifferenceToProject(XmiFile file)
         {
-            return job.FindDifferenceFromXmiToProject(new MemoryStream(file), sample.Organization.Id, nhSession.Get<Project>(sample.Project.Id), ImportType.UpdateVariant, true, session,
+            return job.FindDifferenceFromXmiToProject(file.ToStream(), sample.Organization.Id, nhSession.Get<Project>(sample.Project.Id), ImportType.UpdateVariant, true, session,
                 NoOwners, new Dictionary<string, KeyValuePair<object, object>>(), false, false).ToList();
         }
 
-        private byte[] ExportProject(long? projectId = null)
+        private XmiFile ExportProject(long? projectId = null)
         {
-            return XmiFile.Write(stream => job.ExportProjectAsXmi(session, projectId ?? sample.Project.Id, sample.Organization.Id, stream, false, 0)).Content;
-        }
-
-        /// <summary>
-        /// The file with an edit made on it; the edit finds entity elements by xmi id.
-        /// </summary>
-        private static byte[] Edit(byte[] content, Action<Func<string, XElement>> edit)
-        {
-            XDocument document = XDocument.Load(new MemoryStream(content));
-            edit(id => document.Descendants().Single(element => (string)element.Attribute(XmiFile.Xmi + "id") == id));
-            using (MemoryStream stream = new MemoryStream())
-            {
-                document.Save(stream);
-                return stream.ToArray();
-            }
+            return XmiFile.Write(stream => job.ExportProjectAsXmi(session, projectId ?? sample.Project.Id, sample.Organization.Id, stream, false, 0));
         }
 
         private void InTransaction(Action action)
@@ -368,11 +351,6 @@ namespace EntitiesExportImportTests
         private static List<string> Keys(IEnumerable<ConflictInformation> conflicts)
         {
             return conflicts.Select(c => c.ConflictKind + " " + (c.XmiId ?? "IElement_" + c.EntityId)).OrderBy(key => key, StringComparer.Ordinal).ToList();
-        }
-
-        private static string Id(IElement element)
-        {
-            return ExportJobTests.Id(element);
         }
     }
 }

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Text;
 using EntitiesExportImportTests.Support;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
@@ -39,7 +37,7 @@ namespace EntitiesExportImportTests
             var projectClass = new IClass { Owner = project };
             var otherProject = new Project { Owner = organization };
             var otherClass = new IClass { Owner = otherProject };
-            Save(session, organization, project, package, packageClass, projectClass, otherProject, otherClass,
+            TestDatabase.Save(session, organization, project, package, packageClass, projectClass, otherProject, otherClass,
                 new ElementPosition { Element = packageClass }, new ElementPosition { Element = otherClass },
                 new IProperty { Parent = package }, new ElementAccess { Element = projectClass });
 
@@ -68,7 +66,7 @@ namespace EntitiesExportImportTests
             var otherProject = new Project();
             var package = new IPackage { Owner = project };
             var packageClass = new IClass { Owner = package };
-            Save(session, project, otherProject, package, packageClass);
+            TestDatabase.Save(session, project, otherProject, package, packageClass);
 
             session.Get<IPackage>(package.Id).Owner = session.Get<Project>(otherProject.Id);
             session.Flush();
@@ -85,12 +83,12 @@ namespace EntitiesExportImportTests
             SampleData sample = SampleData.Create(riaSession);
             ISession session = riaSession.GetNHibernateSession();
             var accessUnderRemoved = new ElementAccess { Element = session.Get<IClass>(sample.Classes[1].Id), Uuid = Guid.NewGuid() };
-            Save(session, accessUnderRemoved, new ElementAccess { Element = session.Get<IClass>(sample.Classes[2].Id), Uuid = Guid.NewGuid() });
-            XmiFile file = XmiFile.Write(stream => new EntitiesExportImport().ExportProjectAsXmi(riaSession, sample.Project.Id, sample.Organization.Id, stream, false, 0));
-            file.Entity("IElement_" + sample.Packages[0].Id).Remove();
+            TestDatabase.Save(session, accessUnderRemoved, new ElementAccess { Element = session.Get<IClass>(sample.Classes[2].Id), Uuid = Guid.NewGuid() });
+            XmiFile file = sample.ExportProject(riaSession);
+            file.Entity(XmiFile.Id(sample.Packages[0])).Remove();
             var job = new EntitiesExportImport();
 
-            List<ConflictInformation> conflicts = job.FindDifferenceFromXmiToProject(new MemoryStream(Encoding.UTF8.GetBytes(file.Document.ToString())), sample.Organization.Id,
+            List<ConflictInformation> conflicts = job.FindDifferenceFromXmiToProject(file.ToStream(), sample.Organization.Id,
                 session.Get<Project>(sample.Project.Id), ImportType.MergeIntoExistingProject, true, riaSession, new List<Guid>(), new Dictionary<string, KeyValuePair<object, object>>(), false, false).ToList();
 
             ConflictInformation removed = Assert.Single(conflicts, c => c.ConflictKind == XmiImportConflictKind.ElementRemovedInChildAndDeepCopied);
@@ -110,24 +108,13 @@ namespace EntitiesExportImportTests
             SampleData sample = SampleData.Create(riaSession);
             ISession session = riaSession.GetNHibernateSession();
             session.Get<IClass>(sample.Classes[1].Id).Ouid = sample.Classes[0].Uuid;
-            Save(session, new IClassRevision { IElementId = sample.Classes[3].Id + 100, RevisionKind = -1, Uuid = Guid.NewGuid(), Ouid = sample.Classes[2].Uuid, HierarchicalOwnerId = sample.Packages[1].HierarchicalOwnerId + "1000," });
+            TestDatabase.Save(session, new IClassRevision { IElementId = sample.Classes[3].Id + 100, RevisionKind = -1, Uuid = Guid.NewGuid(), Ouid = sample.Classes[2].Uuid, HierarchicalOwnerId = sample.Packages[1].HierarchicalOwnerId + "1000," });
 
             XmiFile checkingVariants = XmiFile.Write(stream => new EntitiesExportImport().ExportProjectAsXmi(riaSession, sample.Project.Id, sample.Organization.Id, stream, false, 0, true));
 
-            Assert.Equal(XmiFile.Write(stream => new EntitiesExportImport().ExportProjectAsXmi(riaSession, sample.Project.Id, sample.Organization.Id, stream, false, 0)).Entities(), checkingVariants.Entities());
+            Assert.Equal(sample.ExportProject(riaSession).Entities(), checkingVariants.Entities());
         }
 
-        /// <summary>Saves the entities, then empties the session (the queries read what the database holds).</summary>
-        private static void Save(ISession session, params object[] entities)
-        {
-            foreach (object entity in entities)
-            {
-                session.Save(entity);
-            }
-
-            session.Flush();
-            session.Clear();
-        }
 
         private static IDictionary<long, bool> Flags(params object[] elementsAndFlags)
         {

@@ -32,8 +32,8 @@ namespace EntitiesExportImportTests
             var otherPackage = new IPackage();
             var packageWithoutRevisions = new IPackage();
             var cost = new ActivityCost();
-            Save(session, package, otherPackage, packageWithoutRevisions, cost);
-            Save(session, PackageRevision(package, 3, 0), PackageRevision(package, 7, 0), PackageRevision(package, 5, 0), PackageRevision(otherPackage, 9, 0),
+            TestDatabase.Save(session, package, otherPackage, packageWithoutRevisions, cost);
+            TestDatabase.Save(session, PackageRevision(package, 3, 0), PackageRevision(package, 7, 0), PackageRevision(package, 5, 0), PackageRevision(otherPackage, 9, 0),
                 new ActivityCostRevision { ActivityCostId = cost.Id, ActivityCostRevisionPointId = 4 },
                 new ActivityCostRevision { ActivityCostId = cost.Id, ActivityCostRevisionPointId = 2 });
             var exportContext = new ExportContext { NHibernateSession = session };
@@ -52,9 +52,9 @@ namespace EntitiesExportImportTests
             var organization = new Organization { Uuid = Guid.NewGuid() };
             var project = new Project { Owner = organization, Uuid = Guid.NewGuid() };
             var otherProject = new Project { Owner = organization };
-            Save(session, organization, project, otherProject);
+            TestDatabase.Save(session, organization, project, otherProject);
             IPackageRevision deleted = PackageRevision(project, 6, -1);
-            Save(session, deleted, PackageRevision(project, 7, 0), PackageRevision(otherProject, 8, -1), PackageRevision(organization, 9, -1),
+            TestDatabase.Save(session, deleted, PackageRevision(project, 7, 0), PackageRevision(otherProject, 8, -1), PackageRevision(organization, 9, -1),
                 new IClassRevision { IElementId = 55, IElementRevisionPointId = 10, RevisionKind = -1, HierarchicalOwnerId = project.HierarchicalOwnerId + "55," });
             var context = new ImportContext
             {
@@ -85,14 +85,5 @@ namespace EntitiesExportImportTests
             };
         }
 
-        private static void Save(ISession session, params object[] entities)
-        {
-            foreach (object entity in entities)
-            {
-                session.Save(entity);
-            }
-
-            session.Flush();
-        }
     }
 }

@@ -56,28 +56,28 @@ namespace EntitiesExportImportTests
         [Fact]
         public void ScanXmiForProjectXmiId_FindsTheProjectOrNothing()
         {
-            Assert.Equal(ExportJobTests.Id(sample.Project), EntitiesExportImport.ScanXmiForProjectXmiId(new MemoryStream(ExportProject().Content), new XmlReaderSettings(), new ImportContext()));
+            Assert.Equal(XmiFile.Id(sample.Project), EntitiesExportImport.ScanXmiForProjectXmiId(new MemoryStream(sample.ExportProject(session).Content), new XmlReaderSettings(), new ImportContext()));
             Assert.Equal(string.Empty, EntitiesExportImport.ScanXmiForProjectXmiId(new MemoryStream(ExportPartialOrganization().Content), new XmlReaderSettings(), new ImportContext()));
         }
 
         [Fact]
         public void ScanXmiForProject_ReadsTheProjectItsOwnerAndTheHeader()
         {
-            MemoryStream stream = new MemoryStream(ExportProject().Content);
+            MemoryStream stream = new MemoryStream(sample.ExportProject(session).Content);
 
             EntitiesExportImport.ScanXmiForProject(stream, out XmiFileProjectInfo info);
 
             Assert.Equal(0, stream.Position);
             AssertProject(info, false);
             AssertHeader(info);
-            Assert.Equal(sample.Project.Uuid.ToString(), info.XmiFileProjects[ExportJobTests.Id(sample.Project)].Uuid);
+            Assert.Equal(sample.Project.Uuid.ToString(), info.XmiFileProjects[XmiFile.Id(sample.Project)].Uuid);
             Assert.Empty(info.XmiFileOrganizations);
         }
 
         [Fact]
         public void ScanXmiForFullProject_ReadsAWholeProjectAndRefusesAStubProject()
         {
-            EntitiesExportImport.ScanXmiForFullProject(new MemoryStream(ExportProject().Content), out XmiFileProjectInfo info);
+            EntitiesExportImport.ScanXmiForFullProject(new MemoryStream(sample.ExportProject(session).Content), out XmiFileProjectInfo info);
             AssertProject(info, false);
             AssertHeader(info);
 
@@ -92,7 +92,7 @@ namespace EntitiesExportImportTests
         [Fact]
         public void ScanXmiForOrganization_ReadsTheOrganizationItsOwnerAndTheHeader()
         {
-            EntitiesExportImport.ScanXmiForOrganization(new MemoryStream(ExportOrganization().Content), true, out XmiFileOrganizationInfo info);
+            EntitiesExportImport.ScanXmiForOrganization(new MemoryStream(sample.ExportOrganization(session).Content), true, out XmiFileOrganizationInfo info);
 
             Assert.Equal("Organization", info.Name);
             Assert.Equal("ORG", info.ShortName);
@@ -104,7 +104,7 @@ namespace EntitiesExportImportTests
             Assert.True(info.IsMigratedFromOtherSystem);
             Assert.Equal(MigrationGuid, info.MigrationGuid);
             AssertHeader(info);
-            Assert.Equal(sample.Project.Uuid.ToString(), info.XmiFileProjects[ExportJobTests.Id(sample.Project)].Uuid);
+            Assert.Equal(sample.Project.Uuid.ToString(), info.XmiFileProjects[XmiFile.Id(sample.Project)].Uuid);
 
             EntitiesExportImport.ScanXmiForOrganization(new MemoryStream(ExportPartialOrganization().Content), false, out XmiFileOrganizationInfo partialInfo);
 
@@ -112,15 +112,15 @@ namespace EntitiesExportImportTests
             Assert.Equal(sample.SubOrganization.Uuid.ToString(), partialInfo.Uuid);
             Assert.Equal(sample.Organization.Uuid.ToString(), partialInfo.OwnerUuid);
             Assert.Equal("Organization", partialInfo.OwnerName);
-            Assert.True(partialInfo.XmiFileOrganizations[ExportJobTests.Id(sample.SubOrganization)].IsExternal);
-            Assert.False(partialInfo.XmiFileOrganizations[ExportJobTests.Id(sample.Organization)].IsExternal);
+            Assert.True(partialInfo.XmiFileOrganizations[XmiFile.Id(sample.SubOrganization)].IsExternal);
+            Assert.False(partialInfo.XmiFileOrganizations[XmiFile.Id(sample.Organization)].IsExternal);
         }
 
         [Fact]
         public void Scans_RefuseAFileOfAnotherExportKindUnlessTheCheckIsTurnedOff()
         {
-            byte[] organizationFile = ExportOrganization().Content;
-            byte[] projectFile = ExportProject().Content;
+            byte[] organizationFile = sample.ExportOrganization(session).Content;
+            byte[] projectFile = sample.ExportProject(session).Content;
 
             ImportException projectRefusal = Assert.Throws<ImportException>(() => EntitiesExportImport.ScanXmiForProject(new MemoryStream(organizationFile), out XmiFileProjectInfo unused));
             ImportException organizationRefusal = Assert.Throws<ImportException>(() => EntitiesExportImport.ScanXmiForOrganization(new MemoryStream(projectFile), true, out XmiFileOrganizationInfo unused));
@@ -134,16 +134,14 @@ namespace EntitiesExportImportTests
         [Fact]
         public void HasValidDefinitions_TellAFileWithItsOwnerFromOneWithout()
         {
-            XmiFile projectFile = ExportProject();
-            XDocument withoutOwner = new XDocument(projectFile.Document);
-            XElement organization = withoutOwner.Root.Elements().Single(element => element.Name.LocalName == "Organization");
+            XmiFile projectFile = sample.ExportProject(session);
+            XmiFile withoutOwner = sample.ExportProject(session);
+            XElement organization = withoutOwner.Document.Root.Elements().Single(element => element.Name.LocalName == "Organization");
             organization.ReplaceWith(organization.Elements());
-            MemoryStream withoutOwnerStream = new MemoryStream();
-            withoutOwner.Save(withoutOwnerStream);
 
             EntitiesExportImport.ScanXmiForProject(new MemoryStream(projectFile.Content), out XmiFileProjectInfo complete);
-            EntitiesExportImport.ScanXmiForProject(new MemoryStream(withoutOwnerStream.ToArray()), out XmiFileProjectInfo incomplete);
-            EntitiesExportImport.ScanXmiForOrganization(new MemoryStream(ExportOrganization().Content), true, out XmiFileOrganizationInfo organizationFile);
+            EntitiesExportImport.ScanXmiForProject(withoutOwner.ToStream(), out XmiFileProjectInfo incomplete);
+            EntitiesExportImport.ScanXmiForOrganization(new MemoryStream(sample.ExportOrganization(session).Content), true, out XmiFileOrganizationInfo organizationFile);
             EntitiesExportImport.ScanXmiForOrganization(new MemoryStream(projectFile.Content), false, out XmiFileOrganizationInfo organizationStubOnly);
 
             Assert.True(complete.HasValidProjectDefinition());
@@ -151,16 +149,6 @@ namespace EntitiesExportImportTests
             Assert.False(incomplete.HasValidProjectDefinition());
             Assert.True(organizationFile.HasValidOrganizationDefinition());
             Assert.False(organizationStubOnly.HasValidOrganizationDefinition());
-        }
-
-        private XmiFile ExportProject()
-        {
-            return XmiFile.Write(stream => new EntitiesExportImport().ExportProjectAsXmi(session, sample.Project.Id, sample.Organization.Id, stream, false, 0));
-        }
-
-        private XmiFile ExportOrganization()
-        {
-            return XmiFile.Write(stream => new EntitiesExportImport().ExportOrganizationAsXmi(session, sample.Organization.Id, sample.Organization.Id, stream, false, 0));
         }
 
         private XmiFile ExportPartialOrganization()

@@ -17,13 +17,21 @@ namespace EntitiesExportImportTests.Support
     public static class CreatedContent
     {
         /// <summary>
+        /// The id of the entity that the file's xmi id was imported as.
+        /// </summary>
+        public static long CreatedId(ImportContext context, string fileXmiId)
+        {
+            EntityIdentifier identifier;
+            Assert.True(context.XmiIdToEntityIdMapping.TryGetValue(fileXmiId, out identifier), fileXmiId + " was not imported");
+            return Convert.ToInt64(identifier.Id, CultureInfo.InvariantCulture);
+        }
+
+        /// <summary>
         /// The xmi id that an export gives the entity that the file's xmi id was imported as.
         /// </summary>
         public static string ExportXmiId(ImportContext context, string fileXmiId)
         {
-            EntityIdentifier identifier;
-            Assert.True(context.XmiIdToEntityIdMapping.TryGetValue(fileXmiId, out identifier), fileXmiId + " was not imported");
-            return fileXmiId.Substring(0, fileXmiId.LastIndexOf('_') + 1) + Convert.ToString(identifier.Id, CultureInfo.InvariantCulture);
+            return fileXmiId.Substring(0, fileXmiId.LastIndexOf('_') + 1) + CreatedId(context, fileXmiId).ToString(CultureInfo.InvariantCulture);
         }
 
         /// <summary>

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
+using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
 using NHibernate;
@@ -63,6 +64,22 @@ namespace EntitiesExportImportTests.Support
             nhSession.Clear();
 
             return sample;
+        }
+
+        /// <summary>
+        /// The sample's project exported whole.
+        /// </summary>
+        public XmiFile ExportProject(RiaSession session)
+        {
+            return XmiFile.Write(stream => new EntitiesExportImport().ExportProjectAsXmi(session, Project.Id, Organization.Id, stream, false, 0));
+        }
+
+        /// <summary>
+        /// The sample's organization exported whole.
+        /// </summary>
+        public XmiFile ExportOrganization(RiaSession session)
+        {
+            return XmiFile.Write(stream => new EntitiesExportImport().ExportOrganizationAsXmi(session, Organization.Id, Organization.Id, stream, false, 0));
         }
 
         private void Build(ISession session)

@@ -1,6 +1,7 @@
 using System;
 using Example;
 using Ixtevo.RiaFramework.RiaServices;
+using NHibernate;
 using Xunit;
 
 // The tests share one session factory (and the entity type registration of EntityService), so they run one at a time.
@@ -30,6 +31,20 @@ namespace EntitiesExportImportTests.Support
         public RiaSession OpenSession()
         {
             return Database.OpenSession();
+        }
+
+        /// <summary>
+        /// Saves the entities, then empties the session: what the test does next reads what the database holds.
+        /// </summary>
+        public static void Save(ISession session, params object[] entities)
+        {
+            foreach (object entity in entities)
+            {
+                session.Save(entity);
+            }
+
+            session.Flush();
+            session.Clear();
         }
     }
 }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Xml.Linq;
+using Ixtevo.Objectif.Components.EntityComponent.Entities;
 
 namespace EntitiesExportImportTests.Support
 {
@@ -29,6 +30,14 @@ namespace EntitiesExportImportTests.Support
         }
 
         /// <summary>
+        /// The xmi id that an export gives the element.
+        /// </summary>
+        public static string Id(IElement element)
+        {
+            return "IElement_" + element.Id;
+        }
+
+        /// <summary>
         /// Runs an export into memory and parses what it wrote.
         /// </summary>
         public static XmiFile Write(Action<Stream> export)
@@ -38,6 +47,17 @@ namespace EntitiesExportImportTests.Support
                 export(stream);
                 return new XmiFile(stream.ToArray());
             }
+        }
+
+        /// <summary>
+        /// The document as it stands (with the test's edits), as a stream to import.
+        /// </summary>
+        public Stream ToStream()
+        {
+            MemoryStream stream = new MemoryStream();
+            Document.Save(stream);
+            stream.Position = 0;
+            return stream;
         }
 
         /// <summary>

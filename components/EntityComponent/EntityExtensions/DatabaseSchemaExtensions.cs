@@ -2,7 +2,6 @@ using System.Linq;
 using System.Xml;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using NHibernate;
-using NHibernate.Linq;
 
 namespace Ixtevo.Objectif.Components.EntityComponent.EntityExtensions
 {
