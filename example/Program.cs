@@ -76,7 +76,7 @@ namespace Example
 
             if (command.StartsWith("create-") || command == "clone")
             {
-                return Create(session, command, arguments);
+                return Create(exportImport, session, command, arguments);
             }
 
             long contextId = long.Parse(arguments[0]);
@@ -115,9 +115,8 @@ namespace Example
         /// Creates a project or organization (under the given organization, with the given names) or a clone of the
         /// system from a file, in a transaction.
         /// </summary>
-        private static int Create(RiaSession session, string command, IList<string> arguments)
+        private static int Create(EntitiesExportImport exportImport, RiaSession session, string command, IList<string> arguments)
         {
-            EntitiesExportImport exportImport = new EntitiesExportImport();
             object createdId;
             using (ITransaction transaction = session.GetNHibernateSession().BeginTransaction())
             using (Stream input = File.OpenRead(arguments[0]))
