@@ -8,22 +8,14 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
     /// </summary>
     public class DependentUnsavedEntityInformation
     {
-        internal DependentUnsavedEntityInformation(string referencedEntityXmiId, string dependentEntityXmiId, EntityIdentifier parentIdentifier,
-            string parentChildPropertyName, ElementImportMode elementImportMode, XElement element, object targetEntityId)
+        internal DependentUnsavedEntityInformation(string dependentEntityXmiId, EntityIdentifier parentIdentifier, string parentChildPropertyName, XElement element, object targetEntityId)
         {
-            ReferencedEntityXmiId = referencedEntityXmiId;
             DependentEntityXmiId = dependentEntityXmiId;
             ParentIdentifier = parentIdentifier;
             ParentChildPropertyName = parentChildPropertyName;
-            ElementImportMode = elementImportMode;
             Element = element;
             TargetEntityId = targetEntityId;
         }
-
-        /// <summary>
-        /// The xmi id the element waits for.
-        /// </summary>
-        public string ReferencedEntityXmiId { get; private set; }
 
         /// <summary>
         /// The xmi id of the parked element.
@@ -33,8 +25,6 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         public EntityIdentifier ParentIdentifier { get; private set; }
 
         public string ParentChildPropertyName { get; private set; }
-
-        public ElementImportMode ElementImportMode { get; private set; }
 
         /// <summary>
         /// The id of the existing entity the element is merged into (null when it is created).

@@ -850,7 +850,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
             UpdateReferences(entity, element.XmiId, references, false, context);
             ReadFileStreamReferences(entity, element, context);
-            OnEntityImported(new EntityImportedEventArgs(id, typeof(TEntity), element.XmiId, isStub, true));
+            OnEntityImported(id, isStub);
             ResolveWaitingReferences(element.XmiId, context);
             if (!asStub)
             {
@@ -898,7 +898,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 ReadFileStreamReferences(entity, element, context);
             }
 
-            OnEntityImported(new EntityImportedEventArgs(id, typeof(TEntity), element.XmiId, element.IsStub, false));
+            OnEntityImported(id, element.IsStub);
             ResolveWaitingReferences(element.XmiId, context);
             var removeChildren = mode == ElementImportMode.Overwritable && (RecordsDeletions(context) || context.Configuration.RemoveLeftoverChildren);
             if (removeChildren || HasEntityChildElements(element, context))
@@ -944,7 +944,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 });
             }
 
-            OnEntityImported(new EntityImportedEventArgs(null, typeof(TEntity), element.XmiId, element.IsStub, true));
+            OnEntityImported(null, element.IsStub);
             ImportChildren(element, identifier, ElementImportMode.New, context);
             return null;
         }
@@ -1009,7 +1009,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 }
             }
 
-            OnEntityImported(new EntityImportedEventArgs(id, typeof(TEntity), element.XmiId, element.IsStub, false));
+            OnEntityImported(id, element.IsStub);
             ReadExistingChildren(identifier, context);
             var mode = element.IsStub ? ElementImportMode.Link : ElementImportMode.Overwritable;
             ImportChildren(element, identifier, mode, context);
@@ -1383,9 +1383,9 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             return attributes;
         }
 
-        protected virtual void OnEntityImported(EntityImportedEventArgs e)
+        private void OnEntityImported(object entityId, bool isStub)
         {
-            EntityImported?.Invoke(this, e);
+            EntityImported?.Invoke(this, new EntityImportedEventArgs(entityId, isStub));
         }
 
         /// <summary>

@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         }
 
         /// <summary>
-        /// The file streams by id, with an index by entity that follows every change (also Clear).
+        /// The file streams by id, with an index by entity kept on add, remove and clear.
         /// </summary>
         private class FileStreamContentCollection : KeyedCollection<string, FileStreamContent>
         {
@@ -139,12 +139,6 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 var item = this[index];
                 base.RemoveItem(index);
                 contentsByEntity[item.EntityIdentifier].Remove(item);
-            }
-
-            protected override void SetItem(int index, FileStreamContent item)
-            {
-                RemoveItem(index);
-                InsertItem(index, item);
             }
 
             protected override void ClearItems()

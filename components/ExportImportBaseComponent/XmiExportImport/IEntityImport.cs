@@ -1,4 +1,3 @@
-using System;
 using System.Xml;
 
 namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
@@ -8,11 +7,6 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
     /// </summary>
     public interface IEntityImport
     {
-        /// <summary>
-        /// The entity type the importer creates.
-        /// </summary>
-        Type EntityType { get; }
-
         /// <summary>
         /// Creates an entity (with its children) from the element the reader is positioned on.
         /// Returns the new id, or null when the element was parked for a missing required reference

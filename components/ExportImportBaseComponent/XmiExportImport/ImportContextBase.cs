@@ -376,7 +376,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 throw new ImportException($"Element '{oldId}' cannot be parked: its reader is not one the import handed out.");
             }
 
-            dependents.Add(new DependentUnsavedEntityInformation(referencedOldId, oldId, parentEntity, parentChildPropertyName, elementImportMode, element, CurrentElementTargetEntityId));
+            dependents.Add(new DependentUnsavedEntityInformation(oldId, parentEntity, parentChildPropertyName, element, CurrentElementTargetEntityId));
             HashSet<string> waitsFor;
             if (!parkedElements.TryGetValue(oldId, out waitsFor))
             {

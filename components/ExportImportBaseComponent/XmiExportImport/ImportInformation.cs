@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Linq;
 
 namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 {
@@ -109,14 +108,6 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         public IList<EntityIdentifier> GetDeletedEntities()
         {
             return deletedEntities;
-        }
-
-        /// <summary>
-        /// True when the entity was registered as deleted in the target.
-        /// </summary>
-        public bool IsDeletedEntity(EntityIdentifier identifier)
-        {
-            return deletedEntities.Any(d => d.Equals(identifier));
         }
 
         /// <summary>

@@ -48,17 +48,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             }
 
             lastPercentageDone = percentageDone;
-            ImportProgressChanged?.Invoke(this, new ImportProgressChangedEventArgs(percentageDone, ImportedEntityCount));
-        }
-
-        /// <summary>
-        /// Starts counting again (a new import run on the same context).
-        /// </summary>
-        public void Reset()
-        {
-            TotalEntityCount = 0;
-            ImportedEntityCount = 0;
-            lastPercentageDone = -1;
+            ImportProgressChanged?.Invoke(this, new ImportProgressChangedEventArgs(percentageDone));
         }
     }
 }

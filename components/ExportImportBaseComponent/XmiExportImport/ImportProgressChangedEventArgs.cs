@@ -7,17 +7,14 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
     /// </summary>
     public class ImportProgressChangedEventArgs : EventArgs
     {
-        public ImportProgressChangedEventArgs(int percentageDone, int importedEntityCount)
+        public ImportProgressChangedEventArgs(int percentageDone)
         {
             PercentageDone = percentageDone;
-            ImportedEntityCount = importedEntityCount;
         }
 
         /// <summary>
         /// The share of the file read so far, 0 to 100.
         /// </summary>
         public int PercentageDone { get; private set; }
-
-        public int ImportedEntityCount { get; private set; }
     }
 }
