@@ -19,11 +19,6 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         where TEntity : class
         where TContext : ExportContextBase
     {
-        /// <summary>
-        /// Namespace of the xmi:* attributes.
-        /// </summary>
-        public const string XmiNamespace = "http://www.omg.org/XMI";
-
         private const string XmiPrefix = "xmi";
 
         /// <summary>
@@ -279,14 +274,14 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
             var typedContext = (TContext)context;
             writer.WriteStartElement(elementName, context.EntitiesNamespace);
-            writer.WriteAttributeString(XmiPrefix, "id", XmiNamespace, GetXmiId(entity, context));
-            writer.WriteAttributeString(XmiPrefix, "type", XmiNamespace, markedIdentifier.Type.Name);
+            writer.WriteAttributeString(XmiPrefix, "id", XmlTokens.XmiNamespace, GetXmiId(entity, context));
+            writer.WriteAttributeString(XmiPrefix, "type", XmlTokens.XmiNamespace, markedIdentifier.Type.Name);
             WriteOptionalXmiAttribute(writer, "uuid", GetUuid(entity, typedContext));
             WriteOptionalXmiAttribute(writer, "ouid", GetOuid(entity, typedContext));
             WriteOptionalXmiAttribute(writer, "cuid", GetCuid(entity, typedContext));
             if (!information.IsFullExport(markedIdentifier))
             {
-                writer.WriteAttributeString(XmiPrefix, "IsStub", XmiNamespace, XmlConvert.ToString(true));
+                writer.WriteAttributeString(XmiPrefix, "IsStub", XmlTokens.XmiNamespace, XmlConvert.ToString(true));
             }
 
             WriteXmiValueAttributes(entity, writer, typedContext);
@@ -378,7 +373,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         {
             if (value != null)
             {
-                writer.WriteAttributeString(XmiPrefix, localName, XmiNamespace, value);
+                writer.WriteAttributeString(XmiPrefix, localName, XmlTokens.XmiNamespace, value);
             }
         }
 

@@ -21,8 +21,6 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         where TEntity : class
         where TContext : ImportContextBase
     {
-        private const string XmiNamespace = "http://www.omg.org/XMI";
-
         /// <summary>
         /// Raised after an entity was created or merged.
         /// </summary>
@@ -97,7 +95,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         {
             var typedContext = (TContext)context;
             entity = null;
-            var xmiId = xmlReader.GetAttribute("id", XmiNamespace);
+            var xmiId = xmlReader.GetXmiId();
             object mergeId;
             if (xmiId != null && context.MergeXmiIdToEntityIdMapping.TryGetValue(xmiId, out mergeId))
             {
@@ -115,12 +113,12 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 }
             }
 
-            if (IsVariantOrBoundaryElement(xmlReader.GetAttribute("uuid", XmiNamespace), xmiId, typedContext))
+            if (IsVariantOrBoundaryElement(xmlReader.GetXmiUuid(), xmiId, typedContext))
             {
                 return false;
             }
 
-            entity = FindByUuid(xmlReader.GetAttribute("uuid", XmiNamespace), typedContext);
+            entity = FindByUuid(xmlReader.GetXmiUuid(), typedContext);
             if (entity == null && EntityCanBeMerged(context))
             {
                 entity = FindByProperty(GetUniqueIdentifierAttribute(), GetUniqueIdentifier(xmlReader), typedContext);
@@ -519,7 +517,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         protected string GetEntityTypeName(XmlReader xmlReader)
         {
-            return xmlReader.GetAttribute("type", XmiNamespace);
+            return xmlReader.GetEntityTypeName();
         }
 
         /// <summary>
@@ -584,7 +582,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
         private protected override EntityImportIdentifier FindChildInCollection(XmlReader xmlReader, EntityIdentifier entityIdentifier, string collectionName, string entityTypeName, string uuid, TContext context)
         {
-            if (IsVariantOrBoundaryElement(uuid, xmlReader.GetAttribute("id", XmiNamespace), context))
+            if (IsVariantOrBoundaryElement(uuid, xmlReader.GetXmiId(), context))
             {
                 // becomes a new entity under its mapped owner
                 return null;
@@ -592,7 +590,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
             var childImporter = GetElementImporter(entityTypeName, context);
             var children = context.ImportInformation.GetChildEntities(entityIdentifier, collectionName).Where(c => !context.ImportInformation.IsChildEntityMerged(c)).ToList();
-            var target = FindMappedTarget(xmlReader, childImporter, context) ?? FindByUuid(children, uuid, xmlReader.GetAttribute("ouid", XmiNamespace), context);
+            var target = FindMappedTarget(xmlReader, childImporter, context) ?? FindByUuid(children, uuid, xmlReader.GetAttribute("ouid", XmlTokens.XmiNamespace), context);
             if (target == null && childImporter.EntityCanBeMerged(context)
                 && (CanExecuteExtendedMerge(collectionName) || childImporter.CanExecuteExtendedMerge(collectionName)))
             {
@@ -629,7 +627,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             var existing = children.FirstOrDefault();
             var target = FindMappedTarget(xmlReader, childImporter, context);
             if (target == null && existing != null
-                && (ForceMergeForSingleChild(propertyName) || childImporter.ForceMergeForSingleChild(propertyName) || FindByUuid(children, uuid, xmlReader.GetAttribute("ouid", XmiNamespace), context) == existing))
+                && (ForceMergeForSingleChild(propertyName) || childImporter.ForceMergeForSingleChild(propertyName) || FindByUuid(children, uuid, xmlReader.GetAttribute("ouid", XmlTokens.XmiNamespace), context) == existing))
             {
                 target = existing;
             }
@@ -723,7 +721,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         private object ImportTopElement(XElement element, EntityIdentifier parentIdentifier, string parentChildPropertyName, object entityId, TContext context)
         {
             context.EnsureImportersInitialized();
-            context.ImportProgress.AddEntitiesToImport(1 + element.Descendants().Count(d => d.Attribute(XName.Get("type", XmiNamespace)) != null));
+            context.ImportProgress.AddEntitiesToImport(1 + element.Descendants().Count(d => XmiElement.GetXmiAttribute(d, "type") != null));
             var parent = parentIdentifier == null ? null : ToImportIdentifier(parentIdentifier, context);
             EntityImportIdentifier target = null;
             if (entityId != null)
@@ -1063,7 +1061,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
         private bool IsEntityChildElement(XElement child, TContext context)
         {
-            return child.Attribute(XName.Get("type", XmiNamespace)) != null || IsXmiChildElement(child.Name.LocalName, context);
+            return XmiElement.GetXmiAttribute(child, "type") != null || IsXmiChildElement(child.Name.LocalName, context);
         }
 
         /// <summary>
@@ -1098,15 +1096,15 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
             foreach (var dependent in context.GetDependentUnsavedEntities(xmiId))
             {
-                var typeName = dependent.Element.Attribute(XName.Get("type", XmiNamespace))?.Value ?? dependent.Element.Name.LocalName;
-                var importer = GetElementImporter(typeName, context);
+                var element = new XmiElement(dependent.Element);
+                var importer = GetElementImporter(element.TypeName, context);
                 EntityImportIdentifier target = null;
                 if (dependent.TargetEntityId != null)
                 {
                     target = new EntityImportIdentifier(importer.EntityType, dependent.TargetEntityId, null, null, null);
                 }
 
-                importer.ImportElement(new XmiElement(dependent.Element), dependent.ParentIdentifier, dependent.ParentChildPropertyName, target, context);
+                importer.ImportElement(element, dependent.ParentIdentifier, dependent.ParentChildPropertyName, target, context);
             }
         }
 
@@ -1203,7 +1201,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         private static EntityImportIdentifier FindMappedTarget(XmlReader xmlReader, IElementImporter childImporter, TContext context)
         {
-            var xmiId = xmlReader.GetAttribute("id", XmiNamespace);
+            var xmiId = xmlReader.GetXmiId();
             object mergeId;
             if (xmiId != null && context.MergeXmiIdToEntityIdMapping.TryGetValue(xmiId, out mergeId))
             {
@@ -1549,8 +1547,8 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 return null;
             }
 
-            var uuid = xmlReader.GetAttribute("uuid", XmiNamespace);
-            if (IsVariantOrBoundaryElement(uuid, xmlReader.GetAttribute("id", XmiNamespace), typedContext))
+            var uuid = xmlReader.GetXmiUuid();
+            if (IsVariantOrBoundaryElement(uuid, xmlReader.GetXmiId(), typedContext))
             {
                 return null;
             }

@@ -433,7 +433,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 return false;
             }
 
-            var subtreeXmiIds = new HashSet<string>(element.Descendants().Select(d => (string)d.Attribute(XName.Get("id", "http://www.omg.org/XMI"))).Where(id => id != null));
+            var subtreeXmiIds = new HashSet<string>(element.Descendants().Select(d => XmiElement.GetXmiAttribute(d, "id")).Where(id => id != null));
             if (!waitsFor.All(subtreeXmiIds.Contains))
             {
                 return false;

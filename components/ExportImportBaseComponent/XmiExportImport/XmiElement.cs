@@ -11,8 +11,6 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
     /// </summary>
     internal class XmiElement
     {
-        private const string XmiNamespace = "http://www.omg.org/XMI";
-
         public XmiElement(XElement element)
         {
             Element = element;
@@ -47,9 +45,17 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         public Dictionary<string, string> Attributes { get; private set; }
 
+        /// <summary>
+        /// The value of an xmi:* attribute of an element, or null.
+        /// </summary>
+        internal static string GetXmiAttribute(XElement element, string name)
+        {
+            return (string)element.Attribute(XName.Get(name, XmlTokens.XmiNamespace));
+        }
+
         private string GetXmiAttribute(string name)
         {
-            return (string)Element.Attribute(XName.Get(name, XmiNamespace));
+            return GetXmiAttribute(Element, name);
         }
     }
 }

@@ -10,14 +10,12 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
     /// </summary>
     public static class XmlReaderExtensions
     {
-        private const string XmiNamespace = "http://www.omg.org/XMI";
-
         /// <summary>
         /// The xmi:id of the current entity element, or null.
         /// </summary>
         public static string GetXmiId(this XmlReader xmlReader)
         {
-            return xmlReader.GetAttribute("id", XmiNamespace);
+            return xmlReader.GetAttribute("id", XmlTokens.XmiNamespace);
         }
 
         /// <summary>
@@ -25,7 +23,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         public static string GetEntityTypeName(this XmlReader xmlReader)
         {
-            return xmlReader.GetAttribute("type", XmiNamespace);
+            return xmlReader.GetAttribute("type", XmlTokens.XmiNamespace);
         }
 
         /// <summary>
@@ -33,7 +31,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         public static string GetXmiUuid(this XmlReader xmlReader)
         {
-            return xmlReader.GetAttribute("uuid", XmiNamespace);
+            return xmlReader.GetAttribute("uuid", XmlTokens.XmiNamespace);
         }
 
         /// <summary>
@@ -41,7 +39,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         public static bool GetMtIsStub(this XmlReader xmlReader)
         {
-            var isStub = xmlReader.GetAttribute("IsStub", XmiNamespace);
+            var isStub = xmlReader.GetAttribute("IsStub", XmlTokens.XmiNamespace);
             return !string.IsNullOrEmpty(isStub) && XmlConvert.ToBoolean(isStub);
         }
 

@@ -1,7 +1,7 @@
 namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 {
     /// <summary>
-    /// Element names of the XMI format that importers compare a child element's local name with.
+    /// Names of the XMI format.
     /// </summary>
     public static class XmlTokens
     {
@@ -9,5 +9,10 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// A generic collection element.
         /// </summary>
         public const string CollectionElement = "Collection";
+
+        /// <summary>
+        /// Namespace of the xmi:* attributes of the entity elements.
+        /// </summary>
+        internal const string XmiNamespace = "http://www.omg.org/XMI";
     }
 }
