@@ -68,7 +68,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         public virtual TEntity CreateFlatEntityFromXmi(XmlReader xmlReader, object parentEntity, string parentChildPropertyName, TContext context)
         {
-            var element = new XmiElement(new XElement(ReadElementFrame(xmlReader)));
+            var element = new XmiElement(ReadElementFrame(xmlReader));
             var entity = CreateEntityInstance();
             ApplyIdentity(entity, element, context);
             SetIsStub(entity, element.IsStub, context);
@@ -95,14 +95,14 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         {
             var typedContext = (TContext)context;
             entity = null;
-            var xmiId = xmlReader.GetXmiId();
-            object mergeId;
-            if (xmiId != null && context.MergeXmiIdToEntityIdMapping.TryGetValue(xmiId, out mergeId))
+            var mergeTarget = FindMappedTarget(xmlReader, this, typedContext);
+            if (mergeTarget != null)
             {
-                entity = EntityManager.Get(typeof(TEntity), mergeId, context);
+                entity = EntityManager.Get(mergeTarget.Type, mergeTarget.Id, context);
                 return entity != null;
             }
 
+            var xmiId = xmlReader.GetXmiId();
             EntityIdentifier mapped;
             if (context.XmiIdToEntityIdMapping.TryGetValue(xmiId, out mapped))
             {
@@ -113,7 +113,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 }
             }
 
-            if (IsVariantOrBoundaryElement(xmlReader.GetXmiUuid(), xmiId, typedContext))
+            if (GetMappedOwner(xmlReader.GetXmiUuid(), xmiId, typedContext) != null)
             {
                 return false;
             }
@@ -573,26 +573,21 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         protected void FindSingleChild(EntityIdentifier entityIdentifier, string propertyName, TContext context, out EntityImportIdentifier targetEntityIdentifier)
         {
-            targetEntityIdentifier = context.ImportInformation.GetChildEntities(entityIdentifier, propertyName).FirstOrDefault(c => !context.ImportInformation.IsChildEntityMerged(c));
-            if (targetEntityIdentifier != null)
-            {
-                context.ImportInformation.SetChildEntityMerged(targetEntityIdentifier);
-            }
+            targetEntityIdentifier = TakeChild(context.ImportInformation.GetUnmergedChildEntities(entityIdentifier, propertyName).FirstOrDefault(), context);
         }
 
         private protected override EntityImportIdentifier FindChildInCollection(XmlReader xmlReader, EntityIdentifier entityIdentifier, string collectionName, string entityTypeName, string uuid, TContext context)
         {
-            if (IsVariantOrBoundaryElement(uuid, xmlReader.GetXmiId(), context))
+            if (GetMappedOwner(uuid, xmlReader.GetXmiId(), context) != null)
             {
                 // becomes a new entity under its mapped owner
                 return null;
             }
 
             var childImporter = GetElementImporter(entityTypeName, context);
-            var children = context.ImportInformation.GetChildEntities(entityIdentifier, collectionName).Where(c => !context.ImportInformation.IsChildEntityMerged(c)).ToList();
+            var children = context.ImportInformation.GetUnmergedChildEntities(entityIdentifier, collectionName);
             var target = FindMappedTarget(xmlReader, childImporter, context) ?? FindByUuid(children, uuid, xmlReader.GetAttribute("ouid", XmlTokens.XmiNamespace), context);
-            if (target == null && childImporter.EntityCanBeMerged(context)
-                && (CanExecuteExtendedMerge(collectionName) || childImporter.CanExecuteExtendedMerge(collectionName)))
+            if (target == null && CanMergeByDeviance(childImporter, collectionName, context))
             {
                 target = MergeByDevianceEntityIdentifier(context, entityIdentifier, xmlReader, collectionName, entityTypeName, children);
             }
@@ -612,18 +607,13 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 target = childImporter.FindElsewhereInMerge(xmlReader, entityIdentifier, context);
             }
 
-            if (target != null)
-            {
-                context.ImportInformation.SetChildEntityMerged(target);
-            }
-
-            return target;
+            return TakeChild(target, context);
         }
 
         private protected override EntityImportIdentifier FindSingleChildOfProperty(XmlReader xmlReader, EntityIdentifier entityIdentifier, string propertyName, string entityTypeName, string uuid, TContext context)
         {
             var childImporter = GetElementImporter(entityTypeName, context);
-            var children = context.ImportInformation.GetChildEntities(entityIdentifier, propertyName).Where(c => !context.ImportInformation.IsChildEntityMerged(c)).ToList();
+            var children = context.ImportInformation.GetUnmergedChildEntities(entityIdentifier, propertyName);
             var existing = children.FirstOrDefault();
             var target = FindMappedTarget(xmlReader, childImporter, context);
             if (target == null && existing != null
@@ -632,18 +622,33 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 target = existing;
             }
 
-            if (target == null && existing != null && childImporter.EntityCanBeMerged(context)
-                && (CanExecuteExtendedMerge(propertyName) || childImporter.CanExecuteExtendedMerge(propertyName)))
+            if (target == null && existing != null && CanMergeByDeviance(childImporter, propertyName, context))
             {
                 target = MergeByDevianceEntityIdentifier(context, entityIdentifier, xmlReader, propertyName, entityTypeName, children);
             }
 
-            if (target != null)
+            return TakeChild(target, context);
+        }
+
+        /// <summary>
+        /// True when a child of the group may be matched by its deviance identifier.
+        /// </summary>
+        private bool CanMergeByDeviance(IElementImporter childImporter, string groupName, TContext context)
+        {
+            return childImporter.EntityCanBeMerged(context) && (CanExecuteExtendedMerge(groupName) || childImporter.CanExecuteExtendedMerge(groupName));
+        }
+
+        /// <summary>
+        /// Marks the child found for an element (if any) as matched and returns it.
+        /// </summary>
+        private static EntityImportIdentifier TakeChild(EntityImportIdentifier child, TContext context)
+        {
+            if (child != null)
             {
-                context.ImportInformation.SetChildEntityMerged(target);
+                context.ImportInformation.SetChildEntityMerged(child);
             }
 
-            return target;
+            return child;
         }
 
         /// <summary>
@@ -671,9 +676,9 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         protected void RemoveChildrenFromCollection(string collectionName, EntityIdentifier entityIdentifier, TContext context, ReplicationPointInformation replicationPoint)
         {
-            foreach (var child in context.ImportInformation.GetChildEntities(entityIdentifier, collectionName).ToList())
+            foreach (var child in context.ImportInformation.GetUnmergedChildEntities(entityIdentifier, collectionName))
             {
-                if (context.ImportInformation.IsChildEntityMerged(child) || !IsRemoveOfChildAllowed(entityIdentifier, collectionName, child, context))
+                if (!IsRemoveOfChildAllowed(entityIdentifier, collectionName, child, context))
                 {
                     continue;
                 }
@@ -752,20 +757,20 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             }
 
             var isPatternContext = element.Uuid != null && context.PatternContextUuids != null && context.PatternContextUuids.Any(u => SameUuid(u.ToString(), element.Uuid));
+            var linksExtendedElement = isPatternContext && context.EntityToExtendIdentifier != null;
             if (isPatternContext)
             {
                 context.PatternContextXmiIds.Add(element.XmiId);
-                if (context.EntityToExtendIdentifier != null)
-                {
-                    // a docking pattern's context element stands for the element it extends (linked, not written)
-                    target = new EntityImportIdentifier(context.EntityToExtendIdentifier.Type, context.EntityToExtendIdentifier.Id, null, null, null);
-                }
             }
 
-            var xmlAttributes = element.Attributes;
-            var attributes = GetAttributes(xmlAttributes, context);
-            EnsureAttributeExists(attributes, context);
-            var references = GetReferences(WithoutEmptyValues(xmlAttributes), context);
+            if (linksExtendedElement)
+            {
+                // a docking pattern's context element stands for the element it extends (linked, not written)
+                target = new EntityImportIdentifier(context.EntityToExtendIdentifier.Type, context.EntityToExtendIdentifier.Id, null, null, null);
+            }
+
+            var attributes = GetElementAttributes(element, context);
+            var references = GetReferences(WithoutEmptyValues(element.Attributes), context);
             var hierarchicalId = GetHierarchicalEntityId(parentIdentifier);
 
             TEntity entity = null;
@@ -790,7 +795,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 return accepted ? CreateEntity(element, parentIdentifier, parentChildPropertyName, attributes, references, hierarchicalId, asStub, context) : null;
             }
 
-            var mode = element.IsStub || !accepted || asStub || (isPatternContext && context.EntityToExtendIdentifier != null) ? ElementImportMode.Link : ElementImportMode.Overwritable;
+            var mode = element.IsStub || !accepted || asStub || linksExtendedElement ? ElementImportMode.Link : ElementImportMode.Overwritable;
             return MergeEntity(entity, element, parentIdentifier, parentChildPropertyName, attributes, references, hierarchicalId, mode, context);
         }
 
@@ -803,7 +808,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             ApplyIdentity(entity, element, context);
             SetIsStub(entity, isStub, context);
 
-            var parentEntity = GetOwner(element, context)
+            var parentEntity = GetMappedOwner(element.Uuid, element.XmiId, context)
                                ?? (parentIdentifier == null || parentIdentifier.Id == null ? null : EntityManager.Get(parentIdentifier.Type, parentIdentifier.Id, context));
             if (parentEntity != null)
             {
@@ -880,7 +885,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             if (mode == ElementImportMode.Overwritable)
             {
                 if (parentIdentifier != null && parentIdentifier.Id != null && !string.IsNullOrEmpty(parentChildPropertyName)
-                    && context.ImportInformation.HasReadChildEntities(parentIdentifier) && !IsRecordedChild(parentIdentifier, parentChildPropertyName, identifier, context))
+                    && context.ImportInformation.HasReadChildEntities(parentIdentifier) && !context.ImportInformation.GetChildEntities(parentIdentifier, parentChildPropertyName).Contains(identifier))
                 {
                     // found elsewhere in the target: it moves under the element's parent
                     SetParent(entity, EntityManager.Get(parentIdentifier.Type, parentIdentifier.Id, context), parentChildPropertyName, context);
@@ -1132,22 +1137,14 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         }
 
         /// <summary>
-        /// True for an element that becomes a new variant or pattern boundary entity under a mapped
-        /// owner (OriginalVariantEntityToOwnerMapping, PatternBoundaryEntityToOwnerMapping by uuid or xmi id).
+        /// The owner that a variant or pattern boundary element (OriginalVariantEntityToOwnerMapping,
+        /// PatternBoundaryEntityToOwnerMapping by uuid or xmi id) is created under as a new entity; null
+        /// for any other element.
         /// </summary>
-        private static bool IsVariantOrBoundaryElement(string uuid, string xmiId, TContext context)
+        private static object GetMappedOwner(string uuid, string xmiId, TContext context)
         {
-            return FindMapped(context.OriginalVariantEntityToOwnerMapping, uuid, xmiId) != null
-                   || FindMapped(context.PatternBoundaryEntityToOwnerMapping, uuid, xmiId) != null;
-        }
-
-        /// <summary>
-        /// The owner a variant or pattern boundary element is created under (null: the element's parent).
-        /// </summary>
-        private static object GetOwner(XmiElement element, TContext context)
-        {
-            return FindMapped(context.OriginalVariantEntityToOwnerMapping, element.Uuid, element.XmiId)
-                   ?? FindMapped(context.PatternBoundaryEntityToOwnerMapping, element.Uuid, element.XmiId);
+            return FindMapped(context.OriginalVariantEntityToOwnerMapping, uuid, xmiId)
+                   ?? FindMapped(context.PatternBoundaryEntityToOwnerMapping, uuid, xmiId);
         }
 
         private static void ApplyNameMapping(Dictionary<string, string> attributes, XmiElement element, TContext context)
@@ -1233,6 +1230,10 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                    ?? (SameUuid(ouid, uuid) ? null : children.FirstOrDefault(c => SameUuid(c.Uuid, ouid)));
         }
 
+        /// <summary>
+        /// True in the modes that merge a file into an existing system (Update, UpdateOriginal, and
+        /// Variant and Original with their difference passes).
+        /// </summary>
         private static bool IsVariantMerge(TContext context)
         {
             var mode = context.Configuration.ImportMode;
@@ -1285,11 +1286,6 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 .List()
                 .Cast<TEntity>()
                 .FirstOrDefault();
-        }
-
-        private bool IsRecordedChild(EntityIdentifier parentIdentifier, string groupName, EntityIdentifier identifier, TContext context)
-        {
-            return context.ImportInformation.GetChildEntities(parentIdentifier, groupName).Any(c => c.Equals(identifier));
         }
 
         /// <summary>
@@ -1541,14 +1537,13 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         EntityImportIdentifier IElementImporter.FindElsewhereInMerge(XmlReader xmlReader, EntityIdentifier parentIdentifier, ImportContextBase context)
         {
             var typedContext = (TContext)context;
-            var mode = context.Configuration.ImportMode;
-            if (mode != ImportMode.Update && mode != ImportMode.UpdateOriginal && mode != ImportMode.Variant && mode != ImportMode.Original)
+            if (!IsVariantMerge(typedContext))
             {
                 return null;
             }
 
             var uuid = xmlReader.GetXmiUuid();
-            if (IsVariantOrBoundaryElement(uuid, xmlReader.GetXmiId(), typedContext))
+            if (GetMappedOwner(uuid, xmlReader.GetXmiId(), typedContext) != null)
             {
                 return null;
             }

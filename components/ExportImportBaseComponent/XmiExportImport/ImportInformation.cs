@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 
 namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 {
@@ -54,6 +55,14 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             }
 
             return new List<EntityImportIdentifier>();
+        }
+
+        /// <summary>
+        /// The recorded existing children of a parent in a group that no element matched yet (a copy).
+        /// </summary>
+        internal IList<EntityImportIdentifier> GetUnmergedChildEntities(EntityIdentifier parentIdentifier, string groupName)
+        {
+            return GetChildEntities(parentIdentifier, groupName).Where(c => !IsChildEntityMerged(c)).ToList();
         }
 
         /// <summary>
