@@ -863,9 +863,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             if (requiresOwnSubtree)
             {
                 // the required references to its own subtree can be set now
-                context.CurrentElementTargetEntityId = id;
-                UpdateRequiredReferences(entity, id, element.XmiId, parentIdentifier, parentChildPropertyName, references, CreateReader(element.Element), mode, context);
-                context.CurrentElementTargetEntityId = null;
+                UpdateRequiredReferencesOfSavedEntity(entity, id, element, parentIdentifier, parentChildPropertyName, references, mode, context);
             }
 
             return id;
@@ -893,9 +891,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 }
 
                 UpdateAttributes(entity, attributes, context);
-                context.CurrentElementTargetEntityId = id;
-                UpdateRequiredReferences(entity, id, element.XmiId, parentIdentifier, parentChildPropertyName, references, CreateReader(element.Element), mode, context);
-                context.CurrentElementTargetEntityId = null;
+                UpdateRequiredReferencesOfSavedEntity(entity, id, element, parentIdentifier, parentChildPropertyName, references, mode, context);
                 UpdateReferences(entity, element.XmiId, references, true, context);
                 SetIsStub(entity, false, context);
                 ReadFileStreamReferences(entity, element, context);
@@ -916,6 +912,18 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             }
 
             return id;
+        }
+
+        /// <summary>
+        /// Sets the required references of a saved entity; an element parked meanwhile keeps the
+        /// entity's id, so that its replay merges into the entity.
+        /// </summary>
+        private void UpdateRequiredReferencesOfSavedEntity(TEntity entity, object id, XmiElement element, EntityIdentifier parentIdentifier, string parentChildPropertyName,
+            Dictionary<string, string> references, ElementImportMode mode, TContext context)
+        {
+            context.CurrentElementTargetEntityId = id;
+            UpdateRequiredReferences(entity, id, element.XmiId, parentIdentifier, parentChildPropertyName, references, CreateReader(element.Element), mode, context);
+            context.CurrentElementTargetEntityId = null;
         }
 
         /// <summary>

@@ -179,8 +179,8 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         }
 
         /// <summary>
-        /// Handler of the exporters' EntityMarked events. The exporter has already recorded the entity in
-        /// EntityExportInformation, so there is nothing left to do here; derived contexts may add to it.
+        /// Handler of the exporters' EntityMarked events; the exporter has recorded the entity in
+        /// EntityExportInformation already.
         /// </summary>
         protected virtual void OnEntityMarked(object sender, EntityMarkedEventArgs e)
         {

@@ -46,10 +46,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         public bool ContainsExistingReferenceForXmiId(string xmiId)
         {
-            object id;
-            return xmiId != null
-                   && ((ExternalProjectReferences.TryGetValue(xmiId, out id) && id != null)
-                       || (ExternalOrganizationReferences.TryGetValue(xmiId, out id) && id != null));
+            return GetExistingReference(xmiId) != null;
         }
 
         /// <summary>
