@@ -16,11 +16,6 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         internal event Action PassStarting;
 
-        public int Count
-        {
-            get { return entries.Count; }
-        }
-
         /// <summary>
         /// Maps an xmi id to an entity (imported in the current pass).
         /// </summary>
