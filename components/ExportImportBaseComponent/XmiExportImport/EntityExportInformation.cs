@@ -91,19 +91,8 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         {
             var child = GetMarkedIdentifier(childIdentifier) ?? childIdentifier;
             var parentKey = GetKey(parentIdentifier);
-            IDictionary<string, ChildGroup> groups;
-            if (!markedChildren.TryGetValue(parentKey, out groups))
-            {
-                groups = new Dictionary<string, ChildGroup>();
-                markedChildren.Add(parentKey, groups);
-            }
-
-            ChildGroup group;
-            if (!groups.TryGetValue(groupName, out group))
-            {
-                group = new ChildGroup();
-                groups.Add(groupName, group);
-            }
+            var groups = markedChildren.GetOrAdd(parentKey, () => new Dictionary<string, ChildGroup>());
+            var group = groups.GetOrAdd(groupName, () => new ChildGroup());
 
             if (group.Keys.Add(GetKey(child)))
             {
@@ -137,13 +126,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         private string GetKey(EntityIdentifier entityIdentifier)
         {
-            string rootEntityName;
-            if (!rootEntityNames.TryGetValue(entityIdentifier.Type, out rootEntityName))
-            {
-                rootEntityName = EntityManager.GetRootEntityName(entityIdentifier.Type, context);
-                rootEntityNames.Add(entityIdentifier.Type, rootEntityName);
-            }
-
+            var rootEntityName = rootEntityNames.GetOrAdd(entityIdentifier.Type, () => EntityManager.GetRootEntityName(entityIdentifier.Type, context));
             return rootEntityName + "#" + EntityIdentifier.IdToString(entityIdentifier.Id);
         }
 

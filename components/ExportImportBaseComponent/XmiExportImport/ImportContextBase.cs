@@ -322,14 +322,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 return;
             }
 
-            HashSet<string> xmiIds;
-            if (!referencePropertyXmiIds.TryGetValue(propertyName, out xmiIds))
-            {
-                xmiIds = new HashSet<string>();
-                referencePropertyXmiIds.Add(propertyName, xmiIds);
-            }
-
-            xmiIds.Add(xmiId);
+            referencePropertyXmiIds.GetOrAdd(propertyName, () => new HashSet<string>()).Add(xmiId);
         }
 
         /// <summary>
@@ -358,12 +351,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 return;
             }
 
-            List<DependentUnsavedEntityInformation> dependents;
-            if (!dependentUnsavedEntities.TryGetValue(referencedOldId, out dependents))
-            {
-                dependents = new List<DependentUnsavedEntityInformation>();
-                dependentUnsavedEntities.Add(referencedOldId, dependents);
-            }
+            var dependents = dependentUnsavedEntities.GetOrAdd(referencedOldId, () => new List<DependentUnsavedEntityInformation>());
 
             if (dependents.Any(d => d.DependentEntityXmiId == oldId))
             {
@@ -377,14 +365,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             }
 
             dependents.Add(new DependentUnsavedEntityInformation(oldId, parentEntity, parentChildPropertyName, element, CurrentElementTargetEntityId));
-            HashSet<string> waitsFor;
-            if (!parkedElements.TryGetValue(oldId, out waitsFor))
-            {
-                waitsFor = new HashSet<string>();
-                parkedElements.Add(oldId, waitsFor);
-            }
-
-            waitsFor.Add(referencedOldId);
+            parkedElements.GetOrAdd(oldId, () => new HashSet<string>()).Add(referencedOldId);
         }
 
         /// <summary>
@@ -487,12 +468,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 return;
             }
 
-            List<MissingReferenceAttributeInformation> attributes;
-            if (!missingReferenceAttributes.TryGetValue(referenceOldId, out attributes))
-            {
-                attributes = new List<MissingReferenceAttributeInformation>();
-                missingReferenceAttributes.Add(referenceOldId, attributes);
-            }
+            var attributes = missingReferenceAttributes.GetOrAdd(referenceOldId, () => new List<MissingReferenceAttributeInformation>());
 
             if (attributes.Any(a => a.DependentEntityXmiId == oldId && a.DependentEntityAttributeName == attributeName))
             {

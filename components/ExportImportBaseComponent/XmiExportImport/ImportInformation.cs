@@ -22,19 +22,8 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         public void AddChildEntity(EntityIdentifier parentIdentifier, string groupName, EntityImportIdentifier childIdentifier)
         {
-            IDictionary<string, List<EntityImportIdentifier>> groups;
-            if (!childEntities.TryGetValue(parentIdentifier, out groups))
-            {
-                groups = new Dictionary<string, List<EntityImportIdentifier>>();
-                childEntities.Add(parentIdentifier, groups);
-            }
-
-            List<EntityImportIdentifier> children;
-            if (!groups.TryGetValue(groupName, out children))
-            {
-                children = new List<EntityImportIdentifier>();
-                groups.Add(groupName, children);
-            }
+            var groups = childEntities.GetOrAdd(parentIdentifier, () => new Dictionary<string, List<EntityImportIdentifier>>());
+            var children = groups.GetOrAdd(groupName, () => new List<EntityImportIdentifier>());
 
             if (!children.Contains(childIdentifier))
             {
@@ -78,10 +67,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         public void SetChildEntitiesRead(EntityIdentifier parentIdentifier)
         {
-            if (!childEntities.ContainsKey(parentIdentifier))
-            {
-                childEntities.Add(parentIdentifier, new Dictionary<string, List<EntityImportIdentifier>>());
-            }
+            childEntities.GetOrAdd(parentIdentifier, () => new Dictionary<string, List<EntityImportIdentifier>>());
         }
 
         /// <summary>
