@@ -93,10 +93,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         public void AddContextProjectOrOrganizations(IEnumerable<long> ids)
         {
-            foreach (var id in ids)
-            {
-                contextProjectOrOrganizationIds.Add(id);
-            }
+            contextProjectOrOrganizationIds.UnionWith(ids);
         }
 
         /// <summary>
@@ -112,14 +109,9 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         public void AddOrganizationIdsToMarkAsExternal(IEnumerable<long> ids)
         {
-            if (ids == null)
+            if (ids != null)
             {
-                return;
-            }
-
-            foreach (var id in ids)
-            {
-                organizationIdsToMarkAsExternal.Add(id);
+                organizationIdsToMarkAsExternal.UnionWith(ids);
             }
         }
 
