@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		public override void UpdateAttributes(GlobalSetting entity, Dictionary<String, String> attributes, ImportContext context)
 		{
             IList<string> attributesToIgnoreByUpdate;
-            attributesToIgnoreByUpdate = GetAttributesToIgnoreByUpdate(entity, context);
+            attributesToIgnoreByUpdate = GetAttributesToIgnoreByUpdate(entity: entity, context: context);
             // ExecuteAttributeMerge decides whether each attribute is written. An attribute in the
             // ignore list keeps its target value.
             if( ExecuteAttributeMerge( "Name" , attributesToIgnoreByUpdate ) )
@@ -208,7 +208,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		public override bool CheckEqualityOnAttributes(GlobalSetting entity, Dictionary<String, String> attributes, ImportContext context)
 		{
             IList<string> attributesToIgnoreByUpdate;
-            attributesToIgnoreByUpdate = GetAttributesToIgnoreByUpdate(entity, context);
+            attributesToIgnoreByUpdate = GetAttributesToIgnoreByUpdate(entity: entity, context: context);
             if( ExecuteAttributeMerge( "Name" , attributesToIgnoreByUpdate ) )
             {
                 if( attributes.ContainsKey("Name") )
