@@ -282,7 +282,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			if (result != ComparisionState.Undefined)
 				return result;
 
-		    return ComparisionState.Equal;
+		    return ComparisionState.Undefined;
         }
         
         public override ComparisionState PerformPreliminaryFileStreamCheck(DirectoryProduct entity, XmlReader reader, ImportContext context)
@@ -291,7 +291,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			if (result != ComparisionState.Undefined)
 				return result;
 
-		    return ComparisionState.Equal;
+		    return ComparisionState.Undefined;
         }
 
         public override bool CheckEqualityOnFileStreams(DirectoryProduct entity, string fileStreamColumnName, XmlReader reader, ImportContext context)

@@ -296,7 +296,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // With no references of its own, reference comparison cannot decide and leaves the
             // verdict to other checks.
-            return ComparisionState.Equal;
+            return ComparisionState.Inconclusive;
         }
 
         /// <summary>
@@ -313,7 +313,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override ComparisionState PerformPreliminaryFileStreamCheck(ElementAccessHistory entity, XmlReader reader, ImportContext context)
         {
             // The history holds no file streams, so the preliminary check stays inconclusive.
-            return ComparisionState.Equal;
+            return ComparisionState.Inconclusive;
         }
 
         /// <summary>

@@ -291,7 +291,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 return result;
             }
 
-            return ComparisionState.Equal;
+            return ComparisionState.Undefined;
         }
 
         /// <inheritdoc/>
@@ -303,7 +303,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 return result;
             }
 
-            return ComparisionState.Equal;
+            return ComparisionState.Undefined;
         }
 
         /// <inheritdoc/>

@@ -182,12 +182,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
     public override ComparisionState CheckEqualityOnReferences(ICode entity, Dictionary<string, string> references, ImportContext context)
     {
-      return ComparisionState.Equal;
+      return ComparisionState.Undetermined;
     }
 
     public override ComparisionState PerformPreliminaryFileStreamCheck(ICode entity, XmlReader reader, ImportContext context)
     {
-      return ComparisionState.Equal;
+      return ComparisionState.Undetermined;
     }
 
     public override bool CheckEqualityOnFileStreams(ICode entity, string fileStreamColumnName, XmlReader reader, ImportContext context)

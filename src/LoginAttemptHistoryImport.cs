@@ -150,12 +150,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override ComparisionState CheckEqualityOnReferences(LoginAttemptHistory entity, Dictionary<string, string> references, ImportContext context)
 		{
-			return ComparisionState.Equal;
+			return ComparisionState.Unknown;
 		}
 
 		public override ComparisionState PerformPreliminaryFileStreamCheck(LoginAttemptHistory entity, XmlReader reader, ImportContext context)
 		{
-			return ComparisionState.Equal;
+			return ComparisionState.Unknown;
 		}
 
 		public override bool CheckEqualityOnFileStreams(LoginAttemptHistory entity, string fileStreamColumnName, XmlReader reader, ImportContext context)

@@ -268,12 +268,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override ComparisionState CheckEqualityOnReferences(LoginAttempt entity, Dictionary<string, string> references, ImportContext context)
 		{
-			return ComparisionState.Equal;
+			return ComparisionState.Unknown;
 		}
 
 		public override ComparisionState PerformPreliminaryFileStreamCheck(LoginAttempt entity, XmlReader reader, ImportContext context)
 		{
-			return ComparisionState.Equal;
+			return ComparisionState.Unknown;
 		}
 
 		public override bool CheckEqualityOnFileStreams(LoginAttempt entity, string fileStreamColumnName, XmlReader reader, ImportContext context)

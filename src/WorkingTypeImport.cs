@@ -295,16 +295,16 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     }
 
     /// <summary>
-    /// Equal: references play no part in the comparison, since this type declares none.
+    /// Undefined means references play no part in the comparison, since this type declares none.
     /// </summary>
     public override ComparisionState CheckEqualityOnReferences(WorkingType entity, Dictionary<string, string> references, ImportContext context)
     {
-        return ComparisionState.Equal;
+        return ComparisionState.Undefined;
     }
 
     public override ComparisionState PerformPreliminaryFileStreamCheck(WorkingType entity, XmlReader reader, ImportContext context)
     {
-        return ComparisionState.Equal;
+        return ComparisionState.Undefined;
     }
 
     /// <summary>
