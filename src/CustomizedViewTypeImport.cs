@@ -224,7 +224,7 @@ CustomizedViewType
 
         public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
         {
-            // The element handler gets the first chance at the child. Any result other than None
+            // The element handler gets the first chance at the child. Any result other than Unhandled
             // or MergedByBase means it has already decided, so this type's collections are not
             // tried.
             var mergeState = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);

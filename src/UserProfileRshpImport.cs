@@ -114,7 +114,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
         {
             // The shared handler gets the first chance at the child. Any state other than
-            // NotMerged is final and returned without further checks.
+            // NotFound is final and returned without further checks.
             ChildMergeState state = context.IDependsRelationshipImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
 
             // NotFound means the shared handler did not consume the element, so the reader is
