@@ -21,8 +21,6 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         where TEntity : class
         where TContext : ImportContextBase
     {
-        private const string XmiNamespace = "http://www.omg.org/XMI";
-
         /// <summary>
         /// Raised after an entity was created or merged.
         /// </summary>
@@ -70,7 +68,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         public virtual TEntity CreateFlatEntityFromXmi(XmlReader xmlReader, object parentEntity, string parentChildPropertyName, TContext context)
         {
-            var element = new XmiElement(new XElement(ReadElementFrame(xmlReader)));
+            var element = new XmiElement(ReadElementFrame(xmlReader));
             var entity = CreateEntityInstance();
             ApplyIdentity(entity, element, context);
             SetIsStub(entity, element.IsStub, context);
@@ -97,14 +95,14 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         {
             var typedContext = (TContext)context;
             entity = null;
-            var xmiId = xmlReader.GetAttribute("id", XmiNamespace);
-            object mergeId;
-            if (xmiId != null && context.MergeXmiIdToEntityIdMapping.TryGetValue(xmiId, out mergeId))
+            var mergeTarget = FindMappedTarget(xmlReader, this, typedContext);
+            if (mergeTarget != null)
             {
-                entity = EntityManager.Get(typeof(TEntity), mergeId, context);
+                entity = EntityManager.Get(mergeTarget.Type, mergeTarget.Id, context);
                 return entity != null;
             }
 
+            var xmiId = xmlReader.GetXmiId();
             EntityIdentifier mapped;
             if (context.XmiIdToEntityIdMapping.TryGetValue(xmiId, out mapped))
             {
@@ -115,12 +113,12 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 }
             }
 
-            if (IsVariantOrBoundaryElement(xmlReader.GetAttribute("uuid", XmiNamespace), xmiId, typedContext))
+            if (GetMappedOwner(xmlReader.GetXmiUuid(), xmiId, typedContext) != null)
             {
                 return false;
             }
 
-            entity = FindByUuid(xmlReader.GetAttribute("uuid", XmiNamespace), typedContext);
+            entity = FindByUuid(xmlReader.GetXmiUuid(), typedContext);
             if (entity == null && EntityCanBeMerged(context))
             {
                 entity = FindByProperty(GetUniqueIdentifierAttribute(), GetUniqueIdentifier(xmlReader), typedContext);
@@ -519,7 +517,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         protected string GetEntityTypeName(XmlReader xmlReader)
         {
-            return xmlReader.GetAttribute("type", XmiNamespace);
+            return xmlReader.GetEntityTypeName();
         }
 
         /// <summary>
@@ -575,26 +573,21 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         protected void FindSingleChild(EntityIdentifier entityIdentifier, string propertyName, TContext context, out EntityImportIdentifier targetEntityIdentifier)
         {
-            targetEntityIdentifier = context.ImportInformation.GetChildEntities(entityIdentifier, propertyName).FirstOrDefault(c => !context.ImportInformation.IsChildEntityMerged(c));
-            if (targetEntityIdentifier != null)
-            {
-                context.ImportInformation.SetChildEntityMerged(targetEntityIdentifier);
-            }
+            targetEntityIdentifier = TakeChild(context.ImportInformation.GetUnmergedChildEntities(entityIdentifier, propertyName).FirstOrDefault(), context);
         }
 
         private protected override EntityImportIdentifier FindChildInCollection(XmlReader xmlReader, EntityIdentifier entityIdentifier, string collectionName, string entityTypeName, string uuid, TContext context)
         {
-            if (IsVariantOrBoundaryElement(uuid, xmlReader.GetAttribute("id", XmiNamespace), context))
+            if (GetMappedOwner(uuid, xmlReader.GetXmiId(), context) != null)
             {
                 // becomes a new entity under its mapped owner
                 return null;
             }
 
             var childImporter = GetElementImporter(entityTypeName, context);
-            var children = context.ImportInformation.GetChildEntities(entityIdentifier, collectionName).Where(c => !context.ImportInformation.IsChildEntityMerged(c)).ToList();
-            var target = FindMappedTarget(xmlReader, childImporter, context) ?? FindByUuid(children, uuid, xmlReader.GetAttribute("ouid", XmiNamespace), context);
-            if (target == null && childImporter.EntityCanBeMerged(context)
-                && (CanExecuteExtendedMerge(collectionName) || childImporter.CanExecuteExtendedMerge(collectionName)))
+            var children = context.ImportInformation.GetUnmergedChildEntities(entityIdentifier, collectionName);
+            var target = FindMappedTarget(xmlReader, childImporter, context) ?? FindByUuid(children, uuid, xmlReader.GetAttribute("ouid", XmlTokens.XmiNamespace), context);
+            if (target == null && CanMergeByDeviance(childImporter, collectionName, context))
             {
                 target = MergeByDevianceEntityIdentifier(context, entityIdentifier, xmlReader, collectionName, entityTypeName, children);
             }
@@ -614,38 +607,48 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 target = childImporter.FindElsewhereInMerge(xmlReader, entityIdentifier, context);
             }
 
-            if (target != null)
-            {
-                context.ImportInformation.SetChildEntityMerged(target);
-            }
-
-            return target;
+            return TakeChild(target, context);
         }
 
         private protected override EntityImportIdentifier FindSingleChildOfProperty(XmlReader xmlReader, EntityIdentifier entityIdentifier, string propertyName, string entityTypeName, string uuid, TContext context)
         {
             var childImporter = GetElementImporter(entityTypeName, context);
-            var children = context.ImportInformation.GetChildEntities(entityIdentifier, propertyName).Where(c => !context.ImportInformation.IsChildEntityMerged(c)).ToList();
+            var children = context.ImportInformation.GetUnmergedChildEntities(entityIdentifier, propertyName);
             var existing = children.FirstOrDefault();
             var target = FindMappedTarget(xmlReader, childImporter, context);
             if (target == null && existing != null
-                && (ForceMergeForSingleChild(propertyName) || childImporter.ForceMergeForSingleChild(propertyName) || FindByUuid(children, uuid, xmlReader.GetAttribute("ouid", XmiNamespace), context) == existing))
+                && (ForceMergeForSingleChild(propertyName) || childImporter.ForceMergeForSingleChild(propertyName) || FindByUuid(children, uuid, xmlReader.GetAttribute("ouid", XmlTokens.XmiNamespace), context) == existing))
             {
                 target = existing;
             }
 
-            if (target == null && existing != null && childImporter.EntityCanBeMerged(context)
-                && (CanExecuteExtendedMerge(propertyName) || childImporter.CanExecuteExtendedMerge(propertyName)))
+            if (target == null && existing != null && CanMergeByDeviance(childImporter, propertyName, context))
             {
                 target = MergeByDevianceEntityIdentifier(context, entityIdentifier, xmlReader, propertyName, entityTypeName, children);
             }
 
-            if (target != null)
+            return TakeChild(target, context);
+        }
+
+        /// <summary>
+        /// True when a child of the group may be matched by its deviance identifier.
+        /// </summary>
+        private bool CanMergeByDeviance(IElementImporter childImporter, string groupName, TContext context)
+        {
+            return childImporter.EntityCanBeMerged(context) && (CanExecuteExtendedMerge(groupName) || childImporter.CanExecuteExtendedMerge(groupName));
+        }
+
+        /// <summary>
+        /// Marks the child found for an element (if any) as matched and returns it.
+        /// </summary>
+        private static EntityImportIdentifier TakeChild(EntityImportIdentifier child, TContext context)
+        {
+            if (child != null)
             {
-                context.ImportInformation.SetChildEntityMerged(target);
+                context.ImportInformation.SetChildEntityMerged(child);
             }
 
-            return target;
+            return child;
         }
 
         /// <summary>
@@ -673,9 +676,9 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         protected void RemoveChildrenFromCollection(string collectionName, EntityIdentifier entityIdentifier, TContext context, ReplicationPointInformation replicationPoint)
         {
-            foreach (var child in context.ImportInformation.GetChildEntities(entityIdentifier, collectionName).ToList())
+            foreach (var child in context.ImportInformation.GetUnmergedChildEntities(entityIdentifier, collectionName))
             {
-                if (context.ImportInformation.IsChildEntityMerged(child) || !IsRemoveOfChildAllowed(entityIdentifier, collectionName, child, context))
+                if (!IsRemoveOfChildAllowed(entityIdentifier, collectionName, child, context))
                 {
                     continue;
                 }
@@ -723,7 +726,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         private object ImportTopElement(XElement element, EntityIdentifier parentIdentifier, string parentChildPropertyName, object entityId, TContext context)
         {
             context.EnsureImportersInitialized();
-            context.ImportProgress.AddEntitiesToImport(1 + element.Descendants().Count(d => d.Attribute(XName.Get("type", XmiNamespace)) != null));
+            context.ImportProgress.AddEntitiesToImport(1 + element.Descendants().Count(d => XmiElement.GetXmiAttribute(d, "type") != null));
             var parent = parentIdentifier == null ? null : ToImportIdentifier(parentIdentifier, context);
             EntityImportIdentifier target = null;
             if (entityId != null)
@@ -754,20 +757,20 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             }
 
             var isPatternContext = element.Uuid != null && context.PatternContextUuids != null && context.PatternContextUuids.Any(u => SameUuid(u.ToString(), element.Uuid));
+            var linksExtendedElement = isPatternContext && context.EntityToExtendIdentifier != null;
             if (isPatternContext)
             {
                 context.PatternContextXmiIds.Add(element.XmiId);
-                if (context.EntityToExtendIdentifier != null)
-                {
-                    // a docking pattern's context element stands for the element it extends (linked, not written)
-                    target = new EntityImportIdentifier(context.EntityToExtendIdentifier.Type, context.EntityToExtendIdentifier.Id, null, null, null);
-                }
             }
 
-            var xmlAttributes = element.Attributes;
-            var attributes = GetAttributes(xmlAttributes, context);
-            EnsureAttributeExists(attributes, context);
-            var references = GetReferences(WithoutEmptyValues(xmlAttributes), context);
+            if (linksExtendedElement)
+            {
+                // a docking pattern's context element stands for the element it extends (linked, not written)
+                target = new EntityImportIdentifier(context.EntityToExtendIdentifier.Type, context.EntityToExtendIdentifier.Id, null, null, null);
+            }
+
+            var attributes = GetElementAttributes(element, context);
+            var references = GetReferences(WithoutEmptyValues(element.Attributes), context);
             var hierarchicalId = GetHierarchicalEntityId(parentIdentifier);
 
             TEntity entity = null;
@@ -792,7 +795,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 return accepted ? CreateEntity(element, parentIdentifier, parentChildPropertyName, attributes, references, hierarchicalId, asStub, context) : null;
             }
 
-            var mode = element.IsStub || !accepted || asStub || (isPatternContext && context.EntityToExtendIdentifier != null) ? ElementImportMode.Link : ElementImportMode.Overwritable;
+            var mode = element.IsStub || !accepted || asStub || linksExtendedElement ? ElementImportMode.Link : ElementImportMode.Overwritable;
             return MergeEntity(entity, element, parentIdentifier, parentChildPropertyName, attributes, references, hierarchicalId, mode, context);
         }
 
@@ -805,7 +808,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             ApplyIdentity(entity, element, context);
             SetIsStub(entity, isStub, context);
 
-            var parentEntity = GetOwner(element, context)
+            var parentEntity = GetMappedOwner(element.Uuid, element.XmiId, context)
                                ?? (parentIdentifier == null || parentIdentifier.Id == null ? null : EntityManager.Get(parentIdentifier.Type, parentIdentifier.Id, context));
             if (parentEntity != null)
             {
@@ -850,7 +853,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
             UpdateReferences(entity, element.XmiId, references, false, context);
             ReadFileStreamReferences(entity, element, context);
-            OnEntityImported(new EntityImportedEventArgs(id, typeof(TEntity), element.XmiId, isStub, true));
+            OnEntityImported(id, isStub);
             ResolveWaitingReferences(element.XmiId, context);
             if (!asStub)
             {
@@ -860,9 +863,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             if (requiresOwnSubtree)
             {
                 // the required references to its own subtree can be set now
-                context.CurrentElementTargetEntityId = id;
-                UpdateRequiredReferences(entity, id, element.XmiId, parentIdentifier, parentChildPropertyName, references, CreateReader(element.Element), mode, context);
-                context.CurrentElementTargetEntityId = null;
+                UpdateRequiredReferencesOfSavedEntity(entity, id, element, parentIdentifier, parentChildPropertyName, references, mode, context);
             }
 
             return id;
@@ -882,7 +883,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             if (mode == ElementImportMode.Overwritable)
             {
                 if (parentIdentifier != null && parentIdentifier.Id != null && !string.IsNullOrEmpty(parentChildPropertyName)
-                    && context.ImportInformation.HasReadChildEntities(parentIdentifier) && !IsRecordedChild(parentIdentifier, parentChildPropertyName, identifier, context))
+                    && context.ImportInformation.HasReadChildEntities(parentIdentifier) && !context.ImportInformation.GetChildEntities(parentIdentifier, parentChildPropertyName).Contains(identifier))
                 {
                     // found elsewhere in the target: it moves under the element's parent
                     SetParent(entity, EntityManager.Get(parentIdentifier.Type, parentIdentifier.Id, context), parentChildPropertyName, context);
@@ -890,15 +891,13 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 }
 
                 UpdateAttributes(entity, attributes, context);
-                context.CurrentElementTargetEntityId = id;
-                UpdateRequiredReferences(entity, id, element.XmiId, parentIdentifier, parentChildPropertyName, references, CreateReader(element.Element), mode, context);
-                context.CurrentElementTargetEntityId = null;
+                UpdateRequiredReferencesOfSavedEntity(entity, id, element, parentIdentifier, parentChildPropertyName, references, mode, context);
                 UpdateReferences(entity, element.XmiId, references, true, context);
                 SetIsStub(entity, false, context);
                 ReadFileStreamReferences(entity, element, context);
             }
 
-            OnEntityImported(new EntityImportedEventArgs(id, typeof(TEntity), element.XmiId, element.IsStub, false));
+            OnEntityImported(id, element.IsStub);
             ResolveWaitingReferences(element.XmiId, context);
             var removeChildren = mode == ElementImportMode.Overwritable && (RecordsDeletions(context) || context.Configuration.RemoveLeftoverChildren);
             if (removeChildren || HasEntityChildElements(element, context))
@@ -913,6 +912,18 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             }
 
             return id;
+        }
+
+        /// <summary>
+        /// Sets the required references of a saved entity; an element parked meanwhile keeps the
+        /// entity's id, so that its replay merges into the entity.
+        /// </summary>
+        private void UpdateRequiredReferencesOfSavedEntity(TEntity entity, object id, XmiElement element, EntityIdentifier parentIdentifier, string parentChildPropertyName,
+            Dictionary<string, string> references, ElementImportMode mode, TContext context)
+        {
+            context.CurrentElementTargetEntityId = id;
+            UpdateRequiredReferences(entity, id, element.XmiId, parentIdentifier, parentChildPropertyName, references, CreateReader(element.Element), mode, context);
+            context.CurrentElementTargetEntityId = null;
         }
 
         /// <summary>
@@ -944,7 +955,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 });
             }
 
-            OnEntityImported(new EntityImportedEventArgs(null, typeof(TEntity), element.XmiId, element.IsStub, true));
+            OnEntityImported(null, element.IsStub);
             ImportChildren(element, identifier, ElementImportMode.New, context);
             return null;
         }
@@ -1009,7 +1020,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 }
             }
 
-            OnEntityImported(new EntityImportedEventArgs(id, typeof(TEntity), element.XmiId, element.IsStub, false));
+            OnEntityImported(id, element.IsStub);
             ReadExistingChildren(identifier, context);
             var mode = element.IsStub ? ElementImportMode.Link : ElementImportMode.Overwritable;
             ImportChildren(element, identifier, mode, context);
@@ -1063,7 +1074,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
         private bool IsEntityChildElement(XElement child, TContext context)
         {
-            return child.Attribute(XName.Get("type", XmiNamespace)) != null || IsXmiChildElement(child.Name.LocalName, context);
+            return XmiElement.GetXmiAttribute(child, "type") != null || IsXmiChildElement(child.Name.LocalName, context);
         }
 
         /// <summary>
@@ -1098,15 +1109,15 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
             foreach (var dependent in context.GetDependentUnsavedEntities(xmiId))
             {
-                var typeName = dependent.Element.Attribute(XName.Get("type", XmiNamespace))?.Value ?? dependent.Element.Name.LocalName;
-                var importer = GetElementImporter(typeName, context);
+                var element = new XmiElement(dependent.Element);
+                var importer = GetElementImporter(element.TypeName, context);
                 EntityImportIdentifier target = null;
                 if (dependent.TargetEntityId != null)
                 {
                     target = new EntityImportIdentifier(importer.EntityType, dependent.TargetEntityId, null, null, null);
                 }
 
-                importer.ImportElement(new XmiElement(dependent.Element), dependent.ParentIdentifier, dependent.ParentChildPropertyName, target, context);
+                importer.ImportElement(element, dependent.ParentIdentifier, dependent.ParentChildPropertyName, target, context);
             }
         }
 
@@ -1134,22 +1145,14 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         }
 
         /// <summary>
-        /// True for an element that becomes a new variant or pattern boundary entity under a mapped
-        /// owner (OriginalVariantEntityToOwnerMapping, PatternBoundaryEntityToOwnerMapping by uuid or xmi id).
+        /// The owner that a variant or pattern boundary element (OriginalVariantEntityToOwnerMapping,
+        /// PatternBoundaryEntityToOwnerMapping by uuid or xmi id) is created under as a new entity; null
+        /// for any other element.
         /// </summary>
-        private static bool IsVariantOrBoundaryElement(string uuid, string xmiId, TContext context)
+        private static object GetMappedOwner(string uuid, string xmiId, TContext context)
         {
-            return FindMapped(context.OriginalVariantEntityToOwnerMapping, uuid, xmiId) != null
-                   || FindMapped(context.PatternBoundaryEntityToOwnerMapping, uuid, xmiId) != null;
-        }
-
-        /// <summary>
-        /// The owner a variant or pattern boundary element is created under (null: the element's parent).
-        /// </summary>
-        private static object GetOwner(XmiElement element, TContext context)
-        {
-            return FindMapped(context.OriginalVariantEntityToOwnerMapping, element.Uuid, element.XmiId)
-                   ?? FindMapped(context.PatternBoundaryEntityToOwnerMapping, element.Uuid, element.XmiId);
+            return FindMapped(context.OriginalVariantEntityToOwnerMapping, uuid, xmiId)
+                   ?? FindMapped(context.PatternBoundaryEntityToOwnerMapping, uuid, xmiId);
         }
 
         private static void ApplyNameMapping(Dictionary<string, string> attributes, XmiElement element, TContext context)
@@ -1203,7 +1206,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         private static EntityImportIdentifier FindMappedTarget(XmlReader xmlReader, IElementImporter childImporter, TContext context)
         {
-            var xmiId = xmlReader.GetAttribute("id", XmiNamespace);
+            var xmiId = xmlReader.GetXmiId();
             object mergeId;
             if (xmiId != null && context.MergeXmiIdToEntityIdMapping.TryGetValue(xmiId, out mergeId))
             {
@@ -1235,6 +1238,10 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                    ?? (SameUuid(ouid, uuid) ? null : children.FirstOrDefault(c => SameUuid(c.Uuid, ouid)));
         }
 
+        /// <summary>
+        /// True in the modes that merge a file into an existing system (Update, UpdateOriginal, and
+        /// Variant and Original with their difference passes).
+        /// </summary>
         private static bool IsVariantMerge(TContext context)
         {
             var mode = context.Configuration.ImportMode;
@@ -1287,11 +1294,6 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                 .List()
                 .Cast<TEntity>()
                 .FirstOrDefault();
-        }
-
-        private bool IsRecordedChild(EntityIdentifier parentIdentifier, string groupName, EntityIdentifier identifier, TContext context)
-        {
-            return context.ImportInformation.GetChildEntities(parentIdentifier, groupName).Any(c => c.Equals(identifier));
         }
 
         /// <summary>
@@ -1383,9 +1385,9 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             return attributes;
         }
 
-        protected virtual void OnEntityImported(EntityImportedEventArgs e)
+        private void OnEntityImported(object entityId, bool isStub)
         {
-            EntityImported?.Invoke(this, e);
+            EntityImported?.Invoke(this, new EntityImportedEventArgs(entityId, isStub));
         }
 
         /// <summary>
@@ -1543,14 +1545,13 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         EntityImportIdentifier IElementImporter.FindElsewhereInMerge(XmlReader xmlReader, EntityIdentifier parentIdentifier, ImportContextBase context)
         {
             var typedContext = (TContext)context;
-            var mode = context.Configuration.ImportMode;
-            if (mode != ImportMode.Update && mode != ImportMode.UpdateOriginal && mode != ImportMode.Variant && mode != ImportMode.Original)
+            if (!IsVariantMerge(typedContext))
             {
                 return null;
             }
 
-            var uuid = xmlReader.GetAttribute("uuid", XmiNamespace);
-            if (IsVariantOrBoundaryElement(uuid, xmlReader.GetAttribute("id", XmiNamespace), typedContext))
+            var uuid = xmlReader.GetXmiUuid();
+            if (GetMappedOwner(uuid, xmlReader.GetXmiId(), typedContext) != null)
             {
                 return null;
             }

@@ -93,10 +93,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         public void AddContextProjectOrOrganizations(IEnumerable<long> ids)
         {
-            foreach (var id in ids)
-            {
-                contextProjectOrOrganizationIds.Add(id);
-            }
+            contextProjectOrOrganizationIds.UnionWith(ids);
         }
 
         /// <summary>
@@ -112,14 +109,9 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         public void AddOrganizationIdsToMarkAsExternal(IEnumerable<long> ids)
         {
-            if (ids == null)
+            if (ids != null)
             {
-                return;
-            }
-
-            foreach (var id in ids)
-            {
-                organizationIdsToMarkAsExternal.Add(id);
+                organizationIdsToMarkAsExternal.UnionWith(ids);
             }
         }
 
@@ -179,8 +171,8 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         }
 
         /// <summary>
-        /// Handler of the exporters' EntityMarked events. The exporter has already recorded the entity in
-        /// EntityExportInformation, so there is nothing left to do here; derived contexts may add to it.
+        /// Handler of the exporters' EntityMarked events; the exporter has recorded the entity in
+        /// EntityExportInformation already.
         /// </summary>
         protected virtual void OnEntityMarked(object sender, EntityMarkedEventArgs e)
         {

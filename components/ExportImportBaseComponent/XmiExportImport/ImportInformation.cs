@@ -22,19 +22,8 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         public void AddChildEntity(EntityIdentifier parentIdentifier, string groupName, EntityImportIdentifier childIdentifier)
         {
-            IDictionary<string, List<EntityImportIdentifier>> groups;
-            if (!childEntities.TryGetValue(parentIdentifier, out groups))
-            {
-                groups = new Dictionary<string, List<EntityImportIdentifier>>();
-                childEntities.Add(parentIdentifier, groups);
-            }
-
-            List<EntityImportIdentifier> children;
-            if (!groups.TryGetValue(groupName, out children))
-            {
-                children = new List<EntityImportIdentifier>();
-                groups.Add(groupName, children);
-            }
+            var groups = childEntities.GetOrAdd(parentIdentifier, () => new Dictionary<string, List<EntityImportIdentifier>>());
+            var children = groups.GetOrAdd(groupName, () => new List<EntityImportIdentifier>());
 
             if (!children.Contains(childIdentifier))
             {
@@ -58,6 +47,14 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         }
 
         /// <summary>
+        /// The recorded existing children of a parent in a group that no element matched yet (a copy).
+        /// </summary>
+        internal IList<EntityImportIdentifier> GetUnmergedChildEntities(EntityIdentifier parentIdentifier, string groupName)
+        {
+            return GetChildEntities(parentIdentifier, groupName).Where(c => !IsChildEntityMerged(c)).ToList();
+        }
+
+        /// <summary>
         /// True when the children of the parent were read already.
         /// </summary>
         public bool HasReadChildEntities(EntityIdentifier parentIdentifier)
@@ -70,10 +67,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         /// </summary>
         public void SetChildEntitiesRead(EntityIdentifier parentIdentifier)
         {
-            if (!childEntities.ContainsKey(parentIdentifier))
-            {
-                childEntities.Add(parentIdentifier, new Dictionary<string, List<EntityImportIdentifier>>());
-            }
+            childEntities.GetOrAdd(parentIdentifier, () => new Dictionary<string, List<EntityImportIdentifier>>());
         }
 
         /// <summary>
@@ -109,14 +103,6 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         public IList<EntityIdentifier> GetDeletedEntities()
         {
             return deletedEntities;
-        }
-
-        /// <summary>
-        /// True when the entity was registered as deleted in the target.
-        /// </summary>
-        public bool IsDeletedEntity(EntityIdentifier identifier)
-        {
-            return deletedEntities.Any(d => d.Equals(identifier));
         }
 
         /// <summary>
