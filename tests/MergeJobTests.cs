@@ -212,6 +212,24 @@ namespace EntitiesExportImportTests
             Assert.Contains("IElement_nowhere", exception.Message);
         }
 
+        [Fact]
+        public void AReferenceToAnElementLaterInTheFile_IsADifferenceOnlyWhenItChanged()
+        {
+            IUseCase useCase = null;
+            InTransaction(() =>
+            {
+                IPackage package = nhSession.Get<IPackage>(sample.Packages[0].Id);
+                useCase = new IUseCase { Name = "Use case", Owner = package, StereoType = package.StereoType, Uuid = Guid.NewGuid(), ArchitectureComponent = nhSession.Get<IPackage>(sample.Packages[1].Id) };
+                nhSession.Save(useCase);
+            });
+            XmiFile file = ExportProject();
+
+            Assert.Empty(FindDifferenceToProject(file));
+
+            file.Entity(Id(useCase)).SetAttributeValue("ArchitectureComponent", Id(sample.Packages[0]));
+            Assert.Equal(new[] { "ChangedInChild " + Id(useCase) }, Keys(FindDifferenceToProject(file)));
+        }
+
         /// <summary>
         /// The project exported at a replication point, then changed on both sides. The database, after the point:
         /// activity 1 renamed, activity 4 added, class 1.2 deleted. The file: activity 1 and 2 renamed, class 2.1

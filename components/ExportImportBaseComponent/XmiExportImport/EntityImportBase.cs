@@ -1499,7 +1499,16 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             "Deferred", "Delayed", "Postponed", "NotSavedYet", "NeedsIdResolution", "OldIdNotMapped", "ChangesNotDecidable", "CantEvaluate",
             "CantBeChecked", "UnableToCompare", "NotCheckable", "NotChecked", "CannotBeCompared", "NotComparable", "NotVerifiable",
             "IncompleteInformation", "IncompleteDependencyMissing", "PreliminaryComparisonNeeded", "PerformPreliminaryCheckOnReferencedEntity",
-            "NeedsRecheck", "Retry", "NotCompleteYet", "NotPreLoaded"
+            "NeedsRecheck", "Retry", "NotCompleteYet", "NotPreLoaded", "Incomplete", "Impossible", "Refresh", "Placeholder", "NotAvailable",
+            "NotFound", "NotExisting", "NotPossible", "NotQuerieable", "DoesNotExist", "TargetNotFound", "EntityToCompareToNotFound",
+            "CannotQueryEntity", "CheckNotPossible", "MergeImpossible", "Unableable", "CircularReference", "ConflictsExist", "Error",
+            "ErrorOccured", "FailureFound", "FailedDependendBeforeParent", "PreservationRequired", "HasMissingMatches", "New",
+            "NewEntitiesRequired", "NewEntityMissing", "NewReferencesToAdd", "NoEquivalenceCanBeProvenBecauseAMemberIsNull",
+            "NotDependenciesFound", "MissingDependency", "MissingEntities", "MissingReference", "MissingReferencedElement",
+            "MissingReferencedEntities", "MissingRefsToTargetEntities", "DependentChildDoesNotExist", "REQUIRED_DATA_MISSING",
+            "RequiredReferencesMissing", "ReferenceBroken", "ReferenceCheckFailed", "ReferenceMissing", "ReferenceNotExisting",
+            "ReferenceNotFound", "ReferenceNotValid", "ReferenceToUnknownEntity", "ReferencedEntitityMissing", "ReferencedEntityMissing",
+            "SourceAndTargetReferenceNotExistent"
         };
 
         #endregion
