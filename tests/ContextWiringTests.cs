@@ -1,15 +1,16 @@
 using System;
-using System.IO;
 using System.Linq;
+using EntitiesExportImportTests.Support;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
+using NHibernate.Persister.Entity;
 using Xunit;
 
 namespace EntitiesExportImportTests
 {
     /// <summary>
-    /// ExportContext and ImportContext hold one exporter and one importer for every entity type.
+    /// ExportContext and ImportContext hold one exporter and one importer for every entity type of the mapping.
     /// </summary>
     public class ContextWiringTests
     {
@@ -18,11 +19,11 @@ namespace EntitiesExportImportTests
         {
             var exportContext = new ExportContext();
             var importContext = new ImportContext();
-            string[] names = File.ReadAllLines(Path.Combine(AppContext.BaseDirectory, "Support", "entities.txt")).Where(name => name.Length > 0).ToArray();
-            Assert.Equal(271, names.Length);
-            foreach (string name in names)
+            Type[] entityTypes = new TestDatabase().Database.SessionFactory.GetAllClassMetadata().Values.OfType<AbstractEntityPersister>()
+                .Select(persister => persister.MappedClass).Where(type => type.Namespace == typeof(IElement).Namespace).ToArray();
+            foreach (Type entityType in entityTypes)
             {
-                Type entityType = typeof(IElement).Assembly.GetType(typeof(IElement).Namespace + "." + name, true);
+                string name = entityType.Name;
 
                 IEntityExporter exporter = exportContext.GetExporterInstance(entityType);
                 Assert.Equal(name + "Export", exporter.GetType().Name);

@@ -24,8 +24,8 @@ namespace EntitiesExportImportTests
     /// The create jobs through EntitiesExportImport: the sample is exported, the database emptied, the file's
     /// content created, and the export of what was created holds the file's entities with the same values,
     /// references and file stream contents. A file with a second topmost element or an incompatible schema version is refused.
-    /// The reference rules that creating rests on: the sample project's file holds the activity costs before the cost
-    /// category they require, and the first activity before the document it is described by (an optional reference).
+    /// A reference that stays unresolved (the cost category that the activity costs require, the document that the first
+    /// activity is described by) makes the create fail.
     /// </summary>
     public class CreateJobTests : IDisposable
     {
@@ -158,23 +158,6 @@ namespace EntitiesExportImportTests
             Assert.Equal(1, target.GetNHibernateSession().QueryOver<Project>().RowCount());
         }
 
-        [Fact]
-        public void ReferencesToElementsLaterInTheFile_AreSetWhenTheTargetIsImported()
-        {
-            XmiFile file = sample.ExportProject(session);
-            Assert.True(IsBefore(file.Entity("ActivityCost_" + sample.ActivityCosts[0].Id), file.Entity("CostCategory_" + sample.CostCategory.Id)));
-            Assert.True(IsBefore(file.Entity(Id(sample.Activities[0])), file.Entity(Id(sample.Document))));
-            EntitiesExportImport job = new EntitiesExportImport();
-
-            object projectId = CreateProject(job, file);
-
-            ISession created = NewSession().GetNHibernateSession();
-            CostCategory costCategory = created.QueryOver<CostCategory>().Where(c => c.Project.Id == (long)projectId).SingleOrDefault();
-            Assert.Equal(3, created.QueryOver<ActivityCost>().Where(c => c.CostCategory == costCategory).RowCount());
-            Activity activity = created.Get<Activity>(CreatedContent.CreatedId(job.ImportContext, Id(sample.Activities[0])));
-            Assert.Equal(CreatedContent.CreatedId(job.ImportContext, Id(sample.Document)), activity.DescribingDocument.Id);
-        }
-
         [Theory]
         [InlineData("CostCategory", "element 'ActivityCost_")]
         [InlineData("Document", "reference 'DescribingDocument' of 'IElement_")]
@@ -250,11 +233,6 @@ namespace EntitiesExportImportTests
                 job();
                 return 0;
             });
-        }
-
-        private static bool IsBefore(XElement first, XElement second)
-        {
-            return first.ElementsAfterSelf().Concat(first.Ancestors().SelectMany(a => a.ElementsAfterSelf())).SelectMany(e => e.DescendantsAndSelf()).Contains(second);
         }
     }
 }

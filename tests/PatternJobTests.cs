@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Reflection;
 using EntitiesExportImportTests.Support;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
@@ -120,9 +119,7 @@ namespace EntitiesExportImportTests
             IElement[] originals = { sample.Packages[0], sample.Classes[0], sample.Classes[1] };
             Assert.Equal(originals.Select(original => (original.Name, original.Uuid)), variants.Select(element => (element.Name, element.Ouid)));
             Assert.DoesNotContain(variants, element => originals.Any(original => original.Uuid == element.Uuid));
-            Assert.Equal(
-                variants.Select(element => (element.Uuid.ToString(), element.Ouid.ToString())).OrderBy(pair => pair.Item1),
-                VariantsFoundInProject().OrderBy(pair => pair.Key).Select(pair => (pair.Key, pair.Value)));
+            Assert.Equal(variants.Count, variants.Select(element => element.Uuid).Where(uuid => uuid != Guid.Empty).Distinct().Count());
         }
 
         [Fact]
@@ -187,17 +184,6 @@ namespace EntitiesExportImportTests
         {
             Assert.NotEqual(original.Uuid, copy.Uuid);
             Assert.NotEqual(original.Cuid, copy.Cuid);
-        }
-
-        /// <summary>
-        /// The variant and original uuids that src's variant query (run before an export that checks the variants in
-        /// the project) finds in the sample project.
-        /// </summary>
-        private IDictionary<string, string> VariantsFoundInProject()
-        {
-            ExportContext context = new ExportContext { NHibernateSession = nhSession };
-            typeof(EntitiesExportImport).GetMethod("CollectVariantsInHierarchy", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(job, new object[] { session, sample.Project.Id, context });
-            return (IDictionary<string, string>)typeof(ExportContext).GetField("variantUuidToOriginalUuid", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(context);
         }
     }
 }

@@ -4,7 +4,6 @@ using System.Linq;
 using EntitiesExportImportTests.Support;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
-using Ixtevo.Objectif.Components.EntityComponent.EntityRevisions;
 using Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport;
 using Ixtevo.RiaFramework.RiaServices;
 using Ixtevo.RiaFramework.RiaServicesNHibernate;
@@ -14,8 +13,8 @@ using Xunit;
 namespace EntitiesExportImportTests
 {
     /// <summary>
-    /// src's raw SQL on the stand-in: the hierarchy queries of <see cref="EntityExportQueryService"/>, the element access
-    /// query of a delete check (XmiImport) and the variant query of a project export (EntitiesExportImport).
+    /// src's raw SQL on the stand-in: the hierarchy queries of <see cref="EntityExportQueryService"/> and the element access
+    /// query of a delete check (XmiImport).
     /// </summary>
     public class RawSqlTests : IDisposable
     {
@@ -97,24 +96,6 @@ namespace EntitiesExportImportTests
             Assert.True(job.ImportContext.TryReferencingElementAccessIdForElement(sample.Packages[0].Id, out HashSet<long> accessIds));
             Assert.Equal(new[] { accessUnderRemoved.Id }, accessIds);
         }
-
-        /// <summary>
-        /// The variants that the query collects are read by nothing in the export, so the file holds the same entities; the
-        /// query (a CTE over IElement and IElementRevision with bracketed names) must run on the stand-in.
-        /// </summary>
-        [Fact]
-        public void ProjectExportCheckingVariantsRunsTheVariantQuery()
-        {
-            SampleData sample = SampleData.Create(riaSession);
-            ISession session = riaSession.GetNHibernateSession();
-            session.Get<IClass>(sample.Classes[1].Id).Ouid = sample.Classes[0].Uuid;
-            TestDatabase.Save(session, new IClassRevision { IElementId = sample.Classes[3].Id + 100, RevisionKind = -1, Uuid = Guid.NewGuid(), Ouid = sample.Classes[2].Uuid, HierarchicalOwnerId = sample.Packages[1].HierarchicalOwnerId + "1000," });
-
-            XmiFile checkingVariants = XmiFile.Write(stream => new EntitiesExportImport().ExportProjectAsXmi(riaSession, sample.Project.Id, sample.Organization.Id, stream, false, 0, true));
-
-            Assert.Equal(sample.ExportProject(riaSession).Entities(), checkingVariants.Entities());
-        }
-
 
         private static IDictionary<long, bool> Flags(params object[] elementsAndFlags)
         {

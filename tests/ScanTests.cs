@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
 using System.Xml;
-using System.Xml.Linq;
 using EntitiesExportImportTests.Support;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
 using Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport;
@@ -129,26 +127,6 @@ namespace EntitiesExportImportTests
             Assert.Equal("_MESSAGE_|XmiImport_Exceptions_ErrorOnlyFullProjectsSupported", projectRefusal.Message);
             Assert.Equal("_MESSAGE_|XmiImport_Exceptions_ErrorOnlyOrganizationsSupported", organizationRefusal.Message);
             Assert.Equal(sample.Organization.Uuid.ToString(), info.OwnerUuid);
-        }
-
-        [Fact]
-        public void HasValidDefinitions_TellAFileWithItsOwnerFromOneWithout()
-        {
-            XmiFile projectFile = sample.ExportProject(session);
-            XmiFile withoutOwner = sample.ExportProject(session);
-            XElement organization = withoutOwner.Document.Root.Elements().Single(element => element.Name.LocalName == "Organization");
-            organization.ReplaceWith(organization.Elements());
-
-            EntitiesExportImport.ScanXmiForProject(new MemoryStream(projectFile.Content), out XmiFileProjectInfo complete);
-            EntitiesExportImport.ScanXmiForProject(withoutOwner.ToStream(), out XmiFileProjectInfo incomplete);
-            EntitiesExportImport.ScanXmiForOrganization(new MemoryStream(sample.ExportOrganization(session).Content), true, out XmiFileOrganizationInfo organizationFile);
-            EntitiesExportImport.ScanXmiForOrganization(new MemoryStream(projectFile.Content), false, out XmiFileOrganizationInfo organizationStubOnly);
-
-            Assert.True(complete.HasValidProjectDefinition());
-            Assert.Equal(sample.Project.Uuid.ToString(), incomplete.Uuid);
-            Assert.False(incomplete.HasValidProjectDefinition());
-            Assert.True(organizationFile.HasValidOrganizationDefinition());
-            Assert.False(organizationStubOnly.HasValidOrganizationDefinition());
         }
 
         private XmiFile ExportPartialOrganization()

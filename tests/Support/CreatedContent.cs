@@ -41,7 +41,7 @@ namespace EntitiesExportImportTests.Support
         public static void AssertSame(XmiFile file, string xmiId, XmiFile export, ImportContext context, params string[] ignoredAttributes)
         {
             Dictionary<string, string> fileXmiIds = new Dictionary<string, string>();
-            foreach (string fileXmiId in file.Entities().Select(entity => entity.Id).Where(id => context.XmiIdToEntityIdMapping.ContainsXmiId(id)))
+            foreach (string fileXmiId in file.Entities().Select(entity => entity.Id).Where(id => context.XmiIdToEntityIdMapping.TryGetValue(id, out _)))
             {
                 fileXmiIds[ExportXmiId(context, fileXmiId)] = fileXmiId;
             }

@@ -671,8 +671,8 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
         /// <summary>
         /// Handles the recorded children of a group that no element of the file matched: in the
-        /// difference pass and in a restore they become deletion conflicts, with RemoveLeftoverChildren
-        /// they are deleted. A child changed in the target after the replication point stays.
+        /// difference pass and in a restore they become deletion conflicts. A child changed in the
+        /// target after the replication point stays.
         /// </summary>
         protected void RemoveChildrenFromCollection(string collectionName, EntityIdentifier entityIdentifier, TContext context, ReplicationPointInformation replicationPoint)
         {
@@ -707,10 +707,6 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
                             Description = string.Empty
                         });
                     }
-                }
-                else if (context.Configuration.RemoveLeftoverChildren)
-                {
-                    context.NHibernateSession.Delete(childEntity);
                 }
             }
         }
@@ -899,7 +895,7 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
 
             OnEntityImported(id, element.IsStub);
             ResolveWaitingReferences(element.XmiId, context);
-            var removeChildren = mode == ElementImportMode.Overwritable && (RecordsDeletions(context) || context.Configuration.RemoveLeftoverChildren);
+            var removeChildren = mode == ElementImportMode.Overwritable && RecordsDeletions(context);
             if (removeChildren || HasEntityChildElements(element, context))
             {
                 ReadExistingChildren(identifier, context);

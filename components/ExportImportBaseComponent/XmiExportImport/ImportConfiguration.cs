@@ -28,7 +28,8 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
         public string EntitiesNamespace { get; set; }
 
         /// <summary>
-        /// True when children of a merged entity that the file does not hold are removed.
+        /// Set by the jobs, always to false; the import does not read it: children of a merged entity that the
+        /// file does not hold are not deleted (in the difference pass and in a restore they become deletion conflicts).
         /// </summary>
         public bool RemoveLeftoverChildren { get; set; }
 

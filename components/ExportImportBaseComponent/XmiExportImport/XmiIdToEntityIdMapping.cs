@@ -40,11 +40,6 @@ namespace Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport
             return false;
         }
 
-        public bool ContainsXmiId(string xmiId)
-        {
-            return xmiId != null && entries.ContainsKey(xmiId);
-        }
-
         /// <summary>
         /// True when the xmi id was imported in the current pass.
         /// </summary>
