@@ -62,7 +62,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // The state element is marked for export so that the reference written in
             // WriteXmiReferenceAttributes resolves within the same file.
             var stateIdentifierAttributeIdentifier = GetAssociatedStateElementIdentifier(entity, context);
-            context.GetExporterInstance(stateIdentifierAttributeIdentifier.Type).MarkForExport(stateIdentifierAttributeIdentifier, context);
+            if (stateIdentifierAttributeIdentifier != null)
+            {
+                context.GetExporterInstance(stateIdentifierAttributeIdentifier.Type).MarkForExport(stateIdentifierAttributeIdentifier, context);
+            }
         }
 
         public override void MarkChildren(AcceptedActivityPortState entity, EntityIdentifier entityIdentifier, ExportContext context)
