@@ -100,12 +100,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override void MarkDependencies(global::Ixtevo.Objectif.Components.EntityComponent.Entities.ActivityBudget entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
             // Every budget is treated as owned by an activity. GetParentActivityIdentifier returns
-            // null when Activity is null. The lines below read that result without checking it, so
-            // Activity must be set before this runs.
+            // null when Activity is null; in that case there is no parent to mark.
             var activityEntityIdentifier = GetParentActivityIdentifier(entity, context);
 
-            // HasParent is set without any condition here. The HourlyRate exporter only sets it
-            // when a parent is actually found.
+            if (activityEntityIdentifier == null)
+            {
+                return;
+            }
+
+            // HasParent is set only when a parent is found, as the HourlyRate exporter does.
             entityIdentifier.HasParent = true;
 
             var parentEntityExportEngine = context.GetExporterInstance(activityEntityIdentifier.Type);
