@@ -131,7 +131,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
          // attribute written in WriteXmiReferenceAttributes only resolves if the activity is in
          // the same file.
          EntityIdentifier associatedActivityIdentifier = this.GetAssociatedActivityIdentifier(entity, context);
-         context.GetExporterInstance(associatedActivityIdentifier.Type).MarkForExport(associatedActivityIdentifier, context);
+         if (associatedActivityIdentifier != null)
+            context.GetExporterInstance(associatedActivityIdentifier.Type).MarkForExport(associatedActivityIdentifier, context);
 
          }
       
