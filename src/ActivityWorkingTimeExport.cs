@@ -133,7 +133,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
          // The project user is referenced, not owned. It is marked as a separate export root,
          // unlike the parent activity.
          EntityIdentifier associatedProjectUserIdentifier = this.GetAssociatedProjectUserIdentifier(entity, context);
-         context.GetExporterInstance(associatedProjectUserIdentifier.Type).MarkForExport(associatedProjectUserIdentifier, context);
+         if (associatedProjectUserIdentifier != null)
+         {
+            context.GetExporterInstance(associatedProjectUserIdentifier.Type).MarkForExport(associatedProjectUserIdentifier, context);
+         }
          }
       
       /// <summary>
