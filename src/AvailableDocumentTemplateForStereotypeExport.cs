@@ -72,13 +72,16 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override void MarkDependencies(AvailableDocumentTemplateForStereotype entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
             EntityIdentifier identifier = GetParentContextElementConfigurationIdentifier(entity, context);
-            // Set before the parent is marked, so this record is handled as its parent's child and
-            // not as a root.
-            entityIdentifier.HasParent = true;
-            context.GetExporterInstance(identifier.Type).MarkForExport(identifier, context);
-            // This name picks the parent's child list; it must match the list the parent's
-            // exporter reads.
-            AddMarkedChildEntity(identifier, "AvailableDocumentTemplatesForStereotypes", entityIdentifier, context);
+            if (identifier != null)
+            {
+                // Set before the parent is marked, so this record is handled as its parent's child and
+                // not as a root.
+                entityIdentifier.HasParent = true;
+                context.GetExporterInstance(identifier.Type).MarkForExport(identifier, context);
+                // This name picks the parent's child list; it must match the list the parent's
+                // exporter reads.
+                AddMarkedChildEntity(identifier, "AvailableDocumentTemplatesForStereotypes", entityIdentifier, context);
+            }
             {
                 // The template and stereotype identifiers are used without a null check, so both
                 // links are required. The directory product in the next block is checked because
