@@ -126,7 +126,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
          EntityIdentifier associatedSourceActivityIdentifier = this.GetAssociatedSourceActivityIdentifier(entity, context);
          // The exporter is looked up by the identifier's runtime type, so derived activity types
          // are handled by their own exporter.
-         context.GetExporterInstance(associatedSourceActivityIdentifier.Type).MarkForExport(associatedSourceActivityIdentifier, context);
+         if (associatedSourceActivityIdentifier != null)
+            context.GetExporterInstance(associatedSourceActivityIdentifier.Type).MarkForExport(associatedSourceActivityIdentifier, context);
       }
       
       /// <summary>
