@@ -114,16 +114,19 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
       /// <param name="context">The actual export context</param>
       public override void MarkDependencies(CostCategory entity, EntityIdentifier entityIdentifier, ExportContext context)
       {
-         // A cost category is always nested under its project, so it is registered as a child of
+         // A cost category with a project is nested under it, so it is registered as a child of
          // that project.
          EntityIdentifier parentProjectIdentifier = GetParentProjectIdentifier(entity, context);
-         // HasParent makes the export write this category inside the project element instead of at
-         // top level.
-         entityIdentifier.HasParent = true;
-         // The project is marked so that the parent element exists to hold the category.
-         context.GetExporterInstance(parentProjectIdentifier.Type).MarkForExport(parentProjectIdentifier, context);
-         // Add the entity to the list of it's parent's children to get the export order right
-         this.AddMarkedChildEntity(parentProjectIdentifier, "CostCategories", entityIdentifier, context);
+         if (parentProjectIdentifier != null)
+         {
+            // HasParent makes the export write this category inside the project element instead of at
+            // top level.
+            entityIdentifier.HasParent = true;
+            // The project is marked so that the parent element exists to hold the category.
+            context.GetExporterInstance(parentProjectIdentifier.Type).MarkForExport(parentProjectIdentifier, context);
+            // Add the entity to the list of it's parent's children to get the export order right
+            this.AddMarkedChildEntity(parentProjectIdentifier, "CostCategories", entityIdentifier, context);
+         }
          
          }
       
