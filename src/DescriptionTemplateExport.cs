@@ -36,12 +36,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <summary>
         /// The parent stereotype is marked for export and this template is recorded as its
         /// "DescriptionTemplate" child, so it is written under that parent. HasParent is set before
-        /// marking, and a template without a stereotype gets a null parent here, so every template
-        /// is expected to have one.
+        /// marking; a template without a stereotype gets a null parent here and is left without one.
         /// </summary>
         public override void MarkDependencies(DescriptionTemplate entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
             var parent = GetParentStereoTypeIdentifier(entity, context);
+            if (parent == null)
+            {
+                return;
+            }
             entityIdentifier.HasParent = true;
             context.GetExporterInstance(parent.Type).MarkForExport(parent, context);
             AddMarkedChildEntity(parent, "DescriptionTemplate", entityIdentifier, context);
