@@ -72,7 +72,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			// WriteXmiReferenceAttributes points to an element that is present in the exchanged
 			// model.
 			EntityIdentifier associatedDevTemplateIdentifier = GetAssociatedDevTemplateIdentifier(entity, context);
-			context.GetExporterInstance(associatedDevTemplateIdentifier.Type).MarkForExport(associatedDevTemplateIdentifier, context);
+			if (associatedDevTemplateIdentifier != null)
+			{
+				context.GetExporterInstance(associatedDevTemplateIdentifier.Type).MarkForExport(associatedDevTemplateIdentifier, context);
+			}
 
 		}
 
