@@ -106,13 +106,16 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			// A template is exported as a child of its ParentAsPackage package, so that parent is
 			// resolved first.
 			Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.EntityIdentifier parentAsPackageIdentifier = GetParentParentAsPackageIdentifier(entity, context);
-			// The identifier is flagged as having a parent, and the parent is marked for export,
-			// so the template is written nested inside it.
-			entityIdentifier.HasParent = true;
-			context.GetExporterInstance(parentAsPackageIdentifier.Type).MarkForExport(parentAsPackageIdentifier, context);
-			// Registering the template under the parent's "Features" lets the parent's exporter
-			// write it there. Without this call it would not be written.
-			AddMarkedChildEntity(parentAsPackageIdentifier, "Features", entityIdentifier, context);
+			if(parentAsPackageIdentifier != null)
+			{
+				// The identifier is flagged as having a parent, and the parent is marked for export,
+				// so the template is written nested inside it.
+				entityIdentifier.HasParent = true;
+				context.GetExporterInstance(parentAsPackageIdentifier.Type).MarkForExport(parentAsPackageIdentifier, context);
+				// Registering the template under the parent's "Features" lets the parent's exporter
+				// write it there. Without this call it would not be written.
+				AddMarkedChildEntity(parentAsPackageIdentifier, "Features", entityIdentifier, context);
+			}
 		}
 
 		/// <summary>
