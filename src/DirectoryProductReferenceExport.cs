@@ -62,8 +62,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             var associatedReferencedDirectoryProductIdentifier =
                 GetAssociatedReferencedDirectoryProductIdentifier(entity, context);
 
-            context.GetExporterInstance(associatedReferencedDirectoryProductIdentifier.Type).MarkForExport(
-                associatedReferencedDirectoryProductIdentifier, context);
+            if (associatedReferencedDirectoryProductIdentifier != null)
+                context.GetExporterInstance(associatedReferencedDirectoryProductIdentifier.Type).MarkForExport(
+                    associatedReferencedDirectoryProductIdentifier, context);
         }
 
         public override void MarkChildren(DirectoryProductReference entity, EntityIdentifier entityIdentifier,
