@@ -383,11 +383,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             if (fileStreamColumnName == "Content")
             {
                 // Missing stored content compared with incoming content is treated as not equal.
-                var fileStream = entity.GetContentFileStream(FileAccess.Read);
-                if (fileStream==null)
-                    return false;
-                if (!CompareValueElements(reader, fileStream))
-                    return false;
+                using (var fileStream = entity.GetContentFileStream(FileAccess.Read))
+                {
+                    if (fileStream==null)
+                        return false;
+                    if (!CompareValueElements(reader, fileStream))
+                        return false;
+                }
             }
             if (!context.IElementImportInstance.CheckEqualityOnFileStreams(entity, fileStreamColumnName, reader, context))
                 return false;
