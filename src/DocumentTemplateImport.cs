@@ -557,12 +557,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             if (fileStreamColumnName == "TemplateContent")
             {
-                Stream stream = entity.GetTemplateContentFileStream(FileAccess.Read);
-                // A missing stored stream counts as different, even when the incoming content is
-                // empty.
-                if (stream == null || !CompareValueElements(reader, stream))
+                using (Stream stream = entity.GetTemplateContentFileStream(FileAccess.Read))
                 {
-                    return false;
+                    // A missing stored stream counts as different, even when the incoming content is
+                    // empty.
+                    if (stream == null || !CompareValueElements(reader, stream))
+                    {
+                        return false;
+                    }
                 }
 
             }
