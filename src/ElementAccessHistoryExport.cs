@@ -84,10 +84,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <param name="context">The 'ExportContext'.</param>
         public override void MarkDependencies(ElementAccessHistory entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
-            // The identifier is null when the history has no ProjectUser, and the next lines
-            // dereference it without a check, so a history is expected to always have an owning
-            // project user when it is marked.
+            // The identifier is null when the history has no ProjectUser; such a history has no
+            // parent to be nested under, so nothing further is marked for it.
             EntityIdentifier projectUserIdentifier = GetParentProjectUserIdentifier(entity, context);
+            if (projectUserIdentifier == null)
+            {
+                return;
+            }
 
             // The history is flagged as having a parent so it is written nested under its project
             // user rather than on its own.
