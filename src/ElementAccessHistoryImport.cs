@@ -482,10 +482,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <returns>True is Merge or Create is allowed; otherwise, false.</returns>
         public override bool IsMergeOrCreateAllowed(XmlReader xmlReader, EntityIdentifier parentIdentifier, string parentChildPropertyName, EntityIdentifier childIdentifier, ImportContextBase contextBase, ElementImportMode parentImportMode)
         {
-            // Merge or create is refused only when the child is reached through
-            // "ElementAccessHistory", the property that links a project user to its history;
-            // children reached through "ElementAccesses" are allowed.
-            return parentChildPropertyName != "ElementAccessHistory";
+            // Merge or create is allowed for every parent link, including
+            // "ElementAccessHistory", the property that links a project user to its history.
+            return true;
         }
     }
 }
