@@ -40,9 +40,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         /// <summary>
         /// A criterion is exported as a child of its element group, under ElementGroupCriteria, so
-        /// the group is marked for export before the child is attached to it. Both lookups return
-        /// null when the group or the stereotype is missing, and the following .Type access then
-        /// throws.
+        /// the group is marked for export before the child is attached to it. The group lookup returns
+        /// null when the group is missing, and the following .Type access then throws; a missing
+        /// stereotype is not marked.
         /// </summary>
         public override void MarkDependencies(ElementGroupCriterion/*!*/ entity, EntityIdentifier entityIdentifier, ExportContext/*!*/ context)
         {
@@ -52,7 +52,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             context.GetExporterInstance(parentElementGroupIdentifier.Type).MarkForExport(parentElementGroupIdentifier, context);
             AddMarkedChildEntity(parentElementGroupIdentifier, "ElementGroupCriteria", entityIdentifier, context);
             EntityIdentifier associatedStereoTypeIdentifier = GetAssociatedStereoTypeIdentifier(entity, context);
-            context.GetExporterInstance(associatedStereoTypeIdentifier.Type).MarkForExport(associatedStereoTypeIdentifier, context);
+            if (associatedStereoTypeIdentifier != null)
+            {
+                context.GetExporterInstance(associatedStereoTypeIdentifier.Type).MarkForExport(associatedStereoTypeIdentifier, context);
+            }
         }
 
         public override void MarkChildren(ElementGroupCriterion/*!*/ entity, EntityIdentifier/*!*/ entityIdentifier, ExportContext/*!*/ context)
