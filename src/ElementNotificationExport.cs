@@ -40,17 +40,23 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// <summary>
 		/// Marks the notified user as the parent, so the notification is nested under its
 		/// "ElementNotifications" collection, and also marks the observed element and state for
-		/// export. The user and the element are dereferenced without null checks, although their
+		/// export. The user and the element are marked only when set, as their
 		/// helper methods return null when the property is unset.
 		/// </summary>
 		public override void MarkDependencies(ElementNotification entity, EntityIdentifier entityIdentifier, ExportContext context)
 		{
 			EntityIdentifier parentDatabaseUserToNotifyIdentifier = GetParentDatabaseUserToNotifyIdentifier(entity, context);
-			entityIdentifier.HasParent = true;
-			context.GetExporterInstance(parentDatabaseUserToNotifyIdentifier.Type).MarkForExport(parentDatabaseUserToNotifyIdentifier, context);
-			AddMarkedChildEntity(parentDatabaseUserToNotifyIdentifier, "ElementNotifications", entityIdentifier, context);
+			if (parentDatabaseUserToNotifyIdentifier != null)
+			{
+				entityIdentifier.HasParent = true;
+				context.GetExporterInstance(parentDatabaseUserToNotifyIdentifier.Type).MarkForExport(parentDatabaseUserToNotifyIdentifier, context);
+				AddMarkedChildEntity(parentDatabaseUserToNotifyIdentifier, "ElementNotifications", entityIdentifier, context);
+			}
 			EntityIdentifier associatedObservedElementIdentifier = GetAssociatedObservedElementIdentifier(entity, context);
-			context.GetExporterInstance(associatedObservedElementIdentifier.Type).MarkForExport(associatedObservedElementIdentifier, context);
+			if (associatedObservedElementIdentifier != null)
+			{
+				context.GetExporterInstance(associatedObservedElementIdentifier.Type).MarkForExport(associatedObservedElementIdentifier, context);
+			}
 			// Returns null when ObservedState is excluded from export or unset. This mirrors the
 			// condition in WriteXmiReferenceAttributes, so a state is never marked without also
 			// being referenced.
