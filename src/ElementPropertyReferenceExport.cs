@@ -50,7 +50,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
 			// The target element is marked so that the ReferencedElement XMI id written above
 			// resolves inside the same file.
 			EntityIdentifier associatedReferencedElementIdentifier = GetAssociatedReferencedElementIdentifier(entity, context);
-			context.GetExporterInstance(associatedReferencedElementIdentifier.Type).MarkForExport(associatedReferencedElementIdentifier, context);
+			if (associatedReferencedElementIdentifier != null) {
+				context.GetExporterInstance(associatedReferencedElementIdentifier.Type).MarkForExport(associatedReferencedElementIdentifier, context);
+			}
 		}
 
 
@@ -94,8 +96,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
 		#endregion
 		
 		/// <summary>
-		/// Returns null when nothing is referenced, and MarkDependencies uses the result without a
-		/// null check.
+		/// Returns null when nothing is referenced, and MarkDependencies then marks no target
+		/// element.
 		/// </summary>
 		private EntityIdentifier GetAssociatedReferencedElementIdentifier(ElementPropertyReference entity, ExportContext context) {
 			IElement actualReferencedElementInstance = entity.ReferencedElement;
