@@ -700,12 +700,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             if (fileStreamColumnName == "Content")
             {
                 // Compare file content
-                var stream = entity.GetContentFileStream(System.IO.FileAccess.Read);
-                // If there is no stored content but the document carries content, the result is
-                // not equal.
-                if (stream == null || !CompareValueElements(reader, stream))
+                using (var stream = entity.GetContentFileStream(System.IO.FileAccess.Read))
                 {
-                    return false;
+                    // If there is no stored content but the document carries content, the result is
+                    // not equal.
+                    if (stream == null || !CompareValueElements(reader, stream))
+                    {
+                        return false;
+                    }
                 }
             };
 
