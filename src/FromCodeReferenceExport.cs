@@ -45,9 +45,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // The role name must match the one ICodeExport.WriteXmiObjectElements reads back, or
             // the reference is marked but never written.
             AddMarkedChildEntity(parentCodeIdentifier, "FromCodeReferences", entityIdentifier, context);
-            // Null when the reference has no element; the next line then throws.
+            // Null when the reference has no element; no element is marked then.
             EntityIdentifier associatedElementIdentifier = GetAssociatedElementIdentifier(entity, context);
-            context.GetExporterInstance(associatedElementIdentifier.Type).MarkForExport(associatedElementIdentifier, context);
+            if (associatedElementIdentifier != null)
+            {
+                context.GetExporterInstance(associatedElementIdentifier.Type).MarkForExport(associatedElementIdentifier, context);
+            }
         }
         public override void MarkChildren(FromCodeReference entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
