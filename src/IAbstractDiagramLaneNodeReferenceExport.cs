@@ -86,8 +86,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
 			// The identifier carries the lane's runtime type. That runtime type, not the declared
 			// property type, chooses the exporter on the next line.
 			var abstractDiagramLaneNodeReferenceAbstractDiagramLaneXmiObjectId = GetAssociatedAbstractDiagramLaneIdentifier(entity, context);
-			var abstractDiagramLaneNodeReferenceAbstractDiagramLaneExporter = context.GetExporterInstance(abstractDiagramLaneNodeReferenceAbstractDiagramLaneXmiObjectId.Type);
-			abstractDiagramLaneNodeReferenceAbstractDiagramLaneExporter.MarkForExport(abstractDiagramLaneNodeReferenceAbstractDiagramLaneXmiObjectId, context);
+			if (abstractDiagramLaneNodeReferenceAbstractDiagramLaneXmiObjectId != null) {
+				var abstractDiagramLaneNodeReferenceAbstractDiagramLaneExporter = context.GetExporterInstance(abstractDiagramLaneNodeReferenceAbstractDiagramLaneXmiObjectId.Type);
+				abstractDiagramLaneNodeReferenceAbstractDiagramLaneExporter.MarkForExport(abstractDiagramLaneNodeReferenceAbstractDiagramLaneXmiObjectId, context);
+			}
 		}
 
 		/// <summary>
