@@ -145,13 +145,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         }
 
         /// <summary>
-        /// Children that the shared importer ignores or merges against an outdated master stop
-        /// here; anything else is only type-checked and reported as NotMerged.
+        /// Children that the shared importer ignores or merges, including against an outdated
+        /// master, stop here; anything else is only type-checked and reported as NotMerged.
         /// </summary>
         public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
         {
             var merged = context.IDiagramElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
-            if (merged == ChildMergeState.Ignored || merged == ChildMergeState.MergedMasterOutdated)
+            if (merged == ChildMergeState.Ignored || merged == ChildMergeState.Merged || merged == ChildMergeState.MergedMasterOutdated)
             {
                 return merged;
             }
