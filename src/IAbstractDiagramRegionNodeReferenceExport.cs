@@ -84,8 +84,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
 			// The identifier carries the region's runtime type, which selects the exporter used
 			// next.
 			var abstractDiagramRegionNodeReferenceAbstractDiagramRegionXmiObjectId = GetAssociatedAbstractDiagramRegionIdentifier(entity, context);
-			var abstractDiagramRegionNodeReferenceAbstractDiagramRegionExporter = context.GetExporterInstance(abstractDiagramRegionNodeReferenceAbstractDiagramRegionXmiObjectId.Type);
-			abstractDiagramRegionNodeReferenceAbstractDiagramRegionExporter.MarkForExport(abstractDiagramRegionNodeReferenceAbstractDiagramRegionXmiObjectId, context);
+			if (abstractDiagramRegionNodeReferenceAbstractDiagramRegionXmiObjectId != null) {
+				var abstractDiagramRegionNodeReferenceAbstractDiagramRegionExporter = context.GetExporterInstance(abstractDiagramRegionNodeReferenceAbstractDiagramRegionXmiObjectId.Type);
+				abstractDiagramRegionNodeReferenceAbstractDiagramRegionExporter.MarkForExport(abstractDiagramRegionNodeReferenceAbstractDiagramRegionXmiObjectId, context);
+			}
 		}
 
 		/// <summary>
