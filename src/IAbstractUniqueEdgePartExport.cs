@@ -113,12 +113,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
          // Mark the associated UniqueElement must be exported as an independent entity
          EntityIdentifier associatedUniqueElementIdentifier = GetAssociatedUniqueElementIdentifier(entity, context);
-         // If UniqueElement is null, the identifier helper returns null and this dereference
-         // throws. The method assumes every edge part has a UniqueElement.
-         var associatedUniqueElementExporter = context.GetExporterInstance(associatedUniqueElementIdentifier.Type);
-         // Marking the referenced element makes sure the XMI id written in the UniqueElement
-         // attribute resolves to an exported entity.
-         associatedUniqueElementExporter.MarkForExport(associatedUniqueElementIdentifier, context);
+         // If UniqueElement is null, the identifier helper returns null and there is nothing
+         // to mark.
+         if (associatedUniqueElementIdentifier != null)
+         {
+            var associatedUniqueElementExporter = context.GetExporterInstance(associatedUniqueElementIdentifier.Type);
+            // Marking the referenced element makes sure the XMI id written in the UniqueElement
+            // attribute resolves to an exported entity.
+            associatedUniqueElementExporter.MarkForExport(associatedUniqueElementIdentifier, context);
+         }
       }
 
       /// <summary>
@@ -165,7 +168,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
       /// <returns>Entity identifier of the associated UniqueElement</returns>
       private EntityIdentifier GetAssociatedUniqueElementIdentifier(IAbstractUniqueEdgePart entity, ExportContext context)
       {
-         // Null is handled here, but MarkDependencies uses the result without checking for null.
+         // Null is handled here, and MarkDependencies skips marking when the result is null.
          IDiagramElement uniqueElement = entity.UniqueElement;
 
          if (uniqueElement != null)
