@@ -63,7 +63,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             var associatedGeneralizedActorIdentifier = GetAssociatedGeneralizedActorIdentifier(entity, context);
             // The exporter is looked up by the actor's runtime type, so a subtype is handled by
             // its own exporter.
-            context.GetExporterInstance(associatedGeneralizedActorIdentifier.Type).MarkForExport(associatedGeneralizedActorIdentifier, context);
+            if (associatedGeneralizedActorIdentifier != null)
+                context.GetExporterInstance(associatedGeneralizedActorIdentifier.Type).MarkForExport(associatedGeneralizedActorIdentifier, context);
         }
 
         public override void MarkChildren(IActorGeneralization entity, EntityIdentifier entityIdentifier, ExportContext context)
