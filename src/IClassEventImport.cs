@@ -204,10 +204,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// </summary>
 		public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
 		{
-			// The element importer gets the first chance to merge the child; its Error and
+			// The element importer gets the first chance to merge the child; its Error, Merged and
 			// NotMergedNoChanges results end the search here.
 			ChildMergeState currentChildMergeState = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
-			if (currentChildMergeState == ChildMergeState.Error || currentChildMergeState == ChildMergeState.NotMergedNoChanges)
+			if (currentChildMergeState == ChildMergeState.Error || currentChildMergeState == ChildMergeState.Merged || currentChildMergeState == ChildMergeState.NotMergedNoChanges)
 			{
 				return currentChildMergeState;
 			}
