@@ -48,8 +48,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public override void MarkDependencies(ICode entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
-            // Null when the code item has no element, after which the marking below throws.
+            // Null when the code item has no element, in which case there is no parent to mark.
             EntityIdentifier parentElementIdentifier = GetParentElementIdentifier(entity, context);
+            if (parentElementIdentifier == null)
+            {
+                return;
+            }
             entityIdentifier.HasParent = true;
             context.GetExporterInstance(parentElementIdentifier.Type).MarkForExport(parentElementIdentifier, context);
             AddMarkedChildEntity(parentElementIdentifier, "Code", entityIdentifier, context);
