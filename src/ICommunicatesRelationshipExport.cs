@@ -74,7 +74,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             var associatedUseCaseIdentifier = GetAssociatedUseCaseIdentifier(entity, context);
             // The lookup is by the use case's runtime type, so a subtype goes through its own
             // exporter.
-            context.GetExporterInstance(associatedUseCaseIdentifier.Type).MarkForExport(associatedUseCaseIdentifier, context);
+            if (associatedUseCaseIdentifier != null)
+                context.GetExporterInstance(associatedUseCaseIdentifier.Type).MarkForExport(associatedUseCaseIdentifier, context);
         }
 
         public override void MarkChildren(ICommunicatesRelationship entity, EntityIdentifier entityIdentifier, ExportContext context)
