@@ -59,12 +59,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override void MarkDependencies(IDependsRelationship entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
             context.IElementExportInstance.MarkDependencies(entity, entityIdentifier, context);
-            // A null ClientElement gives a null identifier, and reading its Type on the next line
-            // then throws; the same holds for ServerElement below.
+            // A null ClientElement gives a null identifier, and nothing is marked for it; the same
+            // holds for ServerElement below.
             EntityIdentifier clientElementIdentifier = GetAssociatedClientElementIdentifier(entity, context);
-            context.GetExporterInstance(clientElementIdentifier.Type).MarkForExport(clientElementIdentifier, context);
+            if (clientElementIdentifier != null)
+                context.GetExporterInstance(clientElementIdentifier.Type).MarkForExport(clientElementIdentifier, context);
             EntityIdentifier serverElementIdentifier = GetAssociatedServerElementIdentifier(entity, context);
-            context.GetExporterInstance(serverElementIdentifier.Type).MarkForExport(serverElementIdentifier, context);
+            if (serverElementIdentifier != null)
+                context.GetExporterInstance(serverElementIdentifier.Type).MarkForExport(serverElementIdentifier, context);
         }
 
         public override void MarkChildren(IDependsRelationship entity, EntityIdentifier entityIdentifier, ExportContext context)
