@@ -110,8 +110,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             ChildMergeState result = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
 
-            // Children that the base handler rejected or ignored are not looked at again here.
-            if (result == ChildMergeState.Error || result == ChildMergeState.Ignored)
+            // Children that the base handler merged, rejected or ignored are not looked at again here.
+            if (result != ChildMergeState.Unhandled)
             {
                 return result;
             }
