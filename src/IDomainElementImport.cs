@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
         {
             ChildMergeState state = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
-            if (state == ChildMergeState.FAILED || state == ChildMergeState.SKIPPED)
+            if (state != ChildMergeState.Unhandled)
             {
                 return state;
             }
