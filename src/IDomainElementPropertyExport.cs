@@ -85,14 +85,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override void MarkDependencies(IDomainElementProperty entity, EntityIdentifier entityIdentifier, ExportContext context)
 		{
-			// May return null when the property has no parent domain element; the next lines then
-			// dereference it.
+			// May return null when the property has no parent domain element; no parent is then
+			// marked or linked.
 			EntityIdentifier referenceToParentDomainElement = GetParentDomainElementIdentifier(entity, context);
 			// The parent is marked before this property is recorded as its child, so the parent
 			// exporter can write it under DomainElementProperties.
-			entityIdentifier.HasParent = true;
-			context.GetExporterInstance(referenceToParentDomainElement.Type).MarkForExport(referenceToParentDomainElement, context);
-			AddMarkedChildEntity(referenceToParentDomainElement, @"DomainElementProperties", entityIdentifier, context);
+			if (referenceToParentDomainElement != null)
+			{
+				entityIdentifier.HasParent = true;
+				context.GetExporterInstance(referenceToParentDomainElement.Type).MarkForExport(referenceToParentDomainElement, context);
+				AddMarkedChildEntity(referenceToParentDomainElement, @"DomainElementProperties", entityIdentifier, context);
+			}
 			
 			EntityIdentifier valueAsReference = GetAssociatedValueAsReferenceIdentifier(entity, context);
 			if (valueAsReference != null) context.GetExporterInstance(valueAsReference.Type).MarkForExport(valueAsReference, context);
