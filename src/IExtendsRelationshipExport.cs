@@ -56,7 +56,8 @@ public override void MarkDependencies(IExtendsRelationship entity, EntityIdentif
     // The identifier is null when the relationship has no extended use case, and reading its Type
     // would then throw.
     EntityIdentifier associatedIdentifier = GetAssociatedExtendedUseCaseIdentifier(entity, context); 
-    context.GetExporterInstance(associatedIdentifier.Type).MarkForExport(associatedIdentifier, context);
+    if (associatedIdentifier != null)
+        context.GetExporterInstance(associatedIdentifier.Type).MarkForExport(associatedIdentifier, context);
 }
 
 public override void MarkChildren(IExtendsRelationship entity, EntityIdentifier entityIdentifier, ExportContext context)
