@@ -43,13 +43,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     }
 
     /// <summary>
-    /// Every guard is treated as nested: the parent transition type is marked and this guard is
+    /// A guard with a transition type is treated as nested: the parent transition type is marked and this guard is
     /// registered under its "Guards" role. That role name matches the one ITransitionTypeExport
     /// writes.
     /// </summary>
     public override void MarkDependencies(IStateMachineGuard entity, EntityIdentifier entityIdentifier, ExportContext context)
     {
       EntityIdentifier transitionTypeIdentifier = GetParentTransitionTypeIdentifier(entity, context);
+      if (transitionTypeIdentifier == null)
+      {
+        return;
+      }
       entityIdentifier.HasParent = true;
       // Relies on TransitionType being set; the helper returns null otherwise.
       context.GetExporterInstance(transitionTypeIdentifier.Type).MarkForExport(transitionTypeIdentifier, context);
