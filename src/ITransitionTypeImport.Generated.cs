@@ -192,10 +192,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
         {
             ChildMergeState result = context.IDependsRelationshipImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
-            // The base relationship gets the first chance at every child element. Only a result
-            // other than ChildProcessed or UnknownChildren falls through to the transition-type
-            // collections below.
-            if (result == ChildMergeState.ChildProcessed || result == ChildMergeState.UnknownChildren)
+            // The base relationship gets the first chance at every child element. Only a NotFound
+            // result falls through to the transition-type collections below.
+            if (result != ChildMergeState.NotFound)
             {
                 return result;
 			}
