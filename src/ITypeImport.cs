@@ -133,9 +133,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         	public override ExportImportBase.ChildMergeState MergeChildElement(XmlReader xmlReader, ExportImportBase.EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ExportImportBase.ElementImportMode parentImportMode)
 		{
 			// The element base gets the first chance to handle the child. Its result is returned
-			// only when it is still processing or has failed.
+			// whenever it did not leave the child unprocessed.
 			ExportImportBase.ChildMergeState relationMerged = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
-            if ((relationMerged == ExportImportBase.ChildMergeState.StillProcessed || relationMerged == ExportImportBase.ChildMergeState.Error))
+            if ((relationMerged != ExportImportBase.ChildMergeState.Unhandled))
             {
                 return relationMerged;
 			}
