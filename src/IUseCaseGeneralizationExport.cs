@@ -63,7 +63,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             var associatedGeneralizedUseCaseIdentifier = GetAssociatedGeneralizedUseCaseIdentifier(entity, context);
             // The exporter is looked up by the use case's runtime type, so a subtype is handled by
             // its own exporter.
-            context.GetExporterInstance(associatedGeneralizedUseCaseIdentifier.Type).MarkForExport(associatedGeneralizedUseCaseIdentifier, context);
+            if (associatedGeneralizedUseCaseIdentifier != null)
+                context.GetExporterInstance(associatedGeneralizedUseCaseIdentifier.Type).MarkForExport(associatedGeneralizedUseCaseIdentifier, context);
         }
 
         public override void MarkChildren(IUseCaseGeneralization entity, EntityIdentifier entityIdentifier, ExportContext context)
