@@ -63,7 +63,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             var associatedIncludedUseCaseIdentifier = GetAssociatedIncludedUseCaseIdentifier(entity, context);
             // The exporter is looked up by the use case's runtime type, so a subtype is handled by
             // its own exporter.
-            context.GetExporterInstance(associatedIncludedUseCaseIdentifier.Type).MarkForExport(associatedIncludedUseCaseIdentifier, context);
+            if (associatedIncludedUseCaseIdentifier != null)
+                context.GetExporterInstance(associatedIncludedUseCaseIdentifier.Type).MarkForExport(associatedIncludedUseCaseIdentifier, context);
         }
 
         public override void MarkChildren(IUsesRelationship entity, EntityIdentifier entityIdentifier, ExportContext context)
