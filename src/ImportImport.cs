@@ -20,10 +20,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
    {
       public override Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
       {
-          // The shared importer runs first. When it reports a type name change or a handled
-          // conflict, that result is final and the checks below are skipped.
+          // The shared importer runs first. When it reports any state other than NotFound,
+          // that result is final and the checks below are skipped.
           ChildMergeState state = context.IDependsRelationshipImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
-          if (state == ChildMergeState.TypeNameChanged || state == ChildMergeState.ConflictHandled)
+          if (state != ChildMergeState.NotFound)
               return state;
 
           // Children outside the entities namespace are rejected without inspection.
