@@ -102,11 +102,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.EntityIdentifier contained_ModelActivityElement = GetAssociatedModelActivityElementIdentifier(entity, context);
 			// The element is marked for export without its children. This keeps the id written by
 			// WriteXmiReferenceAttributes resolvable in the same output.
-			context.GetExporterInstance(contained_ModelActivityElement.Type).MarkForExport(contained_ModelActivityElement, context);
+			if(contained_ModelActivityElement != null) context.GetExporterInstance(contained_ModelActivityElement.Type).MarkForExport(contained_ModelActivityElement, context);
 			Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.EntityIdentifier contained_ModelActivityGroup = GetAssociatedModelActivityGroupIdentifier(entity, context);
 			// The group is marked the same way, so the ModelActivityGroup attribute points to an
 			// exported entity.
-			context.GetExporterInstance(contained_ModelActivityGroup.Type).MarkForExport(contained_ModelActivityGroup, context);
+			if(contained_ModelActivityGroup != null) context.GetExporterInstance(contained_ModelActivityGroup.Type).MarkForExport(contained_ModelActivityGroup, context);
 		}
 
 		/// <summary>
