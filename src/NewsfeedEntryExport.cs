@@ -51,9 +51,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public override void MarkDependencies(NewsfeedEntry entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
-            // GetParentNewsfeedIdentifier returns null for an entry without a newsfeed. The next
-            // lines then dereference parentEntity.Type on that null.
+            // GetParentNewsfeedIdentifier returns null for an entry without a newsfeed. Such an
+            // entry has no parent to mark.
             EntityIdentifier parentEntity = GetParentNewsfeedIdentifier(entity, context);
+            if (parentEntity == null)
+            {
+                return;
+            }
 			entityIdentifier.HasParent = true;
             context.GetExporterInstance(parentEntity.Type).MarkForExport(parentEntity, context);
 			AddMarkedChildEntity(parentEntity, "NewsfeedEntries", entityIdentifier, context);
