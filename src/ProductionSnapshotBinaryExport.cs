@@ -74,26 +74,38 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public override void WriteFileStreams(ProductionSnapshotBinary entity, EntityIdentifier entityIdentifier, XmlWriter writer, ExportContext context)
         {
-            writer.WriteStartElement("FileStream");
-            writer.WriteAttributeString("Id", context.FileStreamInformation.GetFileStreamContent(entityIdentifier).FileStreamIdentifier);
-            using (Stream fileStream = entity.GetProductImageFileStream(FileAccess.Read))
-                writer.WriteStreamAsBase64(fileStream);
-            writer.WriteEndElement();
-            writer.WriteStartElement("FileStream");
-            writer.WriteAttributeString("Id", context.FileStreamInformation.GetFileStreamContent(entityIdentifier).FileStreamIdentifier);
-            using (Stream fileStream = entity.GetWixClientOutputFileStream(FileAccess.Read))
-                writer.WriteStreamAsBase64(fileStream);
-            writer.WriteEndElement();
-            writer.WriteStartElement("FileStream");
-            writer.WriteAttributeString("Id", context.FileStreamInformation.GetFileStreamContent(entityIdentifier).FileStreamIdentifier);
-            using (Stream fileStream = entity.GetWixServerOutputFileStream(FileAccess.Read))
-                writer.WriteStreamAsBase64(fileStream);
-            writer.WriteEndElement();
-            writer.WriteStartElement("FileStream");
-            writer.WriteAttributeString("Id", context.FileStreamInformation.GetFileStreamContent(entityIdentifier).FileStreamIdentifier);
-            using (Stream fileStream = entity.GetWixWebClientOutputFileStream(FileAccess.Read))
-                writer.WriteStreamAsBase64(fileStream);
-            writer.WriteEndElement();
+            if (entity.ExistProductImageFileStream())
+            {
+                writer.WriteStartElement("FileStream");
+                writer.WriteAttributeString("Id", context.FileStreamInformation.GetFileStreamContent(entityIdentifier).FileStreamIdentifier);
+                using (Stream fileStream = entity.GetProductImageFileStream(FileAccess.Read))
+                    writer.WriteStreamAsBase64(fileStream);
+                writer.WriteEndElement();
+            }
+            if (entity.ExistWixClientOutputFileStream())
+            {
+                writer.WriteStartElement("FileStream");
+                writer.WriteAttributeString("Id", context.FileStreamInformation.GetFileStreamContent(entityIdentifier).FileStreamIdentifier);
+                using (Stream fileStream = entity.GetWixClientOutputFileStream(FileAccess.Read))
+                    writer.WriteStreamAsBase64(fileStream);
+                writer.WriteEndElement();
+            }
+            if (entity.ExistWixServerOutputFileStream())
+            {
+                writer.WriteStartElement("FileStream");
+                writer.WriteAttributeString("Id", context.FileStreamInformation.GetFileStreamContent(entityIdentifier).FileStreamIdentifier);
+                using (Stream fileStream = entity.GetWixServerOutputFileStream(FileAccess.Read))
+                    writer.WriteStreamAsBase64(fileStream);
+                writer.WriteEndElement();
+            }
+            if (entity.ExistWixWebClientOutputFileStream())
+            {
+                writer.WriteStartElement("FileStream");
+                writer.WriteAttributeString("Id", context.FileStreamInformation.GetFileStreamContent(entityIdentifier).FileStreamIdentifier);
+                using (Stream fileStream = entity.GetWixWebClientOutputFileStream(FileAccess.Read))
+                    writer.WriteStreamAsBase64(fileStream);
+                writer.WriteEndElement();
+            }
         }
 
         public override void WriteXmiObjectElements(ProductionSnapshotBinary entity, EntityIdentifier entityIdentifier, XmlWriter writer, ExportContext context)
@@ -107,9 +119,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public override void MarkDependencies(ProductionSnapshotBinary entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
-            // This returns null when the binary has no snapshot; the lines below use the result
-            // without checking for null.
+            // This returns null when the binary has no snapshot; nothing is marked in that case.
             EntityIdentifier parent = GetParentProductionSnapshotIdentifier(entity, context);
+            if (parent == null)
+                return;
             entityIdentifier.HasParent = true;
             context.GetExporterInstance(parent.Type).MarkForExport(parent, context);
             AddMarkedChildEntity(parent, "ProductionSnapshotBinary", entityIdentifier, context);
