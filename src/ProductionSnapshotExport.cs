@@ -134,15 +134,19 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         public override void WriteXmiObjectElements(ProductionSnapshot entity, EntityIdentifier entityIdentifier, XmlWriter writer, ExportContext context)
         {
-            // There is no null check: this needs a binary to have been registered under
-            // "ProductionSnapshotBinary" in MarkChildren.
+            // This needs a binary to have been registered under "ProductionSnapshotBinary" in
+            // MarkChildren, so nothing is written when the binary is unset or excluded.
+            if (GetChildProductionSnapshotBinaryIdentifier(entity, context) == null)
+            {
+                return;
+            }
             var productionSnapshotBinaryIdentifier = GetMarkedChildIdentifier(entityIdentifier, "ProductionSnapshotBinary", context);
             context.GetExporterInstance(productionSnapshotBinaryIdentifier.Type).Write(productionSnapshotBinaryIdentifier, "ProductionSnapshotBinary", writer, context);
         }
 
         /// <summary>
-        /// Unlike Patch, the release and the binary are used without null checks: the snapshot
-        /// needs a release, and the binary must be present and allowed by the context.
+        /// Unlike Patch, the release is used without a null check: the snapshot needs a release.
+        /// The binary is marked only when it is present and allowed by the context.
         /// </summary>
         public override void MarkDependencies(ProductionSnapshot entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
@@ -156,7 +160,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             var productionSnapshotBinaryIdentifier = GetChildProductionSnapshotBinaryIdentifier(entity, context);
             // The binary is marked here on its own; MarkChildren later marks it with its children
             // and links it to this snapshot.
-            context.GetExporterInstance(productionSnapshotBinaryIdentifier.Type).MarkForExport(productionSnapshotBinaryIdentifier, context);
+            if (productionSnapshotBinaryIdentifier != null)
+            {
+                context.GetExporterInstance(productionSnapshotBinaryIdentifier.Type).MarkForExport(productionSnapshotBinaryIdentifier, context);
+            }
 
             // An update or patch is only referenced, so each is marked for export but not
             // registered as a child.
@@ -180,6 +187,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override void MarkChildren(ProductionSnapshot entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
             var productionSnapshotBinaryIdentifier = GetChildProductionSnapshotBinaryIdentifier(entity, context);
+            if (productionSnapshotBinaryIdentifier == null)
+            {
+                return;
+            }
             context.GetExporterInstance(productionSnapshotBinaryIdentifier.Type).MarkForExportWithChildren(productionSnapshotBinaryIdentifier, context);
             AddMarkedChildEntity(entityIdentifier, "ProductionSnapshotBinary", productionSnapshotBinaryIdentifier, context);
         }
