@@ -98,9 +98,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             AddMarkedChildEntity(parentProfileIdentifier, "ProfilePropertyTypes", entityIdentifier, context);
 
             // The referenced property type is marked too, so the written "PropertyType" id
-            // resolves to an element in the same file. A null PropertyType is not guarded.
+            // resolves to an element in the same file. A null PropertyType is skipped.
             var associatedPropertyTypeIdentifier = GetAssociatedPropertyTypeIdentifier(entity, context);
-            context.GetExporterInstance(associatedPropertyTypeIdentifier.Type).MarkForExport(associatedPropertyTypeIdentifier, context);
+            if (associatedPropertyTypeIdentifier != null)
+                context.GetExporterInstance(associatedPropertyTypeIdentifier.Type).MarkForExport(associatedPropertyTypeIdentifier, context);
         }
 
         /// <summary>
