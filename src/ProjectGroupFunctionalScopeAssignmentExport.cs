@@ -59,7 +59,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             EntityIdentifier functionalScopeIdentifier = this.GetAssociatedFunctionalScopeIdentifier(entity, context);
             // The assigned scope is marked so the FunctionalScope attribute resolves on import; it
             // is not treated as a parent.
-            context.GetExporterInstance(functionalScopeIdentifier.Type).MarkForExport(functionalScopeIdentifier, context);
+            if (functionalScopeIdentifier != null)
+            {
+                context.GetExporterInstance(functionalScopeIdentifier.Type).MarkForExport(functionalScopeIdentifier, context);
+            }
         }
 
         /// <inheritdoc/>
