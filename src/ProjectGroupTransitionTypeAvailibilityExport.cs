@@ -38,8 +38,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <summary>
         /// First marks the parent transition type and registers this entity under its
         /// ProjectGroupAvailabilities, then marks the referenced project group so that its id can
-        /// be resolved on import. Both helpers return null when the link is missing, and the code
-        /// then dereferences that null.
+        /// be resolved on import. Both helpers return null when the link is missing, and that link
+        /// is then skipped.
         /// </summary>
         public override void MarkDependencies(ProjectGroupTransitionTypeAvailibility entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
@@ -47,11 +47,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // Flags the entity as owned, so it is written within its parent rather than at top
             // level.
             entityIdentifier.HasParent = true;
-            context.GetExporterInstance(parentEntityIdentifier.Type).MarkForExport(parentEntityIdentifier, context);
-            this.AddMarkedChildEntity(parentEntityIdentifier, nameof(ITransitionType.ProjectGroupAvailabilities), entityIdentifier, context);
+            if (parentEntityIdentifier != null)
+            {
+                context.GetExporterInstance(parentEntityIdentifier.Type).MarkForExport(parentEntityIdentifier, context);
+                this.AddMarkedChildEntity(parentEntityIdentifier, nameof(ITransitionType.ProjectGroupAvailabilities), entityIdentifier, context);
+            }
 
             EntityIdentifier associatedProjectGroupEntityIdentifier = this.GetAssociatedProjectGroupIdentifier(entity, context);
-            context.GetExporterInstance(associatedProjectGroupEntityIdentifier.Type).MarkForExport(associatedProjectGroupEntityIdentifier, context);
+            if (associatedProjectGroupEntityIdentifier != null)
+            {
+                context.GetExporterInstance(associatedProjectGroupEntityIdentifier.Type).MarkForExport(associatedProjectGroupEntityIdentifier, context);
+            }
         }
 
         public override void MarkChildren(ProjectGroupTransitionTypeAvailibility entity, EntityIdentifier entityIdentifier, ExportContext context)
