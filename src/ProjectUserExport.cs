@@ -143,7 +143,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			// The linked user is a dependency, not a child: it is marked for export on its own,
 			// without its children, and is referenced by id rather than nested.
 			EntityIdentifier associatedUserEntityIdentifierInstance = GetAssociatedUserIdentifier(entity, context);
-			context.GetExporterInstance(associatedUserEntityIdentifierInstance.Type).MarkForExport(associatedUserEntityIdentifierInstance, context);
+			if (associatedUserEntityIdentifierInstance != null)
+			{
+				context.GetExporterInstance(associatedUserEntityIdentifierInstance.Type).MarkForExport(associatedUserEntityIdentifierInstance, context);
+			}
 		}
 
 		public override void MarkChildren(ProjectUser entity, EntityIdentifier entityIdentifier, ExportContext context)
