@@ -49,7 +49,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			// The receiving user is marked so the ReceivedByUser reference resolves inside the
 			// same file.
 			EntityIdentifier ReceivedByUserIdentifier = GetAssociatedReceivedByUserIdentifier(entity, context);
-			context.GetExporterInstance(ReceivedByUserIdentifier.Type).MarkForExport(ReceivedByUserIdentifier, context);
+			if (ReceivedByUserIdentifier != null)
+				context.GetExporterInstance(ReceivedByUserIdentifier.Type).MarkForExport(ReceivedByUserIdentifier, context);
 		}
 		public override void MarkChildren(ReceivingUserMessageNotificationStatus entity, EntityIdentifier entityIdentifier, ExportContext context)
 		{
