@@ -186,9 +186,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			// Releases collection. HasParent is set so the release is emitted through that parent
 			// rather than on its own.
 			EntityIdentifier parentSoftwareProductIdentifier = GetParentSoftwareProductIdentifier(entity, context);
-			entityIdentifier.HasParent = true;
-			context.GetExporterInstance(parentSoftwareProductIdentifier.Type).MarkForExport(parentSoftwareProductIdentifier, context);
-			AddMarkedChildEntity(parentSoftwareProductIdentifier, nameof(SoftwareProduct.Releases), entityIdentifier, context);
+			if (parentSoftwareProductIdentifier != null)
+			{
+				entityIdentifier.HasParent = true;
+				context.GetExporterInstance(parentSoftwareProductIdentifier.Type).MarkForExport(parentSoftwareProductIdentifier, context);
+				AddMarkedChildEntity(parentSoftwareProductIdentifier, nameof(SoftwareProduct.Releases), entityIdentifier, context);
+			}
 			#endregion
 			#region Referenced entity - ExtendingRelease
 
