@@ -95,6 +95,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // The referenced service authentication is marked as well, so the xmi id written by
             // WriteXmiReferenceAttributes resolves to an element in the same file.
             var parentRemoteServiceAuthenticationIdentifier = GetAssociatedServiceAuthenticationIdentifier(entity, context);
+            if (parentRemoteServiceAuthenticationIdentifier == null)
+                return;
             var parentRemoteServiceAuthenticationExporter = context.GetExporterInstance(parentRemoteServiceAuthenticationIdentifier.Type);
             parentRemoteServiceAuthenticationExporter.MarkForExport(parentRemoteServiceAuthenticationIdentifier, context);
         }
