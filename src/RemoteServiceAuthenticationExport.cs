@@ -51,6 +51,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		public override void MarkDependencies(RemoteServiceAuthentication entity, EntityIdentifier entityIdentifier, ExportContext context)
 		{
 			EntityIdentifier parentIdentifier = GetParentProjectIdentifier(entity, context);
+			if (parentIdentifier == null)
+			{
+				return;
+			}
 			// Flags the identifier as owned, so the entity is written inside its parent rather
 			// than at top level.
 			entityIdentifier.HasParent = true;
