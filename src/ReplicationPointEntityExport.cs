@@ -75,10 +75,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <param name="context">Export context.</param>
         public override void MarkDependencies(ReplicationPointEntity entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
-            // The parent identifier is null when the entity has no ReplicationPoint; the calls
-            // that follow dereference it, so a replication-point entity without a parent cannot be
-            // marked.
+            // The parent identifier is null when the entity has no ReplicationPoint; such an
+            // entity is not marked under a parent.
             EntityIdentifier parentIdentifier = GetParentReplicationPointIdentifier(entity, context);
+            if (parentIdentifier == null)
+            {
+                return;
+            }
+
             // HasParent is set before the parent is marked, so the entity is treated as nested
             // inside its parent rather than as a top-level element.
             entityIdentifier.HasParent = true;
