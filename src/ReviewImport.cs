@@ -156,9 +156,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
         {
         	var ret = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
-        	// Error and deletion results from the shared element merge end the merge here. Other
-        	// results fall through to the Review checks.
-        	if (ret == ChildMergeState.Error || ret == ChildMergeState.EntityDeleted)
+        	// Any result other than Unhandled from the shared element merge ends the merge here.
+        	// Unhandled falls through to the Review checks.
+        	if (ret != ChildMergeState.Unhandled)
         	{
         		return ret;
         	}
