@@ -37,18 +37,22 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		{
 			var parentStereotypeSettingsIdentifier = GetParentStereotypeSettingsIdentifier(entity, context);
 			// The parent is always flagged, even when the template has no StereotypeSettings; the
-			// identifier fetched above is then null and is still used for the parent's exporter
-			// lookup and child registration below.
+			// identifier fetched above is then null and the parent's exporter lookup and child
+			// registration below are skipped.
 			entityIdentifier.HasParent = true;
 			// The parent is marked before this template is registered as its child, so the parent
 			// entry exists when AddMarkedChildEntity links the two under "DescriptionTemplates".
-			context.GetExporterInstance(parentStereotypeSettingsIdentifier.Type).MarkForExport(parentStereotypeSettingsIdentifier, context);
-			base.AddMarkedChildEntity(parentStereotypeSettingsIdentifier, "DescriptionTemplates", entityIdentifier, context);
+			if (parentStereotypeSettingsIdentifier != null)
+			{
+				context.GetExporterInstance(parentStereotypeSettingsIdentifier.Type).MarkForExport(parentStereotypeSettingsIdentifier, context);
+				base.AddMarkedChildEntity(parentStereotypeSettingsIdentifier, "DescriptionTemplates", entityIdentifier, context);
+			}
 			var associatedDescriptionDocumentTemplateIdentifier = GetAssociatedDescriptionDocumentTemplateIdentifier(entity, context);
 			// The associated document template is marked so the id written by
 			// WriteXmiReferenceAttributes resolves to an exported element; a null template yields
 			// a null identifier here as well.
-			context.GetExporterInstance(associatedDescriptionDocumentTemplateIdentifier.Type).MarkForExport(associatedDescriptionDocumentTemplateIdentifier, context);
+			if (associatedDescriptionDocumentTemplateIdentifier != null)
+				context.GetExporterInstance(associatedDescriptionDocumentTemplateIdentifier.Type).MarkForExport(associatedDescriptionDocumentTemplateIdentifier, context);
 		}
 		public override void MarkChildren(EntityComponent.Entities.StereotypeDescriptionTemplate entity, EntityIdentifier entityIdentifier, ExportContext context)
 		{
