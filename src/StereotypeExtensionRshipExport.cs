@@ -83,16 +83,22 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // "StereoTypeExtensionRships". This lets the link be written inside its parent even
             // when only the link was selected.
             EntityIdentifier parentEntityIdentifier = GetParentExtensionIdentifier(entity, context);
-            // HasParent is set on the identifier the caller passed in, which flags this entity as
-            // nested under a parent.
-            entityIdentifier.HasParent = true;
-            context.GetExporterInstance(parentEntityIdentifier.Type).MarkForExport(parentEntityIdentifier, context);
-            this.AddMarkedChildEntity(parentEntityIdentifier, "StereoTypeExtensionRships", entityIdentifier, context);
+            if (parentEntityIdentifier != null)
+            {
+                // HasParent is set on the identifier the caller passed in, which flags this entity as
+                // nested under a parent.
+                entityIdentifier.HasParent = true;
+                context.GetExporterInstance(parentEntityIdentifier.Type).MarkForExport(parentEntityIdentifier, context);
+                this.AddMarkedChildEntity(parentEntityIdentifier, "StereoTypeExtensionRships", entityIdentifier, context);
+            }
 
-            // The referenced stereotype is always marked, so that the XMI id written by
+            // The referenced stereotype, when set, is always marked, so that the XMI id written by
             // WriteXmiReferenceAttributes has an exported target.
             EntityIdentifier associatedStereoTypeIdentifier = this.GetAssociatedStereoTypeIdentifier(entity, context);
-            context.GetExporterInstance(associatedStereoTypeIdentifier.Type).MarkForExport(associatedStereoTypeIdentifier, context);
+            if (associatedStereoTypeIdentifier != null)
+            {
+                context.GetExporterInstance(associatedStereoTypeIdentifier.Type).MarkForExport(associatedStereoTypeIdentifier, context);
+            }
         }
 
         /// <summary>
