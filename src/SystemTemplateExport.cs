@@ -53,9 +53,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public override void MarkDependencies(SystemTemplate entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
-            // The helper returns null when the template has no development template, and the next
-            // lines dereference that result, so a template without a parent cannot be marked.
+            // The helper returns null when the template has no development template; such a
+            // template is not recorded under a parent.
             EntityIdentifier parentDevelopmentTemplateIdentifier = GetParentDevelopmentTemplateIdentifier(entity, context);
+            if (parentDevelopmentTemplateIdentifier == null)
+            {
+                return;
+            }
             // HasParent is set before registration, so this template is recorded as owned by its
             // development template.
             entityIdentifier.HasParent = true;
