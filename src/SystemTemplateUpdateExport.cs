@@ -92,10 +92,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			// "SystemTemplateUpdates" must match the collection name that SetParent checks on
 			// import; otherwise the imported entity is never attached to its Update.
 			AddMarkedChildEntity(parentUpdateIdentifier, "SystemTemplateUpdates", entityIdentifier, context);
-			// A null DevelopmentTemplate gives a null identifier here, and the following call
-			// reads its Type.
+			// A null DevelopmentTemplate gives a null identifier here, and then no template is
+			// marked.
 			EntityIdentifier associatedDevelopmentTemplateIdentifier = GetAssociatedDevelopmentTemplateIdentifier(entity, context);
-			context.GetExporterInstance(associatedDevelopmentTemplateIdentifier.Type).MarkForExport(associatedDevelopmentTemplateIdentifier, context);
+			if (associatedDevelopmentTemplateIdentifier != null)
+			{
+				context.GetExporterInstance(associatedDevelopmentTemplateIdentifier.Type).MarkForExport(associatedDevelopmentTemplateIdentifier, context);
+			}
 		}
 
 		/// <summary>
