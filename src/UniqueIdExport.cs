@@ -117,7 +117,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // The stereotype is marked only as a dependency and not as a parent, so it is exported
             // on its own and referred to by XMI id from the "StereoType" attribute.
             var associatedStereoTypeId = GetAssociatedStereoTypeIdentifier(entity, context);
-            context.GetExporterInstance(associatedStereoTypeId.Type).MarkForExport(associatedStereoTypeId, context);
+            if (associatedStereoTypeId != null)
+                context.GetExporterInstance(associatedStereoTypeId.Type).MarkForExport(associatedStereoTypeId, context);
         }
 
 
