@@ -66,9 +66,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 context.GetExporterInstance(associatedProjectIdentifier.Type).MarkForExport(associatedProjectIdentifier, context);
                 AddMarkedChildEntity(associatedProjectIdentifier, @"UniqueIdSettings", entityIdentifier, context);
             }
-            // Unlike the parents, the stereotype result is used without a null check.
+            // Like the parents, the stereotype is marked only when one is assigned.
             EntityIdentifier stereoTypeIdentifier = GetAssociatedStereoTypeIdentifier(entity, context);
-            context.GetExporterInstance(stereoTypeIdentifier.Type).MarkForExport(stereoTypeIdentifier, context);
+            if (stereoTypeIdentifier != null)
+            {
+                context.GetExporterInstance(stereoTypeIdentifier.Type).MarkForExport(stereoTypeIdentifier, context);
+            }
         }
 
         public override void MarkChildren(UniqueIdSettings entity, EntityIdentifier entityIdentifier, ExportContext context)
