@@ -38,9 +38,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
 
         public override void MarkDependencies(UserAccessRights entity, EntityIdentifier entityIdentifier, ExportContext context)
 		{
-			// This returns null for access rights without a User, and the calls below then
-			// dereference it, so a parent is required.
+			// This returns null for access rights without a User, in which case no parent is
+			// marked.
 			EntityIdentifier parentId = GetParentUserIdentifier(entity, context);
+			if (parentId == null)
+			{
+				return;
+			}
 			// Access rights are exported only as a child of their user, so the owning user is
 			// marked for export as well.
 			entityIdentifier.HasParent = true;
