@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             context.IElementExportInstance.WriteXmiReferenceAttributes(entity, writer, context);
 
             // DatabaseUser is written with no ExportReferenceEntity check. This matches
-            // MarkDependencies, which always marks it for export.
+            // MarkDependencies, which marks it for export whenever it is set.
             writer.WriteAttributeString("DatabaseUser", context.DatabaseUserExportInstance.GetXmiId(entity.DatabaseUser, context));
 
             // This uses the same gate as GetAssociatedGeographicalRegionIdentifier. A region
@@ -176,10 +176,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // export.
             context.IElementExportInstance.MarkDependencies(entity, entityIdentifier, context);
 
-            // The database user is marked unconditionally, with no ExportReferenceEntity check,
+            // The database user is marked whenever it is set, with no ExportReferenceEntity check,
             // because its reference is always written in WriteXmiReferenceAttributes.
             var associatedDatabaseUserIdentifier = GetAssociatedDatabaseUserIdentifier(entity, context);
-            context.GetExporterInstance(associatedDatabaseUserIdentifier.Type).MarkForExport(associatedDatabaseUserIdentifier, context);
+            if (associatedDatabaseUserIdentifier != null)
+            {
+                context.GetExporterInstance(associatedDatabaseUserIdentifier.Type).MarkForExport(associatedDatabaseUserIdentifier, context);
+            }
 
             // This is null when the region is excluded by configuration or not set. In that case
             // nothing is marked and no reference attribute is written.
