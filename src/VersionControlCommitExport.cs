@@ -69,6 +69,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
 		/// </summary>
 		public override void MarkDependencies(VersionControlCommit entity, EntityIdentifier entityIdentifier, ExportContext context) {
 			EntityIdentifier assocRevisionPointIdentifier = GetAssociatedRevisionPointIdentifier(entity, context);
+			if (assocRevisionPointIdentifier == null) {
+				return;
+			}
 			context.GetExporterInstance(assocRevisionPointIdentifier.Type).MarkForExport(assocRevisionPointIdentifier, context);
 						}
 		
