@@ -74,9 +74,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // The associated ViewGroup is only marked for export, not made a parent, because this
             // entity refers to it without being owned by it.
             var identifierOfAssociation0 = this.GetAssociatedViewGroupIdentifier(entity, context);
-            // The helper returns null when ViewGroup is null, and .Type is read here without a
-            // check, so a relationship without a ViewGroup throws at this point.
-            context.GetExporterInstance(identifierOfAssociation0.Type).MarkForExport(identifierOfAssociation0, context);
+            // The helper returns null when ViewGroup is null, and then nothing is marked.
+            if (identifierOfAssociation0 != null)
+            {
+                context.GetExporterInstance(identifierOfAssociation0.Type).MarkForExport(identifierOfAssociation0, context);
+            }
         }
 
         /// <inheritdoc />
