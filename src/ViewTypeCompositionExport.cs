@@ -108,9 +108,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // without a parent link, which makes its own MarkDependencies nest it under its
             // component.
             EntityIdentifier associatedChildViewTypeIdentifier = GetAssociatedChildViewTypeIdentifier(entity, context);
-            // If the composition has no child view type, the identifier is null and reading its
-            // Type throws a NullReferenceException.
-            context.GetExporterInstance(associatedChildViewTypeIdentifier.Type).MarkForExport(associatedChildViewTypeIdentifier, context);
+            // If the composition has no child view type, the identifier is null and nothing is marked.
+            if (associatedChildViewTypeIdentifier != null)
+            {
+                context.GetExporterInstance(associatedChildViewTypeIdentifier.Type).MarkForExport(associatedChildViewTypeIdentifier, context);
+            }
         }
 
         /// <summary>
