@@ -131,10 +131,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <param name="context">the current Export context.</param>
         public override void MarkDependencies(ViewType entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
-            // There is no null guard after this call. If the view type has no component,
-            // GetParentComponentIdentifier returns null and reading its Type throws a
-            // NullReferenceException.
+            // If the view type has no component, GetParentComponentIdentifier returns null
+            // and no parent is marked.
             EntityIdentifier parentComponentIdentifier = GetParentComponentIdentifier(entity, context);
+            if (parentComponentIdentifier == null)
+            {
+                return;
+            }
             // HasParent is set before the parent is marked, which records that this view type is
             // owned by its component.
             entityIdentifier.HasParent = true;
