@@ -96,16 +96,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 // Mark ViewType as export.
                 EntityIdentifier parentViewTypeIdentifier = GetParentViewTypeIdentifier(entity, context);
+                // A path with no ViewType gets a null identifier from GetParentViewTypeIdentifier,
+                // so only the parent path link applies.
+                if (parentViewTypeIdentifier != null)
+                {
+                    // HasParent is set before the parent is marked, so the record is nested under its
+                    // parent and not written as a top-level object.
+                    entityIdentifier.HasParent = true;
+                    context.GetExporterInstance(parentViewTypeIdentifier.Type).MarkForExport(parentViewTypeIdentifier, context);
 
-                // HasParent is set before the parent is marked, so the record is nested under its
-                // parent and not written as a top-level object.
-                entityIdentifier.HasParent = true;
-                // No null check is made here: a path with no ViewType gets a null identifier from
-                // GetParentViewTypeIdentifier, and reading its Type throws.
-                context.GetExporterInstance(parentViewTypeIdentifier.Type).MarkForExport(parentViewTypeIdentifier, context);
-
-                // Add to marked entity dictionary to be referenced later as parent.
-                AddMarkedChildEntity(parentViewTypeIdentifier, "ViewTypePaths", entityIdentifier, context);
+                    // Add to marked entity dictionary to be referenced later as parent.
+                    AddMarkedChildEntity(parentViewTypeIdentifier, "ViewTypePaths", entityIdentifier, context);
+                }
             }
 
             {
