@@ -98,9 +98,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				cuid,
 				context,
 				parentImportMode);
-			// Deleted and Error from the base merge win outright. Any other state still falls
-			// through to the checks for this type.
-			if ((stateIDependsRelationship == ChildMergeState.Deleted) || (stateIDependsRelationship == ChildMergeState.Error))
+			// Any state other than NotFound from the base merge wins outright. Only NotFound
+			// falls through to the checks for this type.
+			if (stateIDependsRelationship != ChildMergeState.NotFound)
 				return stateIDependsRelationship;
 
 			// Children from a foreign namespace are left for other handlers to process.
