@@ -230,10 +230,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport.XmiImp
                 hasFileStreamSection = false;
                 // The XMI root is stepped into, not skipped; every other top-level element is
                 // skipped whole so its content is not scanned.
-                while (xmlReader.Read() && !hasFileStreamSection)
+                while (!xmlReader.EOF && !hasFileStreamSection)
                 {
                     if (xmlReader.NodeType != XmlNodeType.Element || xmlReader.LocalName == "XMI")
                     {
+                        xmlReader.Read();
                         continue;
                     }
                     else if (xmlReader.LocalName == "FileStreams")
