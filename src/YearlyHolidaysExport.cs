@@ -61,9 +61,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             //Export my parent GeographicalRegion
             EntityIdentifier parentEntity = GetParentGeographicalRegionIdentifier(entity, context);
-            // HasParent is set before the lookup result is used. If the entity has no
-            // GeographicalRegion, parentEntity is null and the next line throws on
-            // parentEntity.Type.
+            // HasParent is set only when the lookup finds a region. If the entity has no
+            // GeographicalRegion, parentEntity is null and there is no parent to mark.
+            if (parentEntity == null)
+                return;
             entityIdentifier.HasParent = true;
             // The parent region is marked first and then the holidays are registered as its child
             // "YearlyHolidays". This lets the entity be written nested under its region rather
