@@ -218,12 +218,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             if (templateName == "Ixtevo.Objectif.Components.RequirementComponent.RequirementEntityWrappers.RequirementReference"
                 || templateName == "Ixtevo.Objectif.Components.UseCaseComponent.UseCaseEntityWrappers.UseCaseReference")
             {
-                // The server element is pulled in only for a full export. In other export states,
-                // only the relationship itself goes out.
-                if (IsExportStateFullExport(entityIdentifier, context))
+                // The server element, when set, is pulled in only for a full export. In other export
+                // states, only the relationship itself goes out.
+                if (entity.ServerElement != null && IsExportStateFullExport(entityIdentifier, context))
                 {
-                    // This assumes ServerElement is set for these subtypes; the code has no null
-                    // check here.
                     EntityIdentifier serverElementIdentifier = new EntityIdentifier(
                         entity.ServerElement.GetType(), EntityManager.GetIdentifier(entity.ServerElement, context));
                     // The server element is marked with its children, so the whole referenced
