@@ -153,9 +153,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             //Merge base class child elements
             ChildMergeState baseState = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
-            // Only ChildImported and NotMergeable from the base are final; other states fall
-            // through to the checks for this type.
-            if ((baseState == ChildMergeState.ChildImported) || (baseState == ChildMergeState.NotMergeable))
+            // Any state other than Unhandled from the base is final; Unhandled falls through to
+            // the checks for this type.
+            if (baseState != ChildMergeState.Unhandled)
             {
                 return baseState;
             }
