@@ -287,13 +287,21 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 using (var xmlReader = XmlReader.Create(inputStream, xmlReaderSettings))
                 {
                     var isFileStreamsFound = false;
-                    while (xmlReader.Read())
+                    while (!xmlReader.EOF)
                     {
-                        if (xmlReader.IsElementNode())
+                        if (!xmlReader.IsElementNode())
+                        {
+                            xmlReader.Read();
+                        }
+                        else
                         {
                             // The root element is stepped into rather than skipped, so its
                             // children are visited.
-                            if (xmlReader.LocalName == "XMI") continue;
+                            if (xmlReader.LocalName == "XMI")
+                            {
+                                xmlReader.Read();
+                                continue;
+                            }
 
                             if (xmlReader.IsFileStreamsElement())
                             {
@@ -857,12 +865,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             using (var xmlReader = XmlReader.Create(inputStream, xmlReaderSettings))
             {
                 var isFileStreamsFound = false;
-                while (xmlReader.Read())
+                while (!xmlReader.EOF)
                 {
-                    if (xmlReader.IsElementNode())
+                    if (!xmlReader.IsElementNode())
+                    {
+                        xmlReader.Read();
+                    }
+                    else
                     {
                         if (xmlReader.LocalName == "XMI")
                         {
+                            xmlReader.Read();
                             continue;
                         }
 
