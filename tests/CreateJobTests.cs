@@ -123,6 +123,44 @@ namespace EntitiesExportImportTests
             CreatedContent.AssertSame(file, Id(sample.Project), copy, job.ImportContext);
         }
 
+        [Fact]
+        public void CreateProjectFromXmiStream_ReadsTheFileStreamsOfAFileWrittenWithoutWhitespace()
+        {
+            // A stereotype without an owner is written at top level, between the export info and the organization.
+            IStereoType looseStereoType = new IStereoType { Name = "Loose", Uuid = Guid.NewGuid() };
+            using (ITransaction transaction = session.GetNHibernateSession().BeginTransaction())
+            {
+                session.GetNHibernateSession().Save(looseStereoType);
+                session.Get<IClass>(sample.Classes[0].Id).StereoType = looseStereoType;
+                transaction.Commit();
+            }
+
+            XmiFile file = sample.ExportProject(session);
+            MemoryStream compact = new MemoryStream();
+            file.Document.Save(compact, SaveOptions.DisableFormatting);
+            RiaSession target = EmptyDatabase();
+            ProjectCreationInfo info = NewProjectInfo(target, out Organization organization);
+
+            object projectId = Run(target, () => new EntitiesExportImport().CreateProjectFromXmiStream(target, new MemoryStream(compact.ToArray()), info, null));
+
+            XmiFile copy = XmiFile.Write(stream => new EntitiesExportImport().ExportProjectAsXmi(NewSession(), projectId, organization.Id, stream, false, 0));
+            Assert.Equal(file.FileStreams().Values, copy.FileStreams().Values);
+        }
+
+        [Fact]
+        public void CreateProjectFromXmiStream_CreatesTheProjectUsersElementAccessHistory()
+        {
+            TestDatabase.Save(session.GetNHibernateSession(), new ElementAccessHistory { ProjectUser = session.Get<ProjectUser>(sample.ProjectUser.Id), Uuid = Guid.NewGuid() });
+            XmiFile file = sample.ExportProject(session);
+            RiaSession target = EmptyDatabase();
+            ProjectCreationInfo info = NewProjectInfo(target, out Organization organization);
+
+            object projectId = Run(target, () => new EntitiesExportImport().CreateProjectFromXmiStream(target, file.ToStream(), info, null));
+
+            XmiFile copy = XmiFile.Write(stream => new EntitiesExportImport().ExportProjectAsXmi(NewSession(), projectId, organization.Id, stream, false, 0));
+            Assert.Single(copy.Entities(), entity => entity.Group == "ElementAccessHistory");
+        }
+
         /// <summary>
         /// Both import loops of XmiImport refuse it: the one creating a project or organization, and the one creating a system.
         /// </summary>

@@ -106,6 +106,25 @@ namespace EntitiesExportImportTests
             Assert.Equal("IStereoType_" + stereoType.Id, (string)file.Entity(XmiFile.Id(sample.Classes[0])).Attribute("StereoType"));
         }
 
+        [Fact]
+        public void EntitiesWithoutTheirOptionalReferences_AreExportedWithWhatTheyHave()
+        {
+            User userWithoutLogin = new User { Name = "No login", Owner = sample.Organization, StereoType = sample.StereoType, Uuid = Guid.NewGuid() };
+            SoftwareProduct product = new SoftwareProduct { Name = "Product", Owner = sample.Project, StereoType = sample.StereoType, Uuid = Guid.NewGuid() };
+            Release release = new Release { Name = "Release", SoftwareProduct = product, Uuid = Guid.NewGuid() };
+            ProductionSnapshot snapshotWithoutBinary = new ProductionSnapshot { Release = release, Uuid = Guid.NewGuid() };
+            ProductionSnapshot snapshotWithImage = new ProductionSnapshot { Release = release, Uuid = Guid.NewGuid() };
+            ProductionSnapshotBinary imageOnly = new ProductionSnapshotBinary { ProductionSnapshot = snapshotWithImage, ProductImage = Encoding.UTF8.GetBytes("image") };
+            TestDatabase.Save(session.GetNHibernateSession(), userWithoutLogin, product, release, snapshotWithoutBinary, snapshotWithImage, imageOnly);
+
+            XmiFile file = sample.ExportOrganization(session);
+
+            Assert.Equal("", (string)file.Entity(XmiFile.Id(userWithoutLogin)).Attribute("DatabaseUser"));
+            Assert.Empty(file.Entity("ProductionSnapshot_" + snapshotWithoutBinary.Id).Elements("ProductionSnapshotBinary"));
+            XElement imageReference = file.Entity("ProductionSnapshotBinary_" + imageOnly.Id).Elements().Single(element => element.Name.LocalName == "ProductImage");
+            Assert.Equal(Convert.ToBase64String(Encoding.UTF8.GetBytes("image")), file.FileStreams()[(string)imageReference.Attribute("Id")]);
+        }
+
         private XmiFile ExportPartialProject(params IElement[] selection)
         {
             XmiExportInfo info = new XmiExportInfo(sample.Project.Id, sample.Organization.Id, ExportContextKind.Project,

@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Text;
 using System.Xml.Linq;
 using EntitiesExportImportTests.Support;
 using Ixtevo.Objectif.Components.EntityComponent.Entities;
@@ -87,6 +89,33 @@ namespace EntitiesExportImportTests
             Assert.Equal("Activity 1", nhSession.Get<Activity>(sample.Activities[0].Id).Name);
             Assert.Empty(Names<Activity>(a => a.Name == "Activity 4"));
             Assert.Equal(sample.Classes[1].Uuid, nhSession.Query<IClass>().Single(c => c.Name == "Class 1.2" && c.Owner.Id == sample.Packages[0].Id).Uuid);
+        }
+
+        [Fact]
+        public void RestoreSystemOrOrganizationFromXmiStream_ReadsTheFileStreamsOfAFileWrittenWithoutWhitespace()
+        {
+            // A stereotype without an owner is written at top level, between the export info and the organization.
+            InTransaction(() =>
+            {
+                IStereoType looseStereoType = new IStereoType { Name = "Loose", Uuid = Guid.NewGuid() };
+                nhSession.Save(looseStereoType);
+                nhSession.Get<IClass>(sample.Classes[0].Id).StereoType = looseStereoType;
+            });
+            XmiFile file = ExportProject();
+            ChangeInDatabase(() =>
+            {
+                Document document = nhSession.Get<Document>(sample.Document.Id);
+                document.Content = Encoding.UTF8.GetBytes("Changed content");
+                return new IElement[] { document };
+            });
+            MemoryStream compact = new MemoryStream();
+            file.Document.Save(compact, SaveOptions.DisableFormatting);
+            compact.Position = 0;
+
+            job.RestoreSystemOrOrganizationFromXmiStream(compact, sample.Organization.Id, sample.Project.Id, session).ToList();
+
+            nhSession.Clear();
+            Assert.Equal(SampleData.DocumentContent, nhSession.Get<Document>(sample.Document.Id).Content);
         }
 
         [Fact]
