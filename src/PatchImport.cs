@@ -98,10 +98,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       if (references.ContainsKey("ProductionSnapshot"))
       {
-        string idValue______ = references["ProductionSnapshot"];
-        if (idValue______ != null)
+        string productionSnapshotOldId = references["ProductionSnapshot"];
+        if (productionSnapshotOldId != null)
         {
-          var child = context.ProductionSnapshotImportInstance.QueryNewEntityForOldId(idValue______, context);
+          var child = context.ProductionSnapshotImportInstance.QueryNewEntityForOldId(productionSnapshotOldId, context);
           if (child != null)
           {
             entity.ProductionSnapshot = child;
@@ -110,7 +110,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
           {
             // The entity keeps its current snapshot here; the old id and property name go to the
             // context instead.
-            context.AddMissingReferenceAttribute(idValue______, entity, oldId, "ProductionSnapshot");
+            context.AddMissingReferenceAttribute(productionSnapshotOldId, entity, oldId, "ProductionSnapshot");
           }
         }
       }
@@ -145,24 +145,24 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
       {
         throw new ImportException( "Child entity must provide a type name.");
       }
-      var Entity_childid___________ = null as EntityImportIdentifier;
+      EntityImportIdentifier childEntityIdentifier = null;
       switch (xmlReader.LocalName)
       {
         case "ComponentReferences":
         {
           if (context.Configuration.ImportMode != ImportMode.Update)
           {
-            MergeChildCollection( xmlReader, entityIdentifier, "ComponentReferences", entityTypeName, xmiId, uuid, ouid, cuid, context, parentImportMode, ref Entity_childid___________);
+            MergeChildCollection( xmlReader, entityIdentifier, "ComponentReferences", entityTypeName, xmiId, uuid, ouid, cuid, context, parentImportMode, ref childEntityIdentifier);
           }
-          return MergeOrCreateEntity( xmlReader, entityTypeName, entityIdentifier, "ComponentReferences", Entity_childid___________, context, parentImportMode);
+          return MergeOrCreateEntity( xmlReader, entityTypeName, entityIdentifier, "ComponentReferences", childEntityIdentifier, context, parentImportMode);
         }
         case "DevTemplateReferences":
         {
           if (context.Configuration.ImportMode != ImportMode.Update)
           {
-            MergeChildCollection( xmlReader, entityIdentifier, "DevTemplateReferences", entityTypeName, xmiId, uuid, ouid, cuid, context, parentImportMode, ref Entity_childid___________);
+            MergeChildCollection( xmlReader, entityIdentifier, "DevTemplateReferences", entityTypeName, xmiId, uuid, ouid, cuid, context, parentImportMode, ref childEntityIdentifier);
           }
-          return MergeOrCreateEntity( xmlReader, entityTypeName, entityIdentifier, "DevTemplateReferences", Entity_childid___________, context, parentImportMode);
+          return MergeOrCreateEntity( xmlReader, entityTypeName, entityIdentifier, "DevTemplateReferences", childEntityIdentifier, context, parentImportMode);
         }
         default:
           return ChildMergeState.NonHandledChild;
@@ -366,10 +366,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
           return ComparisionState.ExistingNotEqualToImport;
         }
 
-        string idValue______ = references["ProductionSnapshot"];
-        if (idValue______ != null)
+        string productionSnapshotOldId = references["ProductionSnapshot"];
+        if (productionSnapshotOldId != null)
         {
-          var child = context.ProductionSnapshotImportInstance.QueryNewEntityForOldId(idValue______, context);
+          var child = context.ProductionSnapshotImportInstance.QueryNewEntityForOldId(productionSnapshotOldId, context);
 
           if (child == null)
           {
