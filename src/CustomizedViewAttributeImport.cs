@@ -190,17 +190,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		{
 			if (references.ContainsKey("StereoTypePropertyType"))
 			{
-				string referenceApexId = references["StereoTypePropertyType"];
-				if (referenceApexId != null)
+				string referenceOldId = references["StereoTypePropertyType"];
+				if (referenceOldId != null)
 				{
-					IPropertyType _StereoTypePropertyType = context.IPropertyTypeImportInstance.QueryNewEntityForOldId(referenceApexId, context);
-					if (_StereoTypePropertyType != null)
+					IPropertyType stereoTypePropertyType = context.IPropertyTypeImportInstance.QueryNewEntityForOldId(referenceOldId, context);
+					if (stereoTypePropertyType != null)
 					{
-						entity.StereoTypePropertyType = _StereoTypePropertyType;
+						entity.StereoTypePropertyType = stereoTypePropertyType;
 					}
 					else
 					{
-						context.AddMissingReferenceAttribute(referenceApexId, entity, oldId, "StereoTypePropertyType");
+						context.AddMissingReferenceAttribute(referenceOldId, entity, oldId, "StereoTypePropertyType");
 					}
 				}
 			}
@@ -211,17 +211,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 			if (references.ContainsKey("CustomizedViewTypePath"))
 			{
-				string referenceApexId = references["CustomizedViewTypePath"];
-				if (referenceApexId != null)
+				string referenceOldId = references["CustomizedViewTypePath"];
+				if (referenceOldId != null)
 				{
-					CustomizedViewTypePath _CustomizedViewTypePath = context.CustomizedViewTypePathImportInstance.QueryNewEntityForOldId(referenceApexId, context);
-					if (_CustomizedViewTypePath != null)
+					CustomizedViewTypePath customizedViewTypePath = context.CustomizedViewTypePathImportInstance.QueryNewEntityForOldId(referenceOldId, context);
+					if (customizedViewTypePath != null)
 					{
-						entity.CustomizedViewTypePath = _CustomizedViewTypePath;
+						entity.CustomizedViewTypePath = customizedViewTypePath;
 					}
 					else
 					{
-						context.AddMissingReferenceAttribute(referenceApexId, entity, oldId, "CustomizedViewTypePath");
+						context.AddMissingReferenceAttribute(referenceOldId, entity, oldId, "CustomizedViewTypePath");
 					}
 				}
 			}
@@ -485,12 +485,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 					// equal regardless of the id's value.
 					return ComparisionState.CreateNewEntity;
 				}
-				string referenceApexId = references["StereoTypePropertyType"];
-				if (referenceApexId != null)
+				string referenceOldId = references["StereoTypePropertyType"];
+				if (referenceOldId != null)
 				{
-					IPropertyType ___StereoTypePropertyType = context.IPropertyTypeImportInstance.QueryNewEntityForOldId(referenceApexId, context);
+					IPropertyType stereoTypePropertyType = context.IPropertyTypeImportInstance.QueryNewEntityForOldId(referenceOldId, context);
 
-					if (___StereoTypePropertyType == null)
+					if (stereoTypePropertyType == null)
 					{
 						return ComparisionState.PerformPreliminaryCheckOnReferencedEntity;
 					}
@@ -498,7 +498,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 					{
 						// Compared by Id rather than by instance, because the queried entity and
 						// the linked one need not be the same object.
-						if (entity.StereoTypePropertyType.Id != ___StereoTypePropertyType.Id)
+						if (entity.StereoTypePropertyType.Id != stereoTypePropertyType.Id)
 						{
 							return ComparisionState.CreateNewEntity;
 						}
@@ -519,18 +519,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				{
 					return ComparisionState.CreateNewEntity;
 				}
-				string referenceApexId = references["CustomizedViewTypePath"];
-				if (referenceApexId != null)
+				string referenceOldId = references["CustomizedViewTypePath"];
+				if (referenceOldId != null)
 				{
-					CustomizedViewTypePath ___CustomizedViewTypePath = context.CustomizedViewTypePathImportInstance.QueryNewEntityForOldId(referenceApexId, context);
+					CustomizedViewTypePath customizedViewTypePath = context.CustomizedViewTypePathImportInstance.QueryNewEntityForOldId(referenceOldId, context);
 
-					if (___CustomizedViewTypePath == null)
+					if (customizedViewTypePath == null)
 					{
 						return ComparisionState.PerformPreliminaryCheckOnReferencedEntity;
 					}
 					else
 					{
-						if (entity.CustomizedViewTypePath.Id != ___CustomizedViewTypePath.Id)
+						if (entity.CustomizedViewTypePath.Id != customizedViewTypePath.Id)
 						{
 							return ComparisionState.CreateNewEntity;
 						}
