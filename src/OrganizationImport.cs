@@ -560,11 +560,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
 public override bool CheckForModificationsOnTarget(Organization entity, ImportContext context, ReplicationPointInformation mergeReplicationPoint)
 		{			
 			// get the revision entity of the local database (target database)
-			var organizationRevisionOfLocalGrep = EntityRevisions.OrganizationRevisionExtension.GetRevisionByRevisionPointId(entity, context.NHibernateSession, mergeReplicationPoint.Id);
+			var localRevision = EntityRevisions.OrganizationRevisionExtension.GetRevisionByRevisionPointId(entity, context.NHibernateSession, mergeReplicationPoint.Id);
 
 			// if the revision in the database (localRevision) is lower than the revision inside the subset,
 			// then we know that there are some modifications on the target.
-			if (organizationRevisionOfLocalGrep != null && organizationRevisionOfLocalGrep.EntityVersion < (entity as IElement).Version)
+			if (localRevision != null && localRevision.EntityVersion < (entity as IElement).Version)
 			{
 				return true;
 			}
