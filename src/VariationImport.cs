@@ -34,12 +34,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // Only Failure from the shared element importer is passed on; every other state it
             // returns, whatever it is, is reported here as Success.
-            var ence = context.IElementImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity,
+            var requiredReferencesState = context.IElementImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity,
                 parentChildPropertyName, references, xmlReader, elementImportMode, context);
             
             // Failure has to get through so the caller can reset the required references and try
             // this element again later.
-            if (ence == RequiredReferencesState.Failure)
+            if (requiredReferencesState == RequiredReferencesState.Failure)
                 return RequiredReferencesState.Failure;
           
             return RequiredReferencesState.Success;
