@@ -230,9 +230,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // Uses the revision point of the newest stored revision. With no revision, it falls
             // back to the base result.
-            HierarchicalQueryContextElementRevision ote = entity.GetLastRevision(context.NHibernateSession);
-            if (ote != null)
-                return ote.HierarchicalQueryContextElementRevisionPointId;
+            HierarchicalQueryContextElementRevision lastRevision = entity.GetLastRevision(context.NHibernateSession);
+            if (lastRevision != null)
+                return lastRevision.HierarchicalQueryContextElementRevisionPointId;
             return base.GetLastRevisionId(entity, context);
         }
         public override void Initialize(ImportContextBase context)
