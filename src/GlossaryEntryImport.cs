@@ -73,14 +73,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, String xmiId, String uuid, String ouid, String cuid, ImportContext context, ElementImportMode parentImportMode)
 		{
-            var etiState = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
+            var baseMergeState = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
 
 			// An id clash reported by the delegate is passed straight back before any checks of
 			// its own.
-			if(etiState == ChildMergeState.XmiIdAlreadyExisting ||
-				etiState == ChildMergeState.UuidAlreadyExisting)
+			if(baseMergeState == ChildMergeState.XmiIdAlreadyExisting ||
+				baseMergeState == ChildMergeState.UuidAlreadyExisting)
 			{
-				return etiState; 
+				return baseMergeState; 
 			}
 
 			// Children outside the configured entities namespace are accepted without a type

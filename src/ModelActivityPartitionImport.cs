@@ -164,12 +164,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </returns>
         public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
         {
-            ChildMergeState baseEntamResult = context.AbstractModelActivityGroupImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
+            ChildMergeState baseMergeState = context.AbstractModelActivityGroupImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
             // Children that the group importer has merged or already merged are handled there, and
             // this importer stops.
-            if (baseEntamResult == ChildMergeState.Ok || baseEntamResult == ChildMergeState.IsMergedAlready)
+            if (baseMergeState == ChildMergeState.Ok || baseMergeState == ChildMergeState.IsMergedAlready)
             {
-                return baseEntamResult;
+                return baseMergeState;
             }
         
             // Elements from another namespace are never treated as partition children.
