@@ -147,8 +147,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				{
 					continue;
 				}
-				var childQueryJoinUniqueMartId = new EntityIdentifier(childQueryJoin.GetType(), EntityManager.GetIdentifier(childQueryJoin, context));
-				childQueryJoinsIdentifiers.Add(childQueryJoinUniqueMartId);
+				var childQueryJoinIdentifier = new EntityIdentifier(childQueryJoin.GetType(), EntityManager.GetIdentifier(childQueryJoin, context));
+				childQueryJoinsIdentifiers.Add(childQueryJoinIdentifier);
 			}
 			return childQueryJoinsIdentifiers;
 		}
