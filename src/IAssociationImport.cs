@@ -29,59 +29,59 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				return RequiredReferencesState.PartialUnsaved;
 			}
 
-			IClass fIRSTClass = null;
+			IClass firstClass = null;
 			if (references.ContainsKey("FirstClass"))
 			{
-				string fIRSTClassOldId = references["FirstClass"];
+				string firstClassOldId = references["FirstClass"];
 				// A reference that fails validation ends the method with Completed, not with an
 				// error. Neither class end is then assigned on the entity, even if the other end
 				// was valid.
-				if (!CheckReferenceIsValid(entity, entityId, oldId, fIRSTClassOldId, parentEntity, references, context))
+				if (!CheckReferenceIsValid(entity, entityId, oldId, firstClassOldId, parentEntity, references, context))
 				{
 					return RequiredReferencesState.Completed;
 				}
-				fIRSTClass = context.IClassImportInstance.QueryNewEntityForOldId(fIRSTClassOldId, context);
+				firstClass = context.IClassImportInstance.QueryNewEntityForOldId(firstClassOldId, context);
 				// The referenced class has not been imported yet, so this association is
 				// registered as dependent on it. Returning PartialUnsaved lets the import retry
 				// once that class is saved.
-				if (fIRSTClass == null)
+				if (firstClass == null)
 				{
-					context.AddDependentUnsavedEntity(fIRSTClassOldId, oldId, parentEntity, parentChildPropertyName, elementImportMode, xmlReader);
+					context.AddDependentUnsavedEntity(firstClassOldId, oldId, parentEntity, parentChildPropertyName, elementImportMode, xmlReader);
 					return RequiredReferencesState.PartialUnsaved;
 				}
 				else
 				{
 					// Once the class resolves, any earlier dependency registered for this pair is
 					// dropped so the retry list does not keep a stale entry.
-					context.RemoveDependentUnsavedEntityIfExists(fIRSTClassOldId, oldId, parentEntity, xmlReader);
+					context.RemoveDependentUnsavedEntityIfExists(firstClassOldId, oldId, parentEntity, xmlReader);
 				}
 			}
 
-			IClass sECONDClass = null;
+			IClass secondClass = null;
 			if (references.ContainsKey("SecondClass"))
 			{
-				string sECONDClassOldId = references["SecondClass"];
-				if (!CheckReferenceIsValid(entity, entityId, oldId, sECONDClassOldId, parentEntity, references, context))
+				string secondClassOldId = references["SecondClass"];
+				if (!CheckReferenceIsValid(entity, entityId, oldId, secondClassOldId, parentEntity, references, context))
 				{
 					return RequiredReferencesState.Completed;
 				}
-				sECONDClass = context.IClassImportInstance.QueryNewEntityForOldId(sECONDClassOldId, context);
-				if (sECONDClass == null)
+				secondClass = context.IClassImportInstance.QueryNewEntityForOldId(secondClassOldId, context);
+				if (secondClass == null)
 				{
-					context.AddDependentUnsavedEntity(sECONDClassOldId, oldId, parentEntity, parentChildPropertyName, elementImportMode, xmlReader);
+					context.AddDependentUnsavedEntity(secondClassOldId, oldId, parentEntity, parentChildPropertyName, elementImportMode, xmlReader);
 					return RequiredReferencesState.PartialUnsaved;
 				}
 				else
 				{
-					context.RemoveDependentUnsavedEntityIfExists(sECONDClassOldId, oldId, parentEntity, xmlReader);
+					context.RemoveDependentUnsavedEntityIfExists(secondClassOldId, oldId, parentEntity, xmlReader);
 				}
 			}
 
 			// Both ends are assigned only after both lookups succeed, so a partial result never
 			// leaves one end updated and the other stale. A key absent from references sets that
 			// end to null.
-			entity.FirstClass = fIRSTClass;
-			entity.SecondClass = sECONDClass;
+			entity.FirstClass = firstClass;
+			entity.SecondClass = secondClass;
 
 			return RequiredReferencesState.Completed;
 		}
