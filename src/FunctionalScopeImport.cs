@@ -67,12 +67,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // The shared element importer gets first chance at the child. Only NoMatch falls
             // through to the scope-specific child lists below.
-            ChildMergeState Acknowledged = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
-            if (Acknowledged == ChildMergeState.InError)
+            ChildMergeState baseMergeState = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
+            if (baseMergeState == ChildMergeState.InError)
             {
                 return ChildMergeState.InError;
             }
-            else if (Acknowledged == ChildMergeState.Completed)
+            else if (baseMergeState == ChildMergeState.Completed)
             {
                 return ChildMergeState.Completed;
             }
@@ -267,9 +267,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		public override Dictionary<string, string> GetReferences(Dictionary<string, string> xmlReferences, ImportContext context)
         {           
             Dictionary<string, string> result = new Dictionary<string, string>();
-            foreach (KeyValuePair<string, string> acknowledged  in context.IElementImportInstance.GetReferences(xmlReferences, context))
+            foreach (KeyValuePair<string, string> reference  in context.IElementImportInstance.GetReferences(xmlReferences, context))
             {
-                result.Add(acknowledged.Key, acknowledged.Value);
+                result.Add(reference.Key, reference.Value);
             }
             return result;
         }

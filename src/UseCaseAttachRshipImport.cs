@@ -97,11 +97,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
         {
 
-            ChildMergeState procImpDeltaChildFlag = context.IDependsRelationshipImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
-            if (procImpDeltaChildFlag == ChildMergeState.Failed)
-                return procImpDeltaChildFlag;
-            if (procImpDeltaChildFlag == ChildMergeState.Merged)
-                return procImpDeltaChildFlag;
+            ChildMergeState baseMergeState = context.IDependsRelationshipImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
+            if (baseMergeState == ChildMergeState.Failed)
+                return baseMergeState;
+            if (baseMergeState == ChildMergeState.Merged)
+                return baseMergeState;
 
 
             // Elements outside the entities namespace are left for other handlers and count as
@@ -231,20 +231,20 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override ComparisionState CheckEqualityOnReferences(UseCaseAttachRship entity, Dictionary<string, string>/*!*/ references, ImportContext context)
         {
 
-            ComparisionState procImpDeltaChildFlag = context.IDependsRelationshipImportInstance.CheckEqualityOnReferences((IDependsRelationship)entity, references, context);
-            if (procImpDeltaChildFlag != ComparisionState.Equal)
+            ComparisionState baseState = context.IDependsRelationshipImportInstance.CheckEqualityOnReferences((IDependsRelationship)entity, references, context);
+            if (baseState != ComparisionState.Equal)
             {
-                return procImpDeltaChildFlag;
+                return baseState;
             }
             return ComparisionState.Equal;
         }
         public override ComparisionState PerformPreliminaryFileStreamCheck(UseCaseAttachRship entity, XmlReader reader, ImportContext context)
         {
 
-            ComparisionState procImpDeltaChildFlag = context.IDependsRelationshipImportInstance.PerformPreliminaryFileStreamCheck((IDependsRelationship)entity, reader, context);
-            if (procImpDeltaChildFlag != ComparisionState.Equal)
+            ComparisionState baseState = context.IDependsRelationshipImportInstance.PerformPreliminaryFileStreamCheck((IDependsRelationship)entity, reader, context);
+            if (baseState != ComparisionState.Equal)
             {
-                return procImpDeltaChildFlag;
+                return baseState;
             }
             return ComparisionState.Equal;
         }
