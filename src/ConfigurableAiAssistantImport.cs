@@ -686,9 +686,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override Dictionary<string, string> GetAttributes(Dictionary<string, string> xmlAttributes, ImportContext context)
         {
             var result = new Dictionary<string, string>();
-            foreach (var aktResult in context.IElementImportInstance.GetAttributes(xmlAttributes, context))
+            foreach (var attribute in context.IElementImportInstance.GetAttributes(xmlAttributes, context))
             {
-                result.Add(aktResult.Key, aktResult.Value);
+                result.Add(attribute.Key, attribute.Value);
             }
             if (xmlAttributes.ContainsKey("ConfigurableAiAssistantTypeFullName"))
             {
@@ -786,9 +786,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override Dictionary<string, string> GetReferences(Dictionary<string, string> xmlReferences, ImportContext context)
         {
             var result = new Dictionary<string, string>();
-            foreach (var aktResult in context.IElementImportInstance.GetReferences(xmlReferences, context))
+            foreach (var reference in context.IElementImportInstance.GetReferences(xmlReferences, context))
             {
-                result.Add(aktResult.Key, aktResult.Value);
+                result.Add(reference.Key, reference.Value);
             }
             if (xmlReferences.ContainsKey("AiAssistantStorageLocation"))
             {
