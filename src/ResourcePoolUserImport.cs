@@ -39,25 +39,25 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			User user = null;
 			if (references.ContainsKey("User"))
 			{
-				var cUser = references["User"];
+				var userOldId = references["User"];
 				// An invalid user reference still reports OK, so the entity proceeds with its user
 				// left as it was before this call.
-				if (!CheckReferenceIsValid(entity, entityId, oldId, cUser, parentEntity, references, context))
+				if (!CheckReferenceIsValid(entity, entityId, oldId, userOldId, parentEntity, references, context))
 				{
 					return RequiredReferencesState.OK;
 				}
 
-				user = context.UserImportInstance.QueryNewEntityForOldId(cUser, context);
+				user = context.UserImportInstance.QueryNewEntityForOldId(userOldId, context);
 				if (user == null)
 				{
 					// The user has not been imported yet; the entry is queued and retried once
 					// that user exists, and the entity's user is left untouched until then.
-					context.AddDependentUnsavedEntity(cUser, oldId, parentEntity, parentChildPropertyName, elementImportMode, xmlReader);
+					context.AddDependentUnsavedEntity(userOldId, oldId, parentEntity, parentChildPropertyName, elementImportMode, xmlReader);
 					return RequiredReferencesState.DependentUnsavedEntity;
 				}
 
 				// Clears a queue entry left from an earlier pass where the user was still missing.
-				context.RemoveDependentUnsavedEntityIfExists(cUser, oldId, parentEntity, xmlReader);
+				context.RemoveDependentUnsavedEntityIfExists(userOldId, oldId, parentEntity, xmlReader);
 			}
 
 			// With no "User" reference the user is set to null, so an import that omits the
@@ -331,12 +331,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 					return ComparisionState.Unequal;
 				}
 
-				var xmlNode = references["User"];
+				var userOldId = references["User"];
 
 				// A null reference value is treated as equal as long as some user is stored.
-				if (xmlNode != null)
+				if (userOldId != null)
 				{
-					var referencedEntity = context.UserImportInstance.QueryNewEntityForOldId(xmlNode, context);
+					var referencedEntity = context.UserImportInstance.QueryNewEntityForOldId(userOldId, context);
 
 					if (referencedEntity == null)
 					{
@@ -359,10 +359,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				}
 			}
 
-			var ci = context.IElementImportInstance.CheckEqualityOnReferences(entity, references, context);
-			if (ci != ComparisionState.Equal)
+			var baseState = context.IElementImportInstance.CheckEqualityOnReferences(entity, references, context);
+			if (baseState != ComparisionState.Equal)
 			{
-				return ci;
+				return baseState;
 			}
 
 			return ComparisionState.Equal;
@@ -373,10 +373,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			XmlReader reader,
 			ImportContext context)
 		{
-			var ci = context.IElementImportInstance.PerformPreliminaryFileStreamCheck(entity, reader, context);
-			if (ci != ComparisionState.Equal)
+			var baseState = context.IElementImportInstance.PerformPreliminaryFileStreamCheck(entity, reader, context);
+			if (baseState != ComparisionState.Equal)
 			{
-				return ci;
+				return baseState;
 			}
 
 			return ComparisionState.Equal;
@@ -482,12 +482,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override long GetLastRevisionId(ResourcePoolUser entity, ImportContext context)
 		{
-			var cRevision = entity.GetLastRevision(context.NHibernateSession);
-			if (cRevision != null)
+			var lastRevision = entity.GetLastRevision(context.NHibernateSession);
+			if (lastRevision != null)
 			{
 				// The revision point id of the most recent revision is used; without any revision
 				// the base class decides the value.
-				return cRevision.ResourcePoolUserRevisionPointId;
+				return lastRevision.ResourcePoolUserRevisionPointId;
 			}
 
 			return base.GetLastRevisionId(entity, context);
@@ -553,16 +553,16 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// </summary>
 		private void ReadCalendarsChild(EntityIdentifier entityIdentifier, ImportContext context)
 		{
-			var cErpUser = EntityManager.Load<ResourcePoolUser>(entityIdentifier.Id, context);
+			var resourcePoolUser = EntityManager.Load<ResourcePoolUser>(entityIdentifier.Id, context);
 			var filter = new Func<Calendar, bool>(childEntityInstance =>
 			{
 				return true;
 			});
 
-			var cCalendarEntityNames = cErpUser.Calendars.Where(filter);
-			foreach (var cCalendar in cCalendarEntityNames)
+			var calendars = resourcePoolUser.Calendars.Where(filter);
+			foreach (var calendar in calendars)
 			{
-				context.ImportInformation.AddChildEntity(entityIdentifier, "Calendars", new EntityImportIdentifier(cCalendar.GetType(), EntityManager.GetIdentifier(cCalendar, context), context.CalendarImportInstance.GetUuid(cCalendar, context), context.CalendarImportInstance.GetOuid(cCalendar, context), context.CalendarImportInstance.GetCuid(cCalendar, context), context.CalendarImportInstance.GetDevianceEntityIdentifier(cCalendar, context)));
+				context.ImportInformation.AddChildEntity(entityIdentifier, "Calendars", new EntityImportIdentifier(calendar.GetType(), EntityManager.GetIdentifier(calendar, context), context.CalendarImportInstance.GetUuid(calendar, context), context.CalendarImportInstance.GetOuid(calendar, context), context.CalendarImportInstance.GetCuid(calendar, context), context.CalendarImportInstance.GetDevianceEntityIdentifier(calendar, context)));
 			}
 		}
 		#endregion
