@@ -367,8 +367,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // Copied into a new dictionary so the caller owns a separate instance from whatever
             // the shared handler returns. A duplicate key would throw from Add.
             Dictionary<string, string> result = new Dictionary<string, string>();
-            var tmp1 = context.IDependsRelationshipImportInstance.GetAttributes(xmlAttributes, context);
-            foreach (var item in tmp1)
+            var baseAttributes = context.IDependsRelationshipImportInstance.GetAttributes(xmlAttributes, context);
+            foreach (var item in baseAttributes)
             {
                 result.Add(item.Key, item.Value);
             }
@@ -388,8 +388,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // Copied the same way as the attributes. A key repeated by the shared handler would
             // throw from Add.
             Dictionary<string, string> result = new Dictionary<string, string>();
-            var tmp1 = context.IDependsRelationshipImportInstance.GetReferences(xmlReferences, context);
-            foreach (var item in tmp1)
+            var baseReferences = context.IDependsRelationshipImportInstance.GetReferences(xmlReferences, context);
+            foreach (var item in baseReferences)
             {
                 result.Add(item.Key, item.Value);
             }
