@@ -65,16 +65,16 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // combined with removeReferences clears it.
             if (references.ContainsKey("SendByUser"))
             {
-                string systemType = references["SendByUser"];
-                if (systemType != null)
+                string sendByUserOldId = references["SendByUser"];
+                if (sendByUserOldId != null)
                 {
                     // The id in the file is an old id; it must be mapped to the user record
                     // created during this import. If no such record exists yet, the reference is
                     // registered as missing on the context so it can be set later, and the
                     // property keeps its current value.
-                    var tempValue1 = context.DatabaseUserImportInstance.QueryNewEntityForOldId(systemType, context);
-                    if (tempValue1 != null) entity.SendByUser = tempValue1;
-                    else context.AddMissingReferenceAttribute(systemType, entity, oldId, "SendByUser");
+                    var sendByUser = context.DatabaseUserImportInstance.QueryNewEntityForOldId(sendByUserOldId, context);
+                    if (sendByUser != null) entity.SendByUser = sendByUser;
+                    else context.AddMissingReferenceAttribute(sendByUserOldId, entity, oldId, "SendByUser");
                 }
             }
             else if (removeReferences)
@@ -207,17 +207,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 // A reference in the file against an empty stored user counts as NotEqual even
                 // before the id is resolved.
                 if (entity.SendByUser == null) return ComparisionState.NotEqual;
-                string systemType = references["SendByUser"];
-                if (systemType != null)
+                string sendByUserOldId = references["SendByUser"];
+                if (sendByUserOldId != null)
                 {
-                    var tempValue1 = context.DatabaseUserImportInstance.QueryNewEntityForOldId(systemType, context);
+                    var sendByUser = context.DatabaseUserImportInstance.QueryNewEntityForOldId(sendByUserOldId, context);
                     // An old id that has no mapped user yet yields CannotQueryEntity rather than
                     // NotEqual, so the caller can tell an unresolved reference apart from a real
                     // difference.
-                    if (tempValue1 == null) return ComparisionState.CannotQueryEntity;
+                    if (sendByUser == null) return ComparisionState.CannotQueryEntity;
                     // Records are compared by Id, not by object identity, because the stored user
                     // and the looked-up user may be different instances.
-                    if (entity.SendByUser.Id != tempValue1.Id) return ComparisionState.NotEqual;
+                    if (entity.SendByUser.Id != sendByUser.Id) return ComparisionState.NotEqual;
                 }
             }
             else if (entity.SendByUser != null) return ComparisionState.NotEqual;
