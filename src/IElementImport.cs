@@ -102,12 +102,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		{
 			if (references.ContainsKey("ReferencedElement"))
 			{
-				string text = references["ReferencedElement"];
+				string referencedElementOldId = references["ReferencedElement"];
 				// A key present with a null value changes nothing. Only an absent key combined
 				// with removeReferences clears the reference.
-				if (text != null)
+				if (referencedElementOldId != null)
 				{
-					IElement iElement = context.IElementImportInstance.QueryNewEntityForOldId(text, context);
+					IElement iElement = context.IElementImportInstance.QueryNewEntityForOldId(referencedElementOldId, context);
 					if (iElement != null)
 					{
 						entity.ReferencedElement = iElement;
@@ -116,7 +116,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 					{
 						// An unresolved target is recorded so the reference can be set after the
 						// referenced entity is imported. The current value stays until then.
-						context.AddMissingReferenceAttribute(text, entity, oldId, "ReferencedElement");
+						context.AddMissingReferenceAttribute(referencedElementOldId, entity, oldId, "ReferencedElement");
 					}
 				}
 			}
@@ -126,17 +126,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			}
 			if (references.ContainsKey("CurrentState"))
 			{
-				string text2 = references["CurrentState"];
-				if (text2 != null)
+				string currentStateOldId = references["CurrentState"];
+				if (currentStateOldId != null)
 				{
-					IState iState = context.IStateImportInstance.QueryNewEntityForOldId(text2, context);
+					IState iState = context.IStateImportInstance.QueryNewEntityForOldId(currentStateOldId, context);
 					if (iState != null)
 					{
 						entity.CurrentState = iState;
 					}
 					else
 					{
-						context.AddMissingReferenceAttribute(text2, entity, oldId, "CurrentState");
+						context.AddMissingReferenceAttribute(currentStateOldId, entity, oldId, "CurrentState");
 					}
 				}
 			}
@@ -146,17 +146,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			}
 			if (references.ContainsKey("DescribingDocument"))
 			{
-				string text3 = references["DescribingDocument"];
-				if (text3 != null)
+				string describingDocumentOldId = references["DescribingDocument"];
+				if (describingDocumentOldId != null)
 				{
-					Document document = context.DocumentImportInstance.QueryNewEntityForOldId(text3, context);
+					Document document = context.DocumentImportInstance.QueryNewEntityForOldId(describingDocumentOldId, context);
 					if (document != null)
 					{
 						entity.DescribingDocument = document;
 					}
 					else
 					{
-						context.AddMissingReferenceAttribute(text3, entity, oldId, "DescribingDocument");
+						context.AddMissingReferenceAttribute(describingDocumentOldId, entity, oldId, "DescribingDocument");
 					}
 				}
 			}
@@ -387,10 +387,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				{
 					return ComparisionState.Different;
 				}
-				string text = references["StereoType"];
-				if (text != null)
+				string stereoTypeOldId = references["StereoType"];
+				if (stereoTypeOldId != null)
 				{
-					IStereoType iStereoType = context.IStereoTypeImportInstance.QueryNewEntityForOldId(text, context);
+					IStereoType iStereoType = context.IStereoTypeImportInstance.QueryNewEntityForOldId(stereoTypeOldId, context);
 					if (iStereoType == null)
 					{
 						// Unresolved means the referenced entity is not imported yet, so equality
@@ -413,10 +413,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				{
 					return ComparisionState.Different;
 				}
-				string text2 = references["ReferencedElement"];
-				if (text2 != null)
+				string referencedElementOldId = references["ReferencedElement"];
+				if (referencedElementOldId != null)
 				{
-					IElement iElement = context.IElementImportInstance.QueryNewEntityForOldId(text2, context);
+					IElement iElement = context.IElementImportInstance.QueryNewEntityForOldId(referencedElementOldId, context);
 					if (iElement == null)
 					{
 						return ComparisionState.Unresolved;
@@ -437,10 +437,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				{
 					return ComparisionState.Different;
 				}
-				string text3 = references["CurrentState"];
-				if (text3 != null)
+				string currentStateOldId = references["CurrentState"];
+				if (currentStateOldId != null)
 				{
-					IState iState = context.IStateImportInstance.QueryNewEntityForOldId(text3, context);
+					IState iState = context.IStateImportInstance.QueryNewEntityForOldId(currentStateOldId, context);
 					if (iState == null)
 					{
 						return ComparisionState.Unresolved;
@@ -461,10 +461,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				{
 					return ComparisionState.Different;
 				}
-				string text4 = references["DescribingDocument"];
-				if (text4 != null)
+				string describingDocumentOldId = references["DescribingDocument"];
+				if (describingDocumentOldId != null)
 				{
-					Document document = context.DocumentImportInstance.QueryNewEntityForOldId(text4, context);
+					Document document = context.DocumentImportInstance.QueryNewEntityForOldId(describingDocumentOldId, context);
 					if (document == null)
 					{
 						return ComparisionState.Unresolved;
