@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
       // When there is no "DatabaseUser" entry, this null is assigned below, which clears an
       // existing required reference.
-      global::Ixtevo.Objectif.Components.EntityComponent.Entities.DatabaseUser varDatabaseUser = null;
+      global::Ixtevo.Objectif.Components.EntityComponent.Entities.DatabaseUser databaseUser = null;
       if (references.ContainsKey("DatabaseUser"))
       {
         var xmlIdRefDatabaseUser = references["DatabaseUser"];
@@ -45,8 +45,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         }
         // A referenced database user that has not been imported yet makes the user pending. It is
         // queued as dependent on that reference and retried once the database user exists.
-        varDatabaseUser = context.DatabaseUserImportInstance.QueryNewEntityForOldId(xmlIdRefDatabaseUser, context);
-        if (varDatabaseUser == null)
+        databaseUser = context.DatabaseUserImportInstance.QueryNewEntityForOldId(xmlIdRefDatabaseUser, context);
+        if (databaseUser == null)
         {
           context.AddDependentUnsavedEntity(xmlIdRefDatabaseUser, oldId, parentEntity, parentChildPropertyName, elementImportMode, xmlReader);
           return RequiredReferencesState.Pending;
@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         }
       }
 
-      ((User)entity).DatabaseUser = varDatabaseUser;
+      ((User)entity).DatabaseUser = databaseUser;
 
       return RequiredReferencesState.Completed;
     }
@@ -833,9 +833,9 @@ foreach(var i in context.IElementImportInstance.GetAttributeNames(context))
     }
 private void ReadCalendarsChild(EntityIdentifier entityIdentifier, ImportContext context)
 {
-var entityUserLoad = EntityManager.Load<User>(entityIdentifier.Id, context);
+var user = EntityManager.Load<User>(entityIdentifier.Id, context);
 // The always-true filter keeps every child, so all calendars are registered.
-IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.Calendar> filteredChildEntities = entityUserLoad.Calendars.Where(childEntityInstance => true);
+IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.Calendar> filteredChildEntities = user.Calendars.Where(childEntityInstance => true);
 
 foreach(var childEntityInstanceCalendars in filteredChildEntities)
 {
@@ -844,8 +844,8 @@ foreach(var childEntityInstanceCalendars in filteredChildEntities)
 }
 private void ReadWorkingDaysChild(EntityIdentifier entityIdentifier, ImportContext context)
 {
-var entityUserLoad = EntityManager.Load<User>(entityIdentifier.Id, context);
-IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.WorkingDay> filteredChildEntities = entityUserLoad.WorkingDays.Where(childEntityInstance => true);
+var user = EntityManager.Load<User>(entityIdentifier.Id, context);
+IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.WorkingDay> filteredChildEntities = user.WorkingDays.Where(childEntityInstance => true);
 
 foreach(var childEntityInstanceWorkingDays in filteredChildEntities)
 {
@@ -854,8 +854,8 @@ foreach(var childEntityInstanceWorkingDays in filteredChildEntities)
 }
 private void ReadSettingGroupsChild(EntityIdentifier entityIdentifier, ImportContext context)
 {
-var entityUserLoad = EntityManager.Load<User>(entityIdentifier.Id, context);
-IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.SettingGroup> filteredChildEntities = entityUserLoad.SettingGroups.Where(childEntityInstance => true);
+var user = EntityManager.Load<User>(entityIdentifier.Id, context);
+IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.SettingGroup> filteredChildEntities = user.SettingGroups.Where(childEntityInstance => true);
 
 foreach(var childEntityInstanceSettingGroups in filteredChildEntities)
 {
@@ -864,8 +864,8 @@ foreach(var childEntityInstanceSettingGroups in filteredChildEntities)
 }
 private void ReadViewGroupUserRelationshipsChild(EntityIdentifier entityIdentifier, ImportContext context)
 {
-var entityUserLoad = EntityManager.Load<User>(entityIdentifier.Id, context);
-IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.ViewGroupUserRelationship> filteredChildEntities = entityUserLoad.ViewGroupUserRelationships.Where(childEntityInstance => true);
+var user = EntityManager.Load<User>(entityIdentifier.Id, context);
+IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.ViewGroupUserRelationship> filteredChildEntities = user.ViewGroupUserRelationships.Where(childEntityInstance => true);
 
 foreach(var childEntityInstanceViewGroupUserRelationships in filteredChildEntities)
 {
@@ -874,8 +874,8 @@ foreach(var childEntityInstanceViewGroupUserRelationships in filteredChildEntiti
 }
 private void ReadHourlyRatesChild(EntityIdentifier entityIdentifier, ImportContext context)
 {
-var entityUserLoad = EntityManager.Load<User>(entityIdentifier.Id, context);
-IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.HourlyRate> filteredChildEntities = entityUserLoad.HourlyRates.Where(childEntityInstance => true);
+var user = EntityManager.Load<User>(entityIdentifier.Id, context);
+IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.HourlyRate> filteredChildEntities = user.HourlyRates.Where(childEntityInstance => true);
 
 foreach(var childEntityInstanceHourlyRates in filteredChildEntities)
 {
@@ -884,8 +884,8 @@ foreach(var childEntityInstanceHourlyRates in filteredChildEntities)
 }
 private void ReadUserAccessRightsChild(EntityIdentifier entityIdentifier, ImportContext context)
 {
-var entityUserLoad = EntityManager.Load<User>(entityIdentifier.Id, context);
-global::Ixtevo.Objectif.Components.EntityComponent.Entities.UserAccessRights singleChildEntityUserAccessRights = entityUserLoad.UserAccessRights;
+var user = EntityManager.Load<User>(entityIdentifier.Id, context);
+global::Ixtevo.Objectif.Components.EntityComponent.Entities.UserAccessRights singleChildEntityUserAccessRights = user.UserAccessRights;
 // The single UserAccessRights child is registered only when it exists. A user without one adds
 // nothing.
 if(singleChildEntityUserAccessRights != null) { context.ImportInformation.AddChildEntity(entityIdentifier, "UserAccessRights", new EntityImportIdentifier(singleChildEntityUserAccessRights.GetType(), EntityManager.GetIdentifier(singleChildEntityUserAccessRights, context), context.UserAccessRightsImportInstance.GetUuid(singleChildEntityUserAccessRights, context), context.UserAccessRightsImportInstance.GetOuid(singleChildEntityUserAccessRights, context), context.UserAccessRightsImportInstance.GetCuid(singleChildEntityUserAccessRights, context), context.UserAccessRightsImportInstance.GetDevianceEntityIdentifier(singleChildEntityUserAccessRights, context)));
