@@ -304,8 +304,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				
 				if ( referenceString != null)
 				{
-					MultiReviewComment objMulti = context.MultiReviewCommentImportInstance.QueryNewEntityForOldId(referenceString, context);
-					if ( objMulti == null)
+					MultiReviewComment multiReviewComment = context.MultiReviewCommentImportInstance.QueryNewEntityForOldId(referenceString, context);
+					if ( multiReviewComment == null)
 					{
 						// The referenced item is not imported yet, so equality cannot be decided
 						// until it is.
@@ -314,7 +314,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 					
 					// Compared by Id, because the looked-up item and the linked item need not be
 					// the same object.
-					if (entity.MultiReviewComment.Id != objMulti.Id)
+					if (entity.MultiReviewComment.Id != multiReviewComment.Id)
 					{
 						return ComparisionState.DifferentValues;						
 					}	
