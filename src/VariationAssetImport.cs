@@ -143,13 +143,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			{
 			// This is the revision recorded at the replication point of the last merge. If no such
 			// revision exists, the entity counts as unmodified on the target.
-			VariationAssetRevision lastCommonVariationAssetRevisionIdentifier = entity.GetRevisionByRevisionPointId(context.NHibernateSession, mergeReplicationPoint.Id);
-			if(lastCommonVariationAssetRevisionIdentifier != null)
+			VariationAssetRevision revisionAtMergePoint = entity.GetRevisionByRevisionPointId(context.NHibernateSession, mergeReplicationPoint.Id);
+			if(revisionAtMergePoint != null)
 			{
 			// A lower version stored at the merge point means the entity was saved again
 			// afterwards. For example, a revision with version 3 and a current version of 5
 			// reports a modification; equal versions report none.
-			if(lastCommonVariationAssetRevisionIdentifier.EntityVersion < entity.Version)
+			if(revisionAtMergePoint.EntityVersion < entity.Version)
 			{
 			return true;
 			}
@@ -247,10 +247,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			public override long GetLastRevisionId(VariationAsset entity, ImportContext context)
 			{
 			// The revision point of the newest revision is returned, not a revision id.
-			VariationAssetRevision vmatchedRevision = entity.GetLastRevision(context.NHibernateSession);
-			if(vmatchedRevision != null)
+			VariationAssetRevision lastRevision = entity.GetLastRevision(context.NHibernateSession);
+			if(lastRevision != null)
 			{
-				return  vmatchedRevision.VariationAssetRevisionPointId;
+				return  lastRevision.VariationAssetRevisionPointId;
 			}
 			// An entity with no stored revision falls back to the base implementation.
 			return base.GetLastRevisionId(entity, context);
@@ -266,13 +266,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				// The cast null only selects the VariationAsset overload of the extension method;
 				// no entity instance is read. Deleted revisions are looked up once per import for
 				// the whole target project.
-				var vIdentifierList = VariationAssetRevisionExtension.GetDeletedEntities((VariationAsset)null, context.NHibernateSession, context.TargetProjectUuid);
-				foreach(VariationAssetRevision vIdentifierRevision in vIdentifierList)
+				var deletedRevisions = VariationAssetRevisionExtension.GetDeletedEntities((VariationAsset)null, context.NHibernateSession, context.TargetProjectUuid);
+				foreach(VariationAssetRevision deletedRevision in deletedRevisions)
 				{
 					// Only the type, entity id and revision point id identify the deletion. The
 					// uuid, ouid and cuid slots are left empty because the revision record
 					// supplies none of them here.
-					EntityRevisionImportIdentifier vEntityRevisionImportIdentifier = new EntityRevisionImportIdentifier(typeof(VariationAsset),vIdentifierRevision.VariationAssetId, String.Empty, String.Empty, String.Empty, vIdentifierRevision.VariationAssetRevisionPointId);
+					EntityRevisionImportIdentifier vEntityRevisionImportIdentifier = new EntityRevisionImportIdentifier(typeof(VariationAsset),deletedRevision.VariationAssetId, String.Empty, String.Empty, String.Empty, deletedRevision.VariationAssetRevisionPointId);
 					context.ImportInformation.AddDeletedEntity(vEntityRevisionImportIdentifier);
 				}
 			}
