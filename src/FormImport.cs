@@ -49,36 +49,36 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
             // Stays null when the document carries no ContextStereoType, so an absent reference
             // clears any stereotype that was set on the entity before.
-            IStereoType isContextStereoType = null;
+            IStereoType contextStereoType = null;
             if (references.ContainsKey("ContextStereoType"))
             {
-                string isContextStereoTypeOldId = references["ContextStereoType"];
+                string contextStereoTypeOldId = references["ContextStereoType"];
                 // When the reference check fails, Completed is returned and the assignment below
                 // is skipped. The entity's current ContextStereoType is then left as it was,
                 // rather than being overwritten.
-                if (!CheckReferenceIsValid(entity, entityId, oldId, isContextStereoTypeOldId, parentEntity, references, context))
+                if (!CheckReferenceIsValid(entity, entityId, oldId, contextStereoTypeOldId, parentEntity, references, context))
                 {
                     return RequiredReferencesState.Completed;
                 }
                 // The reference holds the id used in the document. It has to be mapped to the
                 // entity created or matched in this import, not to a stored id.
-                isContextStereoType = context.IStereoTypeImportInstance.QueryNewEntityForOldId(isContextStereoTypeOldId, context);
-                if (isContextStereoType == null)
+                contextStereoType = context.IStereoTypeImportInstance.QueryNewEntityForOldId(contextStereoTypeOldId, context);
+                if (contextStereoType == null)
                 {
                     // The stereotype has not been imported yet. The Form is registered as waiting
                     // on it, with enough state (parent, mode, reader) for the step to be retried
                     // later.
-                    context.AddDependentUnsavedEntity(isContextStereoTypeOldId, oldId, parentEntity, parentChildPropertyName, elementImportMode, xmlReader);
+                    context.AddDependentUnsavedEntity(contextStereoTypeOldId, oldId, parentEntity, parentChildPropertyName, elementImportMode, xmlReader);
                     return RequiredReferencesState.IncompleteDependentTypeMissing;
                 }
                 // Once the dependency resolves, any earlier waiting registration is dropped so the
                 // same Form is not processed again for it.
-                context.RemoveDependentUnsavedEntityIfExists(isContextStereoTypeOldId, oldId, parentEntity, xmlReader);
+                context.RemoveDependentUnsavedEntityIfExists(contextStereoTypeOldId, oldId, parentEntity, xmlReader);
             }
 
             // This runs on every path that gets this far. A missing ContextStereoType key
             // therefore sets the property to null.
-            entity.ContextStereoType = isContextStereoType;
+            entity.ContextStereoType = contextStereoType;
 
             return RequiredReferencesState.Completed;
         }
@@ -223,10 +223,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 // unchanged.
                 if (refValue != null)
                 {
-                    QueryInstance isContextQueryInstance = context.QueryInstanceImportInstance.QueryNewEntityForOldId(refValue, context);
-                    if (isContextQueryInstance != null)
+                    QueryInstance contextQueryInstance = context.QueryInstanceImportInstance.QueryNewEntityForOldId(refValue, context);
+                    if (contextQueryInstance != null)
                     {
-                        entity.ContextQueryInstance = isContextQueryInstance;
+                        entity.ContextQueryInstance = contextQueryInstance;
                     }
                     else
                     {
@@ -413,10 +413,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // This uses the Form's revision recorded at the merge replication point. A newer
             // current Version means the entity was changed after that point and must not be
             // overwritten.
-            FormRevision ifRev = entity.GetRevisionByRevisionPointId(context.NHibernateSession, mergeReplicationPoint.Id);
+            FormRevision revisionAtMergePoint = entity.GetRevisionByRevisionPointId(context.NHibernateSession, mergeReplicationPoint.Id);
             // If no revision exists for that point, the result is false and the entity is treated
             // as unmodified.
-            if (ifRev != null && ifRev.EntityVersion < entity.Version)
+            if (revisionAtMergePoint != null && revisionAtMergePoint.EntityVersion < entity.Version)
             {
                 return true;
             }
@@ -721,11 +721,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 {
                     return ComparisionState.Mismatch;
                 }
-                string isContextStereoTypeOldId = references["ContextStereoType"];
-                if (isContextStereoTypeOldId != null)
+                string contextStereoTypeOldId = references["ContextStereoType"];
+                if (contextStereoTypeOldId != null)
                 {
-                    IStereoType isContextStereoType = context.IStereoTypeImportInstance.QueryNewEntityForOldId(isContextStereoTypeOldId, context);
-                    if (isContextStereoType == null)
+                    IStereoType contextStereoType = context.IStereoTypeImportInstance.QueryNewEntityForOldId(contextStereoTypeOldId, context);
+                    if (contextStereoType == null)
                     {
                         // The referenced entity has not been imported yet, so equality cannot be
                         // decided. The caller is asked to retry instead of treating this as a
@@ -734,7 +734,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                     }
                     // Identity is compared by Id, not by object reference, because the mapped
                     // entity may be a different instance.
-                    if (entity.ContextStereoType.Id != isContextStereoType.Id)
+                    if (entity.ContextStereoType.Id != contextStereoType.Id)
                     {
                         return ComparisionState.Mismatch;
                     }
@@ -754,15 +754,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 {
                     return ComparisionState.Mismatch;
                 }
-                string isContextQueryInstanceOldId = references["ContextQueryInstance"];
-                if (isContextQueryInstanceOldId != null)
+                string contextQueryInstanceOldId = references["ContextQueryInstance"];
+                if (contextQueryInstanceOldId != null)
                 {
-                    QueryInstance isContextQueryInstance = context.QueryInstanceImportInstance.QueryNewEntityForOldId(isContextQueryInstanceOldId, context);
-                    if (isContextQueryInstance == null)
+                    QueryInstance contextQueryInstance = context.QueryInstanceImportInstance.QueryNewEntityForOldId(contextQueryInstanceOldId, context);
+                    if (contextQueryInstance == null)
                     {
                         return ComparisionState.IncompleteDependencyMissing;
                     }
-                    if (entity.ContextQueryInstance.Id != isContextQueryInstance.Id)
+                    if (entity.ContextQueryInstance.Id != contextQueryInstance.Id)
                     {
                         return ComparisionState.Mismatch;
                     }
