@@ -93,16 +93,16 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // rank, then hierarchy access. Only children registered during marking are written.
             IEnumerable<EntityIdentifier> collectionOwnedElementsChildrens = GetMarkedChildrenIdentifiers(entityIdentifier, "OwnedElements", context);
 
-            foreach (var combo in collectionOwnedElementsChildrens)
+            foreach (var childIdentifier in collectionOwnedElementsChildrens)
             {
-                context.GetExporterInstance(combo.Type).Write(combo, "OwnedElements", writer, context);
+                context.GetExporterInstance(childIdentifier.Type).Write(childIdentifier, "OwnedElements", writer, context);
             }
         
             IEnumerable<EntityIdentifier> collectionAllPropertiesChildrens = GetMarkedChildrenIdentifiers(entityIdentifier, "AllProperties", context);
         
-            foreach (var combo in collectionAllPropertiesChildrens)
+            foreach (var childIdentifier in collectionAllPropertiesChildrens)
             {
-                context.GetExporterInstance(combo.Type).Write(combo, "AllProperties", writer, context);
+                context.GetExporterInstance(childIdentifier.Type).Write(childIdentifier, "AllProperties", writer, context);
             }
         
             var codeIdentifier = GetMarkedChildIdentifier(entityIdentifier, "Code", context);
@@ -125,9 +125,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         
             IEnumerable<EntityIdentifier> collectionElementHierarchyAccessChildrens = GetMarkedChildrenIdentifiers(entityIdentifier, "ElementHierarchyAccess", context);
         
-            foreach (var combo in collectionElementHierarchyAccessChildrens)
+            foreach (var childIdentifier in collectionElementHierarchyAccessChildrens)
             {
-                context.GetExporterInstance(combo.Type).Write(combo, "ElementHierarchyAccess", writer, context);
+                context.GetExporterInstance(childIdentifier.Type).Write(childIdentifier, "ElementHierarchyAccess", writer, context);
             }
         }
         #endregion
@@ -193,17 +193,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override void MarkChildren(IElement entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
             IEnumerable<EntityIdentifier> collectionOwnedElementsChildrens = GetChildOwnedElementsIdentifiers(entity, context);
-            foreach (var combo in collectionOwnedElementsChildrens)
+            foreach (var childIdentifier in collectionOwnedElementsChildrens)
             {
-                context.GetExporterInstance(combo.Type).MarkForExportWithChildren(combo, context);
-                AddMarkedChildEntity(entityIdentifier, "OwnedElements", combo, context);
+                context.GetExporterInstance(childIdentifier.Type).MarkForExportWithChildren(childIdentifier, context);
+                AddMarkedChildEntity(entityIdentifier, "OwnedElements", childIdentifier, context);
             }
         
             IEnumerable<EntityIdentifier> collectionAllPropertiesChildrens = GetChildAllPropertiesIdentifiers(entity, context);
-            foreach (var combo in collectionAllPropertiesChildrens)
+            foreach (var childIdentifier in collectionAllPropertiesChildrens)
             {
-                context.GetExporterInstance(combo.Type).MarkForExportWithChildren(combo, context);
-                AddMarkedChildEntity(entityIdentifier, "AllProperties", combo, context);
+                context.GetExporterInstance(childIdentifier.Type).MarkForExportWithChildren(childIdentifier, context);
+                AddMarkedChildEntity(entityIdentifier, "AllProperties", childIdentifier, context);
             }
         
             var codeIdentifier = GetChildCodeIdentifier(entity, context);
@@ -221,10 +221,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             }
 
             var collectionElementHierarchyAccessChildrens = GetChildElementHierarchyAccessIdentifiers(entity, context);
-            foreach (var combo in collectionElementHierarchyAccessChildrens)
+            foreach (var childIdentifier in collectionElementHierarchyAccessChildrens)
             {
-                context.GetExporterInstance(combo.Type).MarkForExportWithChildren(combo, context);
-                AddMarkedChildEntity(entityIdentifier, "ElementHierarchyAccess", combo, context);
+                context.GetExporterInstance(childIdentifier.Type).MarkForExportWithChildren(childIdentifier, context);
+                AddMarkedChildEntity(entityIdentifier, "ElementHierarchyAccess", childIdentifier, context);
             }
         }
         #endregion
@@ -260,18 +260,18 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
             Func<IElement, bool> predicate = childEntity => CanExportChildOwnedElement(entity, childEntity, context);
             var children = new Collection<EntityIdentifier>();
-            foreach(var combo in EntityExportQueryService.GetOwnedElements(context, entity).Where(predicate))
+            foreach(var ownedElement in EntityExportQueryService.GetOwnedElements(context, entity).Where(predicate))
             {
                 // The context can exclude an individual child by id even when its collection is
                 // exported. Skipped children are neither marked nor written.
-                if (context.IgnoreChildByExport("IElement.OwnedElements", combo.Id))
+                if (context.IgnoreChildByExport("IElement.OwnedElements", ownedElement.Id))
                 {
                     continue;
                 }
 
                 // The identifier uses the runtime type, so GetExporterInstance picks the exporter
                 // for the concrete subtype rather than this one.
-                var entityIdentifier = new EntityIdentifier(combo.GetType(), EntityManager.GetIdentifier(combo, context));
+                var entityIdentifier = new EntityIdentifier(ownedElement.GetType(), EntityManager.GetIdentifier(ownedElement, context));
                 children.Add(entityIdentifier);
             }
             return children;
@@ -288,14 +288,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // ExportChildEntities check filter this collection.
             Func<IProperty, bool> predicate = childEntityInstance => true;
             var children = new Collection<EntityIdentifier>();
-            foreach(var combo in entity.AllProperties.Where(predicate))
+            foreach(var property in entity.AllProperties.Where(predicate))
             {
-                if (context.IgnoreChildByExport("IElement.AllProperties", combo.Id))
+                if (context.IgnoreChildByExport("IElement.AllProperties", property.Id))
                 {
                     continue;
                 }
 
-                var entityIdentifier = new EntityIdentifier(combo.GetType(), EntityManager.GetIdentifier(combo, context));
+                var entityIdentifier = new EntityIdentifier(property.GetType(), EntityManager.GetIdentifier(property, context));
                 children.Add(entityIdentifier);
             }
             return children;
@@ -343,8 +343,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 return null;
             }
 
-            var combo = entity.Code;
-            return combo == null ? null : new EntityIdentifier(combo.GetType(), EntityManager.GetIdentifier(combo, context));
+            var code = entity.Code;
+            return code == null ? null : new EntityIdentifier(code.GetType(), EntityManager.GetIdentifier(code, context));
         }
 
         private EntityIdentifier GetChildElementPositionIdentifier(IElement entity, ExportContext context)
@@ -354,8 +354,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 return null;
             }
 
-            var combo = entity.ElementPosition;
-            return combo == null ? null : new EntityIdentifier(combo.GetType(), EntityManager.GetIdentifier(combo, context));
+            var elementPosition = entity.ElementPosition;
+            return elementPosition == null ? null : new EntityIdentifier(elementPosition.GetType(), EntityManager.GetIdentifier(elementPosition, context));
         }
 
         private EntityIdentifier GetChildElementRankIdentifier(IElement entity, ExportContext context)
@@ -365,8 +365,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 return null;
             }
 
-            var combo = entity.ElementRank;
-            return combo == null ? null : new EntityIdentifier(combo.GetType(), EntityManager.GetIdentifier(combo, context));
+            var elementRank = entity.ElementRank;
+            return elementRank == null ? null : new EntityIdentifier(elementRank.GetType(), EntityManager.GetIdentifier(elementRank, context));
         }
 
         private EntityIdentifier GetAssociatedDescribingDocumentIdentifier(IElement entity, ExportContext context)
@@ -392,14 +392,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // predicate rejects every row, so the collection comes out empty.
             Func<ElementHierarchyAccess, bool> predicate = eha => context.IsFullSystemExport && (eha.ProjectGroup != null || eha.IsAllUsersRight());
             var children = new Collection<EntityIdentifier>();
-            foreach(var combo in entity.ElementHierarchyAccess.Where(predicate))
+            foreach(var elementHierarchyAccess in entity.ElementHierarchyAccess.Where(predicate))
             {
-                if (context.IgnoreChildByExport("IElement.ElementHierarchyAccess", combo.Id))
+                if (context.IgnoreChildByExport("IElement.ElementHierarchyAccess", elementHierarchyAccess.Id))
                 {
                     continue;
                 }
 
-                var entityIdentifier = new EntityIdentifier(combo.GetType(), EntityManager.GetIdentifier(combo, context));
+                var entityIdentifier = new EntityIdentifier(elementHierarchyAccess.GetType(), EntityManager.GetIdentifier(elementHierarchyAccess, context));
                 children.Add(entityIdentifier);
             }
             return children;
