@@ -16,10 +16,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 	{
 		public override RequiredReferencesState UpdateRequiredReferences(global::Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern entity, object entityId, string oldId, EntityIdentifier parentEntity, string parentChildPropertyName, Dictionary<string, string> references, XmlReader xmlReader, ElementImportMode elementImportMode, ImportContext context)
 		{
-			RequiredReferencesState _requiredreferencesstate0 = context.IElementImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context);
+			RequiredReferencesState baseState = context.IElementImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context);
 			// A missing required reference in the base record stops the check. Pattern itself adds
 			// no required references.
-			if (_requiredreferencesstate0 == RequiredReferencesState.MissingReferenceFound) return _requiredreferencesstate0;
+			if (baseState == RequiredReferencesState.MissingReferenceFound) return baseState;
 			return RequiredReferencesState.NoMissingReferenceFound;
 		}
 
@@ -221,10 +221,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
 		{
-			ChildMergeState _childmergestate0 = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
+			ChildMergeState baseMergeState = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
 			// The base IElement merge runs first. A child it merged, or one whose dependency is
 			// still missing, is passed back without checking the Pattern-specific children.
-			if (_childmergestate0 == ChildMergeState.DependencyElementMissing || _childmergestate0 == ChildMergeState.ChildMerged) return _childmergestate0;
+			if (baseMergeState == ChildMergeState.DependencyElementMissing || baseMergeState == ChildMergeState.ChildMerged) return baseMergeState;
 			// Child elements from any other namespace are not Pattern entities and are left
 			// unmerged.
 			if (xmlReader.NamespaceURI != context.Configuration.EntitiesNamespace) return ChildMergeState.NoChildElementMerged;
@@ -456,17 +456,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				}
 			}
 			else if (entity.FormToEditAfterApplyPattern != null) return ComparisionState.EntityNotEqual;
-			ComparisionState _comparisionstate0 = context.IElementImportInstance.CheckEqualityOnReferences(entity, references, context);
+			ComparisionState baseState = context.IElementImportInstance.CheckEqualityOnReferences(entity, references, context);
 			// The base reference check runs only after every Pattern reference has matched. Any
 			// result other than EntityEqual is passed through unchanged.
-			if (_comparisionstate0 != ComparisionState.EntityEqual) return _comparisionstate0;
+			if (baseState != ComparisionState.EntityEqual) return baseState;
 			return ComparisionState.EntityEqual;
 		}
 
 		public override ComparisionState PerformPreliminaryFileStreamCheck(global::Ixtevo.Objectif.Components.EntityComponent.Entities.Pattern entity, XmlReader reader, ImportContext context)
 		{
-			ComparisionState _comparisionstate0 = context.IElementImportInstance.PerformPreliminaryFileStreamCheck(entity, reader, context);
-			if (_comparisionstate0 != ComparisionState.EntityEqual) return _comparisionstate0;
+			ComparisionState baseState = context.IElementImportInstance.PerformPreliminaryFileStreamCheck(entity, reader, context);
+			if (baseState != ComparisionState.EntityEqual) return baseState;
 			return ComparisionState.EntityEqual;
 		}
 
