@@ -709,10 +709,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             DatabaseUser parentEntity = EntityManager.Load<DatabaseUser>(entityIdentifier.Id, context);
             // This selector accepts every notification, so all of them are registered as existing
             // children.
-            Func<ElementNotification, bool> channelElementElementsSelector = childEntityInstance => true;
+            Func<ElementNotification, bool> childFilter = childEntityInstance => true;
             
             foreach (ElementNotification childEntityInstance in
-                parentEntity.ElementNotifications.Where(channelElementElementsSelector))            {
+                parentEntity.ElementNotifications.Where(childFilter))            {
                 context.ImportInformation.AddChildEntity(entityIdentifier, "ElementNotifications",
                     new EntityImportIdentifier(childEntityInstance.GetType(),
                         EntityManager.GetIdentifier(childEntityInstance, context),
@@ -740,9 +740,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // This selector rejects every token, so no existing access token is ever registered as
             // a child. Together with IsMergeOrCreateAllowed, PersonalAccessTokens are not matched
             // or created through this import.
-            Func<AccessToken, bool> channelElementElementsSelector = childEntityInstance => false;            
+            Func<AccessToken, bool> childFilter = childEntityInstance => false;            
             foreach (AccessToken childEntityInstance in
-                parentEntity.PersonalAccessTokens.Where(channelElementElementsSelector))            {
+                parentEntity.PersonalAccessTokens.Where(childFilter))            {
                 context.ImportInformation.AddChildEntity(entityIdentifier, "PersonalAccessTokens",
                     new EntityImportIdentifier(childEntityInstance.GetType(),
                         EntityManager.GetIdentifier(childEntityInstance, context),
@@ -753,10 +753,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         private void ReadAuthenticatedClientsChild(EntityIdentifier entityIdentifier, ImportContext context)        { 
             DatabaseUser parentEntity = EntityManager.Load<DatabaseUser>(entityIdentifier.Id, context);
-            Func<AuthenticatedClient, bool> channelElementElementsSelector = childEntityInstance => true;
+            Func<AuthenticatedClient, bool> childFilter = childEntityInstance => true;
             
             foreach (AuthenticatedClient childEntityInstance in
-                parentEntity.AuthenticatedClients.Where(channelElementElementsSelector))            {
+                parentEntity.AuthenticatedClients.Where(childFilter))            {
                 context.ImportInformation.AddChildEntity(entityIdentifier, "AuthenticatedClients",
                     new EntityImportIdentifier(childEntityInstance.GetType(),
                         EntityManager.GetIdentifier(childEntityInstance, context),
@@ -767,10 +767,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         private void ReadPasswordHistoryChild(EntityIdentifier entityIdentifier, ImportContext context)        { 
             DatabaseUser parentEntity = EntityManager.Load<DatabaseUser>(entityIdentifier.Id, context);
-            Func<PasswordHistory, bool> channelElementElementsSelector = childEntityInstance => true;
+            Func<PasswordHistory, bool> childFilter = childEntityInstance => true;
             
             foreach (PasswordHistory childEntityInstance in
-                parentEntity.PasswordHistory.Where(channelElementElementsSelector))            {
+                parentEntity.PasswordHistory.Where(childFilter))            {
                 context.ImportInformation.AddChildEntity(entityIdentifier, "PasswordHistory",
                     new EntityImportIdentifier(childEntityInstance.GetType(),
                         EntityManager.GetIdentifier(childEntityInstance, context),
@@ -805,10 +805,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         private void ReadGrantedEmployeeDataAuthorizationsChild(EntityIdentifier entityIdentifier, ImportContext context)        { 
             DatabaseUser parentEntity = EntityManager.Load<DatabaseUser>(entityIdentifier.Id, context);
-            Func<EmployeeDataAuthorization, bool> channelElementElementsSelector = childEntityInstance => true;
+            Func<EmployeeDataAuthorization, bool> childFilter = childEntityInstance => true;
             
             foreach (EmployeeDataAuthorization childEntityInstance in
-                parentEntity.GrantedEmployeeDataAuthorizations.Where(channelElementElementsSelector))            {
+                parentEntity.GrantedEmployeeDataAuthorizations.Where(childFilter))            {
                 context.ImportInformation.AddChildEntity(entityIdentifier, "GrantedEmployeeDataAuthorizations",
                     new EntityImportIdentifier(childEntityInstance.GetType(),
                         EntityManager.GetIdentifier(childEntityInstance, context),

@@ -2519,9 +2519,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
       var entityInstance = EntityManager.Load<Project>(entityIdentifier.Id, context);
 
       // The filter accepts every child, so all children of the collection are recorded.
-      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.CostCategory, bool> isVariantEntity = (childEntityInstance) => { return true; };
+      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.CostCategory, bool> childFilter = (childEntityInstance) => { return true; };
 
-      foreach (var childEntityInstance in entityInstance.CostCategories.Where(isVariantEntity))
+      foreach (var childEntityInstance in entityInstance.CostCategories.Where(childFilter))
       {
         // The identifier carries the child's database id, UUID, OUID, CUID and deviance
         // identifier. MergeByDevianceEntityIdentifier uses the deviance identifier to match
@@ -2534,9 +2534,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       var entityInstance = EntityManager.Load<Project>(entityIdentifier.Id, context);
 
-      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.Calendar, bool> isVariantEntity = (childEntityInstance) => { return true; };
+      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.Calendar, bool> childFilter = (childEntityInstance) => { return true; };
 
-      foreach (var childEntityInstance in entityInstance.Calendars.Where(isVariantEntity))
+      foreach (var childEntityInstance in entityInstance.Calendars.Where(childFilter))
       {
         context.ImportInformation.AddChildEntity(entityIdentifier, "Calendars", new EntityImportIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier(childEntityInstance, context), context.CalendarImportInstance.GetUuid(childEntityInstance, context), context.CalendarImportInstance.GetOuid(childEntityInstance, context), context.CalendarImportInstance.GetCuid(childEntityInstance, context), context.CalendarImportInstance.GetDevianceEntityIdentifier(childEntityInstance, context)));
       }
@@ -2546,9 +2546,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       var entityInstance = EntityManager.Load<Project>(entityIdentifier.Id, context);
 
-      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.WorkingDay, bool> isVariantEntity = (childEntityInstance) => { return true; };
+      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.WorkingDay, bool> childFilter = (childEntityInstance) => { return true; };
 
-      foreach (var childEntityInstance in entityInstance.WorkingDays.Where(isVariantEntity))
+      foreach (var childEntityInstance in entityInstance.WorkingDays.Where(childFilter))
       {
         context.ImportInformation.AddChildEntity(entityIdentifier, "WorkingDays", new EntityImportIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier(childEntityInstance, context), context.WorkingDayImportInstance.GetUuid(childEntityInstance, context), context.WorkingDayImportInstance.GetOuid(childEntityInstance, context), context.WorkingDayImportInstance.GetCuid(childEntityInstance, context), context.WorkingDayImportInstance.GetDevianceEntityIdentifier(childEntityInstance, context)));
       }
@@ -2558,9 +2558,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       var entityInstance = EntityManager.Load<Project>(entityIdentifier.Id, context);
 
-      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.SettingGroup, bool> isVariantEntity = (childEntityInstance) => { return true; };
+      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.SettingGroup, bool> childFilter = (childEntityInstance) => { return true; };
 
-      foreach (var childEntityInstance in entityInstance.SettingGroups.Where(isVariantEntity))
+      foreach (var childEntityInstance in entityInstance.SettingGroups.Where(childFilter))
       {
         context.ImportInformation.AddChildEntity(entityIdentifier, "SettingGroups", new EntityImportIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier(childEntityInstance, context), context.SettingGroupImportInstance.GetUuid(childEntityInstance, context), context.SettingGroupImportInstance.GetOuid(childEntityInstance, context), context.SettingGroupImportInstance.GetCuid(childEntityInstance, context), context.SettingGroupImportInstance.GetDevianceEntityIdentifier(childEntityInstance, context)));
       }
@@ -2570,9 +2570,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       var entityInstance = EntityManager.Load<Project>(entityIdentifier.Id, context);
 
-      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType, bool> isVariantEntity = (childEntityInstance) => { return true; };
+      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.IStereoType, bool> childFilter = (childEntityInstance) => { return true; };
 
-      foreach (var childEntityInstance in entityInstance.ContextStereoTypes.Where(isVariantEntity))
+      foreach (var childEntityInstance in entityInstance.ContextStereoTypes.Where(childFilter))
       {
         context.ImportInformation.AddChildEntity(entityIdentifier, "ContextStereoTypes", new EntityImportIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier(childEntityInstance, context), context.IStereoTypeImportInstance.GetUuid(childEntityInstance, context), context.IStereoTypeImportInstance.GetOuid(childEntityInstance, context), context.IStereoTypeImportInstance.GetCuid(childEntityInstance, context), context.IStereoTypeImportInstance.GetDevianceEntityIdentifier(childEntityInstance, context)));
       }
@@ -2582,9 +2582,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       var entityInstance = EntityManager.Load<Project>(entityIdentifier.Id, context);
 
-      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.UniqueIdSettings, bool> isVariantEntity = (childEntityInstance) => { return true; };
+      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.UniqueIdSettings, bool> childFilter = (childEntityInstance) => { return true; };
 
-      foreach (var childEntityInstance in entityInstance.UniqueIdSettings.Where(isVariantEntity))
+      foreach (var childEntityInstance in entityInstance.UniqueIdSettings.Where(childFilter))
       {
         context.ImportInformation.AddChildEntity(entityIdentifier, "UniqueIdSettings", new EntityImportIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier(childEntityInstance, context), context.UniqueIdSettingsImportInstance.GetUuid(childEntityInstance, context), context.UniqueIdSettingsImportInstance.GetOuid(childEntityInstance, context), context.UniqueIdSettingsImportInstance.GetCuid(childEntityInstance, context), context.UniqueIdSettingsImportInstance.GetDevianceEntityIdentifier(childEntityInstance, context)));
       }
@@ -2594,9 +2594,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       var entityInstance = EntityManager.Load<Project>(entityIdentifier.Id, context);
 
-      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.UniqueId, bool> isVariantEntity = (childEntityInstance) => { return true; };
+      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.UniqueId, bool> childFilter = (childEntityInstance) => { return true; };
 
-      foreach (var childEntityInstance in entityInstance.UniqueIds.Where(isVariantEntity))
+      foreach (var childEntityInstance in entityInstance.UniqueIds.Where(childFilter))
       {
         context.ImportInformation.AddChildEntity(entityIdentifier, "UniqueIds", new EntityImportIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier(childEntityInstance, context), context.UniqueIdImportInstance.GetUuid(childEntityInstance, context), context.UniqueIdImportInstance.GetOuid(childEntityInstance, context), context.UniqueIdImportInstance.GetCuid(childEntityInstance, context), context.UniqueIdImportInstance.GetDevianceEntityIdentifier(childEntityInstance, context)));
       }
@@ -2606,7 +2606,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       var entityInstance = EntityManager.Load<Project>(entityIdentifier.Id, context);
 
-      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.ObjectifTaskConfiguration, bool> isVariantEntity = (childEntityInstance) => { return true; };
+      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.ObjectifTaskConfiguration, bool> childFilter = (childEntityInstance) => { return true; };
 
       // Task configurations are recorded as existing children only when creating a variant or
       // merging. In any other mode none are recorded, so no incoming configuration can match an
@@ -2614,9 +2614,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
       var allowMerge = context.Configuration.IsCreateVariantProjectOrOrganization() || context.Configuration.IsMergeProjectOrOrganization();
       // The filter is replaced, so the "accept all" filter above has no effect for this
       // collection.
-      isVariantEntity = (childEntityInstance) => { return allowMerge; };
+      childFilter = (childEntityInstance) => { return allowMerge; };
 
-      foreach (var childEntityInstance in entityInstance.ObjectifTaskConfigurations.Where(isVariantEntity))
+      foreach (var childEntityInstance in entityInstance.ObjectifTaskConfigurations.Where(childFilter))
       {
         context.ImportInformation.AddChildEntity(entityIdentifier, "ObjectifTaskConfigurations", new EntityImportIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier(childEntityInstance, context), context.ObjectifTaskConfigurationImportInstance.GetUuid(childEntityInstance, context), context.ObjectifTaskConfigurationImportInstance.GetOuid(childEntityInstance, context), context.ObjectifTaskConfigurationImportInstance.GetCuid(childEntityInstance, context), context.ObjectifTaskConfigurationImportInstance.GetDevianceEntityIdentifier(childEntityInstance, context)));
       }
@@ -2626,9 +2626,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       var entityInstance = EntityManager.Load<Project>(entityIdentifier.Id, context);
 
-      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.RemoteProject, bool> isVariantEntity = (childEntityInstance) => { return true; };
+      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.RemoteProject, bool> childFilter = (childEntityInstance) => { return true; };
 
-      foreach (var childEntityInstance in entityInstance.RemoteProjectReferences.Where(isVariantEntity))
+      foreach (var childEntityInstance in entityInstance.RemoteProjectReferences.Where(childFilter))
       {
         context.ImportInformation.AddChildEntity(entityIdentifier, "RemoteProjectReferences", new EntityImportIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier(childEntityInstance, context), context.RemoteProjectImportInstance.GetUuid(childEntityInstance, context), context.RemoteProjectImportInstance.GetOuid(childEntityInstance, context), context.RemoteProjectImportInstance.GetCuid(childEntityInstance, context), context.RemoteProjectImportInstance.GetDevianceEntityIdentifier(childEntityInstance, context)));
       }
@@ -2638,9 +2638,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       var entityInstance = EntityManager.Load<Project>(entityIdentifier.Id, context);
 
-      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.RemoteServiceAuthentication, bool> isVariantEntity = (childEntityInstance) => { return true; };
+      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.RemoteServiceAuthentication, bool> childFilter = (childEntityInstance) => { return true; };
 
-      foreach (var childEntityInstance in entityInstance.RemoteServiceAuthentications.Where(isVariantEntity))
+      foreach (var childEntityInstance in entityInstance.RemoteServiceAuthentications.Where(childFilter))
       {
         context.ImportInformation.AddChildEntity(entityIdentifier, "RemoteServiceAuthentications", new EntityImportIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier(childEntityInstance, context), context.RemoteServiceAuthenticationImportInstance.GetUuid(childEntityInstance, context), context.RemoteServiceAuthenticationImportInstance.GetOuid(childEntityInstance, context), context.RemoteServiceAuthenticationImportInstance.GetCuid(childEntityInstance, context), context.RemoteServiceAuthenticationImportInstance.GetDevianceEntityIdentifier(childEntityInstance, context)));
       }
@@ -2650,9 +2650,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       var entityInstance = EntityManager.Load<Project>(entityIdentifier.Id, context);
 
-      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.StereotypeSettings, bool> isVariantEntity = (childEntityInstance) => { return true; };
+      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.StereotypeSettings, bool> childFilter = (childEntityInstance) => { return true; };
 
-      foreach (var childEntityInstance in entityInstance.StereotypeSettings.Where(isVariantEntity))
+      foreach (var childEntityInstance in entityInstance.StereotypeSettings.Where(childFilter))
       {
         context.ImportInformation.AddChildEntity(entityIdentifier, "StereotypeSettings", new EntityImportIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier(childEntityInstance, context), context.StereotypeSettingsImportInstance.GetUuid(childEntityInstance, context), context.StereotypeSettingsImportInstance.GetOuid(childEntityInstance, context), context.StereotypeSettingsImportInstance.GetCuid(childEntityInstance, context), context.StereotypeSettingsImportInstance.GetDevianceEntityIdentifier(childEntityInstance, context)));
       }
@@ -2662,9 +2662,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       var entityInstance = EntityManager.Load<Project>(entityIdentifier.Id, context);
 
-      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.ExtensionCommand, bool> isVariantEntity = (childEntityInstance) => { return true; };
+      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.ExtensionCommand, bool> childFilter = (childEntityInstance) => { return true; };
 
-      foreach (var childEntityInstance in entityInstance.ExtensionCommands.Where(isVariantEntity))
+      foreach (var childEntityInstance in entityInstance.ExtensionCommands.Where(childFilter))
       {
         context.ImportInformation.AddChildEntity(entityIdentifier, "ExtensionCommands", new EntityImportIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier(childEntityInstance, context), context.ExtensionCommandImportInstance.GetUuid(childEntityInstance, context), context.ExtensionCommandImportInstance.GetOuid(childEntityInstance, context), context.ExtensionCommandImportInstance.GetCuid(childEntityInstance, context), context.ExtensionCommandImportInstance.GetDevianceEntityIdentifier(childEntityInstance, context)));
       }
@@ -2674,9 +2674,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       var entityInstance = EntityManager.Load<Project>(entityIdentifier.Id, context);
 
-      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.HourlyRate, bool> isVariantEntity = (childEntityInstance) => { return true; };
+      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.HourlyRate, bool> childFilter = (childEntityInstance) => { return true; };
 
-      foreach (var childEntityInstance in entityInstance.HourlyRates.Where(isVariantEntity))
+      foreach (var childEntityInstance in entityInstance.HourlyRates.Where(childFilter))
       {
         context.ImportInformation.AddChildEntity(entityIdentifier, "HourlyRates", new EntityImportIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier(childEntityInstance, context), context.HourlyRateImportInstance.GetUuid(childEntityInstance, context), context.HourlyRateImportInstance.GetOuid(childEntityInstance, context), context.HourlyRateImportInstance.GetCuid(childEntityInstance, context), context.HourlyRateImportInstance.GetDevianceEntityIdentifier(childEntityInstance, context)));
       }
@@ -2686,9 +2686,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       var entityInstance = EntityManager.Load<Project>(entityIdentifier.Id, context);
 
-      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.ProjectBudget, bool> isVariantEntity = (childEntityInstance) => { return true; };
+      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.ProjectBudget, bool> childFilter = (childEntityInstance) => { return true; };
 
-      foreach (var childEntityInstance in entityInstance.Budgets.Where(isVariantEntity))
+      foreach (var childEntityInstance in entityInstance.Budgets.Where(childFilter))
       {
         context.ImportInformation.AddChildEntity(entityIdentifier, "Budgets", new EntityImportIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier(childEntityInstance, context), context.ProjectBudgetImportInstance.GetUuid(childEntityInstance, context), context.ProjectBudgetImportInstance.GetOuid(childEntityInstance, context), context.ProjectBudgetImportInstance.GetCuid(childEntityInstance, context), context.ProjectBudgetImportInstance.GetDevianceEntityIdentifier(childEntityInstance, context)));
       }
@@ -2698,9 +2698,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       var entityInstance = EntityManager.Load<Project>(entityIdentifier.Id, context);
 
-      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.AssignedResourcePool, bool> isVariantEntity = (childEntityInstance) => { return true; };
+      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.AssignedResourcePool, bool> childFilter = (childEntityInstance) => { return true; };
 
-      foreach (var childEntityInstance in entityInstance.AssignedResourcePools.Where(isVariantEntity))
+      foreach (var childEntityInstance in entityInstance.AssignedResourcePools.Where(childFilter))
       {
         context.ImportInformation.AddChildEntity(entityIdentifier, "AssignedResourcePools", new EntityImportIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier(childEntityInstance, context), context.AssignedResourcePoolImportInstance.GetUuid(childEntityInstance, context), context.AssignedResourcePoolImportInstance.GetOuid(childEntityInstance, context), context.AssignedResourcePoolImportInstance.GetCuid(childEntityInstance, context), context.AssignedResourcePoolImportInstance.GetDevianceEntityIdentifier(childEntityInstance, context)));
       }
@@ -2710,9 +2710,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       var entityInstance = EntityManager.Load<Project>(entityIdentifier.Id, context);
 
-      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.EntityDuplicationSettings, bool> isVariantEntity = (childEntityInstance) => { return true; };
+      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.EntityDuplicationSettings, bool> childFilter = (childEntityInstance) => { return true; };
 
-      foreach (var childEntityInstance in entityInstance.EntityDuplicationSettings.Where(isVariantEntity))
+      foreach (var childEntityInstance in entityInstance.EntityDuplicationSettings.Where(childFilter))
       {
         context.ImportInformation.AddChildEntity(entityIdentifier, "EntityDuplicationSettings", new EntityImportIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier(childEntityInstance, context), context.EntityDuplicationSettingsImportInstance.GetUuid(childEntityInstance, context), context.EntityDuplicationSettingsImportInstance.GetOuid(childEntityInstance, context), context.EntityDuplicationSettingsImportInstance.GetCuid(childEntityInstance, context), context.EntityDuplicationSettingsImportInstance.GetDevianceEntityIdentifier(childEntityInstance, context)));
       }
@@ -2733,9 +2733,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       var entityInstance = EntityManager.Load<Project>(entityIdentifier.Id, context);
 
-      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.ConfigurableAiAssistantCommand, bool> isVariantEntity = (childEntityInstance) => { return true; };
+      Func<Ixtevo.Objectif.Components.EntityComponent.Entities.ConfigurableAiAssistantCommand, bool> childFilter = (childEntityInstance) => { return true; };
 
-      foreach (var childEntityInstance in entityInstance.ConfigurableAiAssistantCommands.Where(isVariantEntity))
+      foreach (var childEntityInstance in entityInstance.ConfigurableAiAssistantCommands.Where(childFilter))
       {
         context.ImportInformation.AddChildEntity(entityIdentifier, "ConfigurableAiAssistantCommands", new EntityImportIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier(childEntityInstance, context), context.ConfigurableAiAssistantCommandImportInstance.GetUuid(childEntityInstance, context), context.ConfigurableAiAssistantCommandImportInstance.GetOuid(childEntityInstance, context), context.ConfigurableAiAssistantCommandImportInstance.GetCuid(childEntityInstance, context), context.ConfigurableAiAssistantCommandImportInstance.GetDevianceEntityIdentifier(childEntityInstance, context)));
       }

@@ -246,9 +246,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
             // This condition accepts every child, so only IgnoreChildByExport filters the
             // collection.
-            Func<ViewGroupProjectGroup, bool> conditionCondition = (childEntityInstance) => true;
+            Func<ViewGroupProjectGroup, bool> childFilter = (childEntityInstance) => true;
             Collection<EntityIdentifier> identifiers = new Collection<EntityIdentifier>();
-            foreach (ViewGroupProjectGroup viewGroupProjectGroup in entity.ViewGroupProjectGroups.Where(conditionCondition))
+            foreach (ViewGroupProjectGroup viewGroupProjectGroup in entity.ViewGroupProjectGroups.Where(childFilter))
             {
                 // The key is qualified with the owning type, "ViewGroup.ViewGroupProjectGroups",
                 // and the check is made per child by its Id, so single project groups can be left
