@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       // The project adds no required references of its own, so the result only becomes Unresolved
       // when the base element reports it. Otherwise Unambiguous is returned.
-      RequiredReferencesState hasUnresolvedReferences = RequiredReferencesState.Unambiguous;
+      RequiredReferencesState requiredReferencesState = RequiredReferencesState.Unambiguous;
 
       // Any base result other than Unresolved is replaced by Unambiguous, including any
       // intermediate state the base call may return.
@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         return RequiredReferencesState.Unresolved;
       }
 
-      return hasUnresolvedReferences;
+      return requiredReferencesState;
     }
 
     /// <summary>
