@@ -338,8 +338,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // merge replication point and the entity's current version is newer than the version
             // recorded there. For example, a recorded EntityVersion of 3 with a current Version of
             // 5 returns true; with no revision at that point it returns false.
-            var currentRevisionPoint = entity.GetRevisionByRevisionPointId(context.NHibernateSession, mergeReplicationPoint.Id);
-            if (currentRevisionPoint != null && currentRevisionPoint.EntityVersion < entity.Version)
+            var revisionAtMergePoint = entity.GetRevisionByRevisionPointId(context.NHibernateSession, mergeReplicationPoint.Id);
+            if (revisionAtMergePoint != null && revisionAtMergePoint.EntityVersion < entity.Version)
             {
                 return true;
             }

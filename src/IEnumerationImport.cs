@@ -300,14 +300,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // This looks up the entity's revision recorded at the merge replication point. If that
             // point has no revision, the entity counts as unmodified on the target.
-            IEnumerationRevision maximalRevision = entity.GetRevisionByRevisionPointId(context.NHibernateSession, mergeReplicationPoint.Id);
+            IEnumerationRevision revisionAtMergePoint = entity.GetRevisionByRevisionPointId(context.NHibernateSession, mergeReplicationPoint.Id);
 
-            if (maximalRevision != null)
+            if (revisionAtMergePoint != null)
             {
                 // The target has changed since the replication point only when the current version
                 // is higher than the version stored in that revision. An equal version means no
                 // change.
-                if (maximalRevision.EntityVersion < entity.Version)
+                if (revisionAtMergePoint.EntityVersion < entity.Version)
                 {
                     return true;
                 }

@@ -160,10 +160,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 														   ReplicationPointInformation mergeReplicationPoint)
 
 		{
-			var lastRevisionPurged = entity.GetRevisionByRevisionPointId(context.NHibernateSession, mergeReplicationPoint.Id);
-			if (lastRevisionPurged != null)
+			var revisionAtMergePoint = entity.GetRevisionByRevisionPointId(context.NHibernateSession, mergeReplicationPoint.Id);
+			if (revisionAtMergePoint != null)
 			{
-				if (lastRevisionPurged.EntityVersion < entity.Version)
+				if (revisionAtMergePoint.EntityVersion < entity.Version)
 				{
 					return true;
 				}
