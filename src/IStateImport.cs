@@ -366,9 +366,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // The last stored revision's point id is preferred; the base implementation is only
             // the fallback when the state has no revision yet.
-            IStateRevision mergeReplicatedEntity = entity.GetLastRevision(context.NHibernateSession);
-            if (mergeReplicatedEntity != null)
-                return mergeReplicatedEntity.IStateRevisionPointId;
+            IStateRevision lastRevision = entity.GetLastRevision(context.NHibernateSession);
+            if (lastRevision != null)
+                return lastRevision.IStateRevisionPointId;
 
             return base.GetLastRevisionId(entity, context);
         }
@@ -379,16 +379,16 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // locally deleted states are not brought back by the incoming file.
             if (context.Configuration.ImportMode != ImportMode.Default && context.Configuration.ConflictResolutionMode == ConflictResolutionMode.KeepLocal)
             {
-                foreach (IStateRevision mergeReplicatedEntity in IStateRevisionExtension.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid))
+                foreach (IStateRevision deletedRevision in IStateRevisionExtension.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid))
                 {
                     // Deleted entities carry no uuid, ouid or cuid here; they are identified only
                     // by the state id and its revision point.
                     EntityRevisionImportIdentifier newEntityIdentifier = new EntityRevisionImportIdentifier(typeof(IState),
-                        mergeReplicatedEntity.IStateId,
+                        deletedRevision.IStateId,
                         string.Empty,
                         string.Empty,
                         string.Empty,
-                        mergeReplicatedEntity.IStateRevisionPointId);
+                        deletedRevision.IStateRevisionPointId);
 
                     context.ImportInformation.AddDeletedEntity(newEntityIdentifier);
                 }

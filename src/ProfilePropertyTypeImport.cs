@@ -238,11 +238,11 @@ if (context.Configuration.ImportMode != ImportMode.Merge && context.Configuratio
 {
 //Add entities to deleted entity to advise the conflict resolution service that deleted ProfilePropertyTypes
 //are allowed to be resurrected if needed
-foreach (var deletedWPPackageAssemblyRevision in ProfilePropertyTypeRevisionExtension.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid))
+foreach (var deletedRevision in ProfilePropertyTypeRevisionExtension.GetDeletedEntities(null, context.NHibernateSession, context.TargetProjectUuid))
 {
 // The identifier carries only the entity id and revision point; the three id strings are left
 // empty.
-var identifier = new EntityRevisionImportIdentifier(typeof(ProfilePropertyType), deletedWPPackageAssemblyRevision.ProfilePropertyTypeId, string.Empty, string.Empty, string.Empty, deletedWPPackageAssemblyRevision.ProfilePropertyTypeRevisionPointId);
+var identifier = new EntityRevisionImportIdentifier(typeof(ProfilePropertyType), deletedRevision.ProfilePropertyTypeId, string.Empty, string.Empty, string.Empty, deletedRevision.ProfilePropertyTypeRevisionPointId);
 context.ImportInformation.AddDeletedEntity(identifier);
 }
 }
