@@ -636,15 +636,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 // entity has a property type.
                 if (referenceId != null)
                 {
-                    var newBusinessTaskFolder = context.IPropertyTypeImportInstance.QueryNewEntityForOldId(referenceId, context);
+                    var referencedPropertyType = context.IPropertyTypeImportInstance.QueryNewEntityForOldId(referenceId, context);
 
                     // Unresolved references are reported separately from NotEqual, so the caller
                     // can wait for the referenced entity rather than treat it as a conflict.
-                    if (newBusinessTaskFolder == null)
+                    if (referencedPropertyType == null)
                     {
                         return ComparisionState.ReferenceMissing;
                     }
-                    else if (entity.PropertyType.Id != newBusinessTaskFolder.Id)
+                    else if (entity.PropertyType.Id != referencedPropertyType.Id)
                     {
                         return ComparisionState.NotEqual;
                     }
