@@ -1257,7 +1257,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <returns>Returnst the element access errors.</returns>
         private static IList<long?> GetResolvableInternalConflictsWithoutElementAccess(ConflictInformation conflictInformation, List<ConflictInfo> resolvableInternalConflicts, HashSet<long> elementAccessIds)
         {
-            var deleteEntityIdulong = (long)conflictInformation.EntityId;
+            var deleteEntityId = (long)conflictInformation.EntityId;
             // A null or empty set means no reference is excluded.
             var haveElementAccess = elementAccessIds?.Count > 0;
             var resolvableInternalConflictsList = new List<long?>();
@@ -1265,7 +1265,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             foreach (var ici in resolvableInternalConflicts)
             {
                 // Only conflicts whose deleted root is this entity are relevant to it.
-                if (ici.TopMostDeletedEntityId != deleteEntityIdulong)
+                if (ici.TopMostDeletedEntityId != deleteEntityId)
                 {
                     continue;
                 }
