@@ -215,25 +215,25 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // The delegate's attributes are copied into a new dictionary, so callers may change
             // the result without touching the delegate's one. Duplicate keys would throw, but only
             // one source is copied.
-            var signature = new Dictionary<string, string>();
-            var oldSignature = context.IPropertyTypeImportInstance.GetAttributes(xmlAttributes, context);
+            var attributes = new Dictionary<string, string>();
+            var baseAttributes = context.IPropertyTypeImportInstance.GetAttributes(xmlAttributes, context);
 
-            foreach (var old in oldSignature){ 
-                signature.Add(old.Key, old.Value);
+            foreach (var attribute in baseAttributes){ 
+                attributes.Add(attribute.Key, attribute.Value);
             }
-            return signature;
+            return attributes;
         }
 
         public override Dictionary<string, string> GetReferences(Dictionary<string, string> xmlReferences, ImportContext context)
         {
             // Copies the delegate's references the same way as GetAttributes.
-            var signature = new Dictionary<string, string>();
-            var oldSignature = context.IPropertyTypeImportInstance.GetReferences(xmlReferences, context);
+            var references = new Dictionary<string, string>();
+            var baseReferences = context.IPropertyTypeImportInstance.GetReferences(xmlReferences, context);
 
-            foreach (var old in oldSignature){ 
-                signature.Add(old.Key, old.Value);
+            foreach (var reference in baseReferences){ 
+                references.Add(reference.Key, reference.Value);
             }
-            return signature;
+            return references;
         }
 
         public override void ReadChildEntities(EntityIdentifier entityIdentifier, ImportContext context)
