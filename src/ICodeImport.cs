@@ -251,17 +251,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
       {
         // The extension method is called on a typed null only to select the ICode overload; the
         // query depends on the session and target project alone, so no instance is needed.
-        foreach (var defectedEntityRevision in ((ICode)null).GetDeletedEntities(context.NHibernateSession, context.TargetProjectUuid).Cast<ICodeRevision>())
+        foreach (var deletedRevision in ((ICode)null).GetDeletedEntities(context.NHibernateSession, context.TargetProjectUuid).Cast<ICodeRevision>())
         {
           // Only the type, the database id and the revision point identify a deleted entry here;
           // the unique identifiers are left empty because the revision row does not carry them.
           var entityRevisionIdentifier = new EntityRevisionImportIdentifier(
               typeof(ICode),
-              defectedEntityRevision.ICodeId,
+              deletedRevision.ICodeId,
               string.Empty,
               string.Empty,
               string.Empty,
-              defectedEntityRevision.ICodeRevisionPointId);
+              deletedRevision.ICodeRevisionPointId);
           context.ImportInformation.AddDeletedEntity(entityRevisionIdentifier);
         }
       }
