@@ -303,8 +303,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 					{
 						// Deleted entries carry only their id and revision point id, so the uuid,
 						// ouid and cuid strings are empty.
-						var entity = new EntityRevisionImportIdentifier(typeof(ProfileCommandType), de.ProfileCommandTypeId, string.Empty, string.Empty, string.Empty, de.ProfileCommandTypeRevisionPointId);
-						context.ImportInformation.AddDeletedEntity(entity);
+						var deletedIdentifier = new EntityRevisionImportIdentifier(typeof(ProfileCommandType), de.ProfileCommandTypeId, string.Empty, string.Empty, string.Empty, de.ProfileCommandTypeRevisionPointId);
+						context.ImportInformation.AddDeletedEntity(deletedIdentifier);
 					}
 				}
 			}
