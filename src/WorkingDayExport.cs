@@ -68,14 +68,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // Marking for export is needed or else the parent entities won't be exported if no other entity keeps a reference to such parents
 
-            var worker = GetParentUserIdentifier(entity, context);
-            if (worker != null)
+            var parentUserIdentifier = GetParentUserIdentifier(entity, context);
+            if (parentUserIdentifier != null)
             {
                 entityIdentifier.HasParent = true;
-                context.GetExporterInstance(worker.Type).MarkForExport(worker, context);
+                context.GetExporterInstance(parentUserIdentifier.Type).MarkForExport(parentUserIdentifier, context);
                 // Registers this day under the owner's "WorkingDays" list so the owner writes it
                 // as a nested element.
-                this.AddMarkedChildEntity(worker, "WorkingDays", entityIdentifier, context);
+                this.AddMarkedChildEntity(parentUserIdentifier, "WorkingDays", entityIdentifier, context);
             }
 
             var project = GetParentProjectIdentifier(entity, context);
