@@ -55,29 +55,29 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // Both the owning User and the owning ProjectUser are parents when present; each is
             // marked for export and this relationship is listed under its
             // ViewGroupUserRelationships collection.
-            var identifierOfBase0 = GetParentUserIdentifier(entity, context);
-            if (identifierOfBase0 != null)
+            var parentUserIdentifier = GetParentUserIdentifier(entity, context);
+            if (parentUserIdentifier != null)
             {
                 // HasParent is set as soon as either parent exists, so the entry is written as a
                 // child and not as a root element.
                 entityIdentifier.HasParent = true;
-                context.GetExporterInstance(identifierOfBase0.Type).MarkForExport(identifierOfBase0, context);
-                this.AddMarkedChildEntity(identifierOfBase0, "ViewGroupUserRelationships", entityIdentifier, context);
+                context.GetExporterInstance(parentUserIdentifier.Type).MarkForExport(parentUserIdentifier, context);
+                this.AddMarkedChildEntity(parentUserIdentifier, "ViewGroupUserRelationships", entityIdentifier, context);
             }
-            var identifierOfBase1 = GetParentProjectUserIdentifier(entity, context);
-            if (identifierOfBase1 != null)
+            var parentProjectUserIdentifier = GetParentProjectUserIdentifier(entity, context);
+            if (parentProjectUserIdentifier != null)
             {
                 entityIdentifier.HasParent = true;
-                context.GetExporterInstance(identifierOfBase1.Type).MarkForExport(identifierOfBase1, context);
-                this.AddMarkedChildEntity(identifierOfBase1, "ViewGroupUserRelationships", entityIdentifier, context);
+                context.GetExporterInstance(parentProjectUserIdentifier.Type).MarkForExport(parentProjectUserIdentifier, context);
+                this.AddMarkedChildEntity(parentProjectUserIdentifier, "ViewGroupUserRelationships", entityIdentifier, context);
             }
             // The associated ViewGroup is only marked for export, not made a parent, because this
             // entity refers to it without being owned by it.
-            var identifierOfAssociation0 = this.GetAssociatedViewGroupIdentifier(entity, context);
+            var viewGroupIdentifier = this.GetAssociatedViewGroupIdentifier(entity, context);
             // The helper returns null when ViewGroup is null, and then nothing is marked.
-            if (identifierOfAssociation0 != null)
+            if (viewGroupIdentifier != null)
             {
-                context.GetExporterInstance(identifierOfAssociation0.Type).MarkForExport(identifierOfAssociation0, context);
+                context.GetExporterInstance(viewGroupIdentifier.Type).MarkForExport(viewGroupIdentifier, context);
             }
         }
 
