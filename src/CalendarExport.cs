@@ -75,35 +75,35 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			// A calendar may belong to a user, a project user, a resource pool user and a project
 			// at once; every non-null owner is marked and lists the calendar under "Calendars", so
 			// one calendar can be attached to several parents.
-			var parent0EntityIdentifier = GetParentUserIdentifier(entity, context);
-			if(parent0EntityIdentifier != null)
+			var parentUserIdentifier = GetParentUserIdentifier(entity, context);
+			if(parentUserIdentifier != null)
 			{
 				// HasParent is set before marking the parent so the calendar is known to be nested
 				// under an owner as soon as any owner exists.
 				entityIdentifier.HasParent  = true;
-				context.GetExporterInstance(parent0EntityIdentifier.Type).MarkForExport(parent0EntityIdentifier, context);
-				AddMarkedChildEntity(parent0EntityIdentifier, "Calendars", entityIdentifier, context);
+				context.GetExporterInstance(parentUserIdentifier.Type).MarkForExport(parentUserIdentifier, context);
+				AddMarkedChildEntity(parentUserIdentifier, "Calendars", entityIdentifier, context);
 			}
-			var parent1EntityIdentifier = GetParentProjectUserIdentifier(entity, context);
-			if(parent1EntityIdentifier != null)
+			var parentProjectUserIdentifier = GetParentProjectUserIdentifier(entity, context);
+			if(parentProjectUserIdentifier != null)
 			{
 				entityIdentifier.HasParent  = true;
-				context.GetExporterInstance(parent1EntityIdentifier.Type).MarkForExport(parent1EntityIdentifier, context);
-				AddMarkedChildEntity(parent1EntityIdentifier, "Calendars", entityIdentifier, context);
+				context.GetExporterInstance(parentProjectUserIdentifier.Type).MarkForExport(parentProjectUserIdentifier, context);
+				AddMarkedChildEntity(parentProjectUserIdentifier, "Calendars", entityIdentifier, context);
 			}
-			var parent2EntityIdentifier = GetParentResourcePoolUserIdentifier(entity, context);
-			if(parent2EntityIdentifier != null)
+			var parentResourcePoolUserIdentifier = GetParentResourcePoolUserIdentifier(entity, context);
+			if(parentResourcePoolUserIdentifier != null)
 			{
 				entityIdentifier.HasParent  = true;
-				context.GetExporterInstance(parent2EntityIdentifier.Type).MarkForExport(parent2EntityIdentifier, context);
-				AddMarkedChildEntity(parent2EntityIdentifier, "Calendars", entityIdentifier, context);
+				context.GetExporterInstance(parentResourcePoolUserIdentifier.Type).MarkForExport(parentResourcePoolUserIdentifier, context);
+				AddMarkedChildEntity(parentResourcePoolUserIdentifier, "Calendars", entityIdentifier, context);
 			}
-			var parent3EntityIdentifier = GetParentProjectIdentifier(entity, context);
-			if(parent3EntityIdentifier != null)
+			var parentProjectIdentifier = GetParentProjectIdentifier(entity, context);
+			if(parentProjectIdentifier != null)
 			{
 				entityIdentifier.HasParent  = true;
-				context.GetExporterInstance(parent3EntityIdentifier.Type).MarkForExport(parent3EntityIdentifier, context);
-				AddMarkedChildEntity(parent3EntityIdentifier, "Calendars", entityIdentifier, context);
+				context.GetExporterInstance(parentProjectIdentifier.Type).MarkForExport(parentProjectIdentifier, context);
+				AddMarkedChildEntity(parentProjectIdentifier, "Calendars", entityIdentifier, context);
 			}
 		}
 

@@ -49,12 +49,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		{
 			// A weekday has only the calendar as owner; marking it here makes exporting a single
 			// weekday also export its calendar, which then lists it under "WorkingWeekdays".
-			var parent0EntityIdentifier = GetParentCalendarIdentifier(entity, context);
-			if(parent0EntityIdentifier != null)
+			var parentCalendarIdentifier = GetParentCalendarIdentifier(entity, context);
+			if(parentCalendarIdentifier != null)
 			{
 				entityIdentifier.HasParent  = true;
-				context.GetExporterInstance(parent0EntityIdentifier.Type).MarkForExport(parent0EntityIdentifier, context);
-				AddMarkedChildEntity(parent0EntityIdentifier, "WorkingWeekdays", entityIdentifier, context);
+				context.GetExporterInstance(parentCalendarIdentifier.Type).MarkForExport(parentCalendarIdentifier, context);
+				AddMarkedChildEntity(parentCalendarIdentifier, "WorkingWeekdays", entityIdentifier, context);
 			}
 		}
 
