@@ -158,15 +158,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             context.IElementExportInstance.MarkDependencies(entity, entityIdentifier, context);
             // The project is marked so that the Project reference written by
             // WriteXmiReferenceAttributes points to an element that is also in the file.
-            EntityIdentifier dependentEntityIdentifier1 = GetAssociatedProjectIdentifier(entity, context);
-            context.GetExporterInstance(dependentEntityIdentifier1.Type).MarkForExport(dependentEntityIdentifier1, context);
+            EntityIdentifier projectIdentifier = GetAssociatedProjectIdentifier(entity, context);
+            context.GetExporterInstance(projectIdentifier.Type).MarkForExport(projectIdentifier, context);
 
             // A null result means the remote project is not selected for export or is not set.
             // Either way, nothing is marked.
-            EntityIdentifier dependentEntityIdentifier2 = GetAssociatedRemoteProjectIdentifier(entity, context);
-            if (dependentEntityIdentifier2 != null)
+            EntityIdentifier remoteProjectIdentifier = GetAssociatedRemoteProjectIdentifier(entity, context);
+            if (remoteProjectIdentifier != null)
             {
-                context.GetExporterInstance(dependentEntityIdentifier2.Type).MarkForExport(dependentEntityIdentifier2, context);
+                context.GetExporterInstance(remoteProjectIdentifier.Type).MarkForExport(remoteProjectIdentifier, context);
             }
         }
         public override void MarkChildren(Activity entity, EntityIdentifier entityIdentifier, ExportContext context)
@@ -175,8 +175,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // same order they are written.
             context.IElementExportInstance.MarkChildren(entity, entityIdentifier, context);
 
-            var childMarkedEntityIdentifiers0 = GetChildActivityCostsIdentifiers(entity, context);
-            foreach (var markedEntityIdentifier in childMarkedEntityIdentifiers0)
+            var activityCostIdentifiers = GetChildActivityCostsIdentifiers(entity, context);
+            foreach (var markedEntityIdentifier in activityCostIdentifiers)
             {
                 // Each cost is marked together with its own children before it is recorded under
                 // "ActivityCosts". WriteXmiObjectElements later reads that record, so a cost that
@@ -185,15 +185,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 AddMarkedChildEntity(entityIdentifier, "ActivityCosts", markedEntityIdentifier, context);
             }
 
-            var childMarkedEntityIdentifiers1 = GetChildActivityWorkingTimesIdentifiers(entity, context);
-            foreach (var markedEntityIdentifier in childMarkedEntityIdentifiers1)
+            var activityWorkingTimeIdentifiers = GetChildActivityWorkingTimesIdentifiers(entity, context);
+            foreach (var markedEntityIdentifier in activityWorkingTimeIdentifiers)
             {
                 context.GetExporterInstance(markedEntityIdentifier.Type).MarkForExportWithChildren(markedEntityIdentifier, context);
                 AddMarkedChildEntity(entityIdentifier, "ActivityWorkingTimes", markedEntityIdentifier, context);
             }
 
-            var childMarkedEntityIdentifiers2 = GetChildBudgetsIdentifiers(entity, context);
-            foreach (var markedEntityIdentifier in childMarkedEntityIdentifiers2)
+            var budgetIdentifiers = GetChildBudgetsIdentifiers(entity, context);
+            foreach (var markedEntityIdentifier in budgetIdentifiers)
             {
                 context.GetExporterInstance(markedEntityIdentifier.Type).MarkForExportWithChildren(markedEntityIdentifier, context);
                 AddMarkedChildEntity(entityIdentifier, "Budgets", markedEntityIdentifier, context);
