@@ -130,12 +130,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public override void MarkDependencies(IPropertyType entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
-            EntityIdentifier parentParent1ParentEntityIdentifier = GetParentParentIdentifier(entity, context);
+            EntityIdentifier parentIdentifier = GetParentParentIdentifier(entity, context);
             // HasParent is set before the parent is marked, so this entity is flagged as nested
             // when the parent's export runs.
             entityIdentifier.HasParent = true;
-            context.GetExporterInstance(parentParent1ParentEntityIdentifier.Type).MarkForExport(parentParent1ParentEntityIdentifier, context);
-            AddMarkedChildEntity(parentParent1ParentEntityIdentifier, "PropertyTypes", entityIdentifier, context);
+            context.GetExporterInstance(parentIdentifier.Type).MarkForExport(parentIdentifier, context);
+            AddMarkedChildEntity(parentIdentifier, "PropertyTypes", entityIdentifier, context);
             // Each referenced entity that passes its check is marked. This keeps the references
             // written by WriteXmiReferenceAttributes resolvable within the same export.
             EntityIdentifier associatedInversePropertyTypeEntityIdentifier = GetAssociatedInversePropertyTypeIdentifier(entity, context);
