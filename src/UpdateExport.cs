@@ -141,10 +141,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 context.GetExporterInstance(referenceEntityIdentifier.Type).MarkForExport(referenceEntityIdentifier, context);
             }
-            var referenceEntityIdentifier1 = GetAssociatedProductionSnapshotIdentifier(entity, context);
-            if (referenceEntityIdentifier1 != null)
+            var productionSnapshotIdentifier = GetAssociatedProductionSnapshotIdentifier(entity, context);
+            if (productionSnapshotIdentifier != null)
             {
-                context.GetExporterInstance(referenceEntityIdentifier1.Type).MarkForExport(referenceEntityIdentifier1, context);
+                context.GetExporterInstance(productionSnapshotIdentifier.Type).MarkForExport(productionSnapshotIdentifier, context);
             }
         }
 
