@@ -106,12 +106,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             }
             // This check is separate from the organization check, not an else branch. When both
             // parents are set, the record is registered under both.
-            var parentId2 = GetParentParentAsProjectIdentifier(entity, context);
-            if (parentId2 != null)
+            var parentProjectId = GetParentParentAsProjectIdentifier(entity, context);
+            if (parentProjectId != null)
             {
                 entityIdentifier.HasParent = true;
-                context.GetExporterInstance(parentId2.Type).MarkForExport(parentId2, context);
-                AddMarkedChildEntity(parentId2, "UniqueIds", entityIdentifier, context);
+                context.GetExporterInstance(parentProjectId.Type).MarkForExport(parentProjectId, context);
+                AddMarkedChildEntity(parentProjectId, "UniqueIds", entityIdentifier, context);
             }
 
             // The stereotype is marked only as a dependency and not as a parent, so it is exported
