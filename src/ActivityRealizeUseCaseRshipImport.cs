@@ -208,20 +208,20 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         public override ComparisionState CheckEqualityOnReferences(EntityComponent.Entities.ActivityRealizeUseCaseRship entity, Dictionary<string, string> references, ImportContext context)
         {
-            var result1 = context.IDependsRelationshipImportInstance.CheckEqualityOnReferences(entity, references, context);
-            if (result1 != ComparisionState.Successful)
+            var baseState = context.IDependsRelationshipImportInstance.CheckEqualityOnReferences(entity, references, context);
+            if (baseState != ComparisionState.Successful)
             {
-                return result1;
+                return baseState;
             }
             return ComparisionState.Successful;
         }
 
         public override ComparisionState PerformPreliminaryFileStreamCheck(EntityComponent.Entities.ActivityRealizeUseCaseRship entity, XmlReader reader, ImportContext context)
         {
-            var result1 = context.IDependsRelationshipImportInstance.PerformPreliminaryFileStreamCheck(entity, reader, context);
-            if (result1 != ComparisionState.Successful)
+            var baseState = context.IDependsRelationshipImportInstance.PerformPreliminaryFileStreamCheck(entity, reader, context);
+            if (baseState != ComparisionState.Successful)
             {
-                return result1;
+                return baseState;
             }
             return ComparisionState.Successful;
         }
