@@ -108,10 +108,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			IAbstractSharedEdgePart topmostSharedPart = obj.TopmostSharedPart;
 			if (topmostSharedPart != null)
 			{
-				object @object = topmostSharedPart;
 				// The identifier uses the runtime type of the part, so the exporter looked up for
 				// it matches its concrete class.
-				return new EntityIdentifier(@object.GetType(), EntityManager.GetIdentifier(@object, context));
+				return new EntityIdentifier(topmostSharedPart.GetType(), EntityManager.GetIdentifier(topmostSharedPart, context));
 			}
 			return null;
 		}
@@ -150,8 +149,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			IDiagramElement source = entity.Source;
 			if (source != null)
 			{
-				object @object = source;
-				return new EntityIdentifier(@object.GetType(), EntityManager.GetIdentifier(@object, context));
+				return new EntityIdentifier(source.GetType(), EntityManager.GetIdentifier(source, context));
 			}
 			return null;
 		}
@@ -179,8 +177,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			IDiagramElement target = entity.Target;
 			if (target != null)
 			{
-				object @object = target;
-				return new EntityIdentifier(@object.GetType(), EntityManager.GetIdentifier(@object, context));
+				return new EntityIdentifier(target.GetType(), EntityManager.GetIdentifier(target, context));
 			}
 			return null;
 		}
@@ -194,8 +191,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			IDiagramElement commonElement = entity.CommonElement;
 			if (commonElement != null)
 			{
-				object @object = commonElement;
-				return new EntityIdentifier(@object.GetType(), EntityManager.GetIdentifier(@object, context));
+				return new EntityIdentifier(commonElement.GetType(), EntityManager.GetIdentifier(commonElement, context));
 			}
 			return null;
 		}

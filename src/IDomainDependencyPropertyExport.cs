@@ -114,8 +114,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			IDomainDependency domainDependency = entity.DomainDependency;
 			if (domainDependency != null)
 			{
-				object @object = domainDependency;
-				return new EntityIdentifier(@object.GetType(), EntityManager.GetIdentifier(@object, context));
+				return new EntityIdentifier(domainDependency.GetType(), EntityManager.GetIdentifier(domainDependency, context));
 			}
 			return null;
 		}
@@ -151,8 +150,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			IElement valueAsReference = entity.ValueAsReference;
 			if (valueAsReference != null)
 			{
-				object @object = valueAsReference;
-				return new EntityIdentifier(@object.GetType(), EntityManager.GetIdentifier(@object, context));
+				return new EntityIdentifier(valueAsReference.GetType(), EntityManager.GetIdentifier(valueAsReference, context));
 			}
 			return null;
 		}

@@ -122,8 +122,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			IPackage architectureComponent = entity.ArchitectureComponent;
 			if (architectureComponent != null)
 			{
-				object @object = architectureComponent;
-				return new EntityIdentifier(@object.GetType(), EntityManager.GetIdentifier(@object, context));
+				return new EntityIdentifier(architectureComponent.GetType(), EntityManager.GetIdentifier(architectureComponent, context));
 			}
 			return null;
 		}
