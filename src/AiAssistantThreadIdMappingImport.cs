@@ -36,9 +36,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// </summary>
 		public override RequiredReferencesState UpdateRequiredReferences(AiAssistantThreadIdMapping entity, object entityId, string oldId, EntityIdentifier parentEntity, string parentChildPropertyName, Dictionary<string, string> references, System.Xml.XmlReader xmlReader, ElementImportMode elementImportMode, ImportContext context)
 		{
-			RequiredReferencesState result = RequiredReferencesState.Ok;
-
-			return result;
+			return RequiredReferencesState.Ok;
 		}
 
 		/// <summary>

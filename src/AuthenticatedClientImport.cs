@@ -142,9 +142,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             string entityTypeName = xmlReader.LocalName;
 
             // This entity has no child collections, so no element ever matches as its child.
-            ChildMergeState mergeState = ChildMergeState.NoneAsChildElement;
-
-            return mergeState;
+            return ChildMergeState.NoneAsChildElement;
         }
 
         /// <summary>

@@ -159,9 +159,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             var localName = xmlReader.LocalName;
             // ChatUser has no child collections, so every child in the entities namespace ends as
             // Completed once its type name is checked.
-            var result = ChildMergeState.Completed;
-
-            return result;
+            return ChildMergeState.Completed;
         }
 
         #region IImport Members

@@ -160,8 +160,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		public override bool IsXmiChildElement(string localName, ImportContext context)
 		{
 			
-			var isChildElement = false;
-			return isChildElement;
+			return false;
 		}
 		
 		public override bool CheckEqualityOnAttributes(DevTemplateReference entity, Dictionary<string, string> attributes, ImportContext context)

@@ -1005,9 +1005,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // Matches every child, so all ElementPropertyReferences are registered.
             Func<ElementPropertyReference, bool> selector = childEntityInstance =>
             {
-                var isMatching = true;
-
-                return isMatching;
+                return true;
             };
 
             foreach (var element in entityInstance.ElementPropertyReferences.Where(selector))

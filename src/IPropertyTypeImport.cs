@@ -27,9 +27,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override RequiredReferencesState UpdateRequiredReferences(IPropertyType entity, object entityId, string oldId, EntityIdentifier parentEntity, string parentChildPropertyName, System.Collections.Generic.Dictionary<string, string> references, System.Xml.XmlReader xmlReader, ElementImportMode elementImportMode, ImportContext context)
         {
             // This type has no required references, so the state is always Defined.
-            RequiredReferencesState requiredReferencesState = RequiredReferencesState.Defined;
-
-            return requiredReferencesState;
+            return RequiredReferencesState.Defined;
         }
 
         /// <summary>

@@ -297,8 +297,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
         /// <returns>ComparisionState.</returns>
         public override ComparisionState PerformPreliminaryFileStreamCheck(ProjectUserAccessRights entity, XmlReader reader, ImportContext context)
 		{
-			ComparisionState state = ComparisionState.Equal;
-			return state;
+			return ComparisionState.Equal;
 		}
 		
 		/// <summary>

@@ -1000,9 +1000,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
           (childEntityInstance) =>
           {
             
-            var result = true;
-            
-            return result;
+            return true;
           });
 
       foreach (var childEntityInstance in entity.ContextElements.Where(filterValidation))

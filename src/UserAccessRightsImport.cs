@@ -36,8 +36,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // No reference of this entity is required at import time, so every instance counts as
             // resolved at once and is never held back waiting for other elements.
-            RequiredReferencesState requiredReferencesState = Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.RequiredReferencesState.Resolved;
-            return requiredReferencesState;
+            return Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.RequiredReferencesState.Resolved;
         }
 
         /// <summary>
@@ -317,8 +316,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // With no references there is nothing to compare, so the result is always equal after
             // normalization and no reference conflict is ever raised.
-            ComparisionState equalityState = Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.ComparisionState.EqualAfterNormalization;
-            return equalityState;
+            return Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.ComparisionState.EqualAfterNormalization;
         }
 
         /// <summary>
@@ -335,8 +333,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // The entity has no file streams, so the preliminary check always reports equality and
             // nothing is ever skipped for a stream conflict.
-            ComparisionState equalityState = Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.ComparisionState.EqualAfterNormalization;
-            return equalityState;
+            return Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.ComparisionState.EqualAfterNormalization;
         }
 
         /// <summary>
