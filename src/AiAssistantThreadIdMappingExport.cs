@@ -132,8 +132,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // XmlConvert gives the culture-independent Guid form that XmlConvert.ToGuid reads back
             // on import.
-            string result = XmlConvert.ToString(entity.Uuid);
-            return result;
+            return XmlConvert.ToString(entity.Uuid);
         }
 
         /// <summary>
@@ -147,8 +146,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // Written in the same XmlConvert form as the Uuid so that both are read back by the
             // same parser.
-            string result = XmlConvert.ToString(entity.Ouid);
-            return result;
+            return XmlConvert.ToString(entity.Ouid);
         }
 
         /// <summary>
@@ -161,8 +159,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override string GetCuid(AiAssistantThreadIdMapping entity, ExportContext context)
         {
             // The Cuid is written in the same form as the Uuid and Ouid.
-            string result = XmlConvert.ToString(entity.Cuid);
-            return result;
+            return XmlConvert.ToString(entity.Cuid);
         }
 
         #endregion

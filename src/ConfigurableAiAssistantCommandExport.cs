@@ -164,8 +164,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <returns>ConfigurableAiAssistantCommand' Uuid.</returns>
         public override string GetUuid(ConfigurableAiAssistantCommand entity, ExportContext context)
         {
-            string result = XmlConvert.ToString(entity.Uuid);
-            return result;
+            return XmlConvert.ToString(entity.Uuid);
         }
 
         #endregion
@@ -202,8 +201,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <returns>ConfigurableAiAssistantCommand' Ouid.</returns>
         public override string GetOuid(ConfigurableAiAssistantCommand entity, ExportContext context)
         {
-            string result = XmlConvert.ToString(entity.Ouid);
-            return result;
+            return XmlConvert.ToString(entity.Ouid);
         }
 
         /// <summary>
@@ -233,8 +231,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <returns>ConfigurableAiAssistantCommand' Cuid.</returns>
         public override string GetCuid(ConfigurableAiAssistantCommand entity, ExportContext context)
         {
-            string result = XmlConvert.ToString(entity.Cuid);
-            return result;
+            return XmlConvert.ToString(entity.Cuid);
         }
 
         /// <summary>

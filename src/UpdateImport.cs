@@ -517,8 +517,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         public override string GetUuid(Update entity, ImportContext context)
         {
-            var value = XmlConvert.ToString(entity.Uuid);
-            return value;
+            return XmlConvert.ToString(entity.Uuid);
         }
 
         public override void SetOuid(Update entity, string ouid, ImportContext context)
@@ -529,8 +528,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         public override string GetOuid(Update entity, ImportContext context)
         {
-            var value = XmlConvert.ToString(entity.Ouid);
-            return value;
+            return XmlConvert.ToString(entity.Ouid);
         }
 
         public override void SetCuid(Update entity, string cuid, ImportContext context)
@@ -541,8 +539,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         public override string GetCuid(Update entity, ImportContext context)
         {
-            var value = XmlConvert.ToString(entity.Cuid);
-            return value;
+            return XmlConvert.ToString(entity.Cuid);
         }
 
         #endregion

@@ -1358,8 +1358,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 .AppendLine("JOIN IElement e ON e.IElementID = ea.ElementID")
                 .AppendLine("JOIN IElement ctx ON e.HierarchicalOwnerId LIKE ctx.HierarchicalOwnerId + '%'")
                 .AppendLine("WHERE ctx.IElementID IN ({0})");
-            var sql = qry.ToString();
-            return sql;
+            return qry.ToString();
         }
     }
 }
