@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
         public override void WriteXmiValueAttributes(ActivityPort entity, XmlWriter writer, ExportContext context)
         {
-            context.IDependsRelationshipExportInstance.WriteXmiValueAttributes((IDependsRelationship)entity, writer, context);
+            context.IDependsRelationshipExportInstance.WriteXmiValueAttributes(entity, writer, context);
             // IsInput is written as "true" or "false", the XML Schema boolean form XmlConvert
             // produces.
             writer.WriteAttributeString("IsInput", XmlConvert.ToString(entity.IsInput));
@@ -24,22 +24,22 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         public override void WriteXmiReferenceAttributes(ActivityPort entity, XmlWriter writer, ExportContext context)
         {
-            context.IDependsRelationshipExportInstance.WriteXmiReferenceAttributes((IDependsRelationship)entity, writer, context);
+            context.IDependsRelationshipExportInstance.WriteXmiReferenceAttributes(entity, writer, context);
         }
 
 
         public override void WriteFileStreamReferences(ActivityPort entity, EntityIdentifier entityIdentifier, XmlWriter writer, ExportContext context)
         {
-            context.IDependsRelationshipExportInstance.WriteFileStreamReferences((IDependsRelationship)entity, entityIdentifier, writer, context);
+            context.IDependsRelationshipExportInstance.WriteFileStreamReferences(entity, entityIdentifier, writer, context);
         }
         public override void WriteFileStreams(ActivityPort entity, EntityIdentifier entityIdentifier, XmlWriter writer, ExportContext context)
         {
-            context.IDependsRelationshipExportInstance.WriteFileStreams((IDependsRelationship)entity, entityIdentifier, writer, context);
+            context.IDependsRelationshipExportInstance.WriteFileStreams(entity, entityIdentifier, writer, context);
         }
 
         public override void WriteXmiObjectElements(ActivityPort entity, EntityIdentifier entityIdentifier, XmlWriter writer, ExportContext context)
         {
-            context.IDependsRelationshipExportInstance.WriteXmiObjectElements((IDependsRelationship)entity, entityIdentifier, writer, context);
+            context.IDependsRelationshipExportInstance.WriteXmiObjectElements(entity, entityIdentifier, writer, context);
             // Only states added by MarkChildren are written, so marking must run before this
             // method or the list is empty.
             foreach (EntityIdentifier identifier in GetMarkedChildrenIdentifiers(entityIdentifier, "AcceptedActivityPortStates", context))
@@ -52,12 +52,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         public override void MarkDependencies(ActivityPort entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
-            context.IDependsRelationshipExportInstance.MarkDependencies((IDependsRelationship)entity, entityIdentifier, context);
+            context.IDependsRelationshipExportInstance.MarkDependencies(entity, entityIdentifier, context);
         }
 
         public override void MarkChildren(ActivityPort entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
-            context.IDependsRelationshipExportInstance.MarkChildren((IDependsRelationship)entity, entityIdentifier, context);
+            context.IDependsRelationshipExportInstance.MarkChildren(entity, entityIdentifier, context);
             foreach (EntityIdentifier childEntityIdentifier in GetChildAcceptedActivityPortStatesIdentifiers(entity, context))
             {
                 // MarkForExportWithChildren is used so the state's own children are exported too,
@@ -72,17 +72,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         public override string GetUuid(ActivityPort entity, ExportContext context)
         {
-            return context.IDependsRelationshipExportInstance.GetUuid((IDependsRelationship)entity, context);
+            return context.IDependsRelationshipExportInstance.GetUuid(entity, context);
         }
 
         public override string GetOuid(ActivityPort entity, ExportContext context)
         {
-            return context.IDependsRelationshipExportInstance.GetOuid((IDependsRelationship)entity, context);
+            return context.IDependsRelationshipExportInstance.GetOuid(entity, context);
         }
 
         public override string GetCuid(ActivityPort entity, ExportContext context)
         {
-            return context.IDependsRelationshipExportInstance.GetCuid((IDependsRelationship)entity, context);
+            return context.IDependsRelationshipExportInstance.GetCuid(entity, context);
         }
 
         public override long GetLastRevisionId(ActivityPort entity, ExportContext context)

@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
             // An Unrealized result from the shared importer is passed on at once, so the entity
             // stays unrealized and no further references are considered.
-            if (context.IDependsRelationshipImportInstance.UpdateRequiredReferences((IDependsRelationship)entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.Unrealized)
+            if (context.IDependsRelationshipImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.Unrealized)
             {
                 return RequiredReferencesState.Unrealized;
             }
@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
                 // Attributes are written only through the shared relationship importer. This type
                 // maps no attributes of its own.
-                context.IDependsRelationshipImportInstance.UpdateAttributes((IDependsRelationship)entity, attributes, context);
+                context.IDependsRelationshipImportInstance.UpdateAttributes(entity, attributes, context);
     }
 
         /// <summary>
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     /// <param name="context">The context.</param>
     public override void ReadFileStreamReference(ActivityRealizePackageRship entity, XmlReader reader, ImportContext context)
     {
-                context.IDependsRelationshipImportInstance.ReadFileStreamReference((IDependsRelationship)entity, reader, context);
+                context.IDependsRelationshipImportInstance.ReadFileStreamReference(entity, reader, context);
     }
 
         /// <summary>
@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     /// <param name="context">The context.</param>
     public override void UpdateFileStream(ActivityRealizePackageRship entity, string fileStreamColumnName, XmlReader reader, ImportContext context)
     {
-                context.IDependsRelationshipImportInstance.UpdateFileStream((IDependsRelationship)entity, fileStreamColumnName, reader, context);
+                context.IDependsRelationshipImportInstance.UpdateFileStream(entity, fileStreamColumnName, reader, context);
     }
 
         /// <summary>
@@ -101,7 +101,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
                 // The removeReferences flag is passed on unchanged, so whether stale references
                 // are removed or only added is decided by the shared importer.
-                context.IDependsRelationshipImportInstance.UpdateReferences((IDependsRelationship)entity, oldId, references, removeReferences, context);
+                context.IDependsRelationshipImportInstance.UpdateReferences(entity, oldId, references, removeReferences, context);
     }
 
         /// <summary>
@@ -166,7 +166,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
                 // The parent link is set by the shared importer using the given child collection
                 // name.
-                context.IDependsRelationshipImportInstance.SetParent((IDependsRelationship)entity, parent, parentChildPropertyName, context);
+                context.IDependsRelationshipImportInstance.SetParent(entity, parent, parentChildPropertyName, context);
     }
 
         /// <summary>
@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
                 // UUID, OUID and CUID are stored and read through the shared importer, so both
                 // sides of each pair must use the same implementation.
-                context.IDependsRelationshipImportInstance.SetUuid((IDependsRelationship)entity, uuid, context);
+                context.IDependsRelationshipImportInstance.SetUuid(entity, uuid, context);
     }
 
         /// <summary>
@@ -204,7 +204,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     /// <returns>The entity's UUID.</returns>
     public override string GetUuid(ActivityRealizePackageRship entity, ImportContext context)
     {
-        return context.IDependsRelationshipImportInstance.GetUuid((IDependsRelationship)entity, context);
+        return context.IDependsRelationshipImportInstance.GetUuid(entity, context);
     }
 
         /// <summary>
@@ -215,7 +215,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     /// <param name="context">The context.</param>
     public override void SetOuid(ActivityRealizePackageRship entity, string ouid, ImportContext context)
     {
-                context.IDependsRelationshipImportInstance.SetOuid((IDependsRelationship)entity, ouid, context);
+                context.IDependsRelationshipImportInstance.SetOuid(entity, ouid, context);
     }
 
         /// <summary>
@@ -226,7 +226,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     /// <returns>The entity's OUID.</returns>
     public override string GetOuid(ActivityRealizePackageRship entity, ImportContext context)
     {
-        return context.IDependsRelationshipImportInstance.GetOuid((IDependsRelationship)entity, context);
+        return context.IDependsRelationshipImportInstance.GetOuid(entity, context);
     }
 
         /// <summary>
@@ -237,7 +237,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     /// <param name="context">The context.</param>
     public override void SetCuid(ActivityRealizePackageRship entity, string cuid, ImportContext context)
     {
-                context.IDependsRelationshipImportInstance.SetCuid((IDependsRelationship)entity, cuid, context);
+                context.IDependsRelationshipImportInstance.SetCuid(entity, cuid, context);
     }
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     /// <returns>The entity's CUID.</returns>
     public override string GetCuid(ActivityRealizePackageRship entity, ImportContext context)
     {
-        return context.IDependsRelationshipImportInstance.GetCuid((IDependsRelationship)entity, context);
+        return context.IDependsRelationshipImportInstance.GetCuid(entity, context);
     }
 
         /// <summary>
@@ -260,7 +260,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     public override void SetIsStub(ActivityRealizePackageRship entity, bool value, ImportContext context)
     {
                 // The stub flag is set through the shared importer as well.
-                context.IDependsRelationshipImportInstance.SetIsStub((IDependsRelationship)entity, value, context);
+                context.IDependsRelationshipImportInstance.SetIsStub(entity, value, context);
     }
 
         /// <summary>
@@ -324,7 +324,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
             // Attribute equality depends only on the shared relationship attributes. This type
             // adds none of its own.
-            if (!context.IDependsRelationshipImportInstance.CheckEqualityOnAttributes((IDependsRelationship)entity, attributes, context))
+            if (!context.IDependsRelationshipImportInstance.CheckEqualityOnAttributes(entity, attributes, context))
         {
             return false;
         }
@@ -344,7 +344,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
             // Any state other than Equal from the shared importer is returned unchanged, so the
             // caller sees the exact non-equal state.
-            var parentResult = context.IDependsRelationshipImportInstance.CheckEqualityOnReferences((IDependsRelationship)entity, references, context);
+            var parentResult = context.IDependsRelationshipImportInstance.CheckEqualityOnReferences(entity, references, context);
             if (parentResult != ComparisionState.Equal)
             {
                 return parentResult;
@@ -365,7 +365,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
             // As with references, a non-Equal preliminary file stream result is passed through
             // unchanged.
-            var parentResult = context.IDependsRelationshipImportInstance.PerformPreliminaryFileStreamCheck((IDependsRelationship)entity, reader, context);
+            var parentResult = context.IDependsRelationshipImportInstance.PerformPreliminaryFileStreamCheck(entity, reader, context);
             if (parentResult != ComparisionState.Equal)
             {
                 return parentResult;
@@ -389,7 +389,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
             // File stream equality depends only on the shared importer's answer for the given
             // column.
-            if (!context.IDependsRelationshipImportInstance.CheckEqualityOnFileStreams((IDependsRelationship)entity, fileStreamColumnName, reader, context))
+            if (!context.IDependsRelationshipImportInstance.CheckEqualityOnFileStreams(entity, fileStreamColumnName, reader, context))
         {
             return false;
         }
@@ -613,7 +613,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     public override void ResetRequiredReferences(ActivityRealizePackageRship entity, ImportContext context)
     {
                 // Required references are recalculated only by the shared relationship importer.
-                context.IDependsRelationshipImportInstance.ResetRequiredReferences((IDependsRelationship)entity, context);
+                context.IDependsRelationshipImportInstance.ResetRequiredReferences(entity, context);
     }
 
         /// <summary>

@@ -16,7 +16,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // The IElement attributes come first, so they precede the resource attributes on the
             // same element.
-            context.IElementExportInstance.WriteXmiValueAttributes((IElement)entity, writer, context);
+            context.IElementExportInstance.WriteXmiValueAttributes(entity, writer, context);
             // Each working-time unit is written just before its amount; PlannedWorkingTime and
             // RemainingWorkingTime have no meaning without their unit.
             writer.WriteAttributeString("PlannedWorkingTimeUnit", context.XmlEnumConvert.ToString(entity.PlannedWorkingTimeUnit));
@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         public override void WriteXmiReferenceAttributes(ActivityResource entity, XmlWriter writer, ExportContext context)
         {
-            context.IElementExportInstance.WriteXmiReferenceAttributes((IElement)entity, writer, context);
+            context.IElementExportInstance.WriteXmiReferenceAttributes(entity, writer, context);
             // Each of the four references is written only if its property filter allows it and the
             // value is set; an absent attribute means either case.
             if (ExportReferenceEntity(entity, "ProjectGroup", context) && entity.ProjectGroup != null)
@@ -61,24 +61,24 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         public override void WriteFileStreamReferences(ActivityResource entity, EntityIdentifier entityIdentifier, XmlWriter writer, ExportContext context)
         {
-            context.IElementExportInstance.WriteFileStreamReferences((IElement)entity, entityIdentifier, writer, context);
+            context.IElementExportInstance.WriteFileStreamReferences(entity, entityIdentifier, writer, context);
         }
 
         public override void WriteFileStreams(ActivityResource entity, EntityIdentifier entityIdentifier, XmlWriter writer, ExportContext context)
         {
-            context.IElementExportInstance.WriteFileStreams((IElement)entity, entityIdentifier, writer, context);
+            context.IElementExportInstance.WriteFileStreams(entity, entityIdentifier, writer, context);
         }
 
         public override void WriteXmiObjectElements(ActivityResource entity, EntityIdentifier entityIdentifier, XmlWriter writer, ExportContext context)
         {
-            context.IElementExportInstance.WriteXmiObjectElements((IElement)entity, entityIdentifier, writer, context);
+            context.IElementExportInstance.WriteXmiObjectElements(entity, entityIdentifier, writer, context);
         }
 
         public override void MarkDependencies(ActivityResource entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
             // The IElement dependencies are marked first, then the four optional references; any
             // of them may be null and is then skipped.
-            context.IElementExportInstance.MarkDependencies((IElement)entity, entityIdentifier, context);
+            context.IElementExportInstance.MarkDependencies(entity, entityIdentifier, context);
             EntityIdentifier projectGroupIdentifier = GetAssociatedProjectGroupIdentifier(entity, context);
             if (projectGroupIdentifier != null)
             {
@@ -103,22 +103,22 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         public override void MarkChildren(ActivityResource entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
-            context.IElementExportInstance.MarkChildren((IElement)entity, entityIdentifier, context);
+            context.IElementExportInstance.MarkChildren(entity, entityIdentifier, context);
         }
 
         public override string GetUuid(ActivityResource entity, ExportContext context)
         {
-            return context.IElementExportInstance.GetUuid((IElement)entity, context);
+            return context.IElementExportInstance.GetUuid(entity, context);
         }
 
         public override string GetOuid(ActivityResource entity, ExportContext context)
         {
-            return context.IElementExportInstance.GetOuid((IElement)entity, context);
+            return context.IElementExportInstance.GetOuid(entity, context);
         }
 
         public override string GetCuid(ActivityResource entity, ExportContext context)
         {
-            return context.IElementExportInstance.GetCuid((IElement)entity, context);
+            return context.IElementExportInstance.GetCuid(entity, context);
         }
 
         /// <summary>

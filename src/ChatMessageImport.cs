@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // The Message part is applied first, so the ChatMessage-specific attribute below is
             // written after whatever the base importer sets.
-            context.MessageImportInstance.UpdateAttributes((Ixtevo.Objectif.Components.EntityComponent.Entities.Message) entity, attributes, context);
+            context.MessageImportInstance.UpdateAttributes(entity, attributes, context);
             var attributesToIgnoreByUpdate = GetAttributesToIgnoreByUpdate(entity, context);
             // Attributes listed as ignored for update keep their stored value; otherwise a missing
             // key clears the property to null rather than leaving it unchanged.
@@ -193,7 +193,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
             // The Message attributes are compared only after the ChatMessage attribute has
             // matched.
-            if (!context.MessageImportInstance.CheckEqualityOnAttributes((Ixtevo.Objectif.Components.EntityComponent.Entities.Message) entity, attributes, context)) return false;
+            if (!context.MessageImportInstance.CheckEqualityOnAttributes(entity, attributes, context)) return false;
             return true;
         }
 
@@ -222,7 +222,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             }
             else if (entity.SendByUser != null) return ComparisionState.NotEqual;
 
-            ComparisionState result = context.MessageImportInstance.CheckEqualityOnReferences((Ixtevo.Objectif.Components.EntityComponent.Entities.Message) entity, references, context);
+            ComparisionState result = context.MessageImportInstance.CheckEqualityOnReferences(entity, references, context);
             if (result != ComparisionState.Equal) return result;
 
             return ComparisionState.Equal;
@@ -230,7 +230,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         public override ComparisionState PerformPreliminaryFileStreamCheck(Ixtevo.Objectif.Components.EntityComponent.Entities.ChatMessage entity, XmlReader reader, ImportContext context)
         {
-            ComparisionState result = context.MessageImportInstance.PerformPreliminaryFileStreamCheck((Ixtevo.Objectif.Components.EntityComponent.Entities.Message)  entity, reader, context);
+            ComparisionState result = context.MessageImportInstance.PerformPreliminaryFileStreamCheck(entity, reader, context);
             if (result != ComparisionState.Equal) return result;
 
             return ComparisionState.Equal;

@@ -163,7 +163,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         ///</summary>
         public override void SetUuid(CustomizedViewTypeExtension entity, string uuid, ImportContext context)
         {
-            ((IElement)entity).Uuid = XmlConvert.ToGuid(uuid);
+            entity.Uuid = XmlConvert.ToGuid(uuid);
         }
 
         ///<summary>
@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         ///</summary>
         public override void SetOuid(CustomizedViewTypeExtension entity, string ouid, ImportContext context)
         {
-            ((IElement)entity).Ouid = XmlConvert.ToGuid(ouid);
+            entity.Ouid = XmlConvert.ToGuid(ouid);
         }
 
         ///<summary>

@@ -35,7 +35,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			// Everything except BookmarkName is delegated to the IDependsRelationship importer, so
 			// the required-reference bookkeeping (including the context calls described in the
 			// return documentation) happens there.
-			switch (context.IDependsRelationshipImportInstance.UpdateRequiredReferences((IDependsRelationship)entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context))
+			switch (context.IDependsRelationshipImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context))
 			{
 			// Only Aborted is passed through; any other state from the delegate, including one
 			// that would ask to resume, is reported to the caller as Finished.
@@ -55,7 +55,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		{
 			// The shared relationship attributes are applied first, and BookmarkName is then set
 			// here on its own.
-			context.IDependsRelationshipImportInstance.UpdateAttributes((IDependsRelationship)entity, attributes, context);
+			context.IDependsRelationshipImportInstance.UpdateAttributes(entity, attributes, context);
 			var ignoreAttributes = GetAttributesToIgnoreByUpdate(entity, context);
 			// Attributes that GetAttributesToIgnoreByUpdate lists are left untouched, so an entity
 			// whose BookmarkName is ignored keeps its current value.
@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// <param name="context">An instance of the import context provides required information for the import process, i.e., user, project, ...</param>
 		public override void ReadFileStreamReference(DocumentReference entity, System.Xml.XmlReader reader, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.ReadFileStreamReference((IDependsRelationship)entity, reader, context);
+			context.IDependsRelationshipImportInstance.ReadFileStreamReference(entity, reader, context);
 		}
 
 		/// <summary>
@@ -95,7 +95,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// <param name="context">An instance of the import context provides required information for the import process, i.e., user, project, ...</param>
 		public override void UpdateFileStream(DocumentReference entity, string fileStreamColumnName, System.Xml.XmlReader reader, ImportContext context)
 		{					
-			context.IDependsRelationshipImportInstance.UpdateFileStream((IDependsRelationship)entity, fileStreamColumnName, reader, context);
+			context.IDependsRelationshipImportInstance.UpdateFileStream(entity, fileStreamColumnName, reader, context);
 		}
 
 		/// <summary>
@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// <param name="context">An instance of the import context provides required information for the import process, i.e., user, project, ...</param>
 		public override void UpdateReferences(DocumentReference entity, string oldId, System.Collections.Generic.Dictionary<string, string> references, bool removeReferences, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.UpdateReferences((IDependsRelationship)entity, oldId, references, removeReferences, context);
+			context.IDependsRelationshipImportInstance.UpdateReferences(entity, oldId, references, removeReferences, context);
 		}
 
 		/// <summary>
@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// <param name="context">An instance of the import context provides required information for the import process, i.e., user, project, ...</param>
 		public override void SetParent(DocumentReference entity, object parent, string parentChildPropertyName, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.SetParent((IDependsRelationship)entity, parent, parentChildPropertyName, context);
+			context.IDependsRelationshipImportInstance.SetParent(entity, parent, parentChildPropertyName, context);
 		}
 
 		/// <summary>
@@ -181,7 +181,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// <param name="context">An instance of the import context provides required information for the import process, i.e., user, project, ...</param>
 		public override void SetUuid(DocumentReference entity, string uuid, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.SetUuid((IDependsRelationship)entity, uuid, context);
+			context.IDependsRelationshipImportInstance.SetUuid(entity, uuid, context);
 		}
 
 		/// <summary>
@@ -192,7 +192,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// <returns>Returns the uuid.</returns>
 		public override string GetUuid(DocumentReference entity, ImportContext context)
 		{
-			return context.IDependsRelationshipImportInstance.GetUuid((IDependsRelationship)entity, context);
+			return context.IDependsRelationshipImportInstance.GetUuid(entity, context);
 		}
 
 		/// <summary>
@@ -203,7 +203,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// <param name="context">An instance of the import context provides required information for the import process, i.e., user, project, ...</param>
 		public override void SetOuid(DocumentReference entity, string ouid, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.SetOuid((IDependsRelationship)entity, ouid, context);
+			context.IDependsRelationshipImportInstance.SetOuid(entity, ouid, context);
 		}
 
 		/// <summary>
@@ -214,7 +214,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// <returns>Returns the ouid of the given element.</returns>
 		public override string GetOuid(DocumentReference entity, ImportContext context)
 		{
-			return context.IDependsRelationshipImportInstance.GetOuid((IDependsRelationship)entity, context);
+			return context.IDependsRelationshipImportInstance.GetOuid(entity, context);
 		}
 
 		/// <summary>
@@ -225,7 +225,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// <param name="context">An instance of the import context provides required information for the import process, i.e., user, project, ...</param>
 		public override void SetCuid(DocumentReference entity, string cuid, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.SetCuid((IDependsRelationship)entity, cuid, context);
+			context.IDependsRelationshipImportInstance.SetCuid(entity, cuid, context);
 		}
 
 		/// <summary>
@@ -236,7 +236,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// <returns>Returns the cuid.</returns>
 		public override string GetCuid(DocumentReference entity, ImportContext context)
 		{
-			return context.IDependsRelationshipImportInstance.GetCuid((IDependsRelationship)entity, context);
+			return context.IDependsRelationshipImportInstance.GetCuid(entity, context);
 		}
 
 		/// <summary>
@@ -247,7 +247,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// <param name="context">An instance of the import context provides required information for the import process, i.e., user, project, ...</param>
 		public override void SetIsStub(DocumentReference entity, bool value, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.SetIsStub((IDependsRelationship)entity, value, context);
+			context.IDependsRelationshipImportInstance.SetIsStub(entity, value, context);
 		}
 
 		/// <summary>
@@ -321,7 +321,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 			// The local attribute is checked before the delegate is called, so a BookmarkName
 			// mismatch returns without running the relationship comparison.
-			if (context.IDependsRelationshipImportInstance.CheckEqualityOnAttributes((IDependsRelationship)entity, attributes, context) == false)
+			if (context.IDependsRelationshipImportInstance.CheckEqualityOnAttributes(entity, attributes, context) == false)
 			{
 				return false;
 			}
@@ -341,7 +341,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		{
 			// DocumentReference has no references of its own, so the result depends only on the
 			// relationship references.
-			var interfaceState = context.IDependsRelationshipImportInstance.CheckEqualityOnReferences((IDependsRelationship)entity, references, context);
+			var interfaceState = context.IDependsRelationshipImportInstance.CheckEqualityOnReferences(entity, references, context);
 			if (interfaceState != ComparisionState.Equal)
 			{
 				return interfaceState;
@@ -361,7 +361,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		{
 			// There is no file stream data of its own either; the preliminary check is the
 			// delegate's check.
-			var interfaceState = context.IDependsRelationshipImportInstance.PerformPreliminaryFileStreamCheck((IDependsRelationship)entity, reader, context);
+			var interfaceState = context.IDependsRelationshipImportInstance.PerformPreliminaryFileStreamCheck(entity, reader, context);
 			if (interfaceState != ComparisionState.Equal)
 			{
 				return interfaceState;
@@ -380,7 +380,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// <returns>Returns true if the fileStream are equal.</returns>
 		public override bool CheckEqualityOnFileStreams(DocumentReference entity, string fileStreamColumnName, System.Xml.XmlReader reader, ImportContext context)
 		{
-			if (!context.IDependsRelationshipImportInstance.CheckEqualityOnFileStreams((IDependsRelationship)entity, fileStreamColumnName, reader, context))
+			if (!context.IDependsRelationshipImportInstance.CheckEqualityOnFileStreams(entity, fileStreamColumnName, reader, context))
 			{
 				return false;
 			}
@@ -590,7 +590,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// <param name="context">An instance of the import context provides required information for the import process, i.e., user, project, ...</param>
 		public override void ResetRequiredReferences(DocumentReference entity, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.ResetRequiredReferences((IDependsRelationship)entity, context);
+			context.IDependsRelationshipImportInstance.ResetRequiredReferences(entity, context);
 		}
 
 		/// <summary>

@@ -17,7 +17,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		{
 			// Only ReferenceProblem from the shared importer is passed on. Any other state it
 			// returns is reported as Ok, because this type adds no required references of its own.
-			if (context.IDependsRelationshipImportInstance.UpdateRequiredReferences((IDependsRelationship)entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.ReferenceProblem)
+			if (context.IDependsRelationshipImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.ReferenceProblem)
 				return RequiredReferencesState.ReferenceProblem;
 
 
@@ -26,25 +26,25 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override void UpdateAttributes(DocumentTemplateComposition entity, Dictionary<string, string> attributes, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.UpdateAttributes((IDependsRelationship)entity, attributes, context);
-context.IDependsRelationshipImportInstance.UpdateAttributes((IDependsRelationship)entity, attributes, context);
+			context.IDependsRelationshipImportInstance.UpdateAttributes(entity, attributes, context);
+context.IDependsRelationshipImportInstance.UpdateAttributes(entity, attributes, context);
 		}
 
 		public override void ReadFileStreamReference(DocumentTemplateComposition entity, System.Xml.XmlReader reader, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.ReadFileStreamReference((IDependsRelationship)entity, reader, context);
+			context.IDependsRelationshipImportInstance.ReadFileStreamReference(entity, reader, context);
 
 		}
 
 		public override void UpdateFileStream(DocumentTemplateComposition entity, string fileStreamColumnName, System.Xml.XmlReader reader, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.UpdateFileStream((IDependsRelationship)entity, fileStreamColumnName, reader, context);
+			context.IDependsRelationshipImportInstance.UpdateFileStream(entity, fileStreamColumnName, reader, context);
 
 		}
 
 		public override void UpdateReferences(DocumentTemplateComposition entity, string oldId, Dictionary<string, string> references, bool removeReferences, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.UpdateReferences((IDependsRelationship)entity, oldId, references, removeReferences, context);
+			context.IDependsRelationshipImportInstance.UpdateReferences(entity, oldId, references, removeReferences, context);
 		}
 
 		public override ChildMergeState MergeChildElement(System.Xml.XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
@@ -84,7 +84,7 @@ context.IDependsRelationshipImportInstance.UpdateAttributes((IDependsRelationshi
 
 		public override void SetParent(DocumentTemplateComposition entity, object parent, string parentChildPropertyName, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.SetParent((IDependsRelationship)entity, parent, parentChildPropertyName, context);
+			context.IDependsRelationshipImportInstance.SetParent(entity, parent, parentChildPropertyName, context);
 		}
 
 		public override bool SupportsUniqueIdentifiers(ImportContext context)
@@ -94,37 +94,37 @@ context.IDependsRelationshipImportInstance.UpdateAttributes((IDependsRelationshi
 
 		public override void SetUuid(DocumentTemplateComposition entity, string uuid, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.SetUuid((IDependsRelationship)entity, uuid, context);
+			context.IDependsRelationshipImportInstance.SetUuid(entity, uuid, context);
 		}
 
 		public override string GetUuid(DocumentTemplateComposition entity, ImportContext context)
 		{
-			return context.IDependsRelationshipImportInstance.GetUuid((IDependsRelationship)entity, context);
+			return context.IDependsRelationshipImportInstance.GetUuid(entity, context);
 		}
 
 		public override void SetOuid(DocumentTemplateComposition entity, string ouid, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.SetOuid((IDependsRelationship)entity, ouid, context);
+			context.IDependsRelationshipImportInstance.SetOuid(entity, ouid, context);
 		}
 
 		public override string GetOuid(DocumentTemplateComposition entity, ImportContext context)
 		{
-			return context.IDependsRelationshipImportInstance.GetOuid((IDependsRelationship)entity, context);
+			return context.IDependsRelationshipImportInstance.GetOuid(entity, context);
 		}
 
 		public override void SetCuid(DocumentTemplateComposition entity, string cuid, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.SetCuid((IDependsRelationship)entity, cuid, context);
+			context.IDependsRelationshipImportInstance.SetCuid(entity, cuid, context);
 		}
 
 		public override string GetCuid(DocumentTemplateComposition entity, ImportContext context)
 		{
-			return context.IDependsRelationshipImportInstance.GetCuid((IDependsRelationship)entity, context);
+			return context.IDependsRelationshipImportInstance.GetCuid(entity, context);
 		}
 
 		public override void SetIsStub(DocumentTemplateComposition entity, bool value, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.SetIsStub((IDependsRelationship)entity, value, context);
+			context.IDependsRelationshipImportInstance.SetIsStub(entity, value, context);
 		}
 
 		public override bool IsXmiChildElement(string localName, ImportContext context)
@@ -161,7 +161,7 @@ context.IDependsRelationshipImportInstance.UpdateAttributes((IDependsRelationshi
 		{
 			// Equality depends only on the shared IDependsRelationship attributes, because this
 			// type adds no attributes of its own.
-			if (!context.IDependsRelationshipImportInstance.CheckEqualityOnAttributes((IDependsRelationship)entity, attributes, context))
+			if (!context.IDependsRelationshipImportInstance.CheckEqualityOnAttributes(entity, attributes, context))
 				return false;
 
 
@@ -170,7 +170,7 @@ context.IDependsRelationshipImportInstance.UpdateAttributes((IDependsRelationshi
 
 		public override ComparisionState CheckEqualityOnReferences(DocumentTemplateComposition entity, Dictionary<string, string> references, ImportContext context)
 		{
-			ComparisionState comparisionState = context.IDependsRelationshipImportInstance.CheckEqualityOnReferences((IDependsRelationship)entity, references, context);
+			ComparisionState comparisionState = context.IDependsRelationshipImportInstance.CheckEqualityOnReferences(entity, references, context);
 			// Any non-Equal state from the shared reference comparison is returned as is. Equal is
 			// only reported when the shared part is equal.
 			if (comparisionState != ComparisionState.Equal)
@@ -183,7 +183,7 @@ context.IDependsRelationshipImportInstance.UpdateAttributes((IDependsRelationshi
 		public override ComparisionState PerformPreliminaryFileStreamCheck(DocumentTemplateComposition entity, System.Xml.XmlReader reader, ImportContext context)
 		{
 			// The preliminary file-stream check is decided by the shared importer's result alone.
-			ComparisionState comparisionState = context.IDependsRelationshipImportInstance.PerformPreliminaryFileStreamCheck((IDependsRelationship)entity, reader, context);
+			ComparisionState comparisionState = context.IDependsRelationshipImportInstance.PerformPreliminaryFileStreamCheck(entity, reader, context);
 			if (comparisionState != ComparisionState.Equal)
 				return comparisionState;
 
@@ -193,7 +193,7 @@ context.IDependsRelationshipImportInstance.UpdateAttributes((IDependsRelationshi
 
 		public override bool CheckEqualityOnFileStreams(DocumentTemplateComposition entity, string fileStreamColumnName, System.Xml.XmlReader reader, ImportContext context)
 		{
-			if (!context.IDependsRelationshipImportInstance.CheckEqualityOnFileStreams((IDependsRelationship)entity, fileStreamColumnName, reader, context))
+			if (!context.IDependsRelationshipImportInstance.CheckEqualityOnFileStreams(entity, fileStreamColumnName, reader, context))
 				return false;
 
 
@@ -310,7 +310,7 @@ context.IDependsRelationshipImportInstance.UpdateAttributes((IDependsRelationshi
 		}
 		public override void ResetRequiredReferences(DocumentTemplateComposition entity, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.ResetRequiredReferences((IDependsRelationship)entity, context);
+			context.IDependsRelationshipImportInstance.ResetRequiredReferences(entity, context);
 		}
 
 		public override void EnsureAttributeExists(Dictionary<string, string> attributes, ImportContext context)

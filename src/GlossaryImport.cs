@@ -149,7 +149,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			// The glossary counts as changed on the target only when its current version is
 			// greater than the version stored in that revision. For example, stored version 4 and
 			// current version 6 returns true, while 4 and 4 returns false.
-			if (lastRevision != null && ((IElementRevision)lastRevision).EntityVersion < ((IElement)entity).Version)
+			if (lastRevision != null && lastRevision.EntityVersion < entity.Version)
 			{
 				return true;
 			}

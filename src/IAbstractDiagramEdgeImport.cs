@@ -669,7 +669,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                     }
                     else
                     {
-                        if (((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)entity.Source).Id != ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)referencedEntity).Id)
+                        if (entity.Source.Id != referencedEntity.Id)
                             return ComparisionState.Different;
                     }
                 }
@@ -699,7 +699,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                     }
                     else
                     {
-                        if (((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)entity.Target).Id != ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)referencedEntity).Id)
+                        if (entity.Target.Id != referencedEntity.Id)
                             return ComparisionState.Different;
                     }
                 }
@@ -729,7 +729,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                     }
                     else
                     {
-                        if (((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)entity.CommonElement).Id != ((Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)referencedEntity).Id)
+                        if (entity.CommonElement.Id != referencedEntity.Id)
                             return ComparisionState.Different;
                     }
                 }

@@ -15,7 +15,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		{
 			// The shared importer's Failed result is passed on; any other state it returns is
 			// reported as Successful.
-			if (context.IDiagramElementImportInstance.UpdateRequiredReferences(entity as IDiagramElement, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.Failed) return RequiredReferencesState.Failed;
+			if (context.IDiagramElementImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.Failed) return RequiredReferencesState.Failed;
 			return RequiredReferencesState.Successful;
 		}
 
@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// </summary>
 		public override void UpdateAttributes(IAbstractSharedEdgePart entity, Dictionary<string, string> attributes, ImportContext context)
 		{
-			context.IDiagramElementImportInstance.UpdateAttributes(entity as IDiagramElement, attributes, context);
+			context.IDiagramElementImportInstance.UpdateAttributes(entity, attributes, context);
 			IList<string> ignoredProperties = GetAttributesToIgnoreByUpdate(entity, context);
 			// Waypoints are skipped when they appear in the ignore list for updates, so the target
 			// value is preserved.
@@ -38,17 +38,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override void ReadFileStreamReference(IAbstractSharedEdgePart entity, XmlReader reader, ImportContext context)
 		{
-			context.IDiagramElementImportInstance.ReadFileStreamReference(entity as IDiagramElement, reader, context);
+			context.IDiagramElementImportInstance.ReadFileStreamReference(entity, reader, context);
 		}
 
 		public override void UpdateFileStream(IAbstractSharedEdgePart entity, string fileStreamColumnName, XmlReader reader, ImportContext context)
 		{
-			context.IDiagramElementImportInstance.UpdateFileStream(entity as IDiagramElement, fileStreamColumnName, reader, context);
+			context.IDiagramElementImportInstance.UpdateFileStream(entity, fileStreamColumnName, reader, context);
 		}
 
 		public override void UpdateReferences(IAbstractSharedEdgePart entity, string oldId, Dictionary<string, string> references, bool removeReferences, ImportContext context)
 		{
-			context.IDiagramElementImportInstance.UpdateReferences(entity as IDiagramElement, oldId, references, removeReferences, context);
+			context.IDiagramElementImportInstance.UpdateReferences(entity, oldId, references, removeReferences, context);
 		}
 
 		public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override void SetParent(IAbstractSharedEdgePart entity, object parent, string parentChildPropertyName, ImportContext context)
 		{
-			context.IDiagramElementImportInstance.SetParent(entity as IDiagramElement, parent, parentChildPropertyName, context);
+			context.IDiagramElementImportInstance.SetParent(entity, parent, parentChildPropertyName, context);
 		}
 
 		public override bool SupportsUniqueIdentifiers(ImportContext context)
@@ -98,37 +98,37 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override void SetUuid(IAbstractSharedEdgePart entity, string uuid, ImportContext context)
 		{
-			context.IDiagramElementImportInstance.SetUuid(entity as IDiagramElement, uuid, context);
+			context.IDiagramElementImportInstance.SetUuid(entity, uuid, context);
 		}
 
 		public override string GetUuid(IAbstractSharedEdgePart entity, ImportContext context)
 		{
-			return context.IDiagramElementImportInstance.GetUuid(entity as IDiagramElement, context);
+			return context.IDiagramElementImportInstance.GetUuid(entity, context);
 		}
 
 		public override void SetOuid(IAbstractSharedEdgePart entity, string ouid, ImportContext context)
 		{
-			context.IDiagramElementImportInstance.SetOuid(entity as IDiagramElement, ouid, context);
+			context.IDiagramElementImportInstance.SetOuid(entity, ouid, context);
 		}
 
 		public override string GetOuid(IAbstractSharedEdgePart entity, ImportContext context)
 		{
-			return context.IDiagramElementImportInstance.GetOuid(entity as IDiagramElement, context);
+			return context.IDiagramElementImportInstance.GetOuid(entity, context);
 		}
 
 		public override void SetCuid(IAbstractSharedEdgePart entity, string cuid, ImportContext context)
 		{
-			context.IDiagramElementImportInstance.SetCuid(entity as IDiagramElement, cuid, context);
+			context.IDiagramElementImportInstance.SetCuid(entity, cuid, context);
 		}
 
 		public override string GetCuid(IAbstractSharedEdgePart entity, ImportContext context)
 		{
-			return context.IDiagramElementImportInstance.GetCuid(entity as IDiagramElement, context);
+			return context.IDiagramElementImportInstance.GetCuid(entity, context);
 		}
 
 		public override void SetIsStub(IAbstractSharedEdgePart entity, bool value, ImportContext context)
 		{
-			context.IDiagramElementImportInstance.SetIsStub(entity as IDiagramElement, value, context);
+			context.IDiagramElementImportInstance.SetIsStub(entity, value, context);
 		}
 
 	  #region Helpers
@@ -178,7 +178,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 			// The shared diagram-element attributes are checked only after the waypoints already
 			// match.
-			if (!context.IDiagramElementImportInstance.CheckEqualityOnAttributes(entity as IDiagramElement, attributes, context)) return false;
+			if (!context.IDiagramElementImportInstance.CheckEqualityOnAttributes(entity, attributes, context)) return false;
 
 			return true;
 		}
@@ -190,7 +190,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		{
 			// The first non-identical result from the shared importer is returned as is. This type
 			// adds no references of its own to compare.
-			ComparisionState comparisonState = context.IDiagramElementImportInstance.CheckEqualityOnReferences(entity as IDiagramElement, references, context);
+			ComparisionState comparisonState = context.IDiagramElementImportInstance.CheckEqualityOnReferences(entity, references, context);
 			if (comparisonState != ComparisionState.Identical) return comparisonState;
 
 			return ComparisionState.Identical;
@@ -205,7 +205,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// </summary>
 		public override ComparisionState PerformPreliminaryFileStreamCheck(IAbstractSharedEdgePart entity, XmlReader reader, ImportContext context)
 		{
-			ComparisionState state = context.IDiagramElementImportInstance.PerformPreliminaryFileStreamCheck(entity as IDiagramElement, reader, context);
+			ComparisionState state = context.IDiagramElementImportInstance.PerformPreliminaryFileStreamCheck(entity, reader, context);
 			if (state != ComparisionState.Identical) return state;
 
 
@@ -214,7 +214,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override bool CheckEqualityOnFileStreams(IAbstractSharedEdgePart entity, string fileStreamColumnName, XmlReader reader, ImportContext context)
 		{
-			if (!context.IDiagramElementImportInstance.CheckEqualityOnFileStreams(entity as IDiagramElement, fileStreamColumnName, reader, context)) return false;
+			if (!context.IDiagramElementImportInstance.CheckEqualityOnFileStreams(entity, fileStreamColumnName, reader, context)) return false;
 
 
 			return true;
@@ -337,7 +337,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override void ResetRequiredReferences(IAbstractSharedEdgePart entity, ImportContext context)
 		{
-			context.IDiagramElementImportInstance.ResetRequiredReferences(entity as IDiagramElement, context);
+			context.IDiagramElementImportInstance.ResetRequiredReferences(entity, context);
 		}
 
 		public override void EnsureAttributeExists(Dictionary<string, string> attributes, ImportContext context)

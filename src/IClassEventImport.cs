@@ -361,7 +361,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			{
 				// Example: a revision stored at EntityVersion 4 and an entity now at Version 6
 				// means the entity was modified after that point, so true is returned.
-				if (((IElementRevision)entityRevision).EntityVersion < ((IElement)entity).Version)
+				if (entityRevision.EntityVersion < entity.Version)
 				{
 					return true;
 				}

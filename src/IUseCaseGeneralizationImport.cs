@@ -252,7 +252,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         public override bool CheckEqualityOnFileStreams(IUseCaseGeneralization entity, string fileStreamColumnName, XmlReader reader, ImportContext context)
         {
-            if (!context.IElementImportInstance.CheckEqualityOnFileStreams((IElement)entity, fileStreamColumnName, reader, context)) return false;
+            if (!context.IElementImportInstance.CheckEqualityOnFileStreams(entity, fileStreamColumnName, reader, context)) return false;
             return true;
         }
 

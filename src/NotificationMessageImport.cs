@@ -31,7 +31,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
       // NotificationMessage carries no required references of its own, so the result depends only
       // on the Message import. Incomplete is passed through so that the base logic can defer this
       // entity until the referenced data has been imported.
-      if (context.MessageImportInstance.UpdateRequiredReferences((Message)entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.Incomplete)
+      if (context.MessageImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.Incomplete)
       {
         return RequiredReferencesState.Incomplete;
       }
@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       // Every attribute of a NotificationMessage is stored on its Message part, so the Message
       // import writes them and this type adds no attribute of its own.
-      context.MessageImportInstance.UpdateAttributes((Message)entity, attributes, context);
+      context.MessageImportInstance.UpdateAttributes(entity, attributes, context);
     }
 
     /// <summary>
@@ -65,7 +65,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
       // A NotificationMessage has no file streams of its own; the reference is read through the
       // Message import so that FileStreamReferenceContext is set the same way as for a plain
       // Message.
-      context.MessageImportInstance.ReadFileStreamReference((Message)entity, reader, context);
+      context.MessageImportInstance.ReadFileStreamReference(entity, reader, context);
     }
 
     /// <summary>
@@ -79,7 +79,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       // File stream content is stored on the Message part, so the column name is passed on
       // unchanged.
-      context.MessageImportInstance.UpdateFileStream((Message)entity, fileStreamColumnName, reader, context);
+      context.MessageImportInstance.UpdateFileStream(entity, fileStreamColumnName, reader, context);
     }
 
     /// <summary>
@@ -97,7 +97,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       // Non-required references and children belong to the Message part, so removeReferences keeps
       // its meaning from the Message import.
-      context.MessageImportInstance.UpdateReferences((Message)entity, oldId, references, removeReferences, context);
+      context.MessageImportInstance.UpdateReferences(entity, oldId, references, removeReferences, context);
     }
 
     /// <summary>
@@ -156,7 +156,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       // The parent link is stored on the Message part, so the parent type and property name are
       // checked by the Message import.
-      context.MessageImportInstance.SetParent((Message)entity, parent, parentChildPropertyName, context);
+      context.MessageImportInstance.SetParent(entity, parent, parentChildPropertyName, context);
     }
 
     /// <summary>
@@ -180,7 +180,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     public override void SetUuid(NotificationMessage entity, string uuid, ImportContext context)
     {
       // The Uuid lives on the Message part, and the Message import parses and stores the string.
-      context.MessageImportInstance.SetUuid((Message)entity, uuid, context);
+      context.MessageImportInstance.SetUuid(entity, uuid, context);
     }
 
     /// <summary>
@@ -191,7 +191,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     /// <returns>The Uuid of this entity.</returns>
     public override string GetUuid(NotificationMessage entity, ImportContext context)
     {
-      return context.MessageImportInstance.GetUuid((Message)entity, context);
+      return context.MessageImportInstance.GetUuid(entity, context);
     }
 
     /// <summary>
@@ -202,7 +202,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     /// <param name="context">Import context.</param>
     public override void SetOuid(NotificationMessage entity, string ouid, ImportContext context)
     {
-      context.MessageImportInstance.SetOuid((Message)entity, ouid, context);
+      context.MessageImportInstance.SetOuid(entity, ouid, context);
     }
 
     /// <summary>
@@ -213,7 +213,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     /// <returns>The Ouid of this entity.</returns>
     public override string GetOuid(NotificationMessage entity, ImportContext context)
     {
-      return context.MessageImportInstance.GetOuid((Message)entity, context);
+      return context.MessageImportInstance.GetOuid(entity, context);
     }
 
     /// <summary>
@@ -224,7 +224,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     /// <param name="context">Import context.</param>
     public override void SetCuid(NotificationMessage entity, string cuid, ImportContext context)
     {
-      context.MessageImportInstance.SetCuid((Message)entity, cuid, context);
+      context.MessageImportInstance.SetCuid(entity, cuid, context);
     }
 
     /// <summary>
@@ -235,7 +235,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     /// <returns>The Cuid of this entity.</returns>
     public override string GetCuid(NotificationMessage entity, ImportContext context)
     {
-      return context.MessageImportInstance.GetCuid((Message)entity, context);
+      return context.MessageImportInstance.GetCuid(entity, context);
     }
 
     /// <summary>
@@ -249,7 +249,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       // The stub flag is stored on the Message part, so a NotificationMessage becomes a stub
       // exactly as a Message would.
-      context.MessageImportInstance.SetIsStub((Message)entity, value, context);
+      context.MessageImportInstance.SetIsStub(entity, value, context);
     }
 
     #endregion Update Entity
@@ -285,7 +285,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       // Equality depends only on the Message attributes, because NotificationMessage declares none
       // of its own.
-      if (!context.MessageImportInstance.CheckEqualityOnAttributes((Message)entity, attributes, context))
+      if (!context.MessageImportInstance.CheckEqualityOnAttributes(entity, attributes, context))
       {
         return false;
       }
@@ -304,7 +304,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       // NotEqual and CantEvaluate are passed back unchanged, so the caller can tell a real
       // difference from a reference that cannot be resolved yet.
-      ComparisionState messageImportInstanceReferencEquality = context.MessageImportInstance.CheckEqualityOnReferences((Message)entity, references, context);
+      ComparisionState messageImportInstanceReferencEquality = context.MessageImportInstance.CheckEqualityOnReferences(entity, references, context);
       if (messageImportInstanceReferencEquality != ComparisionState.Equal)
       {
         return messageImportInstanceReferencEquality;
@@ -324,7 +324,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       // A non-Equal result from the Message check is passed back unchanged so the caller can act
       // on it.
-      ComparisionState messageImportInstance = context.MessageImportInstance.PerformPreliminaryFileStreamCheck((Message)entity, reader, context);
+      ComparisionState messageImportInstance = context.MessageImportInstance.PerformPreliminaryFileStreamCheck(entity, reader, context);
       if (messageImportInstance != ComparisionState.Equal)
       {
         return messageImportInstance;
@@ -344,7 +344,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     public override bool CheckEqualityOnFileStreams(NotificationMessage entity, string fileStreamColumnName, XmlReader reader, ImportContext context)
     {
       // Equality of file streams depends only on the Message streams.
-      if (!context.MessageImportInstance.CheckEqualityOnFileStreams((Message)entity, fileStreamColumnName, reader, context))
+      if (!context.MessageImportInstance.CheckEqualityOnFileStreams(entity, fileStreamColumnName, reader, context))
       {
         return false;
       }
@@ -485,7 +485,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       // The reset goes through the Message import, because that is where the required references
       // of a NotificationMessage are stored.
-      context.MessageImportInstance.ResetRequiredReferences((Message)entity, context);
+      context.MessageImportInstance.ResetRequiredReferences(entity, context);
     }
 
     /// <summary>

@@ -40,7 +40,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // Only NotPresent from the dependency-relationship import is passed on. Every other
             // state is reported as Updated, so a caller cannot tell whether anything was actually
             // changed.
-            if (context.IDependsRelationshipImportInstance.UpdateRequiredReferences((IDependsRelationship)entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.NotPresent)
+            if (context.IDependsRelationshipImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.NotPresent)
                 return RequiredReferencesState.NotPresent;
             return RequiredReferencesState.Updated;
         }
@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // A PatternComposition is handled as an IDependsRelationship for every delegated
             // operation. The cast throws if the entity does not implement that interface.
-            context.IDependsRelationshipImportInstance.UpdateAttributes((IDependsRelationship)entity, attributes, context);
+            context.IDependsRelationshipImportInstance.UpdateAttributes(entity, attributes, context);
         }
 
         /// <summary>
@@ -72,7 +72,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
           XmlReader reader,
           ImportContext context)
         {
-            context.IDependsRelationshipImportInstance.ReadFileStreamReference((IDependsRelationship)entity, reader, context);
+            context.IDependsRelationshipImportInstance.ReadFileStreamReference(entity, reader, context);
         }
 
         /// <summary>
@@ -88,7 +88,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
           XmlReader reader,
           ImportContext context)
         {
-            context.IDependsRelationshipImportInstance.UpdateFileStream((IDependsRelationship)entity, fileStreamColumnName, reader, context);
+            context.IDependsRelationshipImportInstance.UpdateFileStream(entity, fileStreamColumnName, reader, context);
         }
 
         /// <summary>
@@ -108,7 +108,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // The removeReferences flag is passed through unchanged, so the
             // dependency-relationship import decides whether existing references are cleared.
-            context.IDependsRelationshipImportInstance.UpdateReferences((IDependsRelationship)entity, oldId, references, removeReferences, context);
+            context.IDependsRelationshipImportInstance.UpdateReferences(entity, oldId, references, removeReferences, context);
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public override void SetParent(PatternComposition entity, object parent, string parentChildPropertyName, ImportContext context)
         {
-            context.IDependsRelationshipImportInstance.SetParent((IDependsRelationship)entity, parent, parentChildPropertyName, context);
+            context.IDependsRelationshipImportInstance.SetParent(entity, parent, parentChildPropertyName, context);
         }
 
         /// <summary>
@@ -174,32 +174,32 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         public override void SetUuid(PatternComposition entity, string uuid, ImportContext context)
         {
-            context.IDependsRelationshipImportInstance.SetUuid((IDependsRelationship)entity, uuid, context);
+            context.IDependsRelationshipImportInstance.SetUuid(entity, uuid, context);
         }
 
         public override string GetUuid(PatternComposition entity, ImportContext context)
         {
-            return context.IDependsRelationshipImportInstance.GetUuid((IDependsRelationship)entity, context);
+            return context.IDependsRelationshipImportInstance.GetUuid(entity, context);
         }
 
         public override void SetOuid(PatternComposition entity, string ouid, ImportContext context)
         {
-            context.IDependsRelationshipImportInstance.SetOuid((IDependsRelationship)entity, ouid, context);
+            context.IDependsRelationshipImportInstance.SetOuid(entity, ouid, context);
         }
 
         public override string GetOuid(PatternComposition entity, ImportContext context)
         {
-            return context.IDependsRelationshipImportInstance.GetOuid((IDependsRelationship)entity, context);
+            return context.IDependsRelationshipImportInstance.GetOuid(entity, context);
         }
 
         public override void SetCuid(PatternComposition entity, string cuid, ImportContext context)
         {
-            context.IDependsRelationshipImportInstance.SetCuid((IDependsRelationship)entity, cuid, context);
+            context.IDependsRelationshipImportInstance.SetCuid(entity, cuid, context);
         }
 
         public override string GetCuid(PatternComposition entity, ImportContext context)
         {
-            return context.IDependsRelationshipImportInstance.GetCuid((IDependsRelationship)entity, context);
+            return context.IDependsRelationshipImportInstance.GetCuid(entity, context);
         }
 
         /// <summary>
@@ -207,7 +207,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public override void SetIsStub(PatternComposition entity, bool value, ImportContext context)
         {
-            context.IDependsRelationshipImportInstance.SetIsStub((IDependsRelationship)entity, value, context);
+            context.IDependsRelationshipImportInstance.SetIsStub(entity, value, context);
         }
 
         public override bool IsXmiChildElement(string localName, ImportContext context)
@@ -241,7 +241,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // example, revision version 3 against current version 5 returns true. If there is no
             // revision at that point, the method returns false, so an entity that has not been
             // replicated is never treated as changed on the target.
-            if (revisionByRevisionPointId != null && ((IElementRevision)revisionByRevisionPointId).EntityVersion < ((IElement)entity).Version)
+            if (revisionByRevisionPointId != null && revisionByRevisionPointId.EntityVersion < entity.Version)
                 return true;
             return false;
         }
@@ -250,7 +250,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // Attribute equality depends only on the dependency-relationship attributes. This type
             // defines no additional attributes.
-            if (!context.IDependsRelationshipImportInstance.CheckEqualityOnAttributes((IDependsRelationship)entity, attributes, context))
+            if (!context.IDependsRelationshipImportInstance.CheckEqualityOnAttributes(entity, attributes, context))
                 return false;
             return true;
         }
@@ -259,7 +259,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // Any result other than Equal from the dependency-relationship comparison is returned
             // as it is. This type has no references of its own to compare.
-            ComparisionState childComparison = context.IDependsRelationshipImportInstance.CheckEqualityOnReferences((IDependsRelationship)entity, references, context);
+            ComparisionState childComparison = context.IDependsRelationshipImportInstance.CheckEqualityOnReferences(entity, references, context);
             if (childComparison != ComparisionState.Equal)
                 return childComparison;
             return ComparisionState.Equal;
@@ -269,7 +269,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // The file-stream precheck is decided entirely by the dependency-relationship import,
             // because this type has no file streams of its own.
-            ComparisionState childComparison = context.IDependsRelationshipImportInstance.PerformPreliminaryFileStreamCheck((IDependsRelationship)entity, reader, context);
+            ComparisionState childComparison = context.IDependsRelationshipImportInstance.PerformPreliminaryFileStreamCheck(entity, reader, context);
             if (childComparison != ComparisionState.Equal)
                 return childComparison;
             return ComparisionState.Equal;
@@ -291,7 +291,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // File-stream equality is delegated in the same way, so the result matches the
             // dependency-relationship check exactly.
-            if (!context.IDependsRelationshipImportInstance.CheckEqualityOnFileStreams((IDependsRelationship)entity, fileStreamColumnName, reader, context))
+            if (!context.IDependsRelationshipImportInstance.CheckEqualityOnFileStreams(entity, fileStreamColumnName, reader, context))
                 return false;
             return true;
         }
@@ -406,7 +406,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public override void ResetRequiredReferences(PatternComposition entity, ImportContext context)
         {
-            context.IDependsRelationshipImportInstance.ResetRequiredReferences((IDependsRelationship)entity, context);
+            context.IDependsRelationshipImportInstance.ResetRequiredReferences(entity, context);
         }
 
         public override void EnsureAttributeExists(Dictionary<string, string> attributes, ImportContext context)

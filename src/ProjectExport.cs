@@ -220,7 +220,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			// GetAssociatedMailAttachmentInboxIdentifier in MarkDependencies. The reference is
 			// written only when the target was also marked for export, so import can resolve it.
 			// If you change the role name in one place, change it in the other.
-			if (ExportReferenceEntity((Entities.Project)entity, "MailAttachmentInbox", context))
+			if (ExportReferenceEntity(entity, "MailAttachmentInbox", context))
 			{
 				if (entity.MailAttachmentInbox != null)
 				{
@@ -230,7 +230,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				}
 			}
 
-			if (ExportReferenceEntity((Entities.Project)entity, "ContainedInValueStream", context))
+			if (ExportReferenceEntity(entity, "ContainedInValueStream", context))
 			{
 				if (entity.ContainedInValueStream != null)
 				{
@@ -238,7 +238,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				}
 			}
 
-			if (ExportReferenceEntity((Entities.Project)entity, "GeographicalRegion", context))
+			if (ExportReferenceEntity(entity, "GeographicalRegion", context))
 			{
 				if (entity.GeographicalRegion != null)
 				{

@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 			// A lower stored entity version than the current one means the target edited the link
 			// after that sync point; with no revision there, no change is reported.
-			if (revision != null && ((IElementRevision)revision).EntityVersion < ((IElement)entity).Version)
+			if (revision != null && revision.EntityVersion < entity.Version)
 			{
 				return true;
 			}

@@ -14,27 +14,27 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 	{
 		public override void WriteXmiValueAttributes(UseCaseAttachRship entity, XmlWriter writer, ExportContext context)
 		{
-			context.IDependsRelationshipExportInstance.WriteXmiValueAttributes((IDependsRelationship)entity, writer, context);
+			context.IDependsRelationshipExportInstance.WriteXmiValueAttributes(entity, writer, context);
 		}
 
 		public override void WriteXmiReferenceAttributes(UseCaseAttachRship entity, XmlWriter writer, ExportContext context)
 		{
-			context.IDependsRelationshipExportInstance.WriteXmiReferenceAttributes((IDependsRelationship)entity, writer, context);
+			context.IDependsRelationshipExportInstance.WriteXmiReferenceAttributes(entity, writer, context);
 		}
 
 		public override void WriteFileStreamReferences(UseCaseAttachRship entity, EntityIdentifier entityIdentifier, XmlWriter writer, ExportContext context)
 		{
-			context.IDependsRelationshipExportInstance.WriteFileStreamReferences((IDependsRelationship)entity, entityIdentifier, writer, context);
+			context.IDependsRelationshipExportInstance.WriteFileStreamReferences(entity, entityIdentifier, writer, context);
 		}
 
 		public override void WriteFileStreams(UseCaseAttachRship entity, EntityIdentifier entityIdentifier, XmlWriter writer, ExportContext context)
 		{
-			context.IDependsRelationshipExportInstance.WriteFileStreams((IDependsRelationship)entity, entityIdentifier, writer, context);
+			context.IDependsRelationshipExportInstance.WriteFileStreams(entity, entityIdentifier, writer, context);
 		}
 
 		public override void WriteXmiObjectElements(UseCaseAttachRship entity, EntityIdentifier entityIdentifier, XmlWriter writer, ExportContext context)
 		{
-			context.IDependsRelationshipExportInstance.WriteXmiObjectElements((IDependsRelationship)entity, entityIdentifier, writer, context);
+			context.IDependsRelationshipExportInstance.WriteXmiObjectElements(entity, entityIdentifier, writer, context);
 		}
 
 		/// <summary>
@@ -43,27 +43,27 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// </summary>
 		public override void MarkDependencies(UseCaseAttachRship entity, EntityIdentifier entityIdentifier, ExportContext context)
 		{
-			context.IDependsRelationshipExportInstance.MarkDependencies((IDependsRelationship)entity, entityIdentifier, context);
+			context.IDependsRelationshipExportInstance.MarkDependencies(entity, entityIdentifier, context);
 		}
 
 		public override void MarkChildren(UseCaseAttachRship entity, EntityIdentifier entityIdentifier, ExportContext context)
 		{
-			context.IDependsRelationshipExportInstance.MarkChildren((IDependsRelationship)entity, entityIdentifier, context);
+			context.IDependsRelationshipExportInstance.MarkChildren(entity, entityIdentifier, context);
 		}
 
 		public override string GetUuid(UseCaseAttachRship entity, ExportContext context)
 		{
-			return context.IDependsRelationshipExportInstance.GetUuid((IDependsRelationship)entity, context);
+			return context.IDependsRelationshipExportInstance.GetUuid(entity, context);
 		}
 
 		public override string GetOuid(UseCaseAttachRship entity, ExportContext context)
 		{
-			return context.IDependsRelationshipExportInstance.GetOuid((IDependsRelationship)entity, context);
+			return context.IDependsRelationshipExportInstance.GetOuid(entity, context);
 		}
 
 		public override string GetCuid(UseCaseAttachRship entity, ExportContext context)
 		{
-			return context.IDependsRelationshipExportInstance.GetCuid((IDependsRelationship)entity, context);
+			return context.IDependsRelationshipExportInstance.GetCuid(entity, context);
 		}
 
 		public override long GetLastRevisionId(UseCaseAttachRship entity, ExportContext context)

@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         {
 
-            if (context.IDependsRelationshipImportInstance.UpdateRequiredReferences((IDependsRelationship)entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.Failed)
+            if (context.IDependsRelationshipImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.Failed)
                 return RequiredReferencesState.Failed;
 
 
@@ -57,14 +57,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override void UpdateAttributes(UseCaseAttachRship entity, Dictionary<string, string> attributes, ImportContext/*!*/ context)
         {
 
-            context.IDependsRelationshipImportInstance.UpdateAttributes((IDependsRelationship)entity, attributes, context);
+            context.IDependsRelationshipImportInstance.UpdateAttributes(entity, attributes, context);
         }
 
 
 
         public override void ReadFileStreamReference(UseCaseAttachRship entity, XmlReader reader, ImportContext context)
         {
-            context.IDependsRelationshipImportInstance.ReadFileStreamReference((IDependsRelationship)entity, reader, context);
+            context.IDependsRelationshipImportInstance.ReadFileStreamReference(entity, reader, context);
         }
 
 
@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override void UpdateFileStream(UseCaseAttachRship entity, string fileStreamColumnName, XmlReader reader, ImportContext context)
         {
 
-            context.IDependsRelationshipImportInstance.UpdateFileStream((IDependsRelationship)entity, fileStreamColumnName, reader, context);
+            context.IDependsRelationshipImportInstance.UpdateFileStream(entity, fileStreamColumnName, reader, context);
 
         }
 
@@ -84,7 +84,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override void UpdateReferences(UseCaseAttachRship entity, string oldId, Dictionary<string, string> references, bool removeReferences, ImportContext context)
         {
 
-            context.IDependsRelationshipImportInstance.UpdateReferences((IDependsRelationship)entity, oldId, references, removeReferences, context);
+            context.IDependsRelationshipImportInstance.UpdateReferences(entity, oldId, references, removeReferences, context);
         }
 
 
@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override void SetParent(UseCaseAttachRship entity, object parent, string parentChildPropertyName, ImportContext context)
         {
 
-            context.IDependsRelationshipImportInstance.SetParent((IDependsRelationship)entity, parent, parentChildPropertyName, context);
+            context.IDependsRelationshipImportInstance.SetParent(entity, parent, parentChildPropertyName, context);
         }
 
 
@@ -145,43 +145,43 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override void SetUuid(UseCaseAttachRship entity, string uuid, ImportContext context)
         {
 
-            context.IDependsRelationshipImportInstance.SetUuid((IDependsRelationship)entity, uuid, context);
+            context.IDependsRelationshipImportInstance.SetUuid(entity, uuid, context);
         }
 
         public override string GetUuid(UseCaseAttachRship entity, ImportContext context)
         {
 
-            return context.IDependsRelationshipImportInstance.GetUuid((IDependsRelationship)entity, context);
+            return context.IDependsRelationshipImportInstance.GetUuid(entity, context);
         }
 
         public override void SetOuid(UseCaseAttachRship entity, string ouid, ImportContext context)
         {
 
-            context.IDependsRelationshipImportInstance.SetOuid((IDependsRelationship)entity, ouid, context);
+            context.IDependsRelationshipImportInstance.SetOuid(entity, ouid, context);
         }
 
         public override string GetOuid(UseCaseAttachRship entity, ImportContext context)
         {
 
-            return context.IDependsRelationshipImportInstance.GetOuid((IDependsRelationship)entity, context);
+            return context.IDependsRelationshipImportInstance.GetOuid(entity, context);
         }
 
         public override void SetCuid(UseCaseAttachRship entity, string cuid, ImportContext context)
         {
 
-            context.IDependsRelationshipImportInstance.SetCuid((IDependsRelationship)entity, cuid, context);
+            context.IDependsRelationshipImportInstance.SetCuid(entity, cuid, context);
         }
 
         public override string GetCuid(UseCaseAttachRship entity, ImportContext context)
         {
 
-            return context.IDependsRelationshipImportInstance.GetCuid((IDependsRelationship)entity, context);
+            return context.IDependsRelationshipImportInstance.GetCuid(entity, context);
         }
 
         public override void SetIsStub(UseCaseAttachRship entity, bool value, ImportContext context)
         {
 
-            context.IDependsRelationshipImportInstance.SetIsStub((IDependsRelationship)entity, value, context);
+            context.IDependsRelationshipImportInstance.SetIsStub(entity, value, context);
         }
 
         /// <summary>
@@ -218,7 +218,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         }
         public override bool CheckEqualityOnAttributes(UseCaseAttachRship entity, Dictionary<string, string>/*!*/ attributes, ImportContext context)
         {
-            if (!context.IDependsRelationshipImportInstance.CheckEqualityOnAttributes((IDependsRelationship)entity, attributes, context))
+            if (!context.IDependsRelationshipImportInstance.CheckEqualityOnAttributes(entity, attributes, context))
             {
                 return false;
             }
@@ -231,7 +231,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override ComparisionState CheckEqualityOnReferences(UseCaseAttachRship entity, Dictionary<string, string>/*!*/ references, ImportContext context)
         {
 
-            ComparisionState baseState = context.IDependsRelationshipImportInstance.CheckEqualityOnReferences((IDependsRelationship)entity, references, context);
+            ComparisionState baseState = context.IDependsRelationshipImportInstance.CheckEqualityOnReferences(entity, references, context);
             if (baseState != ComparisionState.Equal)
             {
                 return baseState;
@@ -241,7 +241,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override ComparisionState PerformPreliminaryFileStreamCheck(UseCaseAttachRship entity, XmlReader reader, ImportContext context)
         {
 
-            ComparisionState baseState = context.IDependsRelationshipImportInstance.PerformPreliminaryFileStreamCheck((IDependsRelationship)entity, reader, context);
+            ComparisionState baseState = context.IDependsRelationshipImportInstance.PerformPreliminaryFileStreamCheck(entity, reader, context);
             if (baseState != ComparisionState.Equal)
             {
                 return baseState;
@@ -250,7 +250,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         }
         public override bool CheckEqualityOnFileStreams(UseCaseAttachRship entity, string fileStreamColumnName, XmlReader reader, ImportContext/*!*/ context)
         {
-            if (!context.IDependsRelationshipImportInstance.CheckEqualityOnFileStreams((IDependsRelationship)entity, fileStreamColumnName, reader, context))
+            if (!context.IDependsRelationshipImportInstance.CheckEqualityOnFileStreams(entity, fileStreamColumnName, reader, context))
             {
                 return false;
             }
@@ -376,7 +376,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override void ResetRequiredReferences(UseCaseAttachRship entity, ImportContext context)
         {
 
-            context.IDependsRelationshipImportInstance.ResetRequiredReferences((IDependsRelationship)entity, context);
+            context.IDependsRelationshipImportInstance.ResetRequiredReferences(entity, context);
         }
 
         public override void EnsureAttributeExists(Dictionary<string, string> attributes, ImportContext context)

@@ -27,7 +27,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		{
 			// Only an Unresolved result from the shared handler is passed on; every other state
 			// from it is reported as Resolved.
-			if (context.IDependsRelationshipImportInstance.UpdateRequiredReferences((IDependsRelationship)entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode,  context) == RequiredReferencesState.Unresolved)
+			if (context.IDependsRelationshipImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode,  context) == RequiredReferencesState.Unresolved)
 			{
 				return RequiredReferencesState.Unresolved;
 			}
@@ -37,22 +37,22 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override void UpdateAttributes(UseCaseFlowRshp entity, Dictionary<string, string> attributes, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.UpdateAttributes((IDependsRelationship)entity, attributes, context);
+			context.IDependsRelationshipImportInstance.UpdateAttributes(entity, attributes, context);
 		}
 
 		public override void ReadFileStreamReference(UseCaseFlowRshp entity, XmlReader reader, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.ReadFileStreamReference((IDependsRelationship)entity, reader, context);
+			context.IDependsRelationshipImportInstance.ReadFileStreamReference(entity, reader, context);
 		}
 
 		public override void UpdateFileStream(UseCaseFlowRshp entity, string fileStreamColumnName, XmlReader reader, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.UpdateFileStream((IDependsRelationship)entity, fileStreamColumnName, reader, context);
+			context.IDependsRelationshipImportInstance.UpdateFileStream(entity, fileStreamColumnName, reader, context);
 		}
 
 		public override void UpdateReferences(UseCaseFlowRshp entity, string oldId, Dictionary<string, string> references, bool removeReferences, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.UpdateReferences((IDependsRelationship)entity, oldId, references, removeReferences, context);
+			context.IDependsRelationshipImportInstance.UpdateReferences(entity, oldId, references, removeReferences, context);
 		}
 
 		public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
@@ -89,7 +89,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override void SetParent(UseCaseFlowRshp entity, object parent, string parentChildPropertyName, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.SetParent((IDependsRelationship)entity, parent, parentChildPropertyName, context);
+			context.IDependsRelationshipImportInstance.SetParent(entity, parent, parentChildPropertyName, context);
 		}
 
 		public override bool SupportsUniqueIdentifiers(ImportContext context)
@@ -99,37 +99,37 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override void SetUuid(UseCaseFlowRshp entity, string uuid, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.SetUuid((IDependsRelationship)entity, uuid, context);
+			context.IDependsRelationshipImportInstance.SetUuid(entity, uuid, context);
 		}
 
 		public override string GetUuid(UseCaseFlowRshp entity, ImportContext context)
 		{
-			return context.IDependsRelationshipImportInstance.GetUuid((IDependsRelationship)entity, context);
+			return context.IDependsRelationshipImportInstance.GetUuid(entity, context);
 		}
 
 		public override void SetOuid(UseCaseFlowRshp entity, string ouid, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.SetOuid((IDependsRelationship)entity, ouid, context);
+			context.IDependsRelationshipImportInstance.SetOuid(entity, ouid, context);
 		}
 
 		public override string GetOuid(UseCaseFlowRshp entity, ImportContext context)
 		{
-			return context.IDependsRelationshipImportInstance.GetOuid((IDependsRelationship)entity, context);
+			return context.IDependsRelationshipImportInstance.GetOuid(entity, context);
 		}
 
 		public override void SetCuid(UseCaseFlowRshp entity, string cuid, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.SetCuid((IDependsRelationship)entity, cuid, context);
+			context.IDependsRelationshipImportInstance.SetCuid(entity, cuid, context);
 		}
 
 		public override string GetCuid(UseCaseFlowRshp entity, ImportContext context)
 		{
-			return context.IDependsRelationshipImportInstance.GetCuid((IDependsRelationship)entity, context);
+			return context.IDependsRelationshipImportInstance.GetCuid(entity, context);
 		}
 
 		public override void SetIsStub(UseCaseFlowRshp entity, bool value, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.SetIsStub((IDependsRelationship)entity, value, context);
+			context.IDependsRelationshipImportInstance.SetIsStub(entity, value, context);
 		}
 
 		public override bool IsXmiChildElement(string localName, ImportContext context)
@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			// A newer current version, for example revision version 3 against entity version 5,
 			// means the target changed after that point. With no revision at that point the entity
 			// is treated as unchanged.
-			if(retrievedRevision != null && ((IElementRevision)retrievedRevision).EntityVersion < ((IElement)entity).Version)
+			if(retrievedRevision != null && retrievedRevision.EntityVersion < entity.Version)
 			{
 				return true;
 			}
@@ -169,7 +169,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// <returns>True if condition is satisfied</returns>
 		public override bool CheckEqualityOnAttributes(UseCaseFlowRshp entity, Dictionary<string, string> attributes, ImportContext context)
 		{
-			if (!context.IDependsRelationshipImportInstance.CheckEqualityOnAttributes((IDependsRelationship)entity, attributes, context))
+			if (!context.IDependsRelationshipImportInstance.CheckEqualityOnAttributes(entity, attributes, context))
 			{
 				return false;
 			}
@@ -186,7 +186,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// <returns>Comparison state</returns>
 		public override ComparisionState CheckEqualityOnReferences(UseCaseFlowRshp entity, Dictionary<string, string> references, ImportContext context)
 		{
-		   var comparisionState = context.IDependsRelationshipImportInstance.CheckEqualityOnReferences((IDependsRelationship)entity, references, context);
+		   var comparisionState = context.IDependsRelationshipImportInstance.CheckEqualityOnReferences(entity, references, context);
 
 		   if (comparisionState != ComparisionState.Equal)
 		   {
@@ -205,7 +205,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// <returns>Comparison state</returns>
 		public override ComparisionState PerformPreliminaryFileStreamCheck(UseCaseFlowRshp entity, XmlReader reader, ImportContext context)
 		{
-		   var comparisionState = context.IDependsRelationshipImportInstance.PerformPreliminaryFileStreamCheck((IDependsRelationship)entity, reader, context);
+		   var comparisionState = context.IDependsRelationshipImportInstance.PerformPreliminaryFileStreamCheck(entity, reader, context);
 
 		   if (comparisionState != ComparisionState.Equal)
 		   {
@@ -225,7 +225,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// <returns>True if condition is satisfied</returns>
 		public override bool CheckEqualityOnFileStreams(UseCaseFlowRshp entity, string fileStreamColumnName, XmlReader reader, ImportContext context)
 		{
-			if (!context.IDependsRelationshipImportInstance.CheckEqualityOnFileStreams((IDependsRelationship)entity, fileStreamColumnName, reader, context))
+			if (!context.IDependsRelationshipImportInstance.CheckEqualityOnFileStreams(entity, fileStreamColumnName, reader, context))
 			{
 				return false;
 			}
@@ -348,7 +348,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override void ResetRequiredReferences(UseCaseFlowRshp entity, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.ResetRequiredReferences((IDependsRelationship)entity, context);
+			context.IDependsRelationshipImportInstance.ResetRequiredReferences(entity, context);
 		}
 
 

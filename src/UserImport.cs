@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       // The IElement part has to resolve its required references first. While it is pending, the
       // DatabaseUser reference is not touched.
-      var superResult = context.IElementImportInstance.UpdateRequiredReferences(entity as IElement, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context);
+      var superResult = context.IElementImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context);
       if(superResult == RequiredReferencesState.Pending)
       {
         return RequiredReferencesState.Pending;
@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     /// </summary>
     public override void UpdateAttributes(User entity, Dictionary<string, string> attributes, ImportContext context)
     {
-      context.IElementImportInstance.UpdateAttributes(entity as IElement, attributes, context);
+      context.IElementImportInstance.UpdateAttributes(entity, attributes, context);
       var attributesToIgnore = GetAttributesToIgnoreByUpdate(entity, context);
 
       if (ExecuteAttributeMerge("Password", attributesToIgnore))
@@ -188,17 +188,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
     public override void ReadFileStreamReference(User entity, XmlReader reader, ImportContext context)
     {
-      context.IElementImportInstance.ReadFileStreamReference(entity as IElement, reader, context);
+      context.IElementImportInstance.ReadFileStreamReference(entity, reader, context);
     }
 
     public override void UpdateFileStream(User entity, string fileStreamColumnName, XmlReader reader, ImportContext context)
     {
-      context.IElementImportInstance.UpdateFileStream(entity as IElement, fileStreamColumnName, reader, context);
+      context.IElementImportInstance.UpdateFileStream(entity, fileStreamColumnName, reader, context);
     }
 
     public override void UpdateReferences(User entity, string oldId, Dictionary<string, string> references, bool removeReferences, ImportContext context)
     {
-      context.IElementImportInstance.UpdateReferences(entity as IElement, oldId, references, removeReferences, context);
+      context.IElementImportInstance.UpdateReferences(entity, oldId, references, removeReferences, context);
 
       if (references.ContainsKey("GeographicalRegion"))
       {
@@ -299,7 +299,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
     public override void SetParent(User entity, object parent, string parentChildPropertyName, ImportContext context)
     {
-      context.IElementImportInstance.SetParent(entity as IElement, parent, parentChildPropertyName, context);
+      context.IElementImportInstance.SetParent(entity, parent, parentChildPropertyName, context);
     }
 
     public override bool SupportsUniqueIdentifiers(ImportContext context)
@@ -309,37 +309,37 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
     public override void SetUuid(User entity, string uuid, ImportContext context)
     {
-      context.IElementImportInstance.SetUuid(entity as IElement, uuid, context);
+      context.IElementImportInstance.SetUuid(entity, uuid, context);
     }
 
     public override string GetUuid(User entity, ImportContext context)
     {
-      return context.IElementImportInstance.GetUuid(entity as IElement, context);
+      return context.IElementImportInstance.GetUuid(entity, context);
     }
 
     public override void SetOuid(User entity, string ouid, ImportContext context)
     {
-      context.IElementImportInstance.SetOuid(entity as IElement, ouid, context);
+      context.IElementImportInstance.SetOuid(entity, ouid, context);
     }
 
     public override string GetOuid(User entity, ImportContext context)
     {
-      return context.IElementImportInstance.GetOuid(entity as IElement, context);
+      return context.IElementImportInstance.GetOuid(entity, context);
     }
 
     public override void SetCuid(User entity, string cuid, ImportContext context)
     {
-      context.IElementImportInstance.SetCuid(entity as IElement, cuid, context);
+      context.IElementImportInstance.SetCuid(entity, cuid, context);
     }
 
     public override string GetCuid(User entity, ImportContext context)
     {
-      return context.IElementImportInstance.GetCuid(entity as IElement, context);
+      return context.IElementImportInstance.GetCuid(entity, context);
     }
 
     public override void SetIsStub(User entity, bool value, ImportContext context)
     {
-      context.IElementImportInstance.SetIsStub(entity as IElement, value, context);
+      context.IElementImportInstance.SetIsStub(entity, value, context);
     }
 
     /// <summary>
@@ -483,7 +483,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         else if (entity.OverrideExportImportRights) { return false; }
       }
       // The IElement attributes are compared last, after all user attributes have matched.
-      if (!context.IElementImportInstance.CheckEqualityOnAttributes(entity as IElement, attributes, context)) { return false; }
+      if (!context.IElementImportInstance.CheckEqualityOnAttributes(entity, attributes, context)) { return false; }
       return true;
     }
 
@@ -523,14 +523,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         else if (entity.GeographicalRegion != null) { return ComparisionState.NotEqual; }
       // The IElement result is passed through unless it is Equal, so NotCheckable from the base
       // class also reaches the caller.
-      var result = context.IElementImportInstance.CheckEqualityOnReferences(entity as IElement, references, context);
+      var result = context.IElementImportInstance.CheckEqualityOnReferences(entity, references, context);
       if(result != ComparisionState.Equal) { return result; }
 return ComparisionState.Equal;
     }
 
     public override ComparisionState PerformPreliminaryFileStreamCheck(User entity, XmlReader reader, ImportContext context)
     {
-      var superResult = context.IElementImportInstance.PerformPreliminaryFileStreamCheck(entity as IElement, reader, context);
+      var superResult = context.IElementImportInstance.PerformPreliminaryFileStreamCheck(entity, reader, context);
       if(superResult != ComparisionState.Equal)
       {
         return superResult;
@@ -540,7 +540,7 @@ return ComparisionState.Equal;
 
     public override bool CheckEqualityOnFileStreams(User entity, string fileStreamColumnName, XmlReader reader, ImportContext context)
     {
-      if(!context.IElementImportInstance.CheckEqualityOnFileStreams(entity as IElement, fileStreamColumnName, reader, context)) { return false; };
+      if(!context.IElementImportInstance.CheckEqualityOnFileStreams(entity, fileStreamColumnName, reader, context)) { return false; };
       return true;
     }
 
@@ -817,8 +817,8 @@ foreach(var i in context.IElementImportInstance.GetAttributeNames(context))
     /// </summary>
     public override void ResetRequiredReferences(User entity, ImportContext context)
     {
-      context.IElementImportInstance.ResetRequiredReferences(entity as IElement, context);
-            ((User)entity).DatabaseUser = null;
+      context.IElementImportInstance.ResetRequiredReferences(entity, context);
+            entity.DatabaseUser = null;
     }
 
     public override void EnsureAttributeExists(Dictionary<string, string> attributes, ImportContext context)

@@ -31,14 +31,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		{
 			// Any unresolved reference on the base relationship leaves the whole entity
 			// unresolved, because this type adds no references of its own.
-			if (context.IDependsRelationshipImportInstance.UpdateRequiredReferences((IDependsRelationship)entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.Unresolved)
+			if (context.IDependsRelationshipImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.Unresolved)
 				return RequiredReferencesState.Unresolved;
 			return RequiredReferencesState.Resolved;
 		}
 
 		public override void UpdateAttributes(WorkingFolder entity, Dictionary<string, string> attributes, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.UpdateAttributes((IDependsRelationship)entity, attributes, context);
+			context.IDependsRelationshipImportInstance.UpdateAttributes(entity, attributes, context);
 
 			// Each attribute listed by GetAttributesToIgnoreByUpdate keeps its current value on
 			// the target and is not overwritten.
@@ -66,17 +66,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override void ReadFileStreamReference(WorkingFolder entity, XmlReader reader, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.ReadFileStreamReference((IDependsRelationship)entity, reader, context);
+			context.IDependsRelationshipImportInstance.ReadFileStreamReference(entity, reader, context);
 		}
 
 		public override void UpdateFileStream(WorkingFolder entity, string fileStreamColumnName, XmlReader reader, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.UpdateFileStream((IDependsRelationship)entity, fileStreamColumnName, reader, context);
+			context.IDependsRelationshipImportInstance.UpdateFileStream(entity, fileStreamColumnName, reader, context);
 		}
 
 		public override void UpdateReferences(WorkingFolder entity, string oldId, Dictionary<string, string> references, bool removeReferences, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.UpdateReferences((IDependsRelationship)entity, oldId, references, removeReferences, context);
+			context.IDependsRelationshipImportInstance.UpdateReferences(entity, oldId, references, removeReferences, context);
 		}
 
 		public override ChildMergeState MergeChildElement(
@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override void SetParent(WorkingFolder entity, object parent, string parentChildPropertyName, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.SetParent((IDependsRelationship)entity, parent, parentChildPropertyName, context);
+			context.IDependsRelationshipImportInstance.SetParent(entity, parent, parentChildPropertyName, context);
 		}
 
 		public override bool SupportsUniqueIdentifiers(ImportContext context)
@@ -133,37 +133,37 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override void SetUuid(WorkingFolder entity, string uuid, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.SetUuid((IDependsRelationship)entity, uuid, context);
+			context.IDependsRelationshipImportInstance.SetUuid(entity, uuid, context);
 		}
 
 		public override string GetUuid(WorkingFolder entity, ImportContext context)
 		{
-			return context.IDependsRelationshipImportInstance.GetUuid((IDependsRelationship)entity, context);
+			return context.IDependsRelationshipImportInstance.GetUuid(entity, context);
 		}
 
 		public override void SetOuid(WorkingFolder entity, string ouid, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.SetOuid((IDependsRelationship)entity, ouid, context);
+			context.IDependsRelationshipImportInstance.SetOuid(entity, ouid, context);
 		}
 
 		public override string GetOuid(WorkingFolder entity, ImportContext context)
 		{
-			return context.IDependsRelationshipImportInstance.GetOuid((IDependsRelationship)entity, context);
+			return context.IDependsRelationshipImportInstance.GetOuid(entity, context);
 		}
 
 		public override void SetCuid(WorkingFolder entity, string cuid, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.SetCuid((IDependsRelationship)entity, cuid, context);
+			context.IDependsRelationshipImportInstance.SetCuid(entity, cuid, context);
 		}
 
 		public override string GetCuid(WorkingFolder entity, ImportContext context)
 		{
-			return context.IDependsRelationshipImportInstance.GetCuid((IDependsRelationship)entity, context);
+			return context.IDependsRelationshipImportInstance.GetCuid(entity, context);
 		}
 
         public override void SetIsStub(WorkingFolder entity, bool value, ImportContext context)
         {
-            context.IDependsRelationshipImportInstance.SetIsStub((IDependsRelationship)entity, value, context);
+            context.IDependsRelationshipImportInstance.SetIsStub(entity, value, context);
         }
 
         public override bool IsXmiChildElement(string localName, ImportContext context)
@@ -224,7 +224,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 			// The attributes of the base relationship are compared last, after the cheaper checks
 			// on local fields.
-			if (!context.IDependsRelationshipImportInstance.CheckEqualityOnAttributes((IDependsRelationship)entity, attributes, context))
+			if (!context.IDependsRelationshipImportInstance.CheckEqualityOnAttributes(entity, attributes, context))
 				return false;
 
 			return true;
@@ -232,7 +232,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override ComparisionState CheckEqualityOnReferences(WorkingFolder entity, Dictionary<string, string> references, ImportContext context)
 		{
-			var resultIDependsRelationship = context.IDependsRelationshipImportInstance.CheckEqualityOnReferences((IDependsRelationship)entity, references, context);
+			var resultIDependsRelationship = context.IDependsRelationshipImportInstance.CheckEqualityOnReferences(entity, references, context);
 			if (resultIDependsRelationship != ComparisionState.Equal) return resultIDependsRelationship;
 
 			return ComparisionState.Equal;
@@ -240,7 +240,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override ComparisionState PerformPreliminaryFileStreamCheck(WorkingFolder entity, XmlReader reader, ImportContext context)
 		{
-			var resultIDependsRelationship = context.IDependsRelationshipImportInstance.PerformPreliminaryFileStreamCheck((IDependsRelationship)entity, reader, context);
+			var resultIDependsRelationship = context.IDependsRelationshipImportInstance.PerformPreliminaryFileStreamCheck(entity, reader, context);
 			if (resultIDependsRelationship != ComparisionState.Equal) return resultIDependsRelationship;
 
 			return ComparisionState.Equal;
@@ -248,7 +248,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override bool CheckEqualityOnFileStreams(WorkingFolder entity, string fileStreamColumnName, XmlReader reader, ImportContext context)
 		{
-			if (!context.IDependsRelationshipImportInstance.CheckEqualityOnFileStreams((IDependsRelationship)entity, fileStreamColumnName, reader, context))
+			if (!context.IDependsRelationshipImportInstance.CheckEqualityOnFileStreams(entity, fileStreamColumnName, reader, context))
 				return false;
 			return true;
 		}
@@ -385,7 +385,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override void ResetRequiredReferences(WorkingFolder entity, ImportContext context)
 		{
-			context.IDependsRelationshipImportInstance.ResetRequiredReferences((IDependsRelationship)entity, context);
+			context.IDependsRelationshipImportInstance.ResetRequiredReferences(entity, context);
 		}
 
 		public override void EnsureAttributeExists(Dictionary<string, string> attributes, ImportContext context)
