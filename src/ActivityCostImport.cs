@@ -78,7 +78,7 @@ public class ActivityCostImport: EntityImportBase<ActivityCost, ImportContext>
 				}
 				else
 				{
-					entity.PlannedCosts = (double)0;
+					entity.PlannedCosts = 0;
 				}
 			}
 			
@@ -90,7 +90,7 @@ public class ActivityCostImport: EntityImportBase<ActivityCost, ImportContext>
 				}
 				else
 				{
-					entity.ActualCosts = (double)0;
+					entity.ActualCosts = 0;
 				}
 			}
 			
@@ -286,7 +286,7 @@ public class ActivityCostImport: EntityImportBase<ActivityCost, ImportContext>
 				}
 				else
 				{
-					if (entity.PlannedCosts != (double)0)
+					if (entity.PlannedCosts != 0)
 					{ return false; }
 				}
 			}
@@ -300,7 +300,7 @@ public class ActivityCostImport: EntityImportBase<ActivityCost, ImportContext>
 				}
 				else
 				{
-					if (entity.ActualCosts != (double)0)
+					if (entity.ActualCosts != 0)
 					{ return false; }
 				}
 			}

@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			{
 				if (attributes.ContainsKey("ApiAssistantThreadId"))
 				{
-					entity.ApiAssistantThreadId = (System.String)attributes["ApiAssistantThreadId"];
+					entity.ApiAssistantThreadId = attributes["ApiAssistantThreadId"];
 				}
 				else
 				{
@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				{
 					// ToInt64 throws an OverflowException for values outside the Int64 range and a
 					// FormatException for non-numeric text.
-					entity.AiAssistantId = (System.Int64)System.Xml.XmlConvert.ToInt64(attributes["AiAssistantId"]);
+					entity.AiAssistantId = System.Xml.XmlConvert.ToInt64(attributes["AiAssistantId"]);
 				}
 				else
 				{
@@ -96,7 +96,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			{
 				if (attributes.ContainsKey("DatabaseUserId"))
 				{
-					entity.DatabaseUserId = (System.Int64)System.Xml.XmlConvert.ToInt64(attributes["DatabaseUserId"]);
+					entity.DatabaseUserId = System.Xml.XmlConvert.ToInt64(attributes["DatabaseUserId"]);
 				}
 				else
 				{
@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			{
 				if (attributes.ContainsKey("LastResponseId"))
 				{
-					entity.LastResponseId = (System.String)attributes["LastResponseId"];
+					entity.LastResponseId = attributes["LastResponseId"];
 				}
 				else
 				{

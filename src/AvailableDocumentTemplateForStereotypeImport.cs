@@ -526,7 +526,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 {
                     // The icon is compared byte by byte; a null icon on the entity never equals an
                     // icon present in the file.
-                    if (entity.CommandIcon == null || !((byte[])entity.CommandIcon).SequenceEqual(Convert.FromBase64String(attributes["CommandIcon"])))
+                    if (entity.CommandIcon == null || !entity.CommandIcon.SequenceEqual(Convert.FromBase64String(attributes["CommandIcon"])))
                     {
                         return false;
                     }

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // Only Unresolved is passed on; any other state from the element importer is reported
             // as Resolved, so this importer never adds a third outcome of its own.
-            if (context.IElementImportInstance.UpdateRequiredReferences((IElement)entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.Unresolved)
+            if (context.IElementImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.Unresolved)
                 return RequiredReferencesState.Unresolved;
             return RequiredReferencesState.Resolved;
         }
@@ -54,10 +54,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // The shared element attributes are applied first, then Content, so Content is set
             // last whatever the element importer did.
-            context.IElementImportInstance.UpdateAttributes((IElement)entity, attributes, context);
+            context.IElementImportInstance.UpdateAttributes(entity, attributes, context);
             // Fields listed here are left as they are in the target; Content is only overwritten
             // when the merge rules allow it.
-            IList<string> fieldsToIgnore = GetAttributesToIgnoreByUpdate((object)entity, (ImportContextBase)context);
+            IList<string> fieldsToIgnore = GetAttributesToIgnoreByUpdate(entity, context);
             if (ExecuteAttributeMerge("Content", fieldsToIgnore))
             {
                 // A missing Content attribute is read as empty Base64 text, which decodes to a
@@ -80,7 +80,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // Binary file streams are read entirely by the element importer; this type adds no
             // stream handling of its own.
-            context.IElementImportInstance.ReadFileStreamReference((IElement)entity, reader, context);
+            context.IElementImportInstance.ReadFileStreamReference(entity, reader, context);
         }
 
         /// <summary>
@@ -92,7 +92,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <param name="context"></param>
         public override void UpdateFileStream(BinaryFile entity, string fileStreamColumnName, XmlReader reader, ImportContext context)
         {
-            context.IElementImportInstance.UpdateFileStream((IElement)entity, fileStreamColumnName, reader, context);
+            context.IElementImportInstance.UpdateFileStream(entity, fileStreamColumnName, reader, context);
         }
 
         /// <summary>
@@ -107,7 +107,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // References, including their removal when removeReferences is set, are handled by the
             // element importer only.
-            context.IElementImportInstance.UpdateReferences((IElement)entity, oldId, references, removeReferences, context);
+            context.IElementImportInstance.UpdateReferences(entity, oldId, references, removeReferences, context);
 
         }
 
@@ -159,7 +159,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <param name="context">The context.</param>
         public override void SetParent(BinaryFile entity, object parent, string parentChildPropertyName, ImportContext context)
         {
-            context.IElementImportInstance.SetParent((IElement)entity, parent, parentChildPropertyName, context);
+            context.IElementImportInstance.SetParent(entity, parent, parentChildPropertyName, context);
         }
 
         /// <summary>
@@ -179,7 +179,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <param name="context">The context.</param>
         public override void SetUuid(BinaryFile entity, string uuid, ImportContext context)
         {
-            context.IElementImportInstance.SetUuid((IElement)entity, uuid, context);
+            context.IElementImportInstance.SetUuid(entity, uuid, context);
         }
 
         /// <summary>
@@ -189,7 +189,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <param name="context">The context.</param>
         public override string GetUuid(BinaryFile entity, ImportContext context)
         {
-            return context.IElementImportInstance.GetUuid((IElement)entity, context);
+            return context.IElementImportInstance.GetUuid(entity, context);
         }
 
         /// <summary>
@@ -200,7 +200,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <param name="context">The context.</param>
         public override void SetOuid(BinaryFile entity, string ouid, ImportContext context)
         {
-            context.IElementImportInstance.SetOuid((IElement)entity, ouid, context);
+            context.IElementImportInstance.SetOuid(entity, ouid, context);
         }
 
         /// <summary>
@@ -210,7 +210,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <param name="context">The context.</param>
         public override string GetOuid(BinaryFile entity, ImportContext context)
         {
-            return context.IElementImportInstance.GetOuid((IElement)entity, context);
+            return context.IElementImportInstance.GetOuid(entity, context);
         }
 
         /// <summary>
@@ -221,7 +221,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <param name="context">The context.</param>
         public override void SetCuid(BinaryFile entity, string cuid, ImportContext context)
         {
-            context.IElementImportInstance.SetCuid((IElement)entity, cuid, context);
+            context.IElementImportInstance.SetCuid(entity, cuid, context);
         }
 
         /// <summary>
@@ -231,7 +231,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <param name="context">The context.</param>
         public override string GetCuid(BinaryFile entity, ImportContext context)
         {
-            return context.IElementImportInstance.GetCuid((IElement)entity, context);
+            return context.IElementImportInstance.GetCuid(entity, context);
         }
 
         /// <summary>
@@ -242,7 +242,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <param name="context">The context.</param>
         public override void SetIsStub(BinaryFile entity, bool value, ImportContext context)
         {
-            context.IElementImportInstance.SetIsStub((IElement)entity, value, context);
+            context.IElementImportInstance.SetIsStub(entity, value, context);
         }
 
         /// <summary>
@@ -290,7 +290,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // Ignored fields are left out of the comparison as well, so an ignored Content never
             // makes the entity look changed.
-            IList<string> fieldsToIgnore = GetAttributesToIgnoreByUpdate((object)entity, (ImportContextBase)context);
+            IList<string> fieldsToIgnore = GetAttributesToIgnoreByUpdate(entity, context);
             if (ExecuteAttributeMerge("Content", fieldsToIgnore))
             {
                 if (attributes.ContainsKey("Content"))
@@ -310,7 +310,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             }
             // Content is compared before the shared element attributes, so a differing Content
             // returns before the element importer is asked.
-            if (!context.IElementImportInstance.CheckEqualityOnAttributes((IElement)entity, attributes, context))
+            if (!context.IElementImportInstance.CheckEqualityOnAttributes(entity, attributes, context))
                 return false;
 
 
@@ -530,7 +530,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public override void ResetRequiredReferences(BinaryFile entity, ImportContext context)
         {
-            context.IElementImportInstance.ResetRequiredReferences((IElement)entity, context);
+            context.IElementImportInstance.ResetRequiredReferences(entity, context);
         }
         public override void EnsureAttributeExists(Dictionary<string, string> attributes, ImportContext context)
         {

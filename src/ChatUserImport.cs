@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 {
                     // The XML carries the user's old id, so it has to be mapped to the entity
                     // created or matched for it during this import.
-                    var DatabaseUser = context.DatabaseUserImportInstance.QueryNewEntityForOldId(DatabaseUserOldId, context) as Ixtevo.Objectif.Components.EntityComponent.Entities.DatabaseUser;
+                    var DatabaseUser = context.DatabaseUserImportInstance.QueryNewEntityForOldId(DatabaseUserOldId, context);
 
                     if (DatabaseUser != null)
                     {
@@ -345,7 +345,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 // UpdateReferences ignoring it.
                 if (DatabaseUserOldId != null)
                 {
-                    var DatabaseUser = context.DatabaseUserImportInstance.QueryNewEntityForOldId(DatabaseUserOldId, context) as Ixtevo.Objectif.Components.EntityComponent.Entities.DatabaseUser;
+                    var DatabaseUser = context.DatabaseUserImportInstance.QueryNewEntityForOldId(DatabaseUserOldId, context);
 
                     if (DatabaseUser == null)
                     {

@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 // Accepts true, false, 1 or 0. Any other text throws FormatException and stops the
                 // update midway, leaving earlier properties already assigned.
                 if (attributes.ContainsKey("AiAssistantStorageLocationCanBeChanged")) entity.AiAssistantStorageLocationCanBeChanged = XmlConvert.ToBoolean(attributes["AiAssistantStorageLocationCanBeChanged"]);
-                else entity.AiAssistantStorageLocationCanBeChanged = (bool)false;
+                else entity.AiAssistantStorageLocationCanBeChanged = false;
             }
             if (ExecuteAttributeMerge("ConfiguredInstruction", attributesToIgnoreByUpdate))
             {
@@ -81,7 +81,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             if (ExecuteAttributeMerge("CanUserPromptsBeAppended", attributesToIgnoreByUpdate))
             {
                 if (attributes.ContainsKey("CanUserPromptsBeAppended")) entity.CanUserPromptsBeAppended = XmlConvert.ToBoolean(attributes["CanUserPromptsBeAppended"]);
-                else entity.CanUserPromptsBeAppended = (bool)false;
+                else entity.CanUserPromptsBeAppended = false;
             }
             if (ExecuteAttributeMerge("PropertiesToGenerateForTargetElements", attributesToIgnoreByUpdate))
             {
@@ -463,7 +463,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                     // comparison instead of returning false.
                     if(entity.AiAssistantStorageLocationCanBeChanged != XmlConvert.ToBoolean(attributes["AiAssistantStorageLocationCanBeChanged"])) { return false; }
                 }
-                else { if(entity.AiAssistantStorageLocationCanBeChanged != (bool)false) { return false; } }
+                else { if(entity.AiAssistantStorageLocationCanBeChanged != false) { return false; } }
             }
             if (ExecuteAttributeMerge("ConfiguredInstruction", attributesToIgnoreByUpdate))
             {
@@ -479,7 +479,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 {
                     if(entity.CanUserPromptsBeAppended != XmlConvert.ToBoolean(attributes["CanUserPromptsBeAppended"])) { return false; }
                 }
-                else { if(entity.CanUserPromptsBeAppended != (bool)false) { return false; } }
+                else { if(entity.CanUserPromptsBeAppended != false) { return false; } }
             }
             if (ExecuteAttributeMerge("PropertiesToGenerateForTargetElements", attributesToIgnoreByUpdate))
             {
@@ -738,7 +738,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 // A missing flag becomes "false", the XmlConvert text of false, so later parsing
                 // with XmlConvert.ToBoolean succeeds.
-                result.Add("AiAssistantStorageLocationCanBeChanged", XmlConvert.ToString((bool)false));
+                result.Add("AiAssistantStorageLocationCanBeChanged", XmlConvert.ToString(false));
             }
             if (xmlAttributes.ContainsKey("ConfiguredInstruction"))
             {
@@ -750,7 +750,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             }
             else
             {
-                result.Add("CanUserPromptsBeAppended", XmlConvert.ToString((bool)false));
+                result.Add("CanUserPromptsBeAppended", XmlConvert.ToString(false));
             }
             if (xmlAttributes.ContainsKey("PropertiesToGenerateForTargetElements"))
             {
@@ -835,7 +835,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override void RemoveChildren(EntityIdentifier entityIdentifier, ImportContext context, ReplicationPointInformation replicationPoint)
         {
             RemoveChildrenFromCollection("ConfiguredChainOfThought", entityIdentifier, context, replicationPoint);
-            context.IElementImportInstance.RemoveChildren((EntityIdentifier)entityIdentifier, context, replicationPoint);
+            context.IElementImportInstance.RemoveChildren(entityIdentifier, context, replicationPoint);
         }
         /// <summary>
         /// Own names are matched before the element importer is asked, so an own name shadows an

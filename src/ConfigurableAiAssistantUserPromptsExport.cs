@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
             var ChildUserPromptsIdentifiersCollection = new System.Collections.ObjectModel.Collection<EntityIdentifier>();
             foreach (UserPrompt ChildUserPromptsItem in
-                ((System.Collections.Generic.IEnumerable<UserPrompt>)entity.UserPrompts).Where(predicate))
+                entity.UserPrompts.Where(predicate))
             {
                 // Children can be excluded one by one, keyed by the qualified relation name and
                 // the prompt's Id.

@@ -584,7 +584,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			}
 		    if (attributeName == "ShortName")
 			{
-				value = (string)attributeValue;
+				value = attributeValue;
 				return true;
 			}
 

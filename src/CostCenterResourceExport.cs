@@ -69,7 +69,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 			// The runtime type, which may be an NHibernate proxy or a subclass, picks the
 			// exporter. The cast to IElement selects the GetIdentifier overload.
-			return costCenterEntityInstance != null ? new EntityIdentifier(costCenterEntityInstance.GetType(), EntityManager.GetIdentifier((IElement)costCenterEntityInstance, context)) : null;
+			return costCenterEntityInstance != null ? new EntityIdentifier(costCenterEntityInstance.GetType(), EntityManager.GetIdentifier(costCenterEntityInstance, context)) : null;
 		}
 
 		public override string GetOuid(CostCenterResource entity, ExportContext context)

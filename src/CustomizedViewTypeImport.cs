@@ -158,7 +158,7 @@ CustomizedViewType
 					var referenceValue = references["ContextElement"];
 					if (referenceValue != null)
 					{
-						var newEntity = (IElement)context.IElementImportInstance.QueryNewEntityForOldId(referenceValue, context);
+						var newEntity = context.IElementImportInstance.QueryNewEntityForOldId(referenceValue, context);
 						if (newEntity != null)
 						{
 							entity.ContextElement = newEntity;
@@ -182,7 +182,7 @@ CustomizedViewType
 					var referenceValue = references["SourceContextElementStereoType"];
 					if (referenceValue != null)
 					{
-						var newEntity = (IStereoType)context.IStereoTypeImportInstance.QueryNewEntityForOldId(referenceValue, context);
+						var newEntity = context.IStereoTypeImportInstance.QueryNewEntityForOldId(referenceValue, context);
 						if (newEntity != null)
 						{
 							entity.SourceContextElementStereoType = newEntity;
@@ -204,7 +204,7 @@ CustomizedViewType
 					var referenceValue = references["TargetContextElementStereoType"];
 					if (referenceValue != null)
 					{
-						var newEntity = (IStereoType)context.IStereoTypeImportInstance.QueryNewEntityForOldId(referenceValue, context);
+						var newEntity = context.IStereoTypeImportInstance.QueryNewEntityForOldId(referenceValue, context);
 						if (newEntity != null)
 						{
 							entity.TargetContextElementStereoType = newEntity;
@@ -511,7 +511,7 @@ CustomizedViewType
 					var referenceValue = references["ContextElement"];
 					if (referenceValue != null)
 					{
-						var referencedEntity = (IElement) context.IElementImportInstance.QueryNewEntityForOldId(referenceValue, context);
+						var referencedEntity = context.IElementImportInstance.QueryNewEntityForOldId(referenceValue, context);
 						if (referencedEntity == null)
 						{
 							return ComparisionState.MissingReference;
@@ -537,7 +537,7 @@ CustomizedViewType
 					var referenceValue = references["SourceContextElementStereoType"];
 					if (referenceValue != null)
 					{
-						var referencedEntity = (IStereoType) context.IStereoTypeImportInstance.QueryNewEntityForOldId(referenceValue, context);
+						var referencedEntity = context.IStereoTypeImportInstance.QueryNewEntityForOldId(referenceValue, context);
 						if (referencedEntity == null)
 						{
 							return ComparisionState.MissingReference;
@@ -563,7 +563,7 @@ CustomizedViewType
 					var referenceValue = references["TargetContextElementStereoType"];
 					if (referenceValue != null)
 					{
-						var referencedEntity = (IStereoType) context.IStereoTypeImportInstance.QueryNewEntityForOldId(referenceValue, context);
+						var referencedEntity = context.IStereoTypeImportInstance.QueryNewEntityForOldId(referenceValue, context);
 						if (referencedEntity == null)
 						{
 							return ComparisionState.MissingReference;

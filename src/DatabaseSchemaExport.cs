@@ -19,7 +19,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             writer.WriteAttributeString("LastUpgradedAt", XmlConvert.ToString(entity.LastUpgradedAt, XmlDateTimeSerializationMode.Utc));
             // ProductName is written only when the configuration allows it and the value is
             // non-null. An absent attribute is read back on import as null.
-            if (this.ExportProperty("ProductName", (ExportContextBase)context) && entity.ProductName != null)
+            if (this.ExportProperty("ProductName", context) && entity.ProductName != null)
                 writer.WriteAttributeString("ProductName", entity.ProductName);
         }
 

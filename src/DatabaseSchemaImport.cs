@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public override void UpdateAttributes(Ixtevo.Objectif.Components.EntityComponent.Entities.DatabaseSchema entity, Dictionary<string, string> attributes, ImportContext context)
         {
-            IList<string> stringList = this.GetAttributesToIgnoreByUpdate((object)entity, (ImportContextBase)context);
+            IList<string> stringList = this.GetAttributesToIgnoreByUpdate(entity, context);
             if (this.ExecuteAttributeMerge("SchemaName", stringList))
             {
                 if (attributes.ContainsKey("SchemaName"))
@@ -158,7 +158,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public override bool CheckEqualityOnAttributes(Ixtevo.Objectif.Components.EntityComponent.Entities.DatabaseSchema entity, Dictionary<string, string> attributes, ImportContext context)
         {
-            IList<string> stringList = this.GetAttributesToIgnoreByUpdate((object)entity, (ImportContextBase)context);
+            IList<string> stringList = this.GetAttributesToIgnoreByUpdate(entity, context);
             if (this.ExecuteAttributeMerge("SchemaName", stringList))
             {
                 if (attributes.ContainsKey("SchemaName"))
@@ -253,22 +253,22 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             value = (object)null;
             if (attributeName == "SchemaName")
             {
-                value = (object)attributeValue;
+                value = attributeValue;
                 return true;
             }
             if (attributeName == "SchemaNumber")
             {
-                value = (object)XmlConvert.ToInt64(attributeValue);
+                value = XmlConvert.ToInt64(attributeValue);
                 return true;
             }
             if (attributeName == "LastUpgradedAt")
             {
-                value = (object)XmlConvert.ToDateTime(attributeValue, XmlDateTimeSerializationMode.Utc);
+                value = XmlConvert.ToDateTime(attributeValue, XmlDateTimeSerializationMode.Utc);
                 return true;
             }
             if (!(attributeName == "ProductName"))
                 return false;
-            value = (object)attributeValue;
+            value = attributeValue;
             return true;
         }
 
@@ -294,15 +294,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 foreach (DatabaseSchemaRevision entityRevision in DatabaseSchemaRevisionExtension.GetDeletedEntities((Ixtevo.Objectif.Components.EntityComponent.Entities.DatabaseSchema)null, context.NHibernateSession, context.TargetProjectUuid))
                 {
-                    EntityRevisionImportIdentifier revisionImportIdentifier = new EntityRevisionImportIdentifier(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.DatabaseSchema), (object)entityRevision.DatabaseSchemaId, string.Empty, string.Empty, string.Empty, entityRevision.DatabaseSchemaRevisionPointId);
-                    context.ImportInformation.AddDeletedEntity((EntityIdentifier)revisionImportIdentifier);
+                    EntityRevisionImportIdentifier revisionImportIdentifier = new EntityRevisionImportIdentifier(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.DatabaseSchema), entityRevision.DatabaseSchemaId, string.Empty, string.Empty, string.Empty, entityRevision.DatabaseSchemaRevisionPointId);
+                    context.ImportInformation.AddDeletedEntity(revisionImportIdentifier);
                 }
             }
         }
 
         public override IEnumerable<string> GetReferenceNames(ImportContext context)
         {
-            return (IEnumerable<string>)new List<string>();
+            return new List<string>();
         }
 
         /// <summary>
@@ -318,7 +318,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         public override IEnumerable<string> GetSingleChildCollectionNames(ImportContext context)
         {
-            return (IEnumerable<string>)new List<string>();
+            return new List<string>();
         }
 
         public override void ResetRequiredReferences(Ixtevo.Objectif.Components.EntityComponent.Entities.DatabaseSchema entity, ImportContext context)

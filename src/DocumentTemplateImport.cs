@@ -73,14 +73,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 if (attributes.ContainsKey("TemplateKind"))
                 {
-                    entity.TemplateKind = (DocumentTemplateKind)context.XmlEnumConvert.ToEnum<DocumentTemplateKind>(attributes["TemplateKind"]);
+                    entity.TemplateKind = context.XmlEnumConvert.ToEnum<DocumentTemplateKind>(attributes["TemplateKind"]);
                 }
                 else
                 {
                     // BuiltIn is the default kind when the attribute is absent;
                     // CheckEqualityOnAttributes and GetAttributes use the same default and must
                     // stay in step with it.
-                    entity.TemplateKind = (DocumentTemplateKind)DocumentTemplateKind.BuiltIn;
+                    entity.TemplateKind = DocumentTemplateKind.BuiltIn;
                 }
             }
 

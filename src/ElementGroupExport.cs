@@ -94,19 +94,19 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 		public override string GetUuid(ElementGroup entity, ExportContext context)
 		{
-			return context.IElementExportInstance.GetUuid((IElement)entity, context);
+			return context.IElementExportInstance.GetUuid(entity, context);
 		}
 
 
 		public override string GetOuid(ElementGroup entity, ExportContext context)
 		{
-			return context.IElementExportInstance.GetOuid((IElement)entity, context);
+			return context.IElementExportInstance.GetOuid(entity, context);
 		}
 
 
 		public override string GetCuid(ElementGroup entity, ExportContext context)
 		{
-			return context.IElementExportInstance.GetCuid((IElement)entity, context);
+			return context.IElementExportInstance.GetCuid(entity, context);
 		}
 
 		private IEnumerable<EntityIdentifier> GetChildGroupItemsIdentifiers(ElementGroup entity, ExportContext context)
@@ -123,7 +123,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			    // "ElementGroup.GroupItems".
 			    if (context.IgnoreChildByExport("ElementGroup.GroupItems", childEntityInstance.Id))
 			        continue;
-				var childEntityIdentifier = new EntityIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier((object)childEntityInstance, context));
+				var childEntityIdentifier = new EntityIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier(childEntityInstance, context));
 				childEntities.Add(childEntityIdentifier);
 			}
 			return childEntities;
@@ -152,7 +152,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			    // "ElementGroup.ElementGroupCriteria".
 			    if (context.IgnoreChildByExport("ElementGroup.ElementGroupCriteria", childEntityInstance.Id))
 			        continue;
-				var childEntityIdentifier = new EntityIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier((object)childEntityInstance, context));
+				var childEntityIdentifier = new EntityIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier(childEntityInstance, context));
 				childEntities.Add(childEntityIdentifier);
 			}
 			return childEntities;

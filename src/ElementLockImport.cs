@@ -34,7 +34,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public override void UpdateAttributes(Ixtevo.Objectif.Components.EntityComponent.Entities.ElementLock entity, Dictionary<string, string> attributes, ImportContext context)
         {
-            IList<string> stringList = this.GetAttributesToIgnoreByUpdate((object)entity, (ImportContextBase)context);
+            IList<string> stringList = this.GetAttributesToIgnoreByUpdate(entity, context);
             if (this.ExecuteAttributeMerge("ElementId", stringList))
             {
                 if (attributes.ContainsKey("ElementId"))
@@ -167,7 +167,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public override bool CheckEqualityOnAttributes(Ixtevo.Objectif.Components.EntityComponent.Entities.ElementLock entity, Dictionary<string, string> attributes, ImportContext context)
         {
-            IList<string> stringList = this.GetAttributesToIgnoreByUpdate((object)entity, (ImportContextBase)context);
+            IList<string> stringList = this.GetAttributesToIgnoreByUpdate(entity, context);
             if (this.ExecuteAttributeMerge("ElementId", stringList))
             {
                 if (attributes.ContainsKey("ElementId"))
@@ -260,17 +260,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             value = (object)null;
             if (attributeName == "ElementId")
             {
-                value = (object)XmlConvert.ToInt64(attributeValue);
+                value = XmlConvert.ToInt64(attributeValue);
                 return true;
             }
             if (attributeName == "UserId")
             {
-                value = (object)XmlConvert.ToInt64(attributeValue);
+                value = XmlConvert.ToInt64(attributeValue);
                 return true;
             }
             if (!(attributeName == "UserName"))
                 return false;
-            value = (object)attributeValue;
+            value = attributeValue;
             return true;
         }
 
@@ -297,15 +297,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 foreach (ElementLockRevision entityRevision in ElementLockRevisionExtension.GetDeletedEntities((Ixtevo.Objectif.Components.EntityComponent.Entities.ElementLock)null, context.NHibernateSession, context.TargetProjectUuid))
                 {
-                    EntityRevisionImportIdentifier revisionImportIdentifier = new EntityRevisionImportIdentifier(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.ElementLock), (object)entityRevision.ElementLockId, string.Empty, string.Empty, string.Empty, entityRevision.ElementLockRevisionPointId);
-                    context.ImportInformation.AddDeletedEntity((EntityIdentifier)revisionImportIdentifier);
+                    EntityRevisionImportIdentifier revisionImportIdentifier = new EntityRevisionImportIdentifier(typeof(Ixtevo.Objectif.Components.EntityComponent.Entities.ElementLock), entityRevision.ElementLockId, string.Empty, string.Empty, string.Empty, entityRevision.ElementLockRevisionPointId);
+                    context.ImportInformation.AddDeletedEntity(revisionImportIdentifier);
                 }
             }
         }
 
         public override IEnumerable<string> GetReferenceNames(ImportContext context)
         {
-            return (IEnumerable<string>)new List<string>();
+            return new List<string>();
         }
 
         /// <summary>
@@ -320,7 +320,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         public override IEnumerable<string> GetSingleChildCollectionNames(ImportContext context)
         {
-            return (IEnumerable<string>)new List<string>();
+            return new List<string>();
         }
 
         public override void ResetRequiredReferences(Ixtevo.Objectif.Components.EntityComponent.Entities.ElementLock entity, ImportContext context)

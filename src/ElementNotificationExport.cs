@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			{
 				// The runtime type is used, rather than the declared type, so that the exporter
 				// registered for the concrete entity class is chosen.
-				return new EntityIdentifier(((object)databaseUserToNotify).GetType(), EntityManager.GetIdentifier(databaseUserToNotify, context));
+				return new EntityIdentifier(databaseUserToNotify.GetType(), EntityManager.GetIdentifier(databaseUserToNotify, context));
 			}
 			return null;
 		}
@@ -100,7 +100,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			{
 				return null;
 			}
-			return new EntityIdentifier(((object)observedElement).GetType(), EntityManager.GetIdentifier(observedElement, context));
+			return new EntityIdentifier(observedElement.GetType(), EntityManager.GetIdentifier(observedElement, context));
 		}
 
 		public override string GetCuid(ElementNotification entity, ExportContext context)
@@ -119,7 +119,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			{
 				return null;
 			}
-			return new EntityIdentifier(((object)observedState).GetType(), EntityManager.GetIdentifier(observedState, context));
+			return new EntityIdentifier(observedState.GetType(), EntityManager.GetIdentifier(observedState, context));
 		}
 	}
 }

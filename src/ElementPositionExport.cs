@@ -74,7 +74,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 // The runtime type is used rather than IElement, so the exporter looked up for the
                 // parent matches its concrete class.
-                Type parentElementType = ((object)parentElement).GetType();
+                Type parentElementType = parentElement.GetType();
                 return new EntityIdentifier(parentElementType, EntityManager.GetIdentifier(parentElement, context));
             }
 

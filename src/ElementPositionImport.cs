@@ -267,7 +267,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             var lastRevision = entity.GetLastRevision(context.NHibernateSession);
             if (lastRevision != null)
             {
-                return (long)lastRevision.ElementPositionRevisionPointId;
+                return lastRevision.ElementPositionRevisionPointId;
             }
 
             return base.GetLastRevisionId(entity, context);

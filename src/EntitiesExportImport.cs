@@ -1367,7 +1367,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 if (!string.IsNullOrEmpty(projectXmiId))
                 {
                     // set mapping
-                    ((IDictionary<string, object>)ImportContext.MergeXmiIdToEntityIdMapping).Add(projectXmiId, context.Id);
+                    ImportContext.MergeXmiIdToEntityIdMapping.Add(projectXmiId, context.Id);
                 }
             }
 

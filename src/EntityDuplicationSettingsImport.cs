@@ -257,7 +257,7 @@ public partial class EntityDuplicationSettingsImport : EntityImportBase<Objectif
                 string referenceValue = references["ContextStereoType"];
                 if (referenceValue != null)
                 {
-                    var instance = context.IStereoTypeImportInstance.QueryNewEntityForOldId(referenceValue, context) as Objectif.Components.EntityComponent.Entities.IStereoType;
+                    var instance = context.IStereoTypeImportInstance.QueryNewEntityForOldId(referenceValue, context);
                     // An unresolved target yields ReferenceNotImported rather than NotEqual so the
                     // caller can tell "cannot decide yet" from a real difference.
                     if (instance == null)
@@ -288,7 +288,7 @@ public partial class EntityDuplicationSettingsImport : EntityImportBase<Objectif
                 string referenceValue = references["ProjectUser"];
                 if (referenceValue != null)
                 {
-                    var instance = context.ProjectUserImportInstance.QueryNewEntityForOldId(referenceValue, context) as Objectif.Components.EntityComponent.Entities.ProjectUser;
+                    var instance = context.ProjectUserImportInstance.QueryNewEntityForOldId(referenceValue, context);
                     if (instance == null)
                     {
                         return ComparisionState.ReferenceNotImported;

@@ -361,7 +361,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             var lastRevision = entity.GetLastRevision(context.NHibernateSession);
             if (lastRevision != null)
             {
-                return (long)lastRevision.FileItemRevisionPointId;
+                return lastRevision.FileItemRevisionPointId;
             }
 
             return base.GetLastRevisionId(entity, context);

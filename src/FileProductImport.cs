@@ -128,7 +128,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 // this default means changing all three.
                 if (attributes.ContainsKey("Checksum"))
                 {
-                    entity.Checksum = (String)attributes["Checksum"];
+                    entity.Checksum = attributes["Checksum"];
                 }
                 else
                 {
@@ -145,7 +145,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 // clears the field.
                 if (attributes.ContainsKey("FileDescription"))
                 {
-                    entity.FileDescription = (String)attributes["FileDescription"];
+                    entity.FileDescription = attributes["FileDescription"];
                 }
                 else
                 {
@@ -866,14 +866,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             if (attributeName == "Checksum")
             {
                 // A null attribute value gives a null result here, and true is still returned.
-                value = (String)attributeValue;
+                value = attributeValue;
                 return true;
             }
 
             // check for attribute "FileDescription" being present and its value is a String and volatile
             if (attributeName == "FileDescription")
             {
-                value = (String)attributeValue;
+                value = attributeValue;
                 return true;
             }
 
@@ -897,7 +897,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // only when the file has no revision at all.
             FileProductRevision fileRevisionEntity = FileProductRevisionExtension.GetLastRevision(entity, context.NHibernateSession);
             if (fileRevisionEntity != null)
-                return (long)fileRevisionEntity.FileProductRevisionPointId;
+                return fileRevisionEntity.FileProductRevisionPointId;
 
             return base.GetLastRevisionId(entity, context);
         }

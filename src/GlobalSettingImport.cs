@@ -76,7 +76,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		        {
 		            // The id in the file is the exporting side's id. It is mapped to the entity
 		            // created in this import through the group handler.
-		            GlobalSettingGroup referencedEntity = context.GlobalSettingGroupImportInstance.QueryNewEntityForOldId(referencedId, context) as GlobalSettingGroup;
+		            GlobalSettingGroup referencedEntity = context.GlobalSettingGroupImportInstance.QueryNewEntityForOldId(referencedId, context);
 		            if (referencedEntity != null)
 		            {
 		                entity.GlobalSettingGroup = referencedEntity;
@@ -257,7 +257,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		        // leaves the group unchanged in that case.
 		        if (referencedId != null)
 		        {
-		            GlobalSettingGroup reference = context.GlobalSettingGroupImportInstance.QueryNewEntityForOldId(referencedId, context) as GlobalSettingGroup;
+		            GlobalSettingGroup reference = context.GlobalSettingGroupImportInstance.QueryNewEntityForOldId(referencedId, context);
 		            if (reference == null)
 		            {
 		                // The group was not imported, so equality cannot be decided. The caller

@@ -398,13 +398,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
             if (attributeName == nameof(IAbstractDiagramLane.Start))
             {
-                value = (double)XmlConvert.ToDouble(attributeValue);
+                value = XmlConvert.ToDouble(attributeValue);
                 return true;
             }
 
             if (attributeName == nameof(IAbstractDiagramLane.Width))
             {
-                value = (double)XmlConvert.ToDouble(attributeValue);
+                value = XmlConvert.ToDouble(attributeValue);
                 return true;
             }
 

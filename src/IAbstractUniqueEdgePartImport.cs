@@ -52,7 +52,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                     return RequiredReferencesState.SomethingUpdated;
                 // Resolves the XMI id from the file to the entity already created for it in the
                 // target model. It returns null while that entity has not been imported yet.
-                uniqueElement = (IDiagramElement)context.IDiagramElementImportInstance.QueryNewEntityForOldId(id, context);
+                uniqueElement = context.IDiagramElementImportInstance.QueryNewEntityForOldId(id, context);
                 if (uniqueElement == null)
                 {
                     // The target is not available yet, so this entity is registered as depending

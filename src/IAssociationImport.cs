@@ -937,7 +937,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 			if (xmlAttributes.ContainsKey("FirstCardinality"))
 			{
-				result.Add("FirstCardinality", (string)xmlAttributes["FirstCardinality"]);
+				result.Add("FirstCardinality", xmlAttributes["FirstCardinality"]);
 			}
 			else
 			{
@@ -945,31 +945,31 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			}
 			if (xmlAttributes.ContainsKey("FirstIsOrdered"))
 			{
-				result.Add("FirstIsOrdered", (string)xmlAttributes["FirstIsOrdered"]);
+				result.Add("FirstIsOrdered", xmlAttributes["FirstIsOrdered"]);
 			}
 			else
 			{
-				result.Add("FirstIsOrdered", XmlConvert.ToString((bool)false));
+				result.Add("FirstIsOrdered", XmlConvert.ToString(false));
 			}
 			if (xmlAttributes.ContainsKey("FirstIsUnique"))
 			{
-				result.Add("FirstIsUnique", (string)xmlAttributes["FirstIsUnique"]);
+				result.Add("FirstIsUnique", xmlAttributes["FirstIsUnique"]);
 			}
 			else
 			{
-				result.Add("FirstIsUnique", XmlConvert.ToString((bool)false));
+				result.Add("FirstIsUnique", XmlConvert.ToString(false));
 			}
 			if (xmlAttributes.ContainsKey("FirstIsStandard"))
 			{
-				result.Add("FirstIsStandard", (string)xmlAttributes["FirstIsStandard"]);
+				result.Add("FirstIsStandard", xmlAttributes["FirstIsStandard"]);
 			}
 			else
 			{
-				result.Add("FirstIsStandard", XmlConvert.ToString((bool)false));
+				result.Add("FirstIsStandard", XmlConvert.ToString(false));
 			}
 			if (xmlAttributes.ContainsKey("SecondCardinality"))
 			{
-				result.Add("SecondCardinality", (string)xmlAttributes["SecondCardinality"]);
+				result.Add("SecondCardinality", xmlAttributes["SecondCardinality"]);
 			}
 			else
 			{
@@ -977,31 +977,31 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			}
 			if (xmlAttributes.ContainsKey("SecondIsOrdered"))
 			{
-				result.Add("SecondIsOrdered", (string)xmlAttributes["SecondIsOrdered"]);
+				result.Add("SecondIsOrdered", xmlAttributes["SecondIsOrdered"]);
 			}
 			else
 			{
-				result.Add("SecondIsOrdered", XmlConvert.ToString((bool)false));
+				result.Add("SecondIsOrdered", XmlConvert.ToString(false));
 			}
 			if (xmlAttributes.ContainsKey("SecondIsUnique"))
 			{
-				result.Add("SecondIsUnique", (string)xmlAttributes["SecondIsUnique"]);
+				result.Add("SecondIsUnique", xmlAttributes["SecondIsUnique"]);
 			}
 			else
 			{
-				result.Add("SecondIsUnique", XmlConvert.ToString((bool)false));
+				result.Add("SecondIsUnique", XmlConvert.ToString(false));
 			}
 			if (xmlAttributes.ContainsKey("SecondIsStandard"))
 			{
-				result.Add("SecondIsStandard", (string)xmlAttributes["SecondIsStandard"]);
+				result.Add("SecondIsStandard", xmlAttributes["SecondIsStandard"]);
 			}
 			else
 			{
-				result.Add("SecondIsStandard", XmlConvert.ToString((bool)false));
+				result.Add("SecondIsStandard", XmlConvert.ToString(false));
 			}
 			if (xmlAttributes.ContainsKey("FirstRoleName"))
 			{
-				result.Add("FirstRoleName", (string)xmlAttributes["FirstRoleName"]);
+				result.Add("FirstRoleName", xmlAttributes["FirstRoleName"]);
 			}
 			else
 			{
@@ -1009,7 +1009,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			}
 			if (xmlAttributes.ContainsKey("SecondRoleName"))
 			{
-				result.Add("SecondRoleName", (string)xmlAttributes["SecondRoleName"]);
+				result.Add("SecondRoleName", xmlAttributes["SecondRoleName"]);
 			}
 			else
 			{
@@ -1017,11 +1017,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			}
 			if (xmlAttributes.ContainsKey("Constraints"))
 			{
-				result.Add("Constraints", (string)xmlAttributes["Constraints"]);
+				result.Add("Constraints", xmlAttributes["Constraints"]);
 			}
 			if (xmlAttributes.ContainsKey("Note"))
 			{
-				result.Add("Note", (string)xmlAttributes["Note"]);
+				result.Add("Note", xmlAttributes["Note"]);
 			}
 
 			return result;

@@ -249,7 +249,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		}
 		public override bool CheckForModificationsOnTarget(IClass entity, ImportContext context, ReplicationPointInformation mergeReplicationPoint)
 		{
-			var revision = entity.GetRevisionByRevisionPointId(context.NHibernateSession, mergeReplicationPoint.Id) as IClassRevision;
+			var revision = entity.GetRevisionByRevisionPointId(context.NHibernateSession, mergeReplicationPoint.Id);
 			// The entity counts as modified on the target when its version has moved past the
 			// version stored at the merge replication point. If there is no revision for that
 			// point, the entity counts as unmodified.
@@ -616,7 +616,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		public override long GetLastRevisionId(IClass entity, ImportContext context)
 		{
 			// When the entity has no IClassRevision, the base implementation supplies the id.
-			var revision = entity.GetLastRevision(context.NHibernateSession) as IClassRevision;
+			var revision = entity.GetLastRevision(context.NHibernateSession);
 			if (revision != null)
 			{
 				return revision.IClassRevisionPointId;

@@ -499,7 +499,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
                 // The casts to object force reference comparison, which bypasses any overloaded
                 // operator on Project.
-                if ((object)parentEntityProject == null || (object)refEntityProject == null)
+                if (parentEntityProject == null || refEntityProject == null)
                 {
                     return true;
                 }
@@ -509,10 +509,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                     case ImportType.Var2Project:
                         // Both projects are already known to be non-null here, so this case always
                         // allows the reference.
-                        return (object)parentEntityProject != null; ; //In this case it is sufficient to know, whether the semanticelement is part of a variant.
+                        return parentEntityProject != null; ; //In this case it is sufficient to know, whether the semanticelement is part of a variant.
                     case ImportType.SharedModelReuse:
                         {
-                            if ((object)parentEntityProject == null)
+                            if (parentEntityProject == null)
                             {
                                 return true;
                             }
@@ -521,33 +521,33 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                             // sides are in the same project.
                             if (context.Configuration.IsVariantInProject) //so if Project has variant context and thus uses virtual instantiation
                             {
-                                return (object)parentEntityProject != null && (object)parentEntityProject == (object)refEntityProject; //In case of ShrmOdelExport, serializeElements are allways stubs. (If data is present, then "original" semantic elements are stubs) 
+                                return parentEntityProject != null && parentEntityProject == refEntityProject; //In case of ShrmOdelExport, serializeElements are allways stubs. (If data is present, then "original" semantic elements are stubs) 
                             }
                             else //In that case we have to reference the instances and not their corresponding variants.
                             {
                                 // Without a variant context, a reference into another project is
                                 // allowed only if no reference for this xmi id has been recorded
                                 // in the external context.
-                                return (object)parentEntityProject == (object)refEntityProject || !context.ExternalContextEntities.ContainsReferenceForXmiId(referencedEntityId); //Check, if referenced semantic Element has not been imported earlier.
+                                return parentEntityProject == refEntityProject || !context.ExternalContextEntities.ContainsReferenceForXmiId(referencedEntityId); //Check, if referenced semantic Element has not been imported earlier.
                             }
                         }
 
                     case ImportType.Pvers:
                         {
                             //We know, that the semantic element is allways a stub in case of import pvers.
-                            if ((object)parentEntityProject == null)
+                            if (parentEntityProject == null)
                             {
                                 return true;
                             }
                             // For this type, a reference into another project is allowed only if
                             // an existing reference for the xmi id was recorded earlier.
-                            return (object)parentEntityProject == (object)refEntityProject || context.ExternalContextEntities.ContainsExistingReferenceForXmiId(referencedEntityId); //Check, if referenced semantic Element is in one Project or has been imported earlier.
+                            return parentEntityProject == refEntityProject || context.ExternalContextEntities.ContainsExistingReferenceForXmiId(referencedEntityId); //Check, if referenced semantic Element is in one Project or has been imported earlier.
                         }
 
                     default:
                         // All other import types require the parent and the referenced element to
                         // be in the same project.
-                        return (object)parentEntityProject != null && (object)parentEntityProject == (object)refEntityProject;
+                        return parentEntityProject != null && parentEntityProject == refEntityProject;
                 }
             }
             return true;

@@ -783,13 +783,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 			if (attributeName == "PropertyName")
 			{
-				value = (string)attributeValue;
+				value = attributeValue;
 				return true;
 			}
 			
 			if (attributeName == "ValueAsString")
 			{
-				value = (string)attributeValue;
+				value = attributeValue;
 				return true;
 			}
 			
@@ -821,13 +821,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			
 			if (attributeName == "ValueAsByteArray")
 			{
-				value = (byte[])System.Convert.FromBase64String(attributeValue);
+				value = System.Convert.FromBase64String(attributeValue);
 				return true;
 			}
 			
 			if (attributeName == "ValueAsRtf")
 			{
-				value = (string)attributeValue;
+				value = attributeValue;
 				return true;
 			}
 			

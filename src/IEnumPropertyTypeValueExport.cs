@@ -135,7 +135,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 // The runtime type of the parent is used, not the declared interface, so
                 // GetExporterInstance can pick the exporter for the concrete class.
-                return new EntityIdentifier(((object)containerAttribute).GetType(), EntityManager.GetIdentifier(containerAttribute, context));
+                return new EntityIdentifier(containerAttribute.GetType(), EntityManager.GetIdentifier(containerAttribute, context));
             }
 
             // A value without a parent yields no identifier.

@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 if (attributes.ContainsKey(AccessTypeName) == true)
                 {
-                    entity.AccessType = context.XmlEnumConvert.ToEnum<AccessRight>((string) attributes[AccessTypeName]);
+                    entity.AccessType = context.XmlEnumConvert.ToEnum<AccessRight>(attributes[AccessTypeName]);
                 }
                 else
                 {
@@ -372,7 +372,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 if (attributes.ContainsKey(AccessTypeName) == true)
                 {
-                    if(entity.AccessType != context.XmlEnumConvert.ToEnum<AccessRight>((string) attributes[AccessTypeName]))
+                    if(entity.AccessType != context.XmlEnumConvert.ToEnum<AccessRight>(attributes[AccessTypeName]))
                     {
                         return false;
                     }

@@ -63,7 +63,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // reference is written here only if the target was also marked for export.
             if (ExportReferenceEntity(entity, "ReturnType", context))
             {
-                if ((IElement)entity.ReturnType != null)
+                if (entity.ReturnType != null)
                 {
                     writer.WriteAttributeString("ReturnType", context.ITypeExportInstance.GetXmiId(entity.ReturnType, context));
                 }
@@ -130,7 +130,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 return null;
             }
             IType associatedEntity = entity.ReturnType;
-            if ((IElement)associatedEntity != null)
+            if (associatedEntity != null)
             {
                 // The runtime type is used, so the exporter for the concrete subclass handles the
                 // target.

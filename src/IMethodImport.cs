@@ -70,7 +70,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 {
                     // XmlEnumConvert handles the text form of the enum; a value it cannot map
                     // fails here rather than storing an undefined member.
-                    entity.Kind = (MethodKind)context.XmlEnumConvert.ToEnum<MethodKind>(attributes["Kind"]);
+                    entity.Kind = context.XmlEnumConvert.ToEnum<MethodKind>(attributes["Kind"]);
                 }
                 else
                 {
@@ -171,7 +171,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 if (attributes.ContainsKey("AccessType"))
                 {
-                    entity.AccessType = (AccessRight)context.XmlEnumConvert.ToEnum<AccessRight>(attributes["AccessType"]);
+                    entity.AccessType = context.XmlEnumConvert.ToEnum<AccessRight>(attributes["AccessType"]);
                 }
                 else
                 {
@@ -369,7 +369,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 if (attributes.ContainsKey("Kind"))
                 {
-                    if (entity.Kind != (MethodKind)context.XmlEnumConvert.ToEnum<MethodKind>(attributes["Kind"])) return false;
+                    if (entity.Kind != context.XmlEnumConvert.ToEnum<MethodKind>(attributes["Kind"])) return false;
                 }
                 else
                 {
@@ -465,7 +465,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 if (attributes.ContainsKey("AccessType"))
                 {
-                    if (entity.AccessType != (AccessRight)context.XmlEnumConvert.ToEnum<AccessRight>(attributes["AccessType"])) return false;
+                    if (entity.AccessType != context.XmlEnumConvert.ToEnum<AccessRight>(attributes["AccessType"])) return false;
                 }
                 else
                 {

@@ -125,7 +125,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 // The runtime type is taken so the identifier names the concrete class rather than
                 // the IType interface.
-                return new EntityIdentifier(((object)type).GetType(), EntityManager.GetIdentifier(type, context));
+                return new EntityIdentifier(type.GetType(), EntityManager.GetIdentifier(type, context));
             }
 
             return null;

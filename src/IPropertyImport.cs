@@ -41,14 +41,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
                 // Resolves the old identifier from the file to the entity already created or
                 // loaded in this import; null means the property type has not been imported yet.
-                propertyType = (IPropertyType)context.IPropertyTypeImportInstance.QueryNewEntityForOldId(referencedPropertyType, context);
+                propertyType = context.IPropertyTypeImportInstance.QueryNewEntityForOldId(referencedPropertyType, context);
 
                 if (propertyType == null)
                 {
                     // Records this property as waiting on the property type, so it can be
                     // processed again once that type exists; the caller must not save it in this
                     // state.
-                    context.AddDependentUnsavedEntity(referencedPropertyType, oldId, parentEntity, parentChildPropertyName, (ElementImportMode)elementImportMode, xmlReader);
+                    context.AddDependentUnsavedEntity(referencedPropertyType, oldId, parentEntity, parentChildPropertyName, elementImportMode, xmlReader);
                     return RequiredReferencesState.ReferenceMissing;
                 }
                 else
@@ -225,7 +225,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 // removeReferences is true.
                 if (referencedId != null)
                 {
-                    var element = (IElement)context.IElementImportInstance.QueryNewEntityForOldId(referencedId, context);
+                    var element = context.IElementImportInstance.QueryNewEntityForOldId(referencedId, context);
 
                     if (element != null)
                     {
@@ -251,7 +251,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 var referencedId = references["ValueAsEnumValue"];
                 if (referencedId != null)
                 {
-                    var enumValue = (IEnumPropertyTypeValue)context.IEnumPropertyTypeValueImportInstance.QueryNewEntityForOldId(referencedId, context);
+                    var enumValue = context.IEnumPropertyTypeValueImportInstance.QueryNewEntityForOldId(referencedId, context);
 
                     if (enumValue != null)
                     {

@@ -83,14 +83,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             }
             if (ExportReferenceEntity(entity, "ContextProject", context))
             {
-                if ((IElement)entity.ContextProject != null)
+                if (entity.ContextProject != null)
                 {
                     writer.WriteAttributeString("ContextProject", context.ProjectExportInstance.GetXmiId(entity.ContextProject, context));
                 }
             }
             if (ExportReferenceEntity(entity, "ContextOrganization", context))
             {
-                if ((IElement)entity.ContextOrganization != null)
+                if (entity.ContextOrganization != null)
                 {
                     writer.WriteAttributeString("ContextOrganization", context.OrganizationExportInstance.GetXmiId(entity.ContextOrganization, context));
                 }
@@ -334,7 +334,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 return null;
             }
             Entities.Project associatedEntity = entity.ContextProject;
-            if ((IElement)associatedEntity != null)
+            if (associatedEntity != null)
             {
                 return new EntityIdentifier(associatedEntity.GetType(), EntityManager.GetIdentifier(associatedEntity, context));
             }
@@ -351,7 +351,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 return null;
             }
             Entities.Organization associatedEntity = entity.ContextOrganization;
-            if ((IElement)associatedEntity != null)
+            if (associatedEntity != null)
             {
                 return new EntityIdentifier(associatedEntity.GetType(), EntityManager.GetIdentifier(associatedEntity, context));
             }

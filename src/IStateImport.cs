@@ -199,7 +199,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // The target counts as modified when the revision recorded at the merge replication
             // point is older than the entity's current version, i.e. someone changed it locally
             // after that point. With no revision at that point it counts as unmodified.
-            if (targetRevision != null && targetRevision.EntityVersion < ((IElement)entityInstance).Version)
+            if (targetRevision != null && targetRevision.EntityVersion < entityInstance.Version)
                 return true;
 
             return false;

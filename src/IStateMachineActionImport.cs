@@ -58,7 +58,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 }
                 else
                 {
-                    entity.Position = (long)0;
+                    entity.Position = 0;
                 }
             }
             // If defined, the relevant property is set.
@@ -309,7 +309,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 }
                 else
                 {
-                    if (entity.Position != (long)0)
+                    if (entity.Position != 0)
                     {
                         return false;
                     }

@@ -131,7 +131,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 if (attributes.ContainsKey("ContextKind"))
                 {
-                    entity.ContextKind = (StereoTypeContextKind)context.XmlEnumConvert.ToEnum<StereoTypeContextKind>(attributes["ContextKind"]);
+                    entity.ContextKind = context.XmlEnumConvert.ToEnum<StereoTypeContextKind>(attributes["ContextKind"]);
                 }
                 else
                 {
@@ -645,7 +645,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 if (attributes.ContainsKey("ContextKind"))
                 {
-                    if (entity.ContextKind != (StereoTypeContextKind)context.XmlEnumConvert.ToEnum<StereoTypeContextKind>(attributes["ContextKind"]))
+                    if (entity.ContextKind != context.XmlEnumConvert.ToEnum<StereoTypeContextKind>(attributes["ContextKind"]))
                     {
                         return false;
                     }
@@ -1114,7 +1114,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             }
             if (attributeName == "ContextKind")
             {
-                value = (StereoTypeContextKind)context.XmlEnumConvert.ToEnum<StereoTypeContextKind>(attributeValue);
+                value = context.XmlEnumConvert.ToEnum<StereoTypeContextKind>(attributeValue);
                 return true;
             }
             if (attributeName == "Abstract")

@@ -132,7 +132,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 // The runtime type is taken through object because the property is typed as the
                 // IClass interface.
-                Type entityObjectClassType = ((object)entityObjectClass).GetType();
+                Type entityObjectClassType = entityObjectClass.GetType();
                 return new EntityIdentifier(entityObjectClassType, EntityManager.GetIdentifier(entityObjectClass, context));
             }
 

@@ -21,7 +21,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // Update required references of the depends relationship
             if (RequiredReferencesState.Failure == context.IDependsRelationshipImportInstance.UpdateRequiredReferences
-                ((IDependsRelationship) entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context))
+                (entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context))
             {
                 return RequiredReferencesState.Failure;
             }
@@ -43,7 +43,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // Attributes shared with the depends relationship are applied before this type's own
             // attributes. Any that the base importer also sets are then overwritten by the
             // assignments below.
-            context.IDependsRelationshipImportInstance.UpdateAttributes((IDependsRelationship) entity, attributes, context);
+            context.IDependsRelationshipImportInstance.UpdateAttributes(entity, attributes, context);
             // Attributes on this list are left untouched, so the stored value survives the merge
             // even when the import file has a different value or none.
             IList<string> attributesToIgnore = this.GetAttributesToIgnoreByUpdate(entity, context);
@@ -106,7 +106,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // This type has no file stream content of its own, so reading is done entirely by the
             // depends relationship.
-            context.IDependsRelationshipImportInstance.ReadFileStreamReference((IDependsRelationship) entity, reader, context);
+            context.IDependsRelationshipImportInstance.ReadFileStreamReference(entity, reader, context);
         }
 
         /// <summary>
@@ -124,7 +124,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // File stream columns belong to the depends relationship, so the column name is passed
             // through unchanged.
-            context.IDependsRelationshipImportInstance.UpdateFileStream((IDependsRelationship) entity, fileStreamColumnName, reader, context);
+            context.IDependsRelationshipImportInstance.UpdateFileStream(entity, fileStreamColumnName, reader, context);
         }
 
         /// <summary>
@@ -143,7 +143,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // The same call serves both adding and removing references, as selected by
             // removeReferences. This type holds no references of its own.
-            context.IDependsRelationshipImportInstance.UpdateReferences((IDependsRelationship) entity, oldId, references, 
+            context.IDependsRelationshipImportInstance.UpdateReferences(entity, oldId, references, 
                 removeReferences, context);
         }
 
@@ -210,7 +210,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // The parent link is stored through the depends relationship, so this type keeps no
             // parent state itself.
-            context.IDependsRelationshipImportInstance.SetParent((IDependsRelationship) entity, parent, parentChildPropertyName, context);
+            context.IDependsRelationshipImportInstance.SetParent(entity, parent, parentChildPropertyName, context);
         }
 
         /// <summary>
@@ -237,7 +237,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // All identifier setters and getters pass the same entity, cast to the depends
             // relationship interface, so the identifiers are stored there.
-            context.IDependsRelationshipImportInstance.SetUuid((IDependsRelationship) entity, uuid, context);
+            context.IDependsRelationshipImportInstance.SetUuid(entity, uuid, context);
         }
 
         /// <summary>
@@ -248,7 +248,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <returns>The UUID of the multi review comment, or null in case unique identifiers are not supported.</returns>
         public override string GetUuid(MultiReviewComment entity, ImportContext context)
         {
-            return context.IDependsRelationshipImportInstance.GetUuid((IDependsRelationship) entity, context);
+            return context.IDependsRelationshipImportInstance.GetUuid(entity, context);
         }
 
         /// <summary>
@@ -259,7 +259,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <param name="context">The current import context containing all necessary information.</param>
         public override void SetOuid(MultiReviewComment entity, string ouid, ImportContext context)
         {
-            context.IDependsRelationshipImportInstance.SetOuid((IDependsRelationship) entity, ouid, context);
+            context.IDependsRelationshipImportInstance.SetOuid(entity, ouid, context);
         }
 
         /// <summary>
@@ -270,7 +270,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <returns>The OUID of the multi review comment, or null in case unique identifiers are not supported.</returns>
         public override string GetOuid(MultiReviewComment entity, ImportContext context)
         {
-            return context.IDependsRelationshipImportInstance.GetOuid((IDependsRelationship) entity, context);
+            return context.IDependsRelationshipImportInstance.GetOuid(entity, context);
         }
 
         /// <summary>
@@ -281,7 +281,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <param name="context">The current import context containing all necessary information.</param>
         public override void SetCuid(MultiReviewComment entity, string cuid, ImportContext context)
         {
-            context.IDependsRelationshipImportInstance.SetCuid((IDependsRelationship) entity, cuid, context);
+            context.IDependsRelationshipImportInstance.SetCuid(entity, cuid, context);
         }
 
         /// <summary>
@@ -292,7 +292,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <returns>The CUID of the multi review comment, or null in case unique identifiers are not supported.</returns>
         public override string GetCuid(MultiReviewComment entity, ImportContext context)
         {
-            return context.IDependsRelationshipImportInstance.GetCuid((IDependsRelationship) entity, context);
+            return context.IDependsRelationshipImportInstance.GetCuid(entity, context);
         }
 
         /// <summary>
@@ -304,7 +304,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override void SetIsStub(MultiReviewComment entity, bool value, ImportContext context)
         {
             // The stub flag is kept on the depends relationship part of the entity.
-            context.IDependsRelationshipImportInstance.SetIsStub((IDependsRelationship) entity, value, context);
+            context.IDependsRelationshipImportInstance.SetIsStub(entity, value, context);
         }
 
         /// <summary>
@@ -420,7 +420,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // The shared depends relationship attributes are compared last. They are reached only
             // if all of this type's own attributes matched, so the first difference found decides
             // the result.
-            if (false == context.IDependsRelationshipImportInstance.CheckEqualityOnAttributes((IDependsRelationship) entity, attributes, context))
+            if (false == context.IDependsRelationshipImportInstance.CheckEqualityOnAttributes(entity, attributes, context))
             {
                 return false;
             }
@@ -443,7 +443,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override ComparisionState CheckEqualityOnReferences(MultiReviewComment entity, Dictionary<string, string> references,
             ImportContext context)
         {
-            ComparisionState state = context.IDependsRelationshipImportInstance.CheckEqualityOnReferences((IDependsRelationship) entity, 
+            ComparisionState state = context.IDependsRelationshipImportInstance.CheckEqualityOnReferences(entity, 
                 references, context);
             // Any state other than full success from the depends relationship is passed through
             // unchanged. Only a full match on the shared references counts as a full match here.
@@ -470,7 +470,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </returns>
         public override ComparisionState PerformPreliminaryFileStreamCheck(MultiReviewComment entity, XmlReader reader, ImportContext context)
         {
-            ComparisionState state = context.IDependsRelationshipImportInstance.PerformPreliminaryFileStreamCheck((IDependsRelationship) entity, 
+            ComparisionState state = context.IDependsRelationshipImportInstance.PerformPreliminaryFileStreamCheck(entity, 
                 reader, context);
             // The preliminary file stream check rests entirely on the depends relationship,
             // because this type has no file streams of its own.
@@ -495,7 +495,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override bool CheckEqualityOnFileStreams(MultiReviewComment entity, string fileStreamColumnName, XmlReader reader, ImportContext context)
         {
             // File stream equality is decided by the depends relationship alone.
-            if (false == context.IDependsRelationshipImportInstance.CheckEqualityOnFileStreams((IDependsRelationship) entity, fileStreamColumnName, 
+            if (false == context.IDependsRelationshipImportInstance.CheckEqualityOnFileStreams(entity, fileStreamColumnName, 
                 reader, context))
             {
                 return false;
@@ -533,7 +533,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 // The default is written with XmlConvert, so it reads back through
                 // XmlConvert.ToBoolean in UpdateAttributes and TryGetValue. A missing flag
                 // therefore always arrives downstream as an explicit false.
-                dictionary.Add("IsNecessary", System.Xml.XmlConvert.ToString((bool) false));
+                dictionary.Add("IsNecessary", System.Xml.XmlConvert.ToString(false));
             }
             // Comment and CumulativeReviewComments get no default. Their absence from the
             // dictionary is what makes UpdateAttributes assign null.
@@ -751,7 +751,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // Required references live only on the depends relationship, so resetting them is left
             // entirely to that importer.
-            context.IDependsRelationshipImportInstance.ResetRequiredReferences((IDependsRelationship) entity, context);
+            context.IDependsRelationshipImportInstance.ResetRequiredReferences(entity, context);
         }
 
         /// <summary>

@@ -22,7 +22,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
 			// The IElement level must resolve its required references first. If it reports
 			// Incomplete, that result is returned; the organization itself adds no required
 			// references of its own.
-			if (context.IElementImportInstance.UpdateRequiredReferences(entity as Entities.IElement, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.Incomplete)
+			if (context.IElementImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.Incomplete)
 				{ return RequiredReferencesState.Incomplete; }
         	
 			return RequiredReferencesState.Complete;
@@ -36,7 +36,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
 
 		public override void UpdateAttributes(Organization entity, Dictionary<string, string> attributes, ImportContext context)
 		{
-			context.IElementImportInstance.UpdateAttributes(entity as Entities.IElement, attributes, context);
+			context.IElementImportInstance.UpdateAttributes(entity, attributes, context);
 			IList<string> attributesToIgnore 
 	= this.GetAttributesToIgnoreByUpdate(entity, context);
 
@@ -51,7 +51,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
         
         if(attributes.ContainsKey("Note"))
         {
-        	entity.Note = (string)attributes["Note"];
+        	entity.Note = attributes["Note"];
         }
         else
         {
@@ -67,7 +67,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
         
         if(attributes.ContainsKey("OrganizationKind"))
         {
-        	entity.OrganizationKind = (Ixtevo.Objectif.Components.EntityComponent.EntityEnums.OrganizationKind) context.XmlEnumConvert.ToEnum<Ixtevo.Objectif.Components.EntityComponent.EntityEnums.OrganizationKind>(attributes["OrganizationKind"]);
+        	entity.OrganizationKind = context.XmlEnumConvert.ToEnum<Ixtevo.Objectif.Components.EntityComponent.EntityEnums.OrganizationKind>(attributes["OrganizationKind"]);
         }
         else
         {
@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
         
         if(attributes.ContainsKey("ShortName"))
         {
-        	entity.ShortName = (string)attributes["ShortName"];
+        	entity.ShortName = attributes["ShortName"];
         }
         else
         {
@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
         
         if(attributes.ContainsKey("OrgWizardConfiguration"))
         {
-        	entity.OrgWizardConfiguration = (string)attributes["OrgWizardConfiguration"];
+        	entity.OrgWizardConfiguration = attributes["OrgWizardConfiguration"];
         }
         else
         {
@@ -134,7 +134,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
         
         if(attributes.ContainsKey("CurrencyUnit"))
         {
-        	entity.CurrencyUnit = (string)attributes["CurrencyUnit"];
+        	entity.CurrencyUnit = attributes["CurrencyUnit"];
         }
         else
         {
@@ -150,7 +150,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
         
         if(attributes.ContainsKey("UploadFileSizeLimit"))
         {
-        	entity.UploadFileSizeLimit = (Ixtevo.Objectif.Components.EntityComponent.EntityEnums.UploadFileSizeLimit) context.XmlEnumConvert.ToEnum<Ixtevo.Objectif.Components.EntityComponent.EntityEnums.UploadFileSizeLimit>(attributes["UploadFileSizeLimit"]);
+        	entity.UploadFileSizeLimit = context.XmlEnumConvert.ToEnum<Ixtevo.Objectif.Components.EntityComponent.EntityEnums.UploadFileSizeLimit>(attributes["UploadFileSizeLimit"]);
         }
         else
         {
@@ -182,7 +182,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
         
         if(attributes.ContainsKey("DefaultFontName"))
         {
-        	entity.DefaultFontName = (string)attributes["DefaultFontName"];
+        	entity.DefaultFontName = attributes["DefaultFontName"];
         }
         else
         {
@@ -214,7 +214,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
         
         if(attributes.ContainsKey("DeleteProtectionDisabled"))
         {
-        	entity.DeleteProtectionDisabled = (bool)System.Xml.XmlConvert.ToBoolean(attributes["DeleteProtectionDisabled"]);
+        	entity.DeleteProtectionDisabled = System.Xml.XmlConvert.ToBoolean(attributes["DeleteProtectionDisabled"]);
         }
         else
         {
@@ -285,7 +285,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
 		//=============================================================
 		public override void ReadFileStreamReference(Organization entity, XmlReader reader, ImportContext context)
 		{
-			context.IElementImportInstance.ReadFileStreamReference(entity as Entities.IElement, reader, context);
+			context.IElementImportInstance.ReadFileStreamReference(entity, reader, context);
 		}
 #endregion
 
@@ -296,7 +296,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
 
 		public override void UpdateFileStream(Organization entity, string fileStreamColumnName, XmlReader reader, ImportContext context)
 		{
-			context.IElementImportInstance.UpdateFileStream(entity as Entities.IElement, fileStreamColumnName, reader, context);
+			context.IElementImportInstance.UpdateFileStream(entity, fileStreamColumnName, reader, context);
 			
 		}
 #endregion
@@ -308,7 +308,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
 
 		public override void UpdateReferences(Organization entity, string oldId, Dictionary<string, string> references, bool removeReferences, ImportContext context) 
 		{
-			context.IElementImportInstance.UpdateReferences(entity as Entities.IElement, oldId, references, removeReferences, context);
+			context.IElementImportInstance.UpdateReferences(entity, oldId, references, removeReferences, context);
 			
 			// A GeographicalRegion key holding null leaves the current region untouched. A region
 			// that cannot yet be resolved is queued as a missing reference, so it can be filled in
@@ -463,7 +463,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
 		//=============================================================
 		public override void SetParent(Organization entity, object parent, string parentChildPropertyName, ImportContext context)
 		{
-			context.IElementImportInstance.SetParent(entity as Entities.IElement, parent, parentChildPropertyName, context);
+			context.IElementImportInstance.SetParent(entity, parent, parentChildPropertyName, context);
 		}
 #endregion
 
@@ -482,37 +482,37 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
 		//=============================================================
 		public override void SetUuid(Organization entity, string uuid, ImportContext context)
 		{
-			context.IElementImportInstance.SetUuid(entity as Entities.IElement, uuid, context);
+			context.IElementImportInstance.SetUuid(entity, uuid, context);
 		}
 
 		public override string GetUuid(Organization entity, ImportContext context)
 		{
-			return context.IElementImportInstance.GetUuid(entity as Entities.IElement, context);
+			return context.IElementImportInstance.GetUuid(entity, context);
 		}
 
 		public override void SetOuid(Organization entity, string ouid, ImportContext context)
 		{
-			context.IElementImportInstance.SetOuid(entity as Entities.IElement, ouid, context);
+			context.IElementImportInstance.SetOuid(entity, ouid, context);
 		}
 
 		public override string GetOuid(Organization entity, ImportContext context)
 		{
-			return context.IElementImportInstance.GetOuid(entity as Entities.IElement, context);
+			return context.IElementImportInstance.GetOuid(entity, context);
 		}
 
         public override void SetCuid(Organization entity, string cuid, ImportContext context)
 		{
-			context.IElementImportInstance.SetCuid(entity as Entities.IElement, cuid, context);
+			context.IElementImportInstance.SetCuid(entity, cuid, context);
 		}
 
 		public override string GetCuid(Organization entity, ImportContext context)
 		{
-		    return context.IElementImportInstance.GetCuid(entity as Entities.IElement, context);
+		    return context.IElementImportInstance.GetCuid(entity, context);
 		}
 
 		public override void SetIsStub(Organization entity, bool value, ImportContext context)
 		{
-			context.IElementImportInstance.SetIsStub(entity as Entities.IElement, value, context);
+			context.IElementImportInstance.SetIsStub(entity, value, context);
 		}
 
 #endregion
@@ -590,7 +590,7 @@ public override bool CheckForModificationsOnTarget(Organization entity, ImportCo
         	// Each attribute comparison mirrors the assignment rule in UpdateAttributes. An absent
         	// attribute only counts as equal when the entity holds null or the type default. The
         	// first difference returns false, before the IElement attributes are checked.
-        	if(entity.Note != (string)attributes["Note"])
+        	if(entity.Note != attributes["Note"])
 			return false;
         }
         else
@@ -607,7 +607,7 @@ public override bool CheckForModificationsOnTarget(Organization entity, ImportCo
         
         if(attributes.ContainsKey("OrganizationKind"))
         {
-        	if(entity.OrganizationKind != (Ixtevo.Objectif.Components.EntityComponent.EntityEnums.OrganizationKind) context.XmlEnumConvert.ToEnum<Ixtevo.Objectif.Components.EntityComponent.EntityEnums.OrganizationKind>(attributes["OrganizationKind"]))
+        	if(entity.OrganizationKind != context.XmlEnumConvert.ToEnum<Ixtevo.Objectif.Components.EntityComponent.EntityEnums.OrganizationKind>(attributes["OrganizationKind"]))
 			return false;
         }
         else
@@ -624,7 +624,7 @@ public override bool CheckForModificationsOnTarget(Organization entity, ImportCo
         
         if(attributes.ContainsKey("ShortName"))
         {
-        	if(entity.ShortName != (string)attributes["ShortName"])
+        	if(entity.ShortName != attributes["ShortName"])
 			return false;
         }
         else
@@ -658,7 +658,7 @@ public override bool CheckForModificationsOnTarget(Organization entity, ImportCo
         
         if(attributes.ContainsKey("OrgWizardConfiguration"))
         {
-        	if(entity.OrgWizardConfiguration != (string)attributes["OrgWizardConfiguration"])
+        	if(entity.OrgWizardConfiguration != attributes["OrgWizardConfiguration"])
 			return false;
         }
         else
@@ -675,7 +675,7 @@ public override bool CheckForModificationsOnTarget(Organization entity, ImportCo
         
         if(attributes.ContainsKey("CurrencyUnit"))
         {
-        	if(entity.CurrencyUnit != (string)attributes["CurrencyUnit"])
+        	if(entity.CurrencyUnit != attributes["CurrencyUnit"])
 			return false;
         }
         else
@@ -692,7 +692,7 @@ public override bool CheckForModificationsOnTarget(Organization entity, ImportCo
         
         if(attributes.ContainsKey("UploadFileSizeLimit"))
         {
-        	if(entity.UploadFileSizeLimit != (Ixtevo.Objectif.Components.EntityComponent.EntityEnums.UploadFileSizeLimit) context.XmlEnumConvert.ToEnum<Ixtevo.Objectif.Components.EntityComponent.EntityEnums.UploadFileSizeLimit>(attributes["UploadFileSizeLimit"]))
+        	if(entity.UploadFileSizeLimit != context.XmlEnumConvert.ToEnum<Ixtevo.Objectif.Components.EntityComponent.EntityEnums.UploadFileSizeLimit>(attributes["UploadFileSizeLimit"]))
 			return false;
         }
         else
@@ -726,7 +726,7 @@ public override bool CheckForModificationsOnTarget(Organization entity, ImportCo
         
         if(attributes.ContainsKey("DefaultFontName"))
         {
-        	if(entity.DefaultFontName != (string)attributes["DefaultFontName"])
+        	if(entity.DefaultFontName != attributes["DefaultFontName"])
 			return false;
         }
         else
@@ -760,7 +760,7 @@ public override bool CheckForModificationsOnTarget(Organization entity, ImportCo
         
         if(attributes.ContainsKey("DeleteProtectionDisabled"))
         {
-        	if(entity.DeleteProtectionDisabled != (bool)System.Xml.XmlConvert.ToBoolean(attributes["DeleteProtectionDisabled"]))
+        	if(entity.DeleteProtectionDisabled != System.Xml.XmlConvert.ToBoolean(attributes["DeleteProtectionDisabled"]))
 			return false;
         }
         else
@@ -832,7 +832,7 @@ public override bool CheckForModificationsOnTarget(Organization entity, ImportCo
 			}
 			// The IElement attributes are compared last, so a difference in the organization's own
 			// fields returns false without consulting them.
-			if (!context.IElementImportInstance.CheckEqualityOnAttributes(entity as Entities.IElement, attributes, context))
+			if (!context.IElementImportInstance.CheckEqualityOnAttributes(entity, attributes, context))
 				{ return false; }
         	
 			return true;
@@ -877,7 +877,7 @@ public override ComparisionState CheckEqualityOnReferences(Organization entity, 
 
 			// Any result other than Equal from the IElement level is passed through unchanged, so
 			// Undecided from that level also propagates.
-			ComparisionState equalOnSpecificReferences = context.IElementImportInstance.CheckEqualityOnReferences(entity as Entities.IElement, references, context);
+			ComparisionState equalOnSpecificReferences = context.IElementImportInstance.CheckEqualityOnReferences(entity, references, context);
 			if (equalOnSpecificReferences != ComparisionState.Equal)
 				{ return equalOnSpecificReferences; }
         	
@@ -888,7 +888,7 @@ public override ComparisionState CheckEqualityOnReferences(Organization entity, 
 #region PerformPreliminaryFileStreamCheck
 public override ComparisionState PerformPreliminaryFileStreamCheck(Organization entity, XmlReader reader, ImportContext context)
 		{
-			ComparisionState baseFileStreamState = context.IElementImportInstance.PerformPreliminaryFileStreamCheck(entity as Entities.IElement, reader, context);
+			ComparisionState baseFileStreamState = context.IElementImportInstance.PerformPreliminaryFileStreamCheck(entity, reader, context);
 			if (baseFileStreamState != ComparisionState.Equal)
 				{ return baseFileStreamState; }
         	
@@ -898,7 +898,7 @@ public override ComparisionState PerformPreliminaryFileStreamCheck(Organization 
 #region CheckEqualityOnFileStreams
 public override bool CheckEqualityOnFileStreams(Organization entity, string fileStreamColumnName, XmlReader reader, ImportContext context)
 		{
-			if (context.IElementImportInstance.CheckEqualityOnFileStreams(entity as Entities.IElement, fileStreamColumnName, reader, context) != true)
+			if (context.IElementImportInstance.CheckEqualityOnFileStreams(entity, fileStreamColumnName, reader, context) != true)
 				{ return false; }
         	
 			return true;
@@ -1141,7 +1141,7 @@ public override bool CheckEqualityOnFileStreams(Organization entity, string file
       		
       		if(attributeName == "OrganizationKind")
       		{
-      			value = (Ixtevo.Objectif.Components.EntityComponent.EntityEnums.OrganizationKind) context.XmlEnumConvert.ToEnum<Ixtevo.Objectif.Components.EntityComponent.EntityEnums.OrganizationKind>(attributeValue);
+      			value = context.XmlEnumConvert.ToEnum<Ixtevo.Objectif.Components.EntityComponent.EntityEnums.OrganizationKind>(attributeValue);
       			return true;
       		}
       		
@@ -1171,7 +1171,7 @@ public override bool CheckEqualityOnFileStreams(Organization entity, string file
       		
       		if(attributeName == "UploadFileSizeLimit")
       		{
-      			value = (Ixtevo.Objectif.Components.EntityComponent.EntityEnums.UploadFileSizeLimit) context.XmlEnumConvert.ToEnum<Ixtevo.Objectif.Components.EntityComponent.EntityEnums.UploadFileSizeLimit>(attributeValue);
+      			value = context.XmlEnumConvert.ToEnum<Ixtevo.Objectif.Components.EntityComponent.EntityEnums.UploadFileSizeLimit>(attributeValue);
       			return true;
       		}
       		
@@ -1347,7 +1347,7 @@ public override bool CheckEqualityOnFileStreams(Organization entity, string file
         //=====================================================================================	
         public override void ResetRequiredReferences(Organization entity, ImportContext context)
 		{
-			context.IElementImportInstance.ResetRequiredReferences(entity as Entities.IElement, context);
+			context.IElementImportInstance.ResetRequiredReferences(entity, context);
 			
 			
 		}

@@ -39,7 +39,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// </summary>
 		public override void UpdateAttributes(ProfileComponent entity, Dictionary<string, string> attributes, ImportContext context)
 		{	
-			var attributesToIgnoreByUpdate = this.GetAttributesToIgnoreByUpdate((object)entity, context);
+			var attributesToIgnoreByUpdate = this.GetAttributesToIgnoreByUpdate(entity, context);
 
 if (ExecuteAttributeMerge($"{nameof(ProfileComponent.IsActive)}", attributesToIgnoreByUpdate))
   if (attributes.ContainsKey($"{nameof(ProfileComponent.IsActive)}"))
@@ -296,7 +296,7 @@ if (ExecuteAttributeMerge($"{nameof(ProfileComponent.ComponentUuid)}", attribute
 		/// </summary>
 		public override bool CheckEqualityOnAttributes(ProfileComponent entity, Dictionary<string, string> attributes, ImportContext context) 
 		{	
-			var attributesToIgnoreByUpdate = this.GetAttributesToIgnoreByUpdate((object)entity, context);
+			var attributesToIgnoreByUpdate = this.GetAttributesToIgnoreByUpdate(entity, context);
 
 if (ExecuteAttributeMerge($"{nameof(ProfileComponent.IsActive)}", attributesToIgnoreByUpdate))
   if (attributes.ContainsKey($"{nameof(ProfileComponent.IsActive)}"))

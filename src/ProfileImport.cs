@@ -83,10 +83,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             context.IElementImportInstance.UpdateReferences(entity, oldId, references, removeReferences, context);
             if (references.ContainsKey("Project"))
             {
-                var referencedEntityId = references["Project"] as string;
+                var referencedEntityId = references["Project"];
                 if (referencedEntityId != null)
                 {
-                    var referencedEntity = context.ProjectImportInstance.QueryNewEntityForOldId(referencedEntityId, context) as Project;
+                    var referencedEntity = context.ProjectImportInstance.QueryNewEntityForOldId(referencedEntityId, context);
                     if (referencedEntity != null)
                     {
                         entity.Project = referencedEntity;
@@ -104,10 +104,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
             if (references.ContainsKey("Organization"))
             {
-                var referencedEntityId = references["Organization"] as string;
+                var referencedEntityId = references["Organization"];
                 if (referencedEntityId != null)
                 {
-                    var referencedEntity = context.OrganizationImportInstance.QueryNewEntityForOldId(referencedEntityId, context) as Organization;
+                    var referencedEntity = context.OrganizationImportInstance.QueryNewEntityForOldId(referencedEntityId, context);
                     if (referencedEntity != null)
                     {
                         entity.Organization = referencedEntity;
@@ -326,10 +326,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 // up.
                 if (entity.Project == null)
                     return ComparisionState.Different;
-                var referencedEntityId = references["Project"] as string;
+                var referencedEntityId = references["Project"];
                 if (referencedEntityId != null)
                 {
-                    var referencedEntity = context.ProjectImportInstance.QueryNewEntityForOldId(referencedEntityId, context) as Project;
+                    var referencedEntity = context.ProjectImportInstance.QueryNewEntityForOldId(referencedEntityId, context);
                     // An old id that has no new entity yet is reported separately from a real
                     // difference, so the caller can wait for the referenced entity instead of
                     // overwriting.
@@ -351,10 +351,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 if (entity.Organization == null)
                     return ComparisionState.Different;
-                var referencedEntityId = references["Organization"] as string;
+                var referencedEntityId = references["Organization"];
                 if (referencedEntityId != null)
                 {
-                    var referencedEntity = context.OrganizationImportInstance.QueryNewEntityForOldId(referencedEntityId, context) as Organization;
+                    var referencedEntity = context.OrganizationImportInstance.QueryNewEntityForOldId(referencedEntityId, context);
                     if (referencedEntity == null)
                         return ComparisionState.ReferencedEntitityMissing;
                     if (entity.Organization.Id != referencedEntity.Id)

@@ -200,7 +200,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 // A null reference value in the source is not compared and falls through to Equal.
                 if (oldProjectGroupId != null)
                 {
-                    var sourceProjectGroup = (ProjectGroup)context.ProjectGroupImportInstance.QueryNewEntityForOldId(oldProjectGroupId, context);
+                    var sourceProjectGroup = context.ProjectGroupImportInstance.QueryNewEntityForOldId(oldProjectGroupId, context);
                     // The source group has not been imported yet, so equality cannot be decided
                     // and the result reports a missing reference rather than a mismatch.
                     if (sourceProjectGroup == null) return ComparisionState.MissingReference;

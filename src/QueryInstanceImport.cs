@@ -1009,10 +1009,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         // MergeByDevianceEntityIdentifier later matches incoming children against this identifier.
         context.ImportInformation.AddChildEntity(entityIdentifier, "ContextElements",
           new EntityImportIdentifier(childEntityInstance.GetType(), EntityManager.GetIdentifier(childEntityInstance, context), 
-                                      context.QueryInstanceContextElementImportInstance.GetUuid((QueryInstanceContextElement)childEntityInstance, context), 
-                                      context.QueryInstanceContextElementImportInstance.GetOuid((QueryInstanceContextElement)childEntityInstance, context), 
-                                      context.QueryInstanceContextElementImportInstance.GetCuid((QueryInstanceContextElement)childEntityInstance, context), 
-                                      context.QueryInstanceContextElementImportInstance.GetDevianceEntityIdentifier((QueryInstanceContextElement)childEntityInstance, context)));
+                                      context.QueryInstanceContextElementImportInstance.GetUuid(childEntityInstance, context), 
+                                      context.QueryInstanceContextElementImportInstance.GetOuid(childEntityInstance, context), 
+                                      context.QueryInstanceContextElementImportInstance.GetCuid(childEntityInstance, context), 
+                                      context.QueryInstanceContextElementImportInstance.GetDevianceEntityIdentifier(childEntityInstance, context)));
       }
     }
 

@@ -83,7 +83,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 var settingContextElement = references["SettingContextElement"];
                 if (settingContextElement != null)
                 {
-                    var newEntity = context.IElementImportInstance.QueryNewEntityForOldId((string)settingContextElement, context);
+                    var newEntity = context.IElementImportInstance.QueryNewEntityForOldId(settingContextElement, context);
                     if (newEntity != null)
                     {
                         entity.SettingContextElement = newEntity;
@@ -104,7 +104,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 var recentlySettingElement = references["RecentlySettingElement"];
                 if (recentlySettingElement != null)
                 {
-                    var newEntity = context.IElementImportInstance.QueryNewEntityForOldId((string)recentlySettingElement, context);
+                    var newEntity = context.IElementImportInstance.QueryNewEntityForOldId(recentlySettingElement, context);
                     if (newEntity != null)
                     {
                         entity.RecentlySettingElement = newEntity;
@@ -298,7 +298,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 var settingContextElement = references["SettingContextElement"];
                 if (settingContextElement != null)
                 {
-                    var newEntity = context.IElementImportInstance.QueryNewEntityForOldId((string)settingContextElement, context);
+                    var newEntity = context.IElementImportInstance.QueryNewEntityForOldId(settingContextElement, context);
                     if (newEntity == null)
                     {
                         return ExportCommon.ComparisionState.Undetermined;
@@ -331,7 +331,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 var recentlySettingElement = references["RecentlySettingElement"];
                 if (recentlySettingElement != null)
                 {
-                    var newEntity = context.IElementImportInstance.QueryNewEntityForOldId((string)recentlySettingElement, context);
+                    var newEntity = context.IElementImportInstance.QueryNewEntityForOldId(recentlySettingElement, context);
                     if (newEntity == null)
                     {
                         return ExportCommon.ComparisionState.Undetermined;

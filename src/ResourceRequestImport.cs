@@ -240,7 +240,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public override void SetUuid(ResourceRequest entity, string uuid, ImportContext context)
         {
-            ((IElement)entity).Uuid = XmlConvert.ToGuid(uuid);
+            entity.Uuid = XmlConvert.ToGuid(uuid);
         }
 
         public override string GetUuid(ResourceRequest entity, ImportContext context)
@@ -253,7 +253,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public override void SetOuid(ResourceRequest entity, string ouid, ImportContext context)
         {
-            ((IElement)entity).Ouid = XmlConvert.ToGuid(ouid);
+            entity.Ouid = XmlConvert.ToGuid(ouid);
         }
 
         public override string GetOuid(ResourceRequest entity, ImportContext context)
@@ -701,7 +701,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 // The revision point id of the latest revision is returned. Only when the entity
                 // has no revision does the base implementation decide.
-                return ((ResourceRequestRevision)rev).ResourceRequestRevisionPointId;
+                return rev.ResourceRequestRevisionPointId;
             }
             else
             {

@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
                         if (referenceInstance != null)
                         {
-                            entity.Element = (Ixtevo.Objectif.Components.EntityComponent.Entities.IElement)referenceInstance;
+                            entity.Element = referenceInstance;
                         }
                         else
                         {

@@ -278,7 +278,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		{
 			// The last revision is used only if it is this entity's own revision type; otherwise
 			// the base implementation decides.
-			StereotypeDescriptionTemplateRevision revision = entity.GetLastRevision(context.NHibernateSession) as StereotypeDescriptionTemplateRevision;
+			StereotypeDescriptionTemplateRevision revision = entity.GetLastRevision(context.NHibernateSession);
 			if (revision != null)
 			{
 				return revision.StereotypeDescriptionTemplateRevisionPointId;

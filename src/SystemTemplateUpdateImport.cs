@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				if (attributes.ContainsKey("TemplateContent"))
 				{
 					// This throws FormatException when the attribute is not valid Base64.
-					entity.TemplateContent = Convert.FromBase64String((string) attributes["TemplateContent"]);
+					entity.TemplateContent = Convert.FromBase64String(attributes["TemplateContent"]);
 				}
 				else
 				{
@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			{
 				if (attributes.ContainsKey("TemplateName"))
 				{
-					entity.TemplateName = (string) attributes["TemplateName"];
+					entity.TemplateName = attributes["TemplateName"];
 				}
 				else
 				{
@@ -295,7 +295,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				{
 					// The content is compared byte by byte, because array equality would compare
 					// references only; a stored null never counts as equal.
-					if (entity.TemplateContent == null || !entity.TemplateContent.SequenceEqual(Convert.FromBase64String((string) attributes["TemplateContent"])))
+					if (entity.TemplateContent == null || !entity.TemplateContent.SequenceEqual(Convert.FromBase64String(attributes["TemplateContent"])))
 					{
 						return false;
 					}
@@ -311,7 +311,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				{
 					// Ordinal string comparison; a stored null never equals the value from the
 					// file.
-					if (entity.TemplateName != (string) attributes["TemplateName"])
+					if (entity.TemplateName != attributes["TemplateName"])
 					{
 						return false;
 					}
