@@ -107,7 +107,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("Child entity must provide a type name.");
             }
 
-            var localName = xmlReader.LocalName;
 
             // START USER CODING
             // END USER CODING

@@ -177,7 +177,6 @@ public class ActivityCostImport: EntityImportBase<ActivityCost, ImportContext>
 				throw new ImportException("Child entity must provide a type name.");
 			}
 			
-			string localName = xmlReader.LocalName;
       		return ChildMergeState.Skip;
 		}
 		

@@ -148,7 +148,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         }
 
 
-        var childSet = xmlReader.LocalName;
         // Every entity-namespace child that reaches here is reported as CheckForChild. This
         // includes children for which the shared importer returned NotMerged or RemoveChild, so
         // those states never leave this method.

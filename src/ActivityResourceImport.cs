@@ -269,7 +269,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			if (childEntityTypeName == null)
 				throw new ImportException("Child entity must provide a type name.");
 			
-			var name = xmlReader.LocalName;
 			return ChildMergeState.NoComplete;
 		}
 

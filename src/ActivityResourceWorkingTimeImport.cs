@@ -182,7 +182,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 }
 
                 
-                var localName = xmlReader.LocalName;
 
                 
                   return ChildMergeState.Unsupported;

@@ -133,7 +133,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 throw new ImportException("Child entity must provide a type name.");
             }
-            var localName = xmlReader.LocalName;
             // This entity has no child collections, so every valid child element is ignored.
             return ChildMergeState.Ignored;
         }

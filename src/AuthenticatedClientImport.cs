@@ -139,7 +139,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("Child entity must provide a type name.");
             }
 
-            string entityTypeName = xmlReader.LocalName;
 
             // This entity has no child collections, so no element ever matches as its child.
             return ChildMergeState.NoneAsChildElement;

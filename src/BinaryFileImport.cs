@@ -143,7 +143,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             if (typeName == null)
                 throw new ImportException("Child entity must provide a type name.");
 
-            var localName = xmlReader.LocalName;
 
             // BinaryFile has no child collections of its own, so a valid entity child that reached
             // this point is still reported as not merged.

@@ -102,7 +102,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // import.
             if (systemType == null) throw new ImportException("Child entity must provide a type name.");
 
-            string localName = xmlReader.LocalName; 
             // ChatMessage matches no child types of its own, so any child the base importer did
             // not resolve is new.
             return ChildMergeState.NewElement;

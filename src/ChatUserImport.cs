@@ -156,7 +156,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("Child entity must provide a type name.");
             }
 
-            var localName = xmlReader.LocalName;
             // ChatUser has no child collections, so every child in the entities namespace ends as
             // Completed once its type name is checked.
             return ChildMergeState.Completed;

@@ -135,7 +135,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             if (typeName == null)
                 throw new ImportException("Child entity must provide a type name.");
 
-            var localName = xmlReader.LocalName;
 
             // ComponentReference has no children, so every entity child is reported as not merged.
             return ChildMergeState.NotMerged;

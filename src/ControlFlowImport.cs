@@ -273,7 +273,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             if (type == null)
                 throw new ImportException("Child entity must provide a type name.");
           
-            var localName = xmlReader.LocalName;
             // Once the inherited checks are past, every remaining element is reported as not a
             // child, because a control flow defines no child collections of its own.
             return ChildMergeState.NotAChild;

@@ -156,7 +156,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             }
 
             #pragma warning disable CS0168
-            string childType = xmlReader.LocalName;
             #pragma warning disable CS0168
 
             // This type declares no child collections of its own, so even a well-formed entity

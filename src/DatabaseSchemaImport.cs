@@ -88,7 +88,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 return ChildMergeState.ChildNotFound;
             if (this.GetEntityTypeName(xmlReader) == null)
                 throw new ImportException("Child entity must provide a type name.");
-            string localName = xmlReader.LocalName;
             return ChildMergeState.ChildNotFound;
         }
 

@@ -130,7 +130,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                throw new ImportException("Child entity must provide a type name.");
            }
 
-           string localName = xmlReader.LocalName;
 
            // This type declares no child collections of its own, so a child that passed the checks
            // above is still reported as Unhandled.

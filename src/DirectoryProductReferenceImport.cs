@@ -75,7 +75,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			if (GetEntityTypeName(xmlReader) == null)
 				throw new ImportException("Child entity must provide a type name.");
 				
-			string localName = xmlReader.LocalName;
 			return ChildMergeState.NotFound;
 		}
 		public override void SetParent(DirectoryProductReference entity, object parent, string parentChildPropertyName, ImportContext context)

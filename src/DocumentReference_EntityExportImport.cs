@@ -145,7 +145,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				// the import stops here instead of guessing.
 				throw new ImportException("Child entity must provide a type name.");
 			}
-			string localName = xmlReader.LocalName;
 			// This type adds no child collections of its own, so every valid entity child ends the
 			// comparison after the checks above.
 			return ChildMergeState.CompareFinished;

@@ -92,7 +92,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             if (entityType == null)
                 throw new ImportException("Child entity must provide a type name.");
 
-            var xmlLocalName = xmlReader.LocalName;
 
             return ChildMergeState.UnrecognizedChild;
         }

@@ -87,7 +87,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // An entity child with no type name is rejected outright rather than skipped.
             if (this.GetEntityTypeName(xmlReader) == null)
                 throw new ImportException("Child entity must provide a type name.");
-            string localName = xmlReader.LocalName;
             // This record type has no child collections, so every valid child also ends as not
             // found.
             return ChildMergeState.ChildNotFound;

@@ -119,7 +119,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // Throws only for an entity-namespace child that has no type name. Such a child is
             // still reported as Unmerged, since this type takes no children.
             var name = GetEntityTypeName(xmlReader) ?? throw new ImportException("Child entity must provide a type name.");
-            var action = xmlReader.LocalName;
             // No child elements allowed
             return ChildMergeState.Unmerged;
         }

@@ -128,7 +128,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				throw new ImportException("Child entity must provide a type name.");
 			}
 
-			var typeName = xmlReader.LocalName;
 
             return ChildMergeState.StubNeeded;
         }

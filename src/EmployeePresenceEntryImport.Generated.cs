@@ -146,7 +146,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("Child entity must provide a type name.");
             }
 
-            var childLocalName = xmlReader.LocalName;
 
             // EmployeePresenceEntry can't be written as child element and this method should never be called.
             return ChildMergeState.None;

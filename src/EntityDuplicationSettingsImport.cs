@@ -126,7 +126,6 @@ public partial class EntityDuplicationSettingsImport : EntityImportBase<Objectif
             {
                 throw new ImportException("Child entity must provide a type name.");
             }
-            string localName = xmlReader.LocalName;
 
             // This entity owns no child collections, so even a well-formed child is reported as
             // unknown.

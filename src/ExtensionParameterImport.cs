@@ -170,7 +170,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			
 			// localName is read but not used; every child element falls through to NotProcessed,
 			// so this entity never merges children of its own.
-			var localName = xmlReader.LocalName;
 			
 			return ChildMergeState.NotProcessed;
 		}

@@ -194,7 +194,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			// treated as a malformed file and aborts the import.
 			if (entityType == null) throw new ImportException("Child entity must provide a type name.");
 
-			var localName = xmlReader.LocalName;
 
 			// This type defines no child collections of its own, so every remaining child is
 			// reported as not processed.

@@ -266,7 +266,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 throw new ImportException("Child entity must provide a type name.");
             }
-            string localName = xmlReader.LocalName;
 
             return ChildMergeState.NotMerged;
         }

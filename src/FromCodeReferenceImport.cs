@@ -86,7 +86,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				throw new ImportException("Child entity must provide a type name.");
 			}
 
-			var localName = xmlReader.LocalName;
 			return ChildMergeState.Handled;
 		}
 

@@ -91,7 +91,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
             // This type defines no child collections, so a typed child in the entities namespace
             // still leaves the entity unchanged.
-            string localName = xmlReader.LocalName;
 
             return ChildMergeState.NotChanged;
         }

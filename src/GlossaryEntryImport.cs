@@ -99,7 +99,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("Child entity must provide a type name.");
 			}
          
-            var nameToCheck  = xmlReader.LocalName;
 
             return ChildMergeState.ChildMergedSuccessfully;
         }

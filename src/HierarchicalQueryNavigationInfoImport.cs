@@ -108,7 +108,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             if (xmlReader.NamespaceURI != context.Configuration.EntitiesNamespace)
                 return ChildMergeState.Unknown;
 
-            string elementName = xmlReader.LocalName;
 
             string entityTypeName = GetEntityTypeName(xmlReader);
             if (entityTypeName == null)

@@ -118,7 +118,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
    
             
 
-            string localName = xmlReader.LocalName;
             
             // This type declares no child collections, so every child that passes the checks above
             // is still skipped.

@@ -294,7 +294,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             else
             {
 
-                string elementType = xmlReader.LocalName;
             }
 
 

@@ -163,7 +163,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 return ChildMergeState.NotMerged;
             }
 
-            var localName = xmlReader.LocalName;
             // An element in the entities namespace without a type name is treated as malformed
             // input and aborts the import.
             if (base.GetEntityTypeName(xmlReader) == null)

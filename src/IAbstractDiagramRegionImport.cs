@@ -103,7 +103,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			if (typeName == null)
 				throw new ImportException("Child entity must provide a type name.");
 
-			string localName = xmlReader.LocalName;
 
 
 			// Regions define no child kinds of their own, so every typed child in the entities

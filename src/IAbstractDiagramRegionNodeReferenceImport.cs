@@ -181,7 +181,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			    }
 			
             
-			    string localName = xmlReader.LocalName;
 			}
 
 			// Children from any other namespace, and typed children in the entities namespace, are

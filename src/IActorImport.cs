@@ -96,7 +96,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             if (entityTypeName == null)
                 throw new ImportException("Child entity must provide a type name.");
 
-            var localName = xmlReader.LocalName;
 
             // No IActor-specific children exist, so every entity child that passed the type check
             // counts as Successful.

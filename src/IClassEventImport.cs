@@ -223,7 +223,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				// aborted.
 				throw new ImportException($"Child entity must provide a type name.");
 			}
-			string childSetPropertyName = xmlReader.LocalName;
 			
 			// Class events own no child sets of their own, so every child not merged by the
 			// element importer ends the search.

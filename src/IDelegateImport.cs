@@ -211,7 +211,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("Child entity must provide a type name.");
             }
 
-            string elementName = xmlReader.LocalName;
             // The element's local name is read but no child element of this type is merged here,
             // so every element in the entities namespace that the base type did not merge falls
             // through as NoChildElement.

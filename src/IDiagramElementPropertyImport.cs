@@ -106,7 +106,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			// An entity element in our namespace is unusable without a type name, so the import is
 			// aborted rather than guessing.
 			if (typeName == null) {throw new ImportException("Child entity must provide a type name.");}
-			var localName = xmlReader.LocalName;
 			
 			return ChildMergeState.ContinueImport;
 		}

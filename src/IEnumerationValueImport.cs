@@ -130,7 +130,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("Child entity must provide a type name.");
             }
 
-            string xmiEntityName = xmlReader.LocalName;
             // This type declares no child entities of its own, so every typed child is reported as
             // NotHandled.
             switch (entityTypeName)

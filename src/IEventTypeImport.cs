@@ -117,7 +117,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             }
             // The local name is read but not used, and every typed child is reported as merged
             // without creating anything.
-            string localName = xmlReader.LocalName;
             return ChildMergeState.Success;
         }
 

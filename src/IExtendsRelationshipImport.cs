@@ -129,7 +129,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("Child entity must provide a type name.");
             }
 
-            var propertyName = xmlReader.LocalName;
 
 			return ChildMergeState.Completed;
         }

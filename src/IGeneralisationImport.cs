@@ -163,7 +163,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("Child entity must provide a type name.");
             }
 
-            string localName = xmlReader.LocalName;
 
             // Generalisations have no child collections of their own, so every remaining child is
             // left unprocessed.

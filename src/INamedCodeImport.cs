@@ -116,7 +116,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				throw new ImportException("Child entity must provide a type name.");
 			}
 
-			var localName = xmlReader.LocalName;
 			// No child collections are declared for this entity, so every typed child is accepted
 			// and ignored.
 			return ChildMergeState.Handled;

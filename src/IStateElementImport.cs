@@ -80,7 +80,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                     throw new ImportException(string.Format("Child entity must provide a type name."));
                 }
 
-                var localName = xmlReader.LocalName;
                 {
                     return ChildMergeState.None;
                 }

@@ -126,7 +126,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             if (GetEntityTypeName(xmlReader) == null)
                 throw new ImportException("Child entity must provide a type name.");
 
-            string localName = xmlReader.LocalName;
 
             // This type declares no inner child elements of its own, so a child that reaches this
             // point is always reported as not merged.

@@ -154,7 +154,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				throw new ImportException("Child entity must provide a type name.");
 			}
 			
-			String typeName = xmlReader.LocalName;
 			
 			
 			return ChildMergeState.Skipped;

@@ -185,7 +185,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("Child entity must provide a type name.");
             }
             
-            var contextLocalName = xmlReader.LocalName;
 
             // Partitions declare no child element types of their own, so every element that
             // reaches this point is unsupported.

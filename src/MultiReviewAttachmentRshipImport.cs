@@ -62,7 +62,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("Child entity must provide a type name.");
             // This type declares no child collections of its own, so even a well-formed child ends
             // as NotMerged.
-            string typeName = xmlReader.LocalName;
             return ChildMergeState.NotMerged;
         }
 

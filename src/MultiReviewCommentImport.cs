@@ -192,7 +192,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("Child entity must provide a type name.");
             }
 
-            string localName = xmlReader.LocalName;
 
             // Even for a valid entity element, only partial success is reported. The reader still
             // has to move on to the child's data.

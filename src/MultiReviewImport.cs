@@ -127,7 +127,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 return ChildMergeState.NotHandled;
             }
             var entityTypeName = GetEntityTypeName(xmlReader);
-            var localName = xmlReader.LocalName;
             if (entityTypeName == null)
             {
                 throw new ImportException("Child entity must provide a type name.");

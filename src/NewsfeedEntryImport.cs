@@ -115,7 +115,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport {
 			if(entityTypeName == null) {
 				throw new ImportException("Child entity must provide a type name.");
 			}
-			String methodName = xmlReader.LocalName;
 			{
 			return ChildMergeState.XmiElementProcessed;
 			}

@@ -111,7 +111,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("Child entity must provide a type name.");
             }
 
-            var childLocalName = xmlReader.LocalName;
 
             // PasswordHistory can't be written as child element and this method should never be called.
             return ChildMergeState.None;

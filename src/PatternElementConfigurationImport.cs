@@ -286,7 +286,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("Child entity must provide a type name.");
             }
 
-            string actualTypeName = xmlReader.LocalName;
 
             return ChildMergeState.Continue;
         }

@@ -90,7 +90,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("Child entity must provide a type name.");
             }
 
-            string currentLocalName = xmlReader.LocalName;
 
             // Budgets have no child entities, so even a well-formed child in the entities
             // namespace reports Unavailable.

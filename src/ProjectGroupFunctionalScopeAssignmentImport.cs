@@ -90,7 +90,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
             // The assignment has no child collections, so even a valid typed child leaves it
             // unchanged.
-            string localName = xmlReader.LocalName;
 
             return ChildMergeState.NotChanged;
         }

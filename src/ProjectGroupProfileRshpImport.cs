@@ -89,7 +89,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				throw new ImportException("Child entity must provide a type name.");
 			}
 
-			var localName = xmlReader.LocalName;
 			// Even a typed child in the entities namespace is reported as not merged, because this
 			// relationship handles no child entity types of its own.
 			return ChildMergeState.MergeNotPerformed;

@@ -139,7 +139,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("Child entity must provide a type name.");
             }
 
-            var childType = xmlReader.LocalName;
             // This entity type declares no child collections, so any typed child still counts as a
             // checksum match.
             return ChildMergeState.ChecksumMatch;

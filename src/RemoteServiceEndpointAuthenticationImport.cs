@@ -77,7 +77,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			if (entityTypeName == null) {
 				throw new ImportException("Child entity must provide a type name.");
 			}
-			string childPropertyName = xmlReader.LocalName;
 			// This type declares no child collections of its own, so any remaining element is
 			// reported as not merged.
 			return ChildMergeState.ElementNotMerged;

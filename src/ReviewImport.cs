@@ -175,7 +175,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         		throw new ImportException("Child entity must provide a type name.");
         	}
 
-        	var localName = xmlReader.LocalName;
         	{
         		// content of Review are just attributes -> nothing to be parsed here
         		return ChildMergeState.NotMerged;

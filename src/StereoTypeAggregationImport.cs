@@ -160,7 +160,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			}
 
 
-			var localName = xmlReader.LocalName;
 
 
 			// This type has no child collections, so every child is reported as not found.

@@ -89,7 +89,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				throw new Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.ImportException("Child entity must provide a type name.");
 			}
 
-			var entityLocalName = xmlReader.LocalName;
 
 			// This type has no child collections, so even a well-formed child is skipped.
 			return ChildMergeState.Skip;

@@ -156,7 +156,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				// and the import stops here.
 				throw new ImportException("Child entity must provide a type name.");
 			}
-			string localName = xmlReader.LocalName;
 			// This type has no child collections, so every child element ends here as NoSuchChild.
 			return ChildMergeState.NoSuchChild;
 		}

@@ -157,7 +157,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 throw new ImportException("Child entity must provide a type name.");
             }
-            string elementName = xmlReader.LocalName;
 
         	return ChildMergeState.InvalidXmiElement;
         }

@@ -80,7 +80,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				throw new ImportException("Child entity must provide a type name.");
 			}
 
-			var localName = xmlReader.LocalName;
 
 			// No child element is specific to this type, so after the checks every element falls
 			// through as Continue.

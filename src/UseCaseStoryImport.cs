@@ -158,7 +158,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 // whole import fails instead of skipping the element.
                 throw new ImportException("Child entity must provide a type name.");
             }
-            var xmlElementName = xmlReader.LocalName;
             
             // A UseCaseStory has no child elements of its own, so any typed entity child still
             // reports as not merged.

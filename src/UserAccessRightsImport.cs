@@ -144,7 +144,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 throw new Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.ImportException("Child entity must provide a type name.");
             }
-            string localName = xmlReader.LocalName;
             // This type declares no child collections, so every child in the entities namespace is
             // skipped once its type name has been checked; IsXmiChildElement returning false and
             // ReadChildEntities being empty match this.

@@ -137,7 +137,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("Child entity must provide a type name.");
             // The element name is read but no child kinds of this type are matched against it, so
             // every child not taken by the shared handler ends up as NotMerged.
-            string elementName = xmlReader.LocalName;
 
 
             // This type declares no children of its own, so an unconsumed child is reported back

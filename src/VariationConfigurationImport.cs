@@ -80,7 +80,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                throw new ImportException("Child entity must provide a type name.");
             }
-            var localName = xmlReader.LocalName;
             
                 // No child collections are declared for this type, so every element that reaches
                 // this point ends as not found.

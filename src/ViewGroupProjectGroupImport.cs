@@ -121,7 +121,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                     throw new ImportException("Child entity must provide a type name.");
                 }
 
-                var localName = xmlReader.LocalName;
                 // This entity declares no child collections, so every typed child is accepted
                 // without further handling.
                 return ChildMergeState.Merged;

@@ -132,7 +132,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			{
 				throw new ImportException("Child entity must provide a type name.");
 			}
-			string entityName = xmlReader.LocalName;
 			
 			return ChildMergeState.NotMerged;
         }

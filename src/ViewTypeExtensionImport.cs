@@ -117,7 +117,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			{
 				throw new ImportException("Child entity must provide a type name.");
 			}
-			string entityName = xmlReader.LocalName;
 			
 			return ChildMergeState.NotMerged;
         }

@@ -114,7 +114,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			if (entityTypeName is null)
 				throw new ImportException("Child entity must provide a type name.");
 
-			var localName = xmlReader.LocalName;
 
 			// WorkingFolder defines no child collections of its own, so every child in the
 			// entities namespace that reaches this point is reported as not handled.

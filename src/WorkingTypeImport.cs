@@ -124,7 +124,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             throw new ImportException("Child entity must provide a type name.");
         }
-        var localName = xmlReader.LocalName;
 
         return ChildMergeState.Passed;
     }
