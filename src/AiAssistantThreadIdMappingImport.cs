@@ -36,9 +36,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// </summary>
 		public override RequiredReferencesState UpdateRequiredReferences(AiAssistantThreadIdMapping entity, object entityId, string oldId, EntityIdentifier parentEntity, string parentChildPropertyName, Dictionary<string, string> references, System.Xml.XmlReader xmlReader, ElementImportMode elementImportMode, ImportContext context)
 		{
-			RequiredReferencesState result = RequiredReferencesState.Ok;
-
-			return result;
+			return RequiredReferencesState.Ok;
 		}
 
 		/// <summary>
@@ -65,7 +63,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			{
 				if (attributes.ContainsKey("ApiAssistantThreadId"))
 				{
-					entity.ApiAssistantThreadId = (System.String)attributes["ApiAssistantThreadId"];
+					entity.ApiAssistantThreadId = attributes["ApiAssistantThreadId"];
 				}
 				else
 				{
@@ -87,7 +85,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				{
 					// ToInt64 throws an OverflowException for values outside the Int64 range and a
 					// FormatException for non-numeric text.
-					entity.AiAssistantId = (System.Int64)System.Xml.XmlConvert.ToInt64(attributes["AiAssistantId"]);
+					entity.AiAssistantId = System.Xml.XmlConvert.ToInt64(attributes["AiAssistantId"]);
 				}
 				else
 				{
@@ -98,7 +96,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			{
 				if (attributes.ContainsKey("DatabaseUserId"))
 				{
-					entity.DatabaseUserId = (System.Int64)System.Xml.XmlConvert.ToInt64(attributes["DatabaseUserId"]);
+					entity.DatabaseUserId = System.Xml.XmlConvert.ToInt64(attributes["DatabaseUserId"]);
 				}
 				else
 				{
@@ -109,7 +107,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			{
 				if (attributes.ContainsKey("LastResponseId"))
 				{
-					entity.LastResponseId = (System.String)attributes["LastResponseId"];
+					entity.LastResponseId = attributes["LastResponseId"];
 				}
 				else
 				{

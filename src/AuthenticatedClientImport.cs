@@ -139,12 +139,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("Child entity must provide a type name.");
             }
 
-            string entityTypeName = xmlReader.LocalName;
 
             // This entity has no child collections, so no element ever matches as its child.
-            ChildMergeState mergeState = ChildMergeState.NoneAsChildElement;
-
-            return mergeState;
+            return ChildMergeState.NoneAsChildElement;
         }
 
         /// <summary>

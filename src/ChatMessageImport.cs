@@ -30,7 +30,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // The Message part is applied first, so the ChatMessage-specific attribute below is
             // written after whatever the base importer sets.
-            context.MessageImportInstance.UpdateAttributes((Ixtevo.Objectif.Components.EntityComponent.Entities.Message) entity, attributes, context);
+            context.MessageImportInstance.UpdateAttributes(entity, attributes, context);
             var attributesToIgnoreByUpdate = GetAttributesToIgnoreByUpdate(entity, context);
             // Attributes listed as ignored for update keep their stored value; otherwise a missing
             // key clears the property to null rather than leaving it unchanged.
@@ -65,16 +65,16 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // combined with removeReferences clears it.
             if (references.ContainsKey("SendByUser"))
             {
-                string systemType = references["SendByUser"];
-                if (systemType != null)
+                string sendByUserOldId = references["SendByUser"];
+                if (sendByUserOldId != null)
                 {
                     // The id in the file is an old id; it must be mapped to the user record
                     // created during this import. If no such record exists yet, the reference is
                     // registered as missing on the context so it can be set later, and the
                     // property keeps its current value.
-                    var tempValue1 = context.DatabaseUserImportInstance.QueryNewEntityForOldId(systemType, context);
-                    if (tempValue1 != null) entity.SendByUser = tempValue1;
-                    else context.AddMissingReferenceAttribute(systemType, entity, oldId, "SendByUser");
+                    var sendByUser = context.DatabaseUserImportInstance.QueryNewEntityForOldId(sendByUserOldId, context);
+                    if (sendByUser != null) entity.SendByUser = sendByUser;
+                    else context.AddMissingReferenceAttribute(sendByUserOldId, entity, oldId, "SendByUser");
                 }
             }
             else if (removeReferences)
@@ -102,7 +102,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // import.
             if (systemType == null) throw new ImportException("Child entity must provide a type name.");
 
-            string localName = xmlReader.LocalName; 
             // ChatMessage matches no child types of its own, so any child the base importer did
             // not resolve is new.
             return ChildMergeState.NewElement;
@@ -193,7 +192,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
             // The Message attributes are compared only after the ChatMessage attribute has
             // matched.
-            if (!context.MessageImportInstance.CheckEqualityOnAttributes((Ixtevo.Objectif.Components.EntityComponent.Entities.Message) entity, attributes, context)) return false;
+            if (!context.MessageImportInstance.CheckEqualityOnAttributes(entity, attributes, context)) return false;
             return true;
         }
 
@@ -207,22 +206,22 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 // A reference in the file against an empty stored user counts as NotEqual even
                 // before the id is resolved.
                 if (entity.SendByUser == null) return ComparisionState.NotEqual;
-                string systemType = references["SendByUser"];
-                if (systemType != null)
+                string sendByUserOldId = references["SendByUser"];
+                if (sendByUserOldId != null)
                 {
-                    var tempValue1 = context.DatabaseUserImportInstance.QueryNewEntityForOldId(systemType, context);
+                    var sendByUser = context.DatabaseUserImportInstance.QueryNewEntityForOldId(sendByUserOldId, context);
                     // An old id that has no mapped user yet yields CannotQueryEntity rather than
                     // NotEqual, so the caller can tell an unresolved reference apart from a real
                     // difference.
-                    if (tempValue1 == null) return ComparisionState.CannotQueryEntity;
+                    if (sendByUser == null) return ComparisionState.CannotQueryEntity;
                     // Records are compared by Id, not by object identity, because the stored user
                     // and the looked-up user may be different instances.
-                    if (entity.SendByUser.Id != tempValue1.Id) return ComparisionState.NotEqual;
+                    if (entity.SendByUser.Id != sendByUser.Id) return ComparisionState.NotEqual;
                 }
             }
             else if (entity.SendByUser != null) return ComparisionState.NotEqual;
 
-            ComparisionState result = context.MessageImportInstance.CheckEqualityOnReferences((Ixtevo.Objectif.Components.EntityComponent.Entities.Message) entity, references, context);
+            ComparisionState result = context.MessageImportInstance.CheckEqualityOnReferences(entity, references, context);
             if (result != ComparisionState.Equal) return result;
 
             return ComparisionState.Equal;
@@ -230,7 +229,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
         public override ComparisionState PerformPreliminaryFileStreamCheck(Ixtevo.Objectif.Components.EntityComponent.Entities.ChatMessage entity, XmlReader reader, ImportContext context)
         {
-            ComparisionState result = context.MessageImportInstance.PerformPreliminaryFileStreamCheck((Ixtevo.Objectif.Components.EntityComponent.Entities.Message)  entity, reader, context);
+            ComparisionState result = context.MessageImportInstance.PerformPreliminaryFileStreamCheck(entity, reader, context);
             if (result != ComparisionState.Equal) return result;
 
             return ComparisionState.Equal;

@@ -118,7 +118,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 {
                     // The XML carries the user's old id, so it has to be mapped to the entity
                     // created or matched for it during this import.
-                    var DatabaseUser = context.DatabaseUserImportInstance.QueryNewEntityForOldId(DatabaseUserOldId, context) as Ixtevo.Objectif.Components.EntityComponent.Entities.DatabaseUser;
+                    var DatabaseUser = context.DatabaseUserImportInstance.QueryNewEntityForOldId(DatabaseUserOldId, context);
 
                     if (DatabaseUser != null)
                     {
@@ -156,12 +156,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("Child entity must provide a type name.");
             }
 
-            var localName = xmlReader.LocalName;
             // ChatUser has no child collections, so every child in the entities namespace ends as
             // Completed once its type name is checked.
-            var result = ChildMergeState.Completed;
-
-            return result;
+            return ChildMergeState.Completed;
         }
 
         #region IImport Members
@@ -347,7 +344,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 // UpdateReferences ignoring it.
                 if (DatabaseUserOldId != null)
                 {
-                    var DatabaseUser = context.DatabaseUserImportInstance.QueryNewEntityForOldId(DatabaseUserOldId, context) as Ixtevo.Objectif.Components.EntityComponent.Entities.DatabaseUser;
+                    var DatabaseUser = context.DatabaseUserImportInstance.QueryNewEntityForOldId(DatabaseUserOldId, context);
 
                     if (DatabaseUser == null)
                     {

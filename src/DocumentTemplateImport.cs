@@ -73,14 +73,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 if (attributes.ContainsKey("TemplateKind"))
                 {
-                    entity.TemplateKind = (DocumentTemplateKind)context.XmlEnumConvert.ToEnum<DocumentTemplateKind>(attributes["TemplateKind"]);
+                    entity.TemplateKind = context.XmlEnumConvert.ToEnum<DocumentTemplateKind>(attributes["TemplateKind"]);
                 }
                 else
                 {
                     // BuiltIn is the default kind when the attribute is absent;
                     // CheckEqualityOnAttributes and GetAttributes use the same default and must
                     // stay in step with it.
-                    entity.TemplateKind = (DocumentTemplateKind)DocumentTemplateKind.BuiltIn;
+                    entity.TemplateKind = DocumentTemplateKind.BuiltIn;
                 }
             }
 
@@ -557,12 +557,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             if (fileStreamColumnName == "TemplateContent")
             {
-                Stream stream = entity.GetTemplateContentFileStream(FileAccess.Read);
-                // A missing stored stream counts as different, even when the incoming content is
-                // empty.
-                if (stream == null || !CompareValueElements(reader, stream))
+                using (Stream stream = entity.GetTemplateContentFileStream(FileAccess.Read))
                 {
-                    return false;
+                    // A missing stored stream counts as different, even when the incoming content is
+                    // empty.
+                    if (stream == null || !CompareValueElements(reader, stream))
+                    {
+                        return false;
+                    }
                 }
 
             }

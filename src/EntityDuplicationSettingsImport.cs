@@ -126,7 +126,6 @@ public partial class EntityDuplicationSettingsImport : EntityImportBase<Objectif
             {
                 throw new ImportException("Child entity must provide a type name.");
             }
-            string localName = xmlReader.LocalName;
 
             // This entity owns no child collections, so even a well-formed child is reported as
             // unknown.
@@ -257,7 +256,7 @@ public partial class EntityDuplicationSettingsImport : EntityImportBase<Objectif
                 string referenceValue = references["ContextStereoType"];
                 if (referenceValue != null)
                 {
-                    var instance = context.IStereoTypeImportInstance.QueryNewEntityForOldId(referenceValue, context) as Objectif.Components.EntityComponent.Entities.IStereoType;
+                    var instance = context.IStereoTypeImportInstance.QueryNewEntityForOldId(referenceValue, context);
                     // An unresolved target yields ReferenceNotImported rather than NotEqual so the
                     // caller can tell "cannot decide yet" from a real difference.
                     if (instance == null)
@@ -288,7 +287,7 @@ public partial class EntityDuplicationSettingsImport : EntityImportBase<Objectif
                 string referenceValue = references["ProjectUser"];
                 if (referenceValue != null)
                 {
-                    var instance = context.ProjectUserImportInstance.QueryNewEntityForOldId(referenceValue, context) as Objectif.Components.EntityComponent.Entities.ProjectUser;
+                    var instance = context.ProjectUserImportInstance.QueryNewEntityForOldId(referenceValue, context);
                     if (instance == null)
                     {
                         return ComparisionState.ReferenceNotImported;

@@ -29,59 +29,59 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				return RequiredReferencesState.PartialUnsaved;
 			}
 
-			IClass fIRSTClass = null;
+			IClass firstClass = null;
 			if (references.ContainsKey("FirstClass"))
 			{
-				string fIRSTClassOldId = references["FirstClass"];
+				string firstClassOldId = references["FirstClass"];
 				// A reference that fails validation ends the method with Completed, not with an
 				// error. Neither class end is then assigned on the entity, even if the other end
 				// was valid.
-				if (!CheckReferenceIsValid(entity, entityId, oldId, fIRSTClassOldId, parentEntity, references, context))
+				if (!CheckReferenceIsValid(entity, entityId, oldId, firstClassOldId, parentEntity, references, context))
 				{
 					return RequiredReferencesState.Completed;
 				}
-				fIRSTClass = context.IClassImportInstance.QueryNewEntityForOldId(fIRSTClassOldId, context);
+				firstClass = context.IClassImportInstance.QueryNewEntityForOldId(firstClassOldId, context);
 				// The referenced class has not been imported yet, so this association is
 				// registered as dependent on it. Returning PartialUnsaved lets the import retry
 				// once that class is saved.
-				if (fIRSTClass == null)
+				if (firstClass == null)
 				{
-					context.AddDependentUnsavedEntity(fIRSTClassOldId, oldId, parentEntity, parentChildPropertyName, elementImportMode, xmlReader);
+					context.AddDependentUnsavedEntity(firstClassOldId, oldId, parentEntity, parentChildPropertyName, elementImportMode, xmlReader);
 					return RequiredReferencesState.PartialUnsaved;
 				}
 				else
 				{
 					// Once the class resolves, any earlier dependency registered for this pair is
 					// dropped so the retry list does not keep a stale entry.
-					context.RemoveDependentUnsavedEntityIfExists(fIRSTClassOldId, oldId, parentEntity, xmlReader);
+					context.RemoveDependentUnsavedEntityIfExists(firstClassOldId, oldId, parentEntity, xmlReader);
 				}
 			}
 
-			IClass sECONDClass = null;
+			IClass secondClass = null;
 			if (references.ContainsKey("SecondClass"))
 			{
-				string sECONDClassOldId = references["SecondClass"];
-				if (!CheckReferenceIsValid(entity, entityId, oldId, sECONDClassOldId, parentEntity, references, context))
+				string secondClassOldId = references["SecondClass"];
+				if (!CheckReferenceIsValid(entity, entityId, oldId, secondClassOldId, parentEntity, references, context))
 				{
 					return RequiredReferencesState.Completed;
 				}
-				sECONDClass = context.IClassImportInstance.QueryNewEntityForOldId(sECONDClassOldId, context);
-				if (sECONDClass == null)
+				secondClass = context.IClassImportInstance.QueryNewEntityForOldId(secondClassOldId, context);
+				if (secondClass == null)
 				{
-					context.AddDependentUnsavedEntity(sECONDClassOldId, oldId, parentEntity, parentChildPropertyName, elementImportMode, xmlReader);
+					context.AddDependentUnsavedEntity(secondClassOldId, oldId, parentEntity, parentChildPropertyName, elementImportMode, xmlReader);
 					return RequiredReferencesState.PartialUnsaved;
 				}
 				else
 				{
-					context.RemoveDependentUnsavedEntityIfExists(sECONDClassOldId, oldId, parentEntity, xmlReader);
+					context.RemoveDependentUnsavedEntityIfExists(secondClassOldId, oldId, parentEntity, xmlReader);
 				}
 			}
 
 			// Both ends are assigned only after both lookups succeed, so a partial result never
 			// leaves one end updated and the other stale. A key absent from references sets that
 			// end to null.
-			entity.FirstClass = fIRSTClass;
-			entity.SecondClass = sECONDClass;
+			entity.FirstClass = firstClass;
+			entity.SecondClass = secondClass;
 
 			return RequiredReferencesState.Completed;
 		}
@@ -937,7 +937,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 			if (xmlAttributes.ContainsKey("FirstCardinality"))
 			{
-				result.Add("FirstCardinality", (string)xmlAttributes["FirstCardinality"]);
+				result.Add("FirstCardinality", xmlAttributes["FirstCardinality"]);
 			}
 			else
 			{
@@ -945,31 +945,31 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			}
 			if (xmlAttributes.ContainsKey("FirstIsOrdered"))
 			{
-				result.Add("FirstIsOrdered", (string)xmlAttributes["FirstIsOrdered"]);
+				result.Add("FirstIsOrdered", xmlAttributes["FirstIsOrdered"]);
 			}
 			else
 			{
-				result.Add("FirstIsOrdered", XmlConvert.ToString((bool)false));
+				result.Add("FirstIsOrdered", XmlConvert.ToString(false));
 			}
 			if (xmlAttributes.ContainsKey("FirstIsUnique"))
 			{
-				result.Add("FirstIsUnique", (string)xmlAttributes["FirstIsUnique"]);
+				result.Add("FirstIsUnique", xmlAttributes["FirstIsUnique"]);
 			}
 			else
 			{
-				result.Add("FirstIsUnique", XmlConvert.ToString((bool)false));
+				result.Add("FirstIsUnique", XmlConvert.ToString(false));
 			}
 			if (xmlAttributes.ContainsKey("FirstIsStandard"))
 			{
-				result.Add("FirstIsStandard", (string)xmlAttributes["FirstIsStandard"]);
+				result.Add("FirstIsStandard", xmlAttributes["FirstIsStandard"]);
 			}
 			else
 			{
-				result.Add("FirstIsStandard", XmlConvert.ToString((bool)false));
+				result.Add("FirstIsStandard", XmlConvert.ToString(false));
 			}
 			if (xmlAttributes.ContainsKey("SecondCardinality"))
 			{
-				result.Add("SecondCardinality", (string)xmlAttributes["SecondCardinality"]);
+				result.Add("SecondCardinality", xmlAttributes["SecondCardinality"]);
 			}
 			else
 			{
@@ -977,31 +977,31 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			}
 			if (xmlAttributes.ContainsKey("SecondIsOrdered"))
 			{
-				result.Add("SecondIsOrdered", (string)xmlAttributes["SecondIsOrdered"]);
+				result.Add("SecondIsOrdered", xmlAttributes["SecondIsOrdered"]);
 			}
 			else
 			{
-				result.Add("SecondIsOrdered", XmlConvert.ToString((bool)false));
+				result.Add("SecondIsOrdered", XmlConvert.ToString(false));
 			}
 			if (xmlAttributes.ContainsKey("SecondIsUnique"))
 			{
-				result.Add("SecondIsUnique", (string)xmlAttributes["SecondIsUnique"]);
+				result.Add("SecondIsUnique", xmlAttributes["SecondIsUnique"]);
 			}
 			else
 			{
-				result.Add("SecondIsUnique", XmlConvert.ToString((bool)false));
+				result.Add("SecondIsUnique", XmlConvert.ToString(false));
 			}
 			if (xmlAttributes.ContainsKey("SecondIsStandard"))
 			{
-				result.Add("SecondIsStandard", (string)xmlAttributes["SecondIsStandard"]);
+				result.Add("SecondIsStandard", xmlAttributes["SecondIsStandard"]);
 			}
 			else
 			{
-				result.Add("SecondIsStandard", XmlConvert.ToString((bool)false));
+				result.Add("SecondIsStandard", XmlConvert.ToString(false));
 			}
 			if (xmlAttributes.ContainsKey("FirstRoleName"))
 			{
-				result.Add("FirstRoleName", (string)xmlAttributes["FirstRoleName"]);
+				result.Add("FirstRoleName", xmlAttributes["FirstRoleName"]);
 			}
 			else
 			{
@@ -1009,7 +1009,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			}
 			if (xmlAttributes.ContainsKey("SecondRoleName"))
 			{
-				result.Add("SecondRoleName", (string)xmlAttributes["SecondRoleName"]);
+				result.Add("SecondRoleName", xmlAttributes["SecondRoleName"]);
 			}
 			else
 			{
@@ -1017,11 +1017,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			}
 			if (xmlAttributes.ContainsKey("Constraints"))
 			{
-				result.Add("Constraints", (string)xmlAttributes["Constraints"]);
+				result.Add("Constraints", xmlAttributes["Constraints"]);
 			}
 			if (xmlAttributes.ContainsKey("Note"))
 			{
-				result.Add("Note", (string)xmlAttributes["Note"]);
+				result.Add("Note", xmlAttributes["Note"]);
 			}
 
 			return result;

@@ -204,10 +204,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		/// </summary>
 		public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
 		{
-			// The element importer gets the first chance to merge the child; its Error and
+			// The element importer gets the first chance to merge the child; its Error, Merged and
 			// NotMergedNoChanges results end the search here.
 			ChildMergeState currentChildMergeState = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
-			if (currentChildMergeState == ChildMergeState.Error || currentChildMergeState == ChildMergeState.NotMergedNoChanges)
+			if (currentChildMergeState == ChildMergeState.Error || currentChildMergeState == ChildMergeState.Merged || currentChildMergeState == ChildMergeState.NotMergedNoChanges)
 			{
 				return currentChildMergeState;
 			}
@@ -223,7 +223,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				// aborted.
 				throw new ImportException($"Child entity must provide a type name.");
 			}
-			string childSetPropertyName = xmlReader.LocalName;
 			
 			// Class events own no child sets of their own, so every child not merged by the
 			// element importer ends the search.
@@ -361,7 +360,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			{
 				// Example: a revision stored at EntityVersion 4 and an entity now at Version 6
 				// means the entity was modified after that point, so true is returned.
-				if (((IElementRevision)entityRevision).EntityVersion < ((IElement)entity).Version)
+				if (entityRevision.EntityVersion < entity.Version)
 				{
 					return true;
 				}

@@ -85,7 +85,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 if (attributes.ContainsKey(AccessTypeName) == true)
                 {
-                    entity.AccessType = context.XmlEnumConvert.ToEnum<AccessRight>((string) attributes[AccessTypeName]);
+                    entity.AccessType = context.XmlEnumConvert.ToEnum<AccessRight>(attributes[AccessTypeName]);
                 }
                 else
                 {
@@ -300,14 +300,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // This looks up the entity's revision recorded at the merge replication point. If that
             // point has no revision, the entity counts as unmodified on the target.
-            IEnumerationRevision maximalRevision = entity.GetRevisionByRevisionPointId(context.NHibernateSession, mergeReplicationPoint.Id);
+            IEnumerationRevision revisionAtMergePoint = entity.GetRevisionByRevisionPointId(context.NHibernateSession, mergeReplicationPoint.Id);
 
-            if (maximalRevision != null)
+            if (revisionAtMergePoint != null)
             {
                 // The target has changed since the replication point only when the current version
                 // is higher than the version stored in that revision. An equal version means no
                 // change.
-                if (maximalRevision.EntityVersion < entity.Version)
+                if (revisionAtMergePoint.EntityVersion < entity.Version)
                 {
                     return true;
                 }
@@ -372,7 +372,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 if (attributes.ContainsKey(AccessTypeName) == true)
                 {
-                    if(entity.AccessType != context.XmlEnumConvert.ToEnum<AccessRight>((string) attributes[AccessTypeName]))
+                    if(entity.AccessType != context.XmlEnumConvert.ToEnum<AccessRight>(attributes[AccessTypeName]))
                     {
                         return false;
                     }

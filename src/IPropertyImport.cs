@@ -41,14 +41,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
                 // Resolves the old identifier from the file to the entity already created or
                 // loaded in this import; null means the property type has not been imported yet.
-                propertyType = (IPropertyType)context.IPropertyTypeImportInstance.QueryNewEntityForOldId(referencedPropertyType, context);
+                propertyType = context.IPropertyTypeImportInstance.QueryNewEntityForOldId(referencedPropertyType, context);
 
                 if (propertyType == null)
                 {
                     // Records this property as waiting on the property type, so it can be
                     // processed again once that type exists; the caller must not save it in this
                     // state.
-                    context.AddDependentUnsavedEntity(referencedPropertyType, oldId, parentEntity, parentChildPropertyName, (ElementImportMode)elementImportMode, xmlReader);
+                    context.AddDependentUnsavedEntity(referencedPropertyType, oldId, parentEntity, parentChildPropertyName, elementImportMode, xmlReader);
                     return RequiredReferencesState.ReferenceMissing;
                 }
                 else
@@ -225,7 +225,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 // removeReferences is true.
                 if (referencedId != null)
                 {
-                    var element = (IElement)context.IElementImportInstance.QueryNewEntityForOldId(referencedId, context);
+                    var element = context.IElementImportInstance.QueryNewEntityForOldId(referencedId, context);
 
                     if (element != null)
                     {
@@ -251,7 +251,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 var referencedId = references["ValueAsEnumValue"];
                 if (referencedId != null)
                 {
-                    var enumValue = (IEnumPropertyTypeValue)context.IEnumPropertyTypeValueImportInstance.QueryNewEntityForOldId(referencedId, context);
+                    var enumValue = context.IEnumPropertyTypeValueImportInstance.QueryNewEntityForOldId(referencedId, context);
 
                     if (enumValue != null)
                     {
@@ -636,15 +636,15 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 // entity has a property type.
                 if (referenceId != null)
                 {
-                    var newBusinessTaskFolder = context.IPropertyTypeImportInstance.QueryNewEntityForOldId(referenceId, context);
+                    var referencedPropertyType = context.IPropertyTypeImportInstance.QueryNewEntityForOldId(referenceId, context);
 
                     // Unresolved references are reported separately from NotEqual, so the caller
                     // can wait for the referenced entity rather than treat it as a conflict.
-                    if (newBusinessTaskFolder == null)
+                    if (referencedPropertyType == null)
                     {
                         return ComparisionState.ReferenceMissing;
                     }
-                    else if (entity.PropertyType.Id != newBusinessTaskFolder.Id)
+                    else if (entity.PropertyType.Id != referencedPropertyType.Id)
                     {
                         return ComparisionState.NotEqual;
                     }
@@ -1005,9 +1005,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // Matches every child, so all ElementPropertyReferences are registered.
             Func<ElementPropertyReference, bool> selector = childEntityInstance =>
             {
-                var isMatching = true;
-
-                return isMatching;
+                return true;
             };
 
             foreach (var element in entityInstance.ElementPropertyReferences.Where(selector))

@@ -83,14 +83,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             }
             if (ExportReferenceEntity(entity, "ContextProject", context))
             {
-                if ((IElement)entity.ContextProject != null)
+                if (entity.ContextProject != null)
                 {
                     writer.WriteAttributeString("ContextProject", context.ProjectExportInstance.GetXmiId(entity.ContextProject, context));
                 }
             }
             if (ExportReferenceEntity(entity, "ContextOrganization", context))
             {
-                if ((IElement)entity.ContextOrganization != null)
+                if (entity.ContextOrganization != null)
                 {
                     writer.WriteAttributeString("ContextOrganization", context.OrganizationExportInstance.GetXmiId(entity.ContextOrganization, context));
                 }
@@ -130,12 +130,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </summary>
         public override void MarkDependencies(IPropertyType entity, EntityIdentifier entityIdentifier, ExportContext context)
         {
-            EntityIdentifier parentParent1ParentEntityIdentifier = GetParentParentIdentifier(entity, context);
+            EntityIdentifier parentIdentifier = GetParentParentIdentifier(entity, context);
             // HasParent is set before the parent is marked, so this entity is flagged as nested
             // when the parent's export runs.
             entityIdentifier.HasParent = true;
-            context.GetExporterInstance(parentParent1ParentEntityIdentifier.Type).MarkForExport(parentParent1ParentEntityIdentifier, context);
-            AddMarkedChildEntity(parentParent1ParentEntityIdentifier, "PropertyTypes", entityIdentifier, context);
+            context.GetExporterInstance(parentIdentifier.Type).MarkForExport(parentIdentifier, context);
+            AddMarkedChildEntity(parentIdentifier, "PropertyTypes", entityIdentifier, context);
             // Each referenced entity that passes its check is marked. This keeps the references
             // written by WriteXmiReferenceAttributes resolvable within the same export.
             EntityIdentifier associatedInversePropertyTypeEntityIdentifier = GetAssociatedInversePropertyTypeIdentifier(entity, context);
@@ -334,7 +334,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 return null;
             }
             Entities.Project associatedEntity = entity.ContextProject;
-            if ((IElement)associatedEntity != null)
+            if (associatedEntity != null)
             {
                 return new EntityIdentifier(associatedEntity.GetType(), EntityManager.GetIdentifier(associatedEntity, context));
             }
@@ -351,7 +351,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 return null;
             }
             Entities.Organization associatedEntity = entity.ContextOrganization;
-            if ((IElement)associatedEntity != null)
+            if (associatedEntity != null)
             {
                 return new EntityIdentifier(associatedEntity.GetType(), EntityManager.GetIdentifier(associatedEntity, context));
             }

@@ -89,7 +89,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				throw new Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.ImportException("Child entity must provide a type name.");
 			}
 
-			var entityLocalName = xmlReader.LocalName;
 
 			// This type has no child collections, so even a well-formed child is skipped.
 			return ChildMergeState.Skip;
@@ -278,7 +277,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 		{
 			// The last revision is used only if it is this entity's own revision type; otherwise
 			// the base implementation decides.
-			StereotypeDescriptionTemplateRevision revision = entity.GetLastRevision(context.NHibernateSession) as StereotypeDescriptionTemplateRevision;
+			StereotypeDescriptionTemplateRevision revision = entity.GetLastRevision(context.NHibernateSession);
 			if (revision != null)
 			{
 				return revision.StereotypeDescriptionTemplateRevisionPointId;

@@ -73,7 +73,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				if (attributes.ContainsKey("TemplateContent"))
 				{
 					// This throws FormatException when the attribute is not valid Base64.
-					entity.TemplateContent = Convert.FromBase64String((string) attributes["TemplateContent"]);
+					entity.TemplateContent = Convert.FromBase64String(attributes["TemplateContent"]);
 				}
 				else
 				{
@@ -86,7 +86,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			{
 				if (attributes.ContainsKey("TemplateName"))
 				{
-					entity.TemplateName = (string) attributes["TemplateName"];
+					entity.TemplateName = attributes["TemplateName"];
 				}
 				else
 				{
@@ -156,7 +156,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				// and the import stops here.
 				throw new ImportException("Child entity must provide a type name.");
 			}
-			string localName = xmlReader.LocalName;
 			// This type has no child collections, so every child element ends here as NoSuchChild.
 			return ChildMergeState.NoSuchChild;
 		}
@@ -295,7 +294,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				{
 					// The content is compared byte by byte, because array equality would compare
 					// references only; a stored null never counts as equal.
-					if (entity.TemplateContent == null || !entity.TemplateContent.SequenceEqual(Convert.FromBase64String((string) attributes["TemplateContent"])))
+					if (entity.TemplateContent == null || !entity.TemplateContent.SequenceEqual(Convert.FromBase64String(attributes["TemplateContent"])))
 					{
 						return false;
 					}
@@ -311,7 +310,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 				{
 					// Ordinal string comparison; a stored null never equals the value from the
 					// file.
-					if (entity.TemplateName != (string) attributes["TemplateName"])
+					if (entity.TemplateName != attributes["TemplateName"])
 					{
 						return false;
 					}

@@ -106,18 +106,19 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             }
             // This check is separate from the organization check, not an else branch. When both
             // parents are set, the record is registered under both.
-            var parentId2 = GetParentParentAsProjectIdentifier(entity, context);
-            if (parentId2 != null)
+            var parentProjectId = GetParentParentAsProjectIdentifier(entity, context);
+            if (parentProjectId != null)
             {
                 entityIdentifier.HasParent = true;
-                context.GetExporterInstance(parentId2.Type).MarkForExport(parentId2, context);
-                AddMarkedChildEntity(parentId2, "UniqueIds", entityIdentifier, context);
+                context.GetExporterInstance(parentProjectId.Type).MarkForExport(parentProjectId, context);
+                AddMarkedChildEntity(parentProjectId, "UniqueIds", entityIdentifier, context);
             }
 
             // The stereotype is marked only as a dependency and not as a parent, so it is exported
             // on its own and referred to by XMI id from the "StereoType" attribute.
             var associatedStereoTypeId = GetAssociatedStereoTypeIdentifier(entity, context);
-            context.GetExporterInstance(associatedStereoTypeId.Type).MarkForExport(associatedStereoTypeId, context);
+            if (associatedStereoTypeId != null)
+                context.GetExporterInstance(associatedStereoTypeId.Type).MarkForExport(associatedStereoTypeId, context);
         }
 
 

@@ -36,8 +36,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // No reference of this entity is required at import time, so every instance counts as
             // resolved at once and is never held back waiting for other elements.
-            RequiredReferencesState requiredReferencesState = Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.RequiredReferencesState.Resolved;
-            return requiredReferencesState;
+            return Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.RequiredReferencesState.Resolved;
         }
 
         /// <summary>
@@ -145,7 +144,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 throw new Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.ImportException("Child entity must provide a type name.");
             }
-            string localName = xmlReader.LocalName;
             // This type declares no child collections, so every child in the entities namespace is
             // skipped once its type name has been checked; IsXmiChildElement returning false and
             // ReadChildEntities being empty match this.
@@ -317,8 +315,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // With no references there is nothing to compare, so the result is always equal after
             // normalization and no reference conflict is ever raised.
-            ComparisionState equalityState = Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.ComparisionState.EqualAfterNormalization;
-            return equalityState;
+            return Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.ComparisionState.EqualAfterNormalization;
         }
 
         /// <summary>
@@ -335,8 +332,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // The entity has no file streams, so the preliminary check always reports equality and
             // nothing is ever skipped for a stream conflict.
-            ComparisionState equalityState = Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.ComparisionState.EqualAfterNormalization;
-            return equalityState;
+            return Ixtevo.Objectif.Components.ExportImportBaseComponent.XmiExportImport.ComparisionState.EqualAfterNormalization;
         }
 
         /// <summary>

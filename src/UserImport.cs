@@ -25,7 +25,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
       // The IElement part has to resolve its required references first. While it is pending, the
       // DatabaseUser reference is not touched.
-      var superResult = context.IElementImportInstance.UpdateRequiredReferences(entity as IElement, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context);
+      var superResult = context.IElementImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context);
       if(superResult == RequiredReferencesState.Pending)
       {
         return RequiredReferencesState.Pending;
@@ -33,7 +33,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
       // When there is no "DatabaseUser" entry, this null is assigned below, which clears an
       // existing required reference.
-      global::Ixtevo.Objectif.Components.EntityComponent.Entities.DatabaseUser varDatabaseUser = null;
+      global::Ixtevo.Objectif.Components.EntityComponent.Entities.DatabaseUser databaseUser = null;
       if (references.ContainsKey("DatabaseUser"))
       {
         var xmlIdRefDatabaseUser = references["DatabaseUser"];
@@ -45,8 +45,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         }
         // A referenced database user that has not been imported yet makes the user pending. It is
         // queued as dependent on that reference and retried once the database user exists.
-        varDatabaseUser = context.DatabaseUserImportInstance.QueryNewEntityForOldId(xmlIdRefDatabaseUser, context);
-        if (varDatabaseUser == null)
+        databaseUser = context.DatabaseUserImportInstance.QueryNewEntityForOldId(xmlIdRefDatabaseUser, context);
+        if (databaseUser == null)
         {
           context.AddDependentUnsavedEntity(xmlIdRefDatabaseUser, oldId, parentEntity, parentChildPropertyName, elementImportMode, xmlReader);
           return RequiredReferencesState.Pending;
@@ -59,7 +59,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         }
       }
 
-      ((User)entity).DatabaseUser = varDatabaseUser;
+      ((User)entity).DatabaseUser = databaseUser;
 
       return RequiredReferencesState.Completed;
     }
@@ -71,7 +71,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     /// </summary>
     public override void UpdateAttributes(User entity, Dictionary<string, string> attributes, ImportContext context)
     {
-      context.IElementImportInstance.UpdateAttributes(entity as IElement, attributes, context);
+      context.IElementImportInstance.UpdateAttributes(entity, attributes, context);
       var attributesToIgnore = GetAttributesToIgnoreByUpdate(entity, context);
 
       if (ExecuteAttributeMerge("Password", attributesToIgnore))
@@ -188,17 +188,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
     public override void ReadFileStreamReference(User entity, XmlReader reader, ImportContext context)
     {
-      context.IElementImportInstance.ReadFileStreamReference(entity as IElement, reader, context);
+      context.IElementImportInstance.ReadFileStreamReference(entity, reader, context);
     }
 
     public override void UpdateFileStream(User entity, string fileStreamColumnName, XmlReader reader, ImportContext context)
     {
-      context.IElementImportInstance.UpdateFileStream(entity as IElement, fileStreamColumnName, reader, context);
+      context.IElementImportInstance.UpdateFileStream(entity, fileStreamColumnName, reader, context);
     }
 
     public override void UpdateReferences(User entity, string oldId, Dictionary<string, string> references, bool removeReferences, ImportContext context)
     {
-      context.IElementImportInstance.UpdateReferences(entity as IElement, oldId, references, removeReferences, context);
+      context.IElementImportInstance.UpdateReferences(entity, oldId, references, removeReferences, context);
 
       if (references.ContainsKey("GeographicalRegion"))
       {
@@ -299,7 +299,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
     public override void SetParent(User entity, object parent, string parentChildPropertyName, ImportContext context)
     {
-      context.IElementImportInstance.SetParent(entity as IElement, parent, parentChildPropertyName, context);
+      context.IElementImportInstance.SetParent(entity, parent, parentChildPropertyName, context);
     }
 
     public override bool SupportsUniqueIdentifiers(ImportContext context)
@@ -309,37 +309,37 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
     public override void SetUuid(User entity, string uuid, ImportContext context)
     {
-      context.IElementImportInstance.SetUuid(entity as IElement, uuid, context);
+      context.IElementImportInstance.SetUuid(entity, uuid, context);
     }
 
     public override string GetUuid(User entity, ImportContext context)
     {
-      return context.IElementImportInstance.GetUuid(entity as IElement, context);
+      return context.IElementImportInstance.GetUuid(entity, context);
     }
 
     public override void SetOuid(User entity, string ouid, ImportContext context)
     {
-      context.IElementImportInstance.SetOuid(entity as IElement, ouid, context);
+      context.IElementImportInstance.SetOuid(entity, ouid, context);
     }
 
     public override string GetOuid(User entity, ImportContext context)
     {
-      return context.IElementImportInstance.GetOuid(entity as IElement, context);
+      return context.IElementImportInstance.GetOuid(entity, context);
     }
 
     public override void SetCuid(User entity, string cuid, ImportContext context)
     {
-      context.IElementImportInstance.SetCuid(entity as IElement, cuid, context);
+      context.IElementImportInstance.SetCuid(entity, cuid, context);
     }
 
     public override string GetCuid(User entity, ImportContext context)
     {
-      return context.IElementImportInstance.GetCuid(entity as IElement, context);
+      return context.IElementImportInstance.GetCuid(entity, context);
     }
 
     public override void SetIsStub(User entity, bool value, ImportContext context)
     {
-      context.IElementImportInstance.SetIsStub(entity as IElement, value, context);
+      context.IElementImportInstance.SetIsStub(entity, value, context);
     }
 
     /// <summary>
@@ -483,7 +483,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         else if (entity.OverrideExportImportRights) { return false; }
       }
       // The IElement attributes are compared last, after all user attributes have matched.
-      if (!context.IElementImportInstance.CheckEqualityOnAttributes(entity as IElement, attributes, context)) { return false; }
+      if (!context.IElementImportInstance.CheckEqualityOnAttributes(entity, attributes, context)) { return false; }
       return true;
     }
 
@@ -523,14 +523,14 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         else if (entity.GeographicalRegion != null) { return ComparisionState.NotEqual; }
       // The IElement result is passed through unless it is Equal, so NotCheckable from the base
       // class also reaches the caller.
-      var result = context.IElementImportInstance.CheckEqualityOnReferences(entity as IElement, references, context);
+      var result = context.IElementImportInstance.CheckEqualityOnReferences(entity, references, context);
       if(result != ComparisionState.Equal) { return result; }
 return ComparisionState.Equal;
     }
 
     public override ComparisionState PerformPreliminaryFileStreamCheck(User entity, XmlReader reader, ImportContext context)
     {
-      var superResult = context.IElementImportInstance.PerformPreliminaryFileStreamCheck(entity as IElement, reader, context);
+      var superResult = context.IElementImportInstance.PerformPreliminaryFileStreamCheck(entity, reader, context);
       if(superResult != ComparisionState.Equal)
       {
         return superResult;
@@ -540,7 +540,7 @@ return ComparisionState.Equal;
 
     public override bool CheckEqualityOnFileStreams(User entity, string fileStreamColumnName, XmlReader reader, ImportContext context)
     {
-      if(!context.IElementImportInstance.CheckEqualityOnFileStreams(entity as IElement, fileStreamColumnName, reader, context)) { return false; };
+      if(!context.IElementImportInstance.CheckEqualityOnFileStreams(entity, fileStreamColumnName, reader, context)) { return false; };
       return true;
     }
 
@@ -817,8 +817,8 @@ foreach(var i in context.IElementImportInstance.GetAttributeNames(context))
     /// </summary>
     public override void ResetRequiredReferences(User entity, ImportContext context)
     {
-      context.IElementImportInstance.ResetRequiredReferences(entity as IElement, context);
-            ((User)entity).DatabaseUser = null;
+      context.IElementImportInstance.ResetRequiredReferences(entity, context);
+            entity.DatabaseUser = null;
     }
 
     public override void EnsureAttributeExists(Dictionary<string, string> attributes, ImportContext context)
@@ -833,9 +833,9 @@ foreach(var i in context.IElementImportInstance.GetAttributeNames(context))
     }
 private void ReadCalendarsChild(EntityIdentifier entityIdentifier, ImportContext context)
 {
-var entityUserLoad = EntityManager.Load<User>(entityIdentifier.Id, context);
+var user = EntityManager.Load<User>(entityIdentifier.Id, context);
 // The always-true filter keeps every child, so all calendars are registered.
-IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.Calendar> filteredChildEntities = entityUserLoad.Calendars.Where(childEntityInstance => true);
+IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.Calendar> filteredChildEntities = user.Calendars.Where(childEntityInstance => true);
 
 foreach(var childEntityInstanceCalendars in filteredChildEntities)
 {
@@ -844,8 +844,8 @@ foreach(var childEntityInstanceCalendars in filteredChildEntities)
 }
 private void ReadWorkingDaysChild(EntityIdentifier entityIdentifier, ImportContext context)
 {
-var entityUserLoad = EntityManager.Load<User>(entityIdentifier.Id, context);
-IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.WorkingDay> filteredChildEntities = entityUserLoad.WorkingDays.Where(childEntityInstance => true);
+var user = EntityManager.Load<User>(entityIdentifier.Id, context);
+IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.WorkingDay> filteredChildEntities = user.WorkingDays.Where(childEntityInstance => true);
 
 foreach(var childEntityInstanceWorkingDays in filteredChildEntities)
 {
@@ -854,8 +854,8 @@ foreach(var childEntityInstanceWorkingDays in filteredChildEntities)
 }
 private void ReadSettingGroupsChild(EntityIdentifier entityIdentifier, ImportContext context)
 {
-var entityUserLoad = EntityManager.Load<User>(entityIdentifier.Id, context);
-IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.SettingGroup> filteredChildEntities = entityUserLoad.SettingGroups.Where(childEntityInstance => true);
+var user = EntityManager.Load<User>(entityIdentifier.Id, context);
+IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.SettingGroup> filteredChildEntities = user.SettingGroups.Where(childEntityInstance => true);
 
 foreach(var childEntityInstanceSettingGroups in filteredChildEntities)
 {
@@ -864,8 +864,8 @@ foreach(var childEntityInstanceSettingGroups in filteredChildEntities)
 }
 private void ReadViewGroupUserRelationshipsChild(EntityIdentifier entityIdentifier, ImportContext context)
 {
-var entityUserLoad = EntityManager.Load<User>(entityIdentifier.Id, context);
-IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.ViewGroupUserRelationship> filteredChildEntities = entityUserLoad.ViewGroupUserRelationships.Where(childEntityInstance => true);
+var user = EntityManager.Load<User>(entityIdentifier.Id, context);
+IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.ViewGroupUserRelationship> filteredChildEntities = user.ViewGroupUserRelationships.Where(childEntityInstance => true);
 
 foreach(var childEntityInstanceViewGroupUserRelationships in filteredChildEntities)
 {
@@ -874,8 +874,8 @@ foreach(var childEntityInstanceViewGroupUserRelationships in filteredChildEntiti
 }
 private void ReadHourlyRatesChild(EntityIdentifier entityIdentifier, ImportContext context)
 {
-var entityUserLoad = EntityManager.Load<User>(entityIdentifier.Id, context);
-IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.HourlyRate> filteredChildEntities = entityUserLoad.HourlyRates.Where(childEntityInstance => true);
+var user = EntityManager.Load<User>(entityIdentifier.Id, context);
+IEnumerable<global::Ixtevo.Objectif.Components.EntityComponent.Entities.HourlyRate> filteredChildEntities = user.HourlyRates.Where(childEntityInstance => true);
 
 foreach(var childEntityInstanceHourlyRates in filteredChildEntities)
 {
@@ -884,8 +884,8 @@ foreach(var childEntityInstanceHourlyRates in filteredChildEntities)
 }
 private void ReadUserAccessRightsChild(EntityIdentifier entityIdentifier, ImportContext context)
 {
-var entityUserLoad = EntityManager.Load<User>(entityIdentifier.Id, context);
-global::Ixtevo.Objectif.Components.EntityComponent.Entities.UserAccessRights singleChildEntityUserAccessRights = entityUserLoad.UserAccessRights;
+var user = EntityManager.Load<User>(entityIdentifier.Id, context);
+global::Ixtevo.Objectif.Components.EntityComponent.Entities.UserAccessRights singleChildEntityUserAccessRights = user.UserAccessRights;
 // The single UserAccessRights child is registered only when it exists. A user without one adds
 // nothing.
 if(singleChildEntityUserAccessRights != null) { context.ImportInformation.AddChildEntity(entityIdentifier, "UserAccessRights", new EntityImportIdentifier(singleChildEntityUserAccessRights.GetType(), EntityManager.GetIdentifier(singleChildEntityUserAccessRights, context), context.UserAccessRightsImportInstance.GetUuid(singleChildEntityUserAccessRights, context), context.UserAccessRightsImportInstance.GetOuid(singleChildEntityUserAccessRights, context), context.UserAccessRightsImportInstance.GetCuid(singleChildEntityUserAccessRights, context), context.UserAccessRightsImportInstance.GetDevianceEntityIdentifier(singleChildEntityUserAccessRights, context)));

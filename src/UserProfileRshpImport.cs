@@ -137,7 +137,6 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 throw new ImportException("Child entity must provide a type name.");
             // The element name is read but no child kinds of this type are matched against it, so
             // every child not taken by the shared handler ends up as NotMerged.
-            string elementName = xmlReader.LocalName;
 
 
             // This type declares no children of its own, so an unconsumed child is reported back
@@ -367,8 +366,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // Copied into a new dictionary so the caller owns a separate instance from whatever
             // the shared handler returns. A duplicate key would throw from Add.
             Dictionary<string, string> result = new Dictionary<string, string>();
-            var tmp1 = context.IDependsRelationshipImportInstance.GetAttributes(xmlAttributes, context);
-            foreach (var item in tmp1)
+            var baseAttributes = context.IDependsRelationshipImportInstance.GetAttributes(xmlAttributes, context);
+            foreach (var item in baseAttributes)
             {
                 result.Add(item.Key, item.Value);
             }
@@ -388,8 +387,8 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // Copied the same way as the attributes. A key repeated by the shared handler would
             // throw from Add.
             Dictionary<string, string> result = new Dictionary<string, string>();
-            var tmp1 = context.IDependsRelationshipImportInstance.GetReferences(xmlReferences, context);
-            foreach (var item in tmp1)
+            var baseReferences = context.IDependsRelationshipImportInstance.GetReferences(xmlReferences, context);
+            foreach (var item in baseReferences)
             {
                 result.Add(item.Key, item.Value);
             }

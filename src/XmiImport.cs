@@ -287,13 +287,21 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 using (var xmlReader = XmlReader.Create(inputStream, xmlReaderSettings))
                 {
                     var isFileStreamsFound = false;
-                    while (xmlReader.Read())
+                    while (!xmlReader.EOF)
                     {
-                        if (xmlReader.IsElementNode())
+                        if (!xmlReader.IsElementNode())
+                        {
+                            xmlReader.Read();
+                        }
+                        else
                         {
                             // The root element is stepped into rather than skipped, so its
                             // children are visited.
-                            if (xmlReader.LocalName == "XMI") continue;
+                            if (xmlReader.LocalName == "XMI")
+                            {
+                                xmlReader.Read();
+                                continue;
+                            }
 
                             if (xmlReader.IsFileStreamsElement())
                             {
@@ -857,12 +865,17 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             using (var xmlReader = XmlReader.Create(inputStream, xmlReaderSettings))
             {
                 var isFileStreamsFound = false;
-                while (xmlReader.Read())
+                while (!xmlReader.EOF)
                 {
-                    if (xmlReader.IsElementNode())
+                    if (!xmlReader.IsElementNode())
+                    {
+                        xmlReader.Read();
+                    }
+                    else
                     {
                         if (xmlReader.LocalName == "XMI")
                         {
+                            xmlReader.Read();
                             continue;
                         }
 
@@ -1244,7 +1257,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <returns>Returnst the element access errors.</returns>
         private static IList<long?> GetResolvableInternalConflictsWithoutElementAccess(ConflictInformation conflictInformation, List<ConflictInfo> resolvableInternalConflicts, HashSet<long> elementAccessIds)
         {
-            var deleteEntityIdulong = (long)conflictInformation.EntityId;
+            var deleteEntityId = (long)conflictInformation.EntityId;
             // A null or empty set means no reference is excluded.
             var haveElementAccess = elementAccessIds?.Count > 0;
             var resolvableInternalConflictsList = new List<long?>();
@@ -1252,7 +1265,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             foreach (var ici in resolvableInternalConflicts)
             {
                 // Only conflicts whose deleted root is this entity are relevant to it.
-                if (ici.TopMostDeletedEntityId != deleteEntityIdulong)
+                if (ici.TopMostDeletedEntityId != deleteEntityId)
                 {
                     continue;
                 }
@@ -1345,8 +1358,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
                 .AppendLine("JOIN IElement e ON e.IElementID = ea.ElementID")
                 .AppendLine("JOIN IElement ctx ON e.HierarchicalOwnerId LIKE ctx.HierarchicalOwnerId + '%'")
                 .AppendLine("WHERE ctx.IElementID IN ({0})");
-            var sql = qry.ToString();
-            return sql;
+            return qry.ToString();
         }
     }
 }
