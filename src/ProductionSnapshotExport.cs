@@ -136,11 +136,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // This needs a binary to have been registered under "ProductionSnapshotBinary" in
             // MarkChildren, so nothing is written when the binary is unset or excluded.
-            if (GetChildProductionSnapshotBinaryIdentifier(entity, context) == null)
+            var productionSnapshotBinaryIdentifier = GetMarkedChildIdentifier(entityIdentifier, "ProductionSnapshotBinary", context);
+            if (productionSnapshotBinaryIdentifier == null)
             {
                 return;
             }
-            var productionSnapshotBinaryIdentifier = GetMarkedChildIdentifier(entityIdentifier, "ProductionSnapshotBinary", context);
             context.GetExporterInstance(productionSnapshotBinaryIdentifier.Type).Write(productionSnapshotBinaryIdentifier, "ProductionSnapshotBinary", writer, context);
         }
 
