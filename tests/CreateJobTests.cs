@@ -126,22 +126,13 @@ namespace EntitiesExportImportTests
         [Fact]
         public void CreateProjectFromXmiStream_ReadsTheFileStreamsOfAFileWrittenWithoutWhitespace()
         {
-            // A stereotype without an owner is written at top level, between the export info and the organization.
-            IStereoType looseStereoType = new IStereoType { Name = "Loose", Uuid = Guid.NewGuid() };
-            using (ITransaction transaction = session.GetNHibernateSession().BeginTransaction())
-            {
-                session.GetNHibernateSession().Save(looseStereoType);
-                session.Get<IClass>(sample.Classes[0].Id).StereoType = looseStereoType;
-                transaction.Commit();
-            }
-
+            // The stereotype stands at top level between the export info and the organization.
+            sample.GiveTheFirstClassAStereoTypeWithoutOwner(session);
             XmiFile file = sample.ExportProject(session);
-            MemoryStream compact = new MemoryStream();
-            file.Document.Save(compact, SaveOptions.DisableFormatting);
             RiaSession target = EmptyDatabase();
             ProjectCreationInfo info = NewProjectInfo(target, out Organization organization);
 
-            object projectId = Run(target, () => new EntitiesExportImport().CreateProjectFromXmiStream(target, new MemoryStream(compact.ToArray()), info, null));
+            object projectId = Run(target, () => new EntitiesExportImport().CreateProjectFromXmiStream(target, file.ToStream(SaveOptions.DisableFormatting), info, null));
 
             XmiFile copy = XmiFile.Write(stream => new EntitiesExportImport().ExportProjectAsXmi(NewSession(), projectId, organization.Id, stream, false, 0));
             Assert.Equal(file.FileStreams().Values, copy.FileStreams().Values);

@@ -87,16 +87,8 @@ namespace EntitiesExportImportTests
         [Fact]
         public void ADependencyWithoutParent_IsWrittenAtTopLevelBeforeTheOrganization()
         {
-            IStereoType stereoType = new IStereoType { Name = "Loose", Uuid = Guid.NewGuid() };
-            ISession nhSession = session.GetNHibernateSession();
-            using (ITransaction transaction = nhSession.BeginTransaction())
-            {
-                nhSession.Save(stereoType);
-                nhSession.Get<IClass>(sample.Classes[0].Id).StereoType = stereoType;
-                transaction.Commit();
-            }
-
-            nhSession.Clear();
+            IStereoType stereoType = sample.GiveTheFirstClassAStereoTypeWithoutOwner(session);
+            session.GetNHibernateSession().Clear();
             XmiFile file = ExportPartialProject(sample.Classes[0]);
 
             List<XElement> topLevel = file.Document.Root.Elements().Where(element => element.Attribute(XmiFile.Xmi + "id") != null).ToList();

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Text;
 using System.Xml.Linq;
@@ -94,13 +93,8 @@ namespace EntitiesExportImportTests
         [Fact]
         public void RestoreSystemOrOrganizationFromXmiStream_ReadsTheFileStreamsOfAFileWrittenWithoutWhitespace()
         {
-            // A stereotype without an owner is written at top level, between the export info and the organization.
-            InTransaction(() =>
-            {
-                IStereoType looseStereoType = new IStereoType { Name = "Loose", Uuid = Guid.NewGuid() };
-                nhSession.Save(looseStereoType);
-                nhSession.Get<IClass>(sample.Classes[0].Id).StereoType = looseStereoType;
-            });
+            // The stereotype stands at top level between the export info and the organization.
+            sample.GiveTheFirstClassAStereoTypeWithoutOwner(session);
             XmiFile file = ExportProject();
             ChangeInDatabase(() =>
             {
@@ -108,11 +102,7 @@ namespace EntitiesExportImportTests
                 document.Content = Encoding.UTF8.GetBytes("Changed content");
                 return new IElement[] { document };
             });
-            MemoryStream compact = new MemoryStream();
-            file.Document.Save(compact, SaveOptions.DisableFormatting);
-            compact.Position = 0;
-
-            job.RestoreSystemOrOrganizationFromXmiStream(compact, sample.Organization.Id, sample.Project.Id, session).ToList();
+            job.RestoreSystemOrOrganizationFromXmiStream(file.ToStream(SaveOptions.DisableFormatting), sample.Organization.Id, sample.Project.Id, session).ToList();
 
             nhSession.Clear();
             Assert.Equal(SampleData.DocumentContent, nhSession.Get<Document>(sample.Document.Id).Content);

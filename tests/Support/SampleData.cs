@@ -82,6 +82,23 @@ namespace EntitiesExportImportTests.Support
             return XmiFile.Write(stream => new EntitiesExportImport().ExportOrganizationAsXmi(session, Organization.Id, Organization.Id, stream, false, 0));
         }
 
+        /// <summary>
+        /// Gives the first class a new stereotype without an owner, which an export writes at top level, before the organization.
+        /// </summary>
+        public IStereoType GiveTheFirstClassAStereoTypeWithoutOwner(RiaSession session)
+        {
+            IStereoType stereoType = new IStereoType { Name = "Loose", Uuid = Guid.NewGuid() };
+            ISession nhSession = session.GetNHibernateSession();
+            using (ITransaction transaction = nhSession.BeginTransaction())
+            {
+                nhSession.Save(stereoType);
+                nhSession.Get<IClass>(Classes[0].Id).StereoType = stereoType;
+                transaction.Commit();
+            }
+
+            return stereoType;
+        }
+
         private void Build(ISession session)
         {
             Organization = Element<Organization>(session, "Organization", null);

@@ -50,12 +50,12 @@ namespace EntitiesExportImportTests.Support
         }
 
         /// <summary>
-        /// The document as it stands (with the test's edits), as a stream to import.
+        /// The document as it stands (with the test's edits), as a stream to import; indented unless the options say otherwise.
         /// </summary>
-        public Stream ToStream()
+        public Stream ToStream(SaveOptions options = SaveOptions.None)
         {
             MemoryStream stream = new MemoryStream();
-            Document.Save(stream);
+            Document.Save(stream, options);
             stream.Position = 0;
             return stream;
         }
