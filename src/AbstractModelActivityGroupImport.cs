@@ -18,11 +18,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
         public override RequiredReferencesState UpdateRequiredReferences(AbstractModelActivityGroup entity, Object entityId, String oldId, EntityIdentifier parentEntity, String parentChildPropertyName, Dictionary<String, String> references, XmlReader xmlReader, ElementImportMode elementImportMode, ImportContext context)
         {
-            // Any state other than Updated from the shared importer, whatever its value, is
-            // reported as NotUpdated, so callers see only these two outcomes.
+            // The shared importer's state is passed on unchanged, so callers see whether a
+            // required reference is still missing.
             RequiredReferencesState resultState = context.IElementImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context);
             if (resultState != RequiredReferencesState.Updated)
-                return RequiredReferencesState.NotUpdated;
+                return resultState;
             return RequiredReferencesState.Updated;
         }
 

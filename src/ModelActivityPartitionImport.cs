@@ -30,10 +30,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// </returns>
         public override ExportImportBaseComponent.XmiExportImport.RequiredReferencesState UpdateRequiredReferences(ModelActivityPartition entity, object entityId, string oldId, EntityIdentifier parentEntity, string parentChildPropertyName, Dictionary<string, string> references, XmlReader xmlReader, ElementImportMode elementImportMode, ImportContext context)
         {
-            // Only an Unresolved result from the group importer is passed on. Every other state it
-            // returns is reported as Ok, because partitions add no required references of their
-            // own.
-            if (context.AbstractModelActivityGroupImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.Unresolved)
+            // A required reference that the group importer left missing is reported as
+            // Unresolved. Every other state it returns is reported as Ok, because partitions add
+            // no required references of their own.
+            if (context.AbstractModelActivityGroupImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.Missing_Dependent_Unsaved_Entity)
             {
                 return RequiredReferencesState.Unresolved;
             }
