@@ -77,10 +77,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
         {
             var result = context.IDependsRelationshipImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
-            // NotFound and MergedWithMissingReferences from the inherited importer are returned
-            // unchanged, so they stop processing here; any other result falls through to this
-            // type's own checks.
-            if (result == ChildMergeState.NotFound || result == ChildMergeState.MergedWithMissingReferences)
+            // Any result other than NotFound from the inherited importer is returned unchanged,
+            // so it stops processing here; NotFound falls through to this type's own checks.
+            if (result != ChildMergeState.NotFound)
             {
                 return result;
             }
