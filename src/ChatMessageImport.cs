@@ -85,13 +85,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 
 
         /// <summary>
-        /// Only CannotQueryEntity and Updated from the base importer are final; every other state
-        /// falls through to the ChatMessage checks.
+        /// Any state other than Unknown from the base importer is final; Unknown falls through to
+        /// the ChatMessage checks.
         /// </summary>
         public override ChildMergeState MergeChildElement(XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
         {
             ChildMergeState state = context.MessageImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
-            if (state == ChildMergeState.CannotQueryEntity || state == ChildMergeState.Updated) return state;
+            if (state != ChildMergeState.Unknown) return state;
 
             // Elements outside the configured entities namespace are treated as new without
             // further checks.
