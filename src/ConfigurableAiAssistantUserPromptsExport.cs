@@ -64,10 +64,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             AddMarkedChildEntity(projectUserIdentifier, "ConfigurableAiAssistantUserPrompts", entityIdentifier,
                 context);
 
-            // Also null when there is no assistant, which likewise throws on the next line.
+            // Null when there is no assistant; no assistant is marked then.
             var configurableAiAssistantIdentifier = GetAssociatedConfigurableAiAssistantIdentifier(entity, context);
-            context.GetExporterInstance(configurableAiAssistantIdentifier.Type)
-                .MarkForExport(configurableAiAssistantIdentifier, context);
+            if (configurableAiAssistantIdentifier != null)
+            {
+                context.GetExporterInstance(configurableAiAssistantIdentifier.Type)
+                    .MarkForExport(configurableAiAssistantIdentifier, context);
+            }
         }
 
         public override void MarkChildren(ConfigurableAiAssistantUserPrompts entity, EntityIdentifier entityIdentifier,

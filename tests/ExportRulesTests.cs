@@ -107,7 +107,8 @@ namespace EntitiesExportImportTests
             ProductionSnapshot snapshotWithoutBinary = new ProductionSnapshot { Release = release, Uuid = Guid.NewGuid() };
             ProductionSnapshot snapshotWithImage = new ProductionSnapshot { Release = release, Uuid = Guid.NewGuid() };
             ProductionSnapshotBinary imageOnly = new ProductionSnapshotBinary { ProductionSnapshot = snapshotWithImage, ProductImage = Encoding.UTF8.GetBytes("image") };
-            TestDatabase.Save(session.GetNHibernateSession(), userWithoutLogin, product, release, snapshotWithoutBinary, snapshotWithImage, imageOnly);
+            ConfigurableAiAssistantUserPrompts promptsWithoutAssistant = new ConfigurableAiAssistantUserPrompts { ProjectUser = sample.ProjectUser, Uuid = Guid.NewGuid() };
+            TestDatabase.Save(session.GetNHibernateSession(), userWithoutLogin, product, release, snapshotWithoutBinary, snapshotWithImage, imageOnly, promptsWithoutAssistant);
 
             XmiFile file = sample.ExportOrganization(session);
 
@@ -115,6 +116,7 @@ namespace EntitiesExportImportTests
             Assert.Empty(file.Entity("ProductionSnapshot_" + snapshotWithoutBinary.Id).Elements("ProductionSnapshotBinary"));
             XElement imageReference = file.Entity("ProductionSnapshotBinary_" + imageOnly.Id).Elements().Single(element => element.Name.LocalName == "ProductImage");
             Assert.Equal(Convert.ToBase64String(Encoding.UTF8.GetBytes("image")), file.FileStreams()[(string)imageReference.Attribute("Id")]);
+            Assert.Equal("", (string)file.Entity("ConfigurableAiAssistantUserPrompts_" + promptsWithoutAssistant.Id).Attribute("ConfigurableAiAssistant"));
         }
 
         private XmiFile ExportPartialProject(params IElement[] selection)
