@@ -37,10 +37,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
 			// return documentation) happens there.
 			switch (context.IDependsRelationshipImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context))
 			{
-			// Only Aborted is passed through; any other state from the delegate, including one
-			// that would ask to resume, is reported to the caller as Finished.
+			// Aborted and NotYetAvailable, which asks to resume, are passed through; any other
+			// state from the delegate is reported to the caller as Finished.
 			case RequiredReferencesState.Aborted:
 				return RequiredReferencesState.Aborted;
+			case RequiredReferencesState.NotYetAvailable:
+				return RequiredReferencesState.NotYetAvailable;
 			}
 			return RequiredReferencesState.Finished;
 		}
