@@ -49,11 +49,11 @@ context.IDependsRelationshipImportInstance.UpdateAttributes(entity, attributes, 
 
 		public override ChildMergeState MergeChildElement(System.Xml.XmlReader xmlReader, EntityIdentifier entityIdentifier, string xmiId, string uuid, string ouid, string cuid, ImportContext context, ElementImportMode parentImportMode)
 		{
-			// The shared importer gets the first chance at every child element. Unknown and
-			// ElementDeleted are returned unchanged. Other states continue to the entity-namespace
+			// The shared importer gets the first chance at every child element. Any state other
+			// than NotFound is returned unchanged. NotFound continues to the entity-namespace
 			// checks below.
 			ChildMergeState childMergeState = context.IDependsRelationshipImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
-			if (childMergeState == ChildMergeState.Unknown || childMergeState == ChildMergeState.ElementDeleted)
+			if (childMergeState != ChildMergeState.NotFound)
 			{
 				return childMergeState;
 			}
