@@ -39,10 +39,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         public override RequiredReferencesState UpdateRequiredReferences(Form entity, object entityId, string oldId, EntityIdentifier parentEntity, string parentChildPropertyName, Dictionary<string, string> references, XmlReader xmlReader, ElementImportMode elementImportMode, ImportContext context)
         {
             // The element-level required references are resolved first. If that part reports a
-            // missing dependent type, the Form cannot be completed either, so the state is passed
-            // on unchanged.
+            // missing dependent type, the Form cannot be completed either, so
+            // IncompleteDependentTypeMissing is returned.
             RequiredReferencesState elementRequiredReferencesState = context.IElementImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context);
-            if (elementRequiredReferencesState == RequiredReferencesState.IncompleteDependentTypeMissing)
+            if (elementRequiredReferencesState == RequiredReferencesState.Missing_Dependent_Unsaved_Entity)
             {
                 return RequiredReferencesState.IncompleteDependentTypeMissing;
             }
