@@ -30,11 +30,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         /// <param name="context">The context.</param>
         public override RequiredReferencesState UpdateRequiredReferences(FormReference entity, object entityId, string oldId, EntityIdentifier parentEntity, string parentChildPropertyName, Dictionary<string, string> references, XmlReader xmlReader, ElementImportMode elementImportMode, ImportContext context)
         {
-            // Any result from the base other than None is reported as Success. FormReference
-            // itself has no required references to resolve.
-            if (context.IDependsRelationshipImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context) == RequiredReferencesState.None)
+            // Any result from the base other than Mergeable is passed on; Mergeable is reported
+            // as Success. FormReference itself has no required references to resolve.
+            RequiredReferencesState state = context.IDependsRelationshipImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context);
+            if (state != RequiredReferencesState.Mergeable)
             {
-                return RequiredReferencesState.None;
+                return state;
             }
             return RequiredReferencesState.Success;
         }
