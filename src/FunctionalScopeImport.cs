@@ -20,11 +20,11 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             RequiredReferencesState result = context.IElementImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context);
             
-            // Any state from the shared importer other than InError is reported as Completed,
-            // because the scope adds no required references of its own.
-            if(result == RequiredReferencesState.InError)
+            // Any state from the shared importer other than Complete is passed on; Complete is
+            // reported as Completed, because the scope adds no required references of its own.
+            if(result != RequiredReferencesState.Complete)
             {
-			    return RequiredReferencesState.InError; 
+			    return result; 
             }
 			return RequiredReferencesState.Completed;
 		}
