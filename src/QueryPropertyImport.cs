@@ -29,14 +29,12 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             // The record has no required references of its own, so the common element import
             // decides the state alone.
             var baseState = context.IElementImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context);
-            // Only Updated is passed through. Every other state the common element import returns
-            // is reported as NotFound.
             if (baseState == RequiredReferencesState.Updated)
             {
                 return RequiredReferencesState.Updated;
             }
 
-            return RequiredReferencesState.NotFound;
+            return baseState;
         }
 
         /// <summary>
@@ -708,10 +706,13 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
             {
                 result.Add("PropertyKind", context.XmlEnumConvert.ToString(default(EntityEnums.QueryPropertyKind)));
             }
-            // SortIndex is copied only when present, with no default added.
             if (xmlAttributes.ContainsKey("SortIndex"))
             {
                 result.Add("SortIndex", xmlAttributes["SortIndex"]);
+            }
+            else
+            {
+                result.Add("SortIndex", System.Xml.XmlConvert.ToString(0L));
             }
             if (xmlAttributes.ContainsKey("SortOrder"))
             {
