@@ -102,10 +102,10 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             var ret = context.IElementImportInstance.MergeChildElement(xmlReader, entityIdentifier, xmiId, uuid, ouid, cuid, context, parentImportMode);
 
-            // The shared element import handles generic children first; if it did not perform the
-            // merge or found no target, its result is passed on unchanged and the value stream
-            // specific children are not considered.
-            if (ret == ChildMergeState.NotPerformed || ret == ChildMergeState.TargetElementNotFound)
+            // The shared element import handles generic children first; any result other than
+            // Unhandled is passed on unchanged and the value stream specific children are not
+            // considered.
+            if (ret != ChildMergeState.Unhandled)
             {
                 return ret;
             }
