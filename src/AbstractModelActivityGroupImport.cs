@@ -20,10 +20,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // The shared importer's state is passed on unchanged, so callers see whether a
             // required reference is still missing.
-            RequiredReferencesState resultState = context.IElementImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context);
-            if (resultState != RequiredReferencesState.Updated)
-                return resultState;
-            return RequiredReferencesState.Updated;
+            return context.IElementImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context);
         }
 
         public override void UpdateAttributes(AbstractModelActivityGroup entity, Dictionary<String, String> attributes, ImportContext context)

@@ -16,15 +16,9 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
     {
         public override RequiredReferencesState UpdateRequiredReferences(IEnumerationValue entity, object entityId, string oldId, EntityIdentifier parentEntity, string parentChildPropertyName, Dictionary<string, string> references, XmlReader xmlReader, ElementImportMode elementImportMode, ImportContext context)
         {
-            var baseOutcome = context.IElementImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context);
-            // Any result from the element-level check other than OK is passed on, because this
-            // type adds no required references of its own.
-            if (baseOutcome != RequiredReferencesState.OK)
-            {
-                return baseOutcome;
-            }
-
-            return RequiredReferencesState.OK;
+            // The element-level check's result is passed on, because this type adds no required
+            // references of its own.
+            return context.IElementImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context);
         }
 
         public override void UpdateAttributes(IEnumerationValue entity, Dictionary<string, string> attributes, ImportContext context)

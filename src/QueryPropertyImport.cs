@@ -28,13 +28,7 @@ namespace Ixtevo.Objectif.Components.EntityComponent.EntitiesExportImport
         {
             // The record has no required references of its own, so the common element import
             // decides the state alone.
-            var baseState = context.IElementImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context);
-            if (baseState == RequiredReferencesState.Updated)
-            {
-                return RequiredReferencesState.Updated;
-            }
-
-            return baseState;
+            return context.IElementImportInstance.UpdateRequiredReferences(entity, entityId, oldId, parentEntity, parentChildPropertyName, references, xmlReader, elementImportMode, context);
         }
 
         /// <summary>
